@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace Dorroro.Themes
+{
+    public partial class App : Application
+    {
+        /// <summary>
+        /// Loads the resources declared in App.xaml.
+        /// </summary>
+        public App()
+        {
+            InitializeComponent();
+        }
+    }
+}

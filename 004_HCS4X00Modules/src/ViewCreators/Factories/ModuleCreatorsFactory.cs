@@ -1,0 +1,26 @@
+namespace HCS4X00Modules.ViewCreators.Factories
+{
+    using Hcs4X00Modules;
+    using ModulesInterop.ViewCreators.Creators;
+    using ModulesInterop.ViewCreators.Domain;
+    using ModulesInterop;
+
+    public class ModuleCreatorsFactory
+    {
+        const string DeviceName = "HCS";
+
+        /// <summary>
+        /// Builds the chain of view creators for the "HCS" device; the returned head creator is the
+        /// analog one, and the later creators are linked behind it in the order written.
+        /// </summary>
+        public IModuleViewCreator Create()
+        {
+            var standardModuleViewCreator = new StandardModuleViewCreator<AnalogModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_MESSEINGANG_IMPLEMENTATION);
+            standardModuleViewCreator.RegisterNextCreator(new StandardModuleViewCreator<InterfaceModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_INTERFACE_IMPLEMENTATION))
+                .RegisterNextCreator(new StandardModuleViewCreator<HeadModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_HEAD_IMPLEMENTATION))
+                .RegisterNextCreator(new StandardModuleViewCreator<EmptyModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_EMPTY_IMPLEMENTATION))
+                .RegisterNextCreator(new UnknownModuleViewCreator<UnknownModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_UNKNOWN_IMPLEMENTATION));
+            return standardModuleViewCreator;
+        }
+    }
+}

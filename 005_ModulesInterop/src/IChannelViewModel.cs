@@ -1,0 +1,39 @@
+using System.ComponentModel;
+
+using Dorroro.Domain;
+using Dorroro.Gsdml;
+using Dorroro.Utilities;
+
+
+
+namespace ModulesInterop
+{
+    /// <summary>
+    /// Per-channel view model; State records the check outcome of the channel.
+    /// </summary>
+    public interface IChannelViewModel : IModuleChannel, INotifyPropertyChanged
+    {
+        #region PROPERTIES
+
+        int AbsoluteChannelNumber { get; set; }
+        int ModuleIndex { get; }
+        IoCheckerModule Module { get; set; }
+
+        string ChannelIndex { get; set; }
+        string ChannelSymbol { get; set; }
+        string Address { get; set; }
+        ProtocolChannelState State { get; set; }
+        string Comment { get; set; }
+        int DataIndex { get; set; }
+        bool IsCollapsed { get; set; }
+
+        #endregion
+
+        
+        /// <summary>
+        /// Returns the channel to its unchecked state.
+        /// </summary>
+        void Reset();
+        IChannelViewModel ChannelDataContext { get; }
+    }
+}

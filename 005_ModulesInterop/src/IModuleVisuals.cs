@@ -1,0 +1,16 @@
+using Dorroro.Domain;
+
+
+namespace ModulesInterop
+{
+    /// <summary>
+    /// Registry of per-device view factories.
+    /// </summary>
+    public interface IModuleVisuals
+    {
+        IModuleView CreateModuleView(int deviceID, IoCheckerModule module);
+        void RegisterGetViewDelegate(int deviceId, GetViewsDelegate getView);
+    }
+
+    public delegate IModuleView GetViewsDelegate(IoCheckerModule module);
+}

@@ -1,0 +1,9 @@
+namespace ModulesInterop
+{
+    /// <summary>
+    /// This class currently has no members.
+    /// </summary>
+    public class IoCheckModuleDataManager
+    {
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+
+namespace ModulesInterop
+{
+    /// <summary>
+    /// Display category set by the classifier chain. It is serialized, so reordering members
+    /// changes stored values.
+    /// </summary>
+    [Serializable]
+    public enum IoCheckerModuleCategory 
+    {
+        Unsupported,
+        Digital,
+        Analog,
+        Head,
+        Combined,
+        Power,
+        Unknown,
+        Terminator,
+        Empty,
+        ASiMaster,
+        IOLinkMaster,
+        Et200AlSend,
+        MotorStarter,
+        HcsHeadModule,
+        HcsHeatingModule,
+        HcsInterfaceModule,
+        PneumaticPQxVS4,
+        PneumaticPQxVS8,
+        PneumaticPSUL,
+        PneumaticPSUR,
+        PneumaticPSUM,
+        Profibus
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using Velteza.Common.Extensions;
+
+namespace ModulesInterop.ModuleTemplates.Converters
+{
+    /// <summary>
+    /// This converter seeks to produce a tooltip the text of two textblocks.
+    /// </summary>
+    public class SymbolNameToolTipConverter : IMultiValueConverter
+    {
+        /// <summary>
+        /// Joins two texts as "first; second". If only one is non-empty that one is returned; if
+        /// both are empty it returns null.
+        /// </summary>
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            var step1 = values[0].HasSetValue() ? values[0] as string : string.Empty;
+            var step2 = values[1].HasSetValue() ? values[1] as string : string.Empty;
+
+            string returnValue = null;
+
+            if (!string.IsNullOrEmpty(step1))
+            {
+                returnValue = step1;
+            }
+
+            if (!string.IsNullOrEmpty(step2))
+            {
+                returnValue = step2;
+            }
+
+            if (!string.IsNullOrEmpty(step1) && !string.IsNullOrEmpty(step2))
+            {
+                returnValue = step1 + "; " + step2;
+            }
+
+            return returnValue;
+        }
+
+        /// <summary>
+        /// One-way only; ConvertBack returns null.
+        /// </summary>
+        public object[] ConvertBack(object value, Type[] targetType, object parameter, CultureInfo culture)
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Dorroro.Domain.ProfiEnergy
+{
+    /// <summary>
+    /// Unknown is the first member, so it is the value of a default-initialised enum.
+    /// </summary>
+    public enum PeStateEnum
+    {
+        Unknown,
+        ReadyToOperate,
+        EnergySaving,
+        Switching,
+        SleepMode,
+        Disabled
+    }
+}

@@ -1,0 +1,315 @@
+using System;
+using System.Windows;
+using Dorroro.Domain;
+using Dorroro.Gui.Common.DeviceImageResolver.Domain;
+using Dorroro.Gui.Common.DeviceImageResolver.Resolvers;
+using Velteza.Scanner.Domain.Utils;
+
+namespace Dorroro.Gui.Common.DeviceImageResolver.Factories
+{
+    /// <summary>
+    /// Builds the ordered chain that picks a device's picture. Rules are tried from top to bottom
+    /// and the first one that applies decides. A rule placed above another with overlapping scope
+    /// therefore hides it for every device both would match.
+    /// </summary>
+    public class ImageResolverFactory
+    {
+        /// <summary>
+        /// Each call builds a new chain. Every picture is read from images here, while the chain is
+        /// built, not when a device is later resolved, so a key added to the dictionary afterwards
+        /// is not seen by this chain. images must not be null, because GetImage calls Contains on
+        /// it.
+        /// </summary>
+        public IImageResolver Create(ResourceDictionary images)
+        {
+            // This value is passed unchanged to every resolver below that takes a number after its
+            // picture. Changing it here changes all of them at once.
+            const int nullImagePort = 42;
+
+            // This link is the head of the chain and is the object Create returns, so it is
+            // consulted before every rule registered below. The same type appears again with true
+            // just before EndImageResolver. The flag is the only thing that tells the two
+            // positions apart.
+            var imageHandlerChain = new Dorroro.Gui.Common.DeviceImageResolver.Resolvers.UseDeviceImageResolver(false);           
+
+            // Within each group, narrower rules must come before broader ones. "6ES7511-1C"
+            // precedes "6ES7511", so a compact 511 gets s7_1500cpu_511_compact. If the two were
+            // swapped, the shorter prefix would match first and the device would get
+            // s7_1500cpu_511_513.
+            imageHandlerChain
+                .RegisterNextResolver(new DeviceTypeImageResolver(GetImage(images, "S7PCImage"), "S7-PC"))
+                .RegisterNextResolver(new DeviceTypeImageResolver(GetImage(images, "S7PCImage"), "SIMATIC-PC"))
+
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_154_8A"), "6ES7154-8AB01"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_513_2P"), "6ES7513-2PL00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_513_2P"), "6ES7513-2PM03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_2P"), "6ES7516-2PN00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_2P"), "6ES7516-2PP03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_154_8F"), "6ES7154-8FB01"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_513_2G"), "6ES7513-2GL00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_513_2G"), "6ES7513-2GM03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_2G"), "6ES7516-2GN00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_2G"), "6ES7516-2GP03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_511_compact"), "6ES7511-1C"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_511_compact"), "6ES7511-1C"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_512_compact"), "6ES7512-1C"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_512_compact"), "6ES7512-1C"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_511_513"), "6ES7511"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_511_513"), "6AG1511"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_511_513"), "6AG1513"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_511_513"), "6ES7513"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7516-3TP10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7516-3UP10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7517-3AQ10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7517-3TQ10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7517-3UQ10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7518-3AT10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7518-3FT10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7518-3TT10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518_2"), "6ES7518-3UT10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518"), "6ES7516-3TN00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518"), "6ES7516-3UN00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518"), "6ES7517"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518"), "6AG1518"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518"), "6ES7518"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518"), "6ES7500"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518"), "6AG1500"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_516_517_518"), "6AG1518"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_515_516"), "6ES7515"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_515_516"), "6AG1515"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_515_516"), "6ES7516"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_515_516"), "6AG1516"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_1dj01"), "6AG1510-1DJ01"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_512_1SK01"), "6AG1512-1SK01"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_514_2SN03"), "6ES7514-2SN03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_514_2WN03"), "6ES7514-2WN03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_512"), "6ES7510-1SK03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_512"), "6ES7512-1SM03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_512"), "6AG1512-1SM03"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_512_514"), "6ES7510"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_512_514"), "6AG1510"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_512_514"), "6ES7512"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_512_514"), "6AG1512"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_510_512_514"), "6ES7514"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_677_f"), "6ES7677-2SB42"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_677_f"), "6ES7677-2SB43"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_677_f"), "6ES7677-2WB42"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1500cpu_677"), "6ES7677"))
+
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_215_1AF40"), "6AG1215-1AF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_212_1AF40"), "6ES7212-1AF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_212_1HF40"), "6ES7212-1HF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_212_G"), "6ES7212-1AG50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_212_G"), "6ES7212-1BG50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_212_G"), "6ES7212-1HG50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_212_G"), "6ES7212-1AF50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_212_G"), "6ES7212-1HF50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_G"), "6ES7214-1AH50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_G"), "6ES7214-1BH50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_G"), "6ES7214-1HH50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_G"), "6ES7214-1AF50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_G"), "6ES7214-1HF50"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_215"), "6ES7214-1AF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_215"), "6ES7214-1HF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_215"), "6ES7215-1AF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_215"), "6ES7215-1HF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_215"), "6AG1214-1AF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214_215"), "6AG1214-1HF40"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_211_212"), "6ES7211"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_211_212"), "6ES7212"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_211_212"), "6AG1212"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214"), "6ES7214"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_214"), "6AG1214"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_215"), "6ES7215"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_215"), "6AG1215"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_216_G"), "6ES7216"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_216_G"), "6ES7217-1M"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_217"), "6ES7217"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "s7_1200cpu_217"), "6AG1217"))
+
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK1411_1AC00"), "6GK1411-1AC00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK1411_5AC00"), "6GK1411-5AC00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5205"), "6GK5205"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2BB00"), "6GK5206-2BB00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2BD00"), "6GK5206-2BD00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2RS00"), "6GK5206-2RS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2Bx00"), "6GK5206-2BB00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2Bx00"), "6GK5206-2BD00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2Bx00"), "6GK5206-2BF00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2xS00"), "6GK5206-2BS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2xS00"), "6GK5206-2GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5206_2xS00"), "6GK5206-2RS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0JA00"), "6GK5208-0JA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0RA00"), "6GK5208-0RA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0xA00"), "6GK5208-0BA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0xA00"), "6GK5208-0GA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0xA00"), "6GK5208-0RA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0BA00_2"), "6GK5208-0BA00-2AB2"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0BA00_2"), "6GK5208-0BA00-2TB2"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0yA00"), "6GK5208-0HA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0yA00"), "6GK5208-0UA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0yA00"), "6GK5208-0HA10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0yA00"), "6GK5208-0UA10"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0yA00"), "6GK5208-0XA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5208_0yA00"), "6GK5208-0YA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5213"), "6GK5213-3BB00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5213"), "6GK5213-3BD00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5213"), "6GK5213-3BF00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_0BA00_2"), "6GK5216-0BA00-2AB2"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_0BA00_2"), "6GK5216-0BA00-2TB2"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_0BA00"), "6GK5216-0BA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_0xA00"), "6GK5216-0HA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_0xA00"), "6GK5216-0UA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_4xA00"), "6GK5216-3RS00-5AC2"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_4xA00"), "6GK5216-4BS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_4xA00"), "6GK5216-4GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5216_3RS00"), "6GK5216-3RS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5224_0BA00"), "6GK5224-0BA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5224_4GS00"), "6GK5224-4GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5424_8TR00"), "6GK5424-8TR00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5428_4TR00"), "6GK5428-4TR00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5432_0GR00"), "6GK5432-0GR00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5524_8Gx00"), "6GK5524"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5524_8Gx00"), "6GK5526"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5528_0Ax00"), "6GK5528"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5532_2SR00"), "6GK5532-2SR00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5534_xTR00"), "6GK5534"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5552_0Ax00"), "6GK5552-0AA00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5552_0Ax00"), "6GK5552-0AR00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5615_0AA0x"), "6GK5615-0AA"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK56x2_2GS00"), "6GK5622-2GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK56x2_2GS00"), "6GK5632-2GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK56x2_2GS00"), "6GK5642-2GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK56x6_2GS00"), "6GK5626-2GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK56x6_2GS00"), "6GK5636-2GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK56x6_2GS00"), "6GK5646-2GS00"))
+                .RegisterNextResolver(new ResourceImageStartsWithOrderIdResolver(GetImage(images, "scalance_6GK5998_3GS"), "6GK5998-3GS00"))
+
+                .RegisterNextResolver(new RoleImageResolver(GetImage(images, "GenericDeviceWarningImage"), DeviceRole.Generic))
+                .RegisterNextResolver(new DeviceIdImageResolver(GetImage(images, "PCImage"), int.MaxValue))
+                .RegisterNextResolver(new DeviceIdImageResolver(GetImage(images, "SwitchImage"), 2147483646))
+                .RegisterNextResolver(new DeviceIdImageResolver(GetImage(images, "coupler"), 2147483644))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "s7300withIOs"), 257, nullImagePort, "6ES7 314-6EH04-0AB0"))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "pndriver"), 8, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "pndriver"), 9, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cpu317"), 257, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cpu41x"), 258, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "d4x5"), 259, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "im154cpu"), 264, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "im151cpu"), 267, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "s7-1200cpu"), 269, nullImagePort))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "cpu1504"), 270, nullImagePort, "6ES7 615-4DF10-0AB0"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "cpu1504"), 270, nullImagePort, "6ES7 615-7DF10-0AB0"))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "s7-1500cpu"), 270, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "s7-1500cpu"), 275, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "s7-1500cpu"), 276, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "et200procpu"), 280, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "s7-400"), 513, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cpu_300"), 515, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cpu_300"), 516, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cpu_cp"), 518, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "s7_1500_cm15421"), 519, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "im151"), 769, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "im153"), 770, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "et200pro"), 773, nullImagePort))
+                .RegisterNextResolver(new ResourceImageModuleIdentNumberResolver(GetImage(images, "et200eco_narrow"), 774, nullImagePort, ExtraTreatment.Et200ecoNarrowModules))
+                .RegisterNextResolver(new ResourceImageModuleIdentNumberResolver(GetImage(images, "et200eco_narrow"), 774, nullImagePort, new uint[] { 1825u }))
+                .RegisterNextResolver(new ResourceImageModuleIdentNumberResolver(GetImage(images, "et200eco_4wide"), 774, nullImagePort, ExtraTreatment.Et200eco4WideModules))
+                .RegisterNextResolver(new ResourceImageModuleIdentNumberResolver(GetImage(images, "et200eco_middle"), 774, nullImagePort, ExtraTreatment.Et200ecoMiddleModules))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "et200eco"), 774, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "et200ha"), 783, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "et200mp"), 786, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "et200sp"), 787, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "et200al"), 788, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "et200clean"), 794, nullImagePort))              
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "buttonPanel"), 1025, nullImagePort))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "op177b"), 1026, nullImagePort, "6AV6 642-0DC01-1AX0"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "mp37712key"), 1026, nullImagePort, "6AV6 644-0BA01-2AX1"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "mp37715touch"), 1026, nullImagePort, "6AV6 644-0AB01-2AX0"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "mp37715touch"), 1026, nullImagePort, "6AV6 644-1AB01-2AX0"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "mp37715touch"), 1026, nullImagePort, "6AV6 644-2AB01-2AX0"))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmi"), 1026, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmi"), 1027, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmi"), 1031, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmi"), 1035, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmi"), 1036, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmi"), 1037, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmi"), 1038, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmimobile2"), 1041, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hmimobile"), 1042, nullImagePort))
+                .RegisterNextResolver(new ResourceImagePortCountResolver(GetImage(images, "s7-cu310"), 1281, nullImagePort, 2))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu320"), 1281, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "g130_g150"), 1284, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "gm150"), 1285, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "gl150"), 1289, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "dc_master"), 1290, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "sl150"), 1291, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu305"), 1294, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu230p"), 1294, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "g120c"), 1296, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu240e"), 1297, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu240d"), 1298, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "g120e"), 1299, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "ie_pb_link"), 1537, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "iwlan"), 1538, nullImagePort))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "pn_pn_coupler"), 1540, nullImagePort, "6ES7 158-3AD10-0XA0"))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "pn_pn_coupler"), 1540, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cfu"), 1549, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cfu"), 1551, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cfu"), 793, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "encoder"), 2049, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "sirius"), 2305, nullImagePort))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "X204"), 2561, nullImagePort, "6GK5 204-0BA00-2BF2"))
+                .RegisterNextResolver(new ResourceImagePortCountResolver(GetImage(images, "X204"), 2561, nullImagePort, 4))
+                .RegisterNextResolver(new ResourceImagePortCountResolver(GetImage(images, "X216"), 2561, nullImagePort, 16))
+                .RegisterNextResolver(new ResourceImagePortCountResolver(GetImage(images, "X224"), 2561, nullImagePort, 24))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "X208_default"), 2561, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "scalanceS600"), 2562, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "W700"), 2563, nullImagePort))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "scalancex300old1"), 2564, nullImagePort, "6GK5 307-2FD00-1EA3"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "scalancex300old2"), 2564, nullImagePort, "6GK5 306-1BF00-2AA3"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "scalancex300old3"), 2564, nullImagePort, "6GK5 324-4GG00-2ER2"))
+                .RegisterNextResolver(new ResourceImagePortCountResolver(GetImage(images, "X320"), 2564, nullImagePort, 20))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "X310_default"), 2564, nullImagePort))
+                .RegisterNextResolver(new ResourceImagePortCountResolver(GetImage(images, "S615"), 2566, nullImagePort, 5))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "scalanceXB208"), 2566, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "scalancexp200old"), 2567, nullImagePort))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "scalancex400old1"), 2564, nullImagePort, "6GK5 408-2FD00-2AA2"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "scalancex400old2"), 2564, nullImagePort, "6GK5 414-3FC00-2AA2"))
+                .RegisterNextResolver(new ResourceImageDeviceTypeResolver(GetImage(images, "X400"), 2568, nullImagePort, "SCALANCE X-400"))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "scalancexp200old"), 2568, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "scalanceM800"), 2569, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "X500"), 2570, nullImagePort))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "XC206"), 2571, nullImagePort, "6GK5 206-2BS00-2AC2"))
+                .RegisterNextResolver(new ResourceImageOrderIdResolver(GetImage(images, "XC208"), 2571, nullImagePort, "6GK5 208-0BA00-2AC2"))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "XC200"), 2571, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "sentron"), 2821, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "xf200"), 2573, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "simaticRf615r"), 3076, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hcs4300"), 4098, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "hcs4200"), 4099, nullImagePort))
+                .RegisterNextResolver(new UseModuleImageResolver())
+                .RegisterNextResolver(new UseDeviceImageResolver(true))
+                .RegisterNextResolver(new EndImageResolver())
+                ;
+            // Only the head is kept. The values returned by the RegisterNextResolver calls are
+            // discarded, so callers always enter the chain at its first rule.
+            return imageHandlerChain;
+        }
+
+        /// <summary>
+        /// The return type is object because ResourceDictionary values are untyped. The result is
+        /// handed straight to a resolver constructor without any conversion.
+        /// </summary>
+        private object GetImage(ResourceDictionary images, string key)
+        {            
+            // A missing key gives null instead of stopping Create. A renamed or absent resource
+            // leaves its rule with a null picture, while the rest of the chain is still built.
+            if (images.Contains(key))
+            {
+                return images[key];
+            }
+            return null;
+        }
+    }
+}

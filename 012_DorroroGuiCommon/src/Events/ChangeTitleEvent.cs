@@ -1,0 +1,11 @@
+namespace Dorroro.Gui.Common.Events
+{
+    using Microsoft.Practices.Prism.Events;
+
+    /// <summary>
+    /// Prism event carrying a string payload.
+    /// </summary>
+    public class ChangeTitleEvent : CompositePresentationEvent<string>
+    {
+    }
+}

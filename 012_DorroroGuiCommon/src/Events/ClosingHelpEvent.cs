@@ -1,0 +1,11 @@
+namespace Dorroro.Gui.Common.Events
+{
+    using Microsoft.Practices.Prism.Events;
+
+    /// <summary>
+    /// Prism event with an untyped object payload.
+    /// </summary>
+    public class ClosingHelpEvent : CompositePresentationEvent<object>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace Dorroro.Gui.Common.Events.DeviceList
+{
+    /// <summary>
+    /// Untyped payload, unlike ReadPdRealDataRecordEvent, which takes an IDevice.
+    /// </summary>
+    public class ReadArDataRecordsEvent : PubSubEvent<object>
+    {
+    }
+}

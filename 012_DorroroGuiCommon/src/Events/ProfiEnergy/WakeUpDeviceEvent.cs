@@ -1,0 +1,12 @@
+using Prism.Events;
+using Dorroro.Domain;
+
+namespace Dorroro.Gui.Common.Events.ProfiEnergy
+{
+    /// <summary>
+    /// Takes an IDevice; WakeUpDeviceByMacEvent carries a MAC string instead.
+    /// </summary>
+    public class WakeUpDeviceEvent : PubSubEvent<IDevice>
+    {
+    }
+}

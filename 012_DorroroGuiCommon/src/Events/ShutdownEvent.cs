@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace Dorroro.Gui.Common.Events
+{
+    /// <summary>
+    /// Shutdown notice, published through Prism with an untyped object payload.
+    /// </summary>
+    public class ShutdownEvent : PubSubEvent<object>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Prism.Events;
+using Dorroro.Domain;
+
+namespace Dorroro.Gui.Common.Events.Topology
+{
+    /// <summary>
+    /// Carries the compared Topology; the model side uses ComparisonModelTopologyEvent.
+    /// </summary>
+    public class ComparisonComparedTopologyEvent : PubSubEvent<Topology>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Prism.Events;
+using Dorroro.Domain;
+
+namespace Dorroro.Gui.Common.Events.Topology
+{
+    /// <summary>
+    /// Payload is a Topology for the online configuration side.
+    /// </summary>
+    public class ConfigurationOnlineTopologyEvent : PubSubEvent<Topology>
+    {
+    }
+}

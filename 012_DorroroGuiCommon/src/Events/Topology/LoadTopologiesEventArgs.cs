@@ -1,0 +1,20 @@
+using Dorroro.Common.Snapshots;
+
+namespace Dorroro.Gui.Common.Events.Topology
+{
+    /// <summary>
+    /// Holds two snapshots; neither is checked for null, and both can still be set after
+    /// construction.
+    /// </summary>
+    public class LoadTopologiesEventArgs
+    {
+        public LoadTopologiesEventArgs(OfflineSnapshot firstTopology, OfflineSnapshot secondTopology)
+        {
+            FirstTopology = firstTopology;
+            SecondTopology = secondTopology;
+        }
+
+        public OfflineSnapshot FirstTopology { get; set; }
+        public OfflineSnapshot SecondTopology { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Prism.Events;
+using Dorroro.Common.Snapshots;
+namespace Dorroro.Gui.Common.Events.Topology
+{
+    /// <summary>
+    /// Payload is the OfflineSnapshot to remove.
+    /// </summary>
+    public class RemoveSnapshotEvent : PubSubEvent<OfflineSnapshot>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Prism.Events;
+using Dorroro.Domain;
+
+namespace Dorroro.Gui.Common.Events.Topology
+{
+    /// <summary>
+    /// Payload is the snapshot Topology to display.
+    /// </summary>
+    public class ShowSnapshotTopologyEvent : PubSubEvent<Topology>
+    {
+    }
+}

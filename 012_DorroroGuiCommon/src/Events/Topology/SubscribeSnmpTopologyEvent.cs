@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace Dorroro.Gui.Common.Events.Topology
+{
+    /// <summary>
+    /// Carries a bool for the Snmp topology subscription.
+    /// </summary>
+    public class SubscribeSnmpTopologyEvent : PubSubEvent<bool>
+    {
+    }
+}

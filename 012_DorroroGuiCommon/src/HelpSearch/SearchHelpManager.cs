@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using HtmlAgilityPack;
+using Dorroro.Common.Extensions;
+using System.Text.RegularExpressions;
+namespace Dorroro.Gui.Common.HelpSearch
+{
+	/// <summary>
+	/// Searches a working copy of the help in the temp folder. Hits are wrapped in anchored spans
+	/// and coloured through one CSS file that all pages link to.
+	/// </summary>
+	public class SearchHelpManager
+	{
+		private readonly DirectoryInfo pathToTemp;
+
+		private readonly DirectoryInfo pathToHelp;
+
+		private readonly string highlightedColor = "#FFFFB4";
+
+		private readonly string selectedColor = "#F7B914";
+
+		private readonly string foregroundColor = "#000000";
+
+		private readonly string cssStyleName = "AnchorCssStyle.css";
+
+		public SearchHelpManager(DirectoryInfo pathToHelp, DirectoryInfo pathToTemp)
+		{
+			this.pathToHelp = pathToHelp ?? throw new ArgumentNullException("pathToHelp");
+			this.pathToTemp = pathToTemp ?? throw new ArgumentNullException("pathToTemp");
+		}
+
+		public void EmptyTemp()
+		{
+			pathToTemp.DeleteContent();
+		}
+
+		/// <summary>
+		/// Each call wipes and recopies the temp folder, so earlier markup is gone. Pages without a
+		/// header are skipped. Results follow HeaderNumber order, and anchor ids continue across
+		/// pages and expressions, so each is unique within one search.
+		/// </summary>
+		public IEnumerable<HtmlSearchResult> SearchInHelp(IList<SearchExpression> expressions)
+		{
+			List<HtmlSearchResult> list = new List<HtmlSearchResult>();
+			pathToTemp.DeleteContent();
+			pathToHelp.CopyContentTo(pathToTemp);
+			DorroroHelp dorroroHelp = new DorroroHelp(pathToTemp);
+			dorroroHelp.RemoveReadOnlyFlags();
+			dorroroHelp.LoadHtmlDocuments();
+			Func<DorroroHtmlDocument, bool> func = (DorroroHtmlDocument d) => !string.IsNullOrEmpty(d.Header);
+			Func<DorroroHtmlDocument, float> keySelector = (DorroroHtmlDocument d) => d.HeaderNumber;
+			AnchorFactory anchorFactory = new AnchorFactory("searchResultAnchor", 0u);
+			foreach (DorroroHtmlDocument item in (from d in dorroroHelp.HelpHtmlDocuments
+			where func(d)
+			orderby keySelector(d)
+			select d).ToList())
+			{
+				item.AddCssLink(cssStyleName);
+				item.HideScrollbars();
+				foreach (SearchExpression expression in expressions)
+				{
+					HtmlNode documentNode = item.HtmlDocument.DocumentNode;
+					// Matching runs on the inner HTML, so tags and attributes are searched too.
+					// The decoded text is written back, so these entities stay decoded in the
+					// copy.
+					string text = documentNode.InnerHtml.Replace("&nbsp;", "").Replace("&quot;", "\"").Replace("&amp;", "&");
+					string text2 = string.Empty;
+					int num = text.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
+					while (num != -1)
+					{
+						string text3 = text.Substring(0, num);
+						text2 += text3;
+						string text4 = text.Substring(num, expression.Value.Length);
+						// An id is consumed even for rejected hits, so ids can have gaps.
+						string nextAnchor = anchorFactory.GetNextAnchor();
+						text = text.Substring(num + expression.Value.Length);
+						// Judged on the text after the hit, to reject hits inside a tag.
+						if (IsResultValid(text))
+						{
+							text2 = text2 + "<span id=" + nextAnchor + ">" + text4 + "</span>";
+							HtmlSearchResultBuilder htmlSearchResultBuilder = new HtmlSearchResultBuilder();
+							list.Add(htmlSearchResultBuilder.Build(expression, item, nextAnchor, text3, text, text4));
+						}
+						else
+						{
+							text2 += text4;
+						}
+						num = text.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
+					}
+					text2 += text;
+					documentNode.InnerHtml = text2;
+				}
+				item.Save();
+			}
+			// Rewrites the CSS with every hit in the highlight colour; any previous selection is
+			// lost.
+			HighlightResults(list);
+			return list;
+		}
+
+		public void DeleteCss()
+		{
+			string path = Path.Combine(pathToTemp.FullName, cssStyleName);
+			if (File.Exists(path))
+			{
+				File.Delete(path);
+			}
+		}
+
+		public void HighlightResults(IEnumerable<HtmlSearchResult> results)
+		{
+			StreamWriter streamWriter = File.CreateText(Path.Combine(pathToTemp.FullName, cssStyleName));
+			streamWriter.WriteLine("html{overflow:hidden;}");
+			foreach (HtmlSearchResult result in results)
+			{
+				string value = "span#" + result.Anchor + " { background-color: " + highlightedColor + "; color: " + foregroundColor + "; }";
+				streamWriter.WriteLine(value);
+			}
+			streamWriter.Close();
+		}
+
+		/// <summary>
+		/// Gives only this result the selected colour and turns the previously selected rule back
+		/// to the highlight colour.
+		/// </summary>
+		public void HighlightSelectedResult(HtmlSearchResult result)
+		{
+			string text = Path.Combine(pathToTemp.FullName, cssStyleName);
+			if (File.Exists(text))
+			{
+				string text2 = File.ReadAllText(text);
+				StringBuilder stringBuilder = new StringBuilder();
+				string[] array = text2.Split('\n');
+				foreach (string text3 in array)
+				{
+					string text4 = text3;
+					string anchor = GetAnchor(text4);
+					if (text4.Contains(selectedColor))
+					{
+						text4 = "span#" + anchor + " { background-color: " + highlightedColor + "; color: " + foregroundColor + "; }";
+					}
+					if (string.Equals(anchor, result.Anchor, StringComparison.InvariantCulture))
+					{
+						text4 = "span#" + result.Anchor + " { background-color: " + selectedColor + "; }";
+					}
+					stringBuilder.AppendLine(text4);
+				}
+				File.WriteAllText(text, stringBuilder.ToString());
+			}
+			else
+			{
+				// Without a CSS file, the result gets the ordinary highlight colour, not the
+				// selected one.
+				HighlightResults(new HtmlSearchResult[1]
+				{
+					result
+				});
+			}
+		}
+
+		private string GetAnchor(string line)
+		{
+			// First anchor id on the line, or empty when the line has none, e.g. the html rule.
+			return Regex.Match(line, "(searchResultAnchor\\d*)").Value;
+		}
+
+		/// <summary>
+		/// A hit counts only if the next '&lt;' does not come after the next '&gt;'. E.g. a
+		/// remainder starting "\"&gt;Text" is inside a tag and rejected. Text with neither
+		/// character gives -1 &lt;= -1 and is accepted; an empty remainder is rejected.
+		/// </summary>
+		private bool IsResultValid(string nextString)
+		{
+			if (string.IsNullOrEmpty(nextString))
+			{
+				return false;
+			}
+			int num = nextString.IndexOf("<", StringComparison.InvariantCultureIgnoreCase);
+			int num2 = nextString.IndexOf(">", StringComparison.InvariantCultureIgnoreCase);
+			return num <= num2;
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Dorroro.Gui.Common.WpfControls.Controls
+{
+    /// <summary>
+    /// UserDefined is the zero value, so default(SplitterState) is the user-resizable state.
+    /// </summary>
+    [Serializable]
+    public enum SplitterState
+    {
+        // Splitter with user resizable content-panes
+        UserDefined,
+        // Maximized Content of the parentPane
+        Maximized,
+        // minimized Content of the parentPane
+        Minimized,
+    }
+
+    [Serializable]
+    public enum SplitterOrientation
+    {
+        LeftFromContent,
+        RightFromContent,
+    }
+}

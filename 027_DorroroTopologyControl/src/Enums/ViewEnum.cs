@@ -1,0 +1,19 @@
+using System;
+
+namespace Dorroro.TopologyControl.Enums
+{
+    /// <summary>
+    /// View type: network load, configuration, network or comparison
+    /// </summary>
+    [Serializable]
+    public enum ViewEnum
+    {
+        /// <summary>
+        /// Explicit values keep serialized view selections stable if members are reordered.
+        /// </summary>
+        NetworkLoadView = 0,
+        ConfigurationView = 1,
+        NetworkView = 2,
+        ComparisonView = 3
+    }
+}

@@ -1,0 +1,11 @@
+namespace Sinetplan.Domain.Network
+{
+  /// <summary>
+  /// Priorities is kept as free text.
+  /// </summary>
+  public interface IAnpQueue
+  {
+    int QueueId { get; set; }
+    string Priorities { get; set; }
+  }
+}
