@@ -1,7 +1,6 @@
 using Dorroro.Common.CommunicationManager;
 using Dorroro.Domain.Gsdml;
 using Velteza.Common.Cache;
-using Velteza.ComponentModel;
 using Velteza.Network.Communication.PacketCommunication.Domain;
 using Velteza.Oms.Domain;
 using Velteza.Oms.Scanner;

@@ -8,7 +8,6 @@ namespace Dorroro.Domain.TopologyUtils
     using Dorroro.Utilities.Exceptions;
 
     using Velteza.Common.Extensions;
-    using Velteza.Common.Sets;
     using Velteza.Scanner.Domain.Utils;
 
     using SubmoduleSelection.Domain;

@@ -10,7 +10,6 @@ namespace Dorroro.Gui.Common.DeviceContextMenu
     using Prism.Events;
     using Prism.Ioc;
     using Velteza.Common.Interfaces;
-    using Velteza.Common.Utilities;
     using Velteza.Scanner.Domain;
     using Velteza.UI.Common.Commands;
     using Velteza.UI.Common.Services;

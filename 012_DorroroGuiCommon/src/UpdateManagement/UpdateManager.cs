@@ -7,7 +7,6 @@ using Velteza.UI.Common.Localization;
 using System.IO.Compression;
 using System;
 using System.Collections.Generic;
-using Velteza.Common.Helpers;
 using Res = Dorroro.Gui.Common.Properties.Resources;
 using Velteza.UI.Common.Resources;
 

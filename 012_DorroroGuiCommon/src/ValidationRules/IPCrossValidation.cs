@@ -3,8 +3,6 @@ using Dorroro.Common.Structures;
 using Dorroro.Exceptions;
 using Velteza.Common.Base;
 using Velteza.Common.DesignPatterns.Validation;
-using Velteza.Common.Helpers;
-using Velteza.Common.SystemHelpers;
 using Velteza.UI.Common.Resources;
 using System;
 using System.Collections.Generic;

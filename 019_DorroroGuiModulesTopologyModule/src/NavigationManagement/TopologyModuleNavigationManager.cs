@@ -5,7 +5,6 @@ using Prism.Regions;
 using Dorroro.Common.Events.Navigation;
 using Dorroro.Gui.Common.Regions;
 using Dorroro.Gui.Modules.TopologyModule.Views;
-using Velteza.Common.Static;
 
 #endregion
 

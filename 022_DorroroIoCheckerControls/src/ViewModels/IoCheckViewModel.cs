@@ -8,7 +8,6 @@ using Dorroro.Gui.Common.Events;
 using Dorroro.Gui.Common.Regions;
 using Dorroro.IoCheckerApplication;
 using Velteza.Common.ViewModels;
-using Velteza.Common.ViewModels.Interfaces;
 using Velteza.Gsdml.Domain.Model;
 using Velteza.Gsdml.ValueItemRanges;
 using Velteza.UI.Common.Commands;

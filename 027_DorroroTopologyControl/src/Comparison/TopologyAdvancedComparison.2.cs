@@ -37,7 +37,6 @@ using Dorroro.Utilities.AutomaticConfig;
 using Dorroro.Utilities.HelperClasses;
 using Dorroro.Utilities.Interfaces.HelpClasses;
 using Prism.Events;
-using Velteza.Common.Application;
 
 namespace Dorroro.TopologyControl.Comparison
 {

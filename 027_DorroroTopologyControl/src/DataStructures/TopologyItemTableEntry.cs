@@ -1,5 +1,5 @@
 using Dorroro.Domain;
-using Velteza.Common.Data;
+using Dorroro.Scanner.DataStructures;
 
 namespace Dorroro.TopologyControl.DataStructures
 {

@@ -1,7 +1,7 @@
 using Dorroro.Common.CommunicationManager;
 using Dorroro.Common.Events;
 using Dorroro.Domain;
-using Velteza.Common.Data;
+using Dorroro.Scanner.DataStructures;
 using Velteza.Common.Interfaces;
 using Velteza.Network.Communication.PacketCommunication.Domain;
 using Velteza.Scanner.Processing.Domain;

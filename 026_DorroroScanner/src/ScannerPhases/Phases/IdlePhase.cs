@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Velteza.Scanner.Domain.Interfaces;
-using Velteza.Services.Infrastructure;
 using Dorroro.Scanner.Infrastructure;
 using Dorroro.Scanner.ScannerPhases.Domain;
 using System.Linq;

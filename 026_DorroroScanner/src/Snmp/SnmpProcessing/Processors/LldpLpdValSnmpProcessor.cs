@@ -3,7 +3,6 @@ using Dorroro.Scanner.Infrastructure;
 using Dorroro.Scanner.Snmp.OidLists;
 using Dorroro.Scanner.Snmp.SnmpProcessing.Domain;
 using Dorroro.Scanner.Utilities.Extensions;
-using Velteza.Service.Util;
 using Velteza.Scanner.Domain.Interfaces;
 using System;
 using System.Linq;
