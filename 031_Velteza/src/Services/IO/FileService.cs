@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using Velteza.Common.Base;
 
 namespace Velteza.Services.IO
 {
@@ -8,15 +10,21 @@ namespace Velteza.Services.IO
     public static class FileService
     {
         /// <summary>
-        /// Deletes the file when it exists; returns true when a file was deleted.
+        /// Deletes the file when it exists; fails with the system's message when it cannot be deleted.
         /// </summary>
-        public static bool DeleteIfExists(string filePath)
+        public static Result DeleteIfExists(string filePath)
         {
-            if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
-                return false;
+            try
+            {
+                if (!string.IsNullOrEmpty(filePath) && File.Exists(filePath))
+                    File.Delete(filePath);
 
-            File.Delete(filePath);
-            return true;
+                return Result.Ok();
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                return Result.Fail(e.Message);
+            }
         }
     }
 }
