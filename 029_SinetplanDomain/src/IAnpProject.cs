@@ -1,18 +1,12 @@
 using System;
 using System.ComponentModel;
 using Dorroro.Domain;
-using Dorroro.Domain.DomainObjects;
-using Dorroro.Gui.Common.LanguageManagement;
-using Dorroro.Gui.Common.Workbench;
-using Dorroro.Library;
-using Dorroro.Utility.Helpers;
 using Sinetplan.Domain.Converters;
 using Sinetplan.Domain.Groups;
 using Sinetplan.Domain.Network;
 using Sinetplan.Domain.Project;
 using Sinetplan.Domain.Scripts;
 using Sinetplan.Domain.SwitchDescriptions;
-using Sinetplan.Library;
 
 namespace Sinetplan.Domain
 {

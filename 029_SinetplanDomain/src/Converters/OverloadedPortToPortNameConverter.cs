@@ -1,7 +1,7 @@
 namespace Sinetplan.Domain.Converters
 {
     using Sinetplan.Domain.Network;
-    using Dorroro.Gui.Common.LanguageManagement;
+    using Velteza.Services.Localization;
 
     public static class OverloadedPortToPortNameConverter
     {

@@ -12,7 +12,6 @@ namespace Sinetplan.Domain.Network
 
     using Dorroro.Domain;
     using Dorroro.Domain.Utils;
-    using Dorroro.Utilities.Extensions.ReflectionExtension;
     using Dorroro.Utilities.SerializableCollections;
 
     using Sinetplan.Domain.Common;

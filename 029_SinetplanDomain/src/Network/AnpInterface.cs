@@ -9,7 +9,6 @@ using Dorroro.Domain;
 using Dorroro.Domain.Interfaces;
 using Dorroro.Domain.Utils;
 using Dorroro.Utilities.SerializableCollections;
-using Dorroro.Utilities.UndoRedo;
 using Sinetplan.Domain.Common;
 using Sinetplan.Domain.Converters;
 using Sinetplan.Domain.Interfaces;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Dorroro.Gui.Common.LanguageManagement;
+using Velteza.Services.Localization;
 using Sinetplan.Domain.Common;
 using Sinetplan.Domain.Converters;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dorroro.Domain.Converters;
 using Dorroro.Utilities.SerializableCollections;
 using Sinetplan.Domain.Interfaces;
 

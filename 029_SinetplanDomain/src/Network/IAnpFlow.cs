@@ -1,8 +1,5 @@
 using System.ComponentModel;
 using System.Linq;
-using Dorroro.Library;
-using Dorroro.Utility.Logging;
-using Dorroro.Utility.Helpers;
 using Dorroro.Domain;
 using Sinetplan.Domain.Interfaces;
 using Dorroro.Utilities.SerializableCollections;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dorroro.Utility.Helpers;
 using Dorroro.Utilities.SerializableCollections;
 
 namespace Sinetplan.Domain.Network

@@ -1,4 +1,3 @@
-using Dorroro.Utility.Helpers;
 
 namespace Sinetplan.Domain.Network
 {

@@ -6,7 +6,6 @@ namespace Sinetplan.Domain.Scripts
     using Common;
     using Properties;
     using Dorroro.Utilities.SerializableCollections;
-    using Serialization;
 
 
     /// <summary>

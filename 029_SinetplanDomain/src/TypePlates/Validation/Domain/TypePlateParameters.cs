@@ -81,6 +81,11 @@ namespace Sinetplan.Domain.TypePlates.Validation.Domain
 
         public ICollection<IAnpTypePlate> AllTypePlates { get; set; }
 
+        /// <summary>
+        /// The plates a new name and version must not clash with; the same list as AllTypePlates.
+        /// </summary>
+        public ICollection<IAnpTypePlate> TypePlates => AllTypePlates;
+
 
         public bool IsEmptyStringsVerificationEnabled { get; set; }
 

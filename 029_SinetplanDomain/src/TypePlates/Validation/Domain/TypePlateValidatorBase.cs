@@ -1,6 +1,8 @@
 namespace Sinetplan.Domain.TypePlates.Validation.Domain
 {
     using System;
+    using System.Linq;
+    using Sinetplan.Domain.Properties;
     using Velteza.Common.Base;
 
 
@@ -13,7 +15,29 @@ namespace Sinetplan.Domain.TypePlates.Validation.Domain
         public abstract string PropertyName { get; }
         public ITypePlateValidator NextValidator { get; private set; }
 
-        public abstract Result IsValid(TypePlateParameters typePlateParameters);
+        /// <summary>
+        /// Links without a rule of their own run the type plate checks of IsUniqueAndValid.
+        /// </summary>
+        public virtual Result IsValid(TypePlateParameters typePlateParameters)
+        {
+            return IsUniqueAndValid(typePlateParameters);
+        }
+
+        /// <summary>
+        /// Fails when TypePlates already holds a plate of the same name and version (case
+        /// ignored). Without a list there is nothing to clash with.
+        /// </summary>
+        public virtual Result IsUniqueAndValid(TypePlateParameters typePlateParameters)
+        {
+            if (typePlateParameters.TypePlates != null && typePlateParameters.TypePlates.Any(tp =>
+                    string.Equals(tp.Name, typePlateParameters.Name, StringComparison.OrdinalIgnoreCase) &&
+                    string.Equals(tp.Version, typePlateParameters.Version, StringComparison.OrdinalIgnoreCase)))
+            {
+                return Result.Fail(Resources.Msg_AnpDomain_TypePlateManagerValidation_ExistingTypePlateName);
+            }
+
+            return Result.Ok();
+        }
 
         public ITypePlateValidator RegisterNextValidator(ITypePlateValidator nextValidator)
         {
