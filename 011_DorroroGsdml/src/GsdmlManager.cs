@@ -10,7 +10,6 @@ namespace Dorroro.Gsdml
 
     using Velteza.Common.Base;
     using Velteza.Services.Interfaces;
-    using Velteza.Scanner.Domain.Channels;
 
     using Gsdml.Cache;
     using Gsdml.ChannelErrors.Domain;

@@ -2,7 +2,6 @@ using Dorroro.Gsdml.Extensions;
 using Dorroro.Gsdml.GsdmlParsers.Domain;
 using Dorroro.Gsdml.Interfaces;
 using Dorroro.IoModuleRanges;
-using Dorroro.Utilities.Conversion;
 
 namespace Dorroro.Gsdml.GsdmlParsers.Parsers;
 

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace Dorroro.IoModuleRanges
+{
+    /// <summary>
+    /// Range tables of the ET 200SP modules, filled into the dictionaries RangeParser passes in.
+    /// No file of this tree holds the ET 200SP range data, so this adds no tables yet: parameters of
+    /// these modules get no range assignment until the data is supplied here.
+    /// </summary>
+    public class ET200SPRanges
+    {
+        public ET200SPRanges(Dictionary<string, Range> ranges)
+        {
+            Ranges = ranges;
+        }
+
+        public Dictionary<string, Range> Ranges { get; set; }
+    }
+}

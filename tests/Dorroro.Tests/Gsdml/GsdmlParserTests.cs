@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Dorroro.Gsdml;
+using Dorroro.Gsdml.Interfaces;
+using Dorroro.IoModuleRanges;
+using Velteza.Common.Cache;
+using Xunit;
+
+namespace Dorroro.Tests.Gsdml
+{
+    public class GsdmlParserTests
+    {
+        private const string DeviceFile = "GSDML-V2.35-Dorroro-TestDevice-20240115.xml";
+
+        private static string DataFile(string name)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Gsdml", name);
+        }
+
+        /// <summary>
+        /// The parser and device of one file, joined as GsdmlManager.AddFile joins them. RangeParser's
+        /// constructor builds its tables through WPF message boxes, which Mono cannot load, so the
+        /// parser gets a RangeParser without built-in range tables.
+        /// </summary>
+        private static IGsdmlDevice LoadDevice(string file)
+        {
+            var parseResult = GsdmlParser.TryToGetGsdmlFile(file);
+            Assert.True(parseResult.IsSuccess, parseResult.ErrorMessage);
+
+            var rangeParser = (RangeParser)FormatterServices.GetUninitializedObject(typeof(RangeParser));
+            rangeParser.Ranges = new Dictionary<string, Range>();
+            rangeParser.RangeAssignments = new Dictionary<string, Dictionary<int, Range>>();
+            rangeParser.ParameterAssignments = new Dictionary<string, ParameterAssignment>();
+
+            return new GsdmlParser(file, rangeParser, parseResult.Value, new CachingManager()).Device;
+        }
+
+        [Fact]
+        public void ParserReadsDeviceModulesParametersIoDataAndDiagnosisOfAGsdmlFile()
+        {
+            var device = LoadDevice(DataFile(DeviceFile));
+            Assert.Equal("0x00F0", device.VendorId);
+            Assert.Equal("Test vendor", device.VendorName);
+            Assert.Equal("Small test device", device.InfoText);
+            Assert.Equal(new DateTime(2024, 1, 15), device.FileDate);
+            Assert.Equal(new[] { "1TST 000-0AA00-0AA0" }, device.OrderNumbers);
+
+            var dap = device.GetModule(0x1, 0x1, "1TST 000-0AA00-0AA0", string.Empty, string.Empty);
+            Assert.True(dap.IsInterfaceModule);
+            Assert.Equal("Test head", dap.Name);
+            Assert.EndsWith("GSDML-00F0-0101-Test.bmp", dap.ModuleImage);
+
+            var module = device.GetModule(0x10, 0x11, "1TST 100-0AA00-0AA0", string.Empty, "1TST 000-0AA00-0AA0");
+            Assert.Equal("DI 8x24VDC", module.Name);
+            Assert.Equal("0x00000010", module.ModuleIdentNumber);
+            Assert.Equal("DI 8x24VDC", module.Submodules.Single().Name);
+
+            var records = device.GetConfigurationRecords(0x10, 0x11, "1TST 100-0AA00-0AA0", string.Empty);
+            var record = records.Records.Single();
+            Assert.Equal(128, record.Index);
+            Assert.Equal("Parameters", record.Name);
+            Assert.Equal(new byte[] { 0x01, 0x00, 0x01, 0x0A }, record.Data);
+            var delay = record.Parameters.Single(p => p.Id == "P_Delay");
+            Assert.Equal("Input delay", delay.Description);
+            Assert.Equal("Inputs", delay.Group);
+            Assert.Equal(new[] { "3 ms", "20 ms" }, delay.AllowedValues.Keys.ToArray());
+            Assert.Equal("3", delay.AllowedValues["20 ms"]);
+            var limit = record.Parameters.Single(p => p.Id == "P_Limit");
+            Assert.Equal(0d, limit.LowerValueBound);
+            Assert.Equal(100d, limit.UpperValueBound);
+            Assert.Equal(10L, limit.DefaultValue);
+
+            var ioData = device.GetModuleIOData(0x10, 0x11, "1TST 100-0AA00-0AA0", string.Empty);
+            var input = ioData.Input.Single();
+            Assert.Equal(ModuleParameterDataType.Unsigned8, input.DataType);
+            Assert.Equal(new[] { "Input 0", "Input 1" }, input.BitDataItems.Select(b => b.Description).ToArray());
+            Assert.Empty(ioData.Output);
+
+            var error = device.GetChannelError(16, 0);
+            Assert.Equal("Parameter assignment error", error.ErrorText);
+            Assert.Equal("Check the parameters", error.HelpText);
+            var extError = device.GetExtChannelError(16, 1, 0);
+            Assert.Equal("Wrong input delay", extError.ErrorText);
+            Assert.Null(device.GetChannelError(99, 0));
+        }
+
+        [Fact]
+        public void RefusesAFileThatIsNoGsdmlFileWithItsFailureMessages()
+        {
+            var parsed = GsdmlParser.TryToGetGsdmlFile(DataFile("NotGsdml.xml"));
+            Assert.True(parsed.IsFailure);
+            Assert.Contains("NotGsdml.xml", parsed.ErrorMessage);
+        }
+    }
+}
