@@ -1,0 +1,10 @@
+namespace Velteza.Scanner.Domain.Interfaces
+{
+    /// <summary>
+    /// A component of a device.
+    /// </summary>
+    public interface IScannerComponent
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace Velteza.Scanner.Domain.Interfaces
+{
+    public interface IScannerDevicePemStatus
+    {
+    }
+}

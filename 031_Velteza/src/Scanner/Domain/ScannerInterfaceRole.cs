@@ -1,0 +1,13 @@
+namespace Velteza.Scanner.Domain
+{
+    /// <summary>
+    /// The role of a scanned interface in its IO system.
+    /// </summary>
+    public enum ScannerInterfaceRole
+    {
+        Device,
+        Controller,
+        Centralunit,
+        LocalController
+    }
+}
