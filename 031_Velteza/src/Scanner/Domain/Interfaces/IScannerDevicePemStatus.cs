@@ -1,6 +1,10 @@
 namespace Velteza.Scanner.Domain.Interfaces
 {
+    /// <summary>
+    /// The PROFIenergy mode status of a device.
+    /// </summary>
     public interface IScannerDevicePemStatus
     {
+
     }
 }

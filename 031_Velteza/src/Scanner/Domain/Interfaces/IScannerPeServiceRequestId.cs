@@ -1,6 +1,10 @@
 namespace Velteza.Scanner.Domain.Interfaces
 {
+    /// <summary>
+    /// A PROFIenergy service a device supports.
+    /// </summary>
     public interface IScannerPeServiceRequestId
     {
+
     }
 }

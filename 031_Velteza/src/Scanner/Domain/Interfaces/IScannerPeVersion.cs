@@ -1,6 +1,10 @@
 namespace Velteza.Scanner.Domain.Interfaces
 {
+    /// <summary>
+    /// The PROFIenergy version of a device.
+    /// </summary>
     public interface IScannerPeVersion
     {
+
     }
 }

@@ -1,0 +1,10 @@
+namespace Velteza.Scanner.Domain.Interfaces
+{
+    /// <summary>
+    /// A PROFIenergy measurement a device offers.
+    /// </summary>
+    public interface IPeMeasurement
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Velteza.Scanner.Domain.Interfaces
+{
+    /// <summary>
+    /// The PROFIenergy sleep mode of a device.
+    /// </summary>
+    public interface IPeSleepMode
+    {
+
+    }
+}
