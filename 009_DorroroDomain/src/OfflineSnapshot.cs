@@ -23,14 +23,14 @@ namespace Dorroro.Domain
             this.IsRemovable = !isOnline;
         }
 
-        string FileName { get; private set; }
+        public string FileName { get; private set; }
 
-        string FilePath { get; private set; }
+        public string FilePath { get; private set; }
 
         /// <summary>
         /// The online topology stays in the lists; files can be removed.
         /// </summary>
-        bool IsRemovable { get; private set; }
+        public bool IsRemovable { get; private set; }
 
         public Topology Topology
         {

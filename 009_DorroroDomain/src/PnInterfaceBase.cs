@@ -164,7 +164,13 @@ namespace Dorroro.Domain
         /// <summary>
         /// One device can reference several controllers.
         /// </summary>
-        public IList<int> PnControllerRefIds { get; set; }
+        public List<int> PnControllerRefIds { get; set; }
+
+        IList<int> IPnInterfaceBase.PnControllerRefIds
+        {
+            get { return this.PnControllerRefIds; }
+            set { this.PnControllerRefIds = value?.ToList() ?? new List<int>(); }
+        }
 
         public string StationId { get; set; }
 

@@ -10,6 +10,12 @@ namespace Dorroro.Domain.ProfiEnergy
         EnergySaving,
         Switching,
         SleepMode,
-        Disabled
+        Disabled,
+        Unclassified,
+        Stable,
+        EnergySavingSupported,
+        EnergySavingNoSupported,
+        StartEnergySaving,
+        EnergySavingSleepMode
     }
 }

@@ -5,6 +5,8 @@ namespace Velteza.Scanner.Domain.Interfaces
     /// </summary>
     public interface IScannerDevicePemStatus
     {
+        IPeMode SourceMode { get; set; }
 
+        IPeMode DestinationMode { get; set; }
     }
 }

@@ -1,5 +1,7 @@
 namespace Velteza.Scanner.Domain.Interfaces
 {
+    using System.Collections.Generic;
+
     /// <summary>
     /// The PROFIenergy data of a device.
     /// </summary>
@@ -10,5 +12,15 @@ namespace Velteza.Scanner.Domain.Interfaces
         bool IsProfiEnergySupported { get; set; }
 
         uint ProfiEnergySlot { get; set; }
+
+        IScannerDevicePemStatus PemStatus { get; set; }
+
+        IScannerPeVersion Version { get; set; }
+
+        IList<IPeMode> SupportedModes { get; set; }
+
+        IList<IScannerPeServiceRequestId> ServiceRequestIds { get; set; }
+
+        IPeMeasurement Measurement { get; set; }
     }
 }
