@@ -106,6 +106,10 @@ namespace Dorroro.Domain
 
         public ModuleConfigurationRecords ConfigurationRecords { get; set; }
 
+        /// <summary>
+        /// The IO data of the IO check; not written to snapshots.
+        /// </summary>
+        [XmlIgnore]
         public IoData IoDataInfo { get; set; }
 
         public IMData IMRecord

@@ -36,6 +36,10 @@ namespace Dorroro.Domain
         /// </summary>
         public bool IsUsedForParametrization { get; set; }
 
+        /// <summary>
+        /// The IO data of the IO check; not written to snapshots.
+        /// </summary>
+        [XmlIgnore]
         public IoData IoDataInfo { get; set; }
 
         public ModuleConfigurationRecords ConfigurationRecords { get; set; }
