@@ -6,10 +6,10 @@ using System.Linq;
 namespace GraphSharp.Algorithms.AlgorithmDataStructures
 {
     /// <summary>
-    /// A balanced search tree (AA tree) of values under integer keys, walked in key order.
+    /// A balanced search tree (AA tree) of values under number keys, walked in key order.
     /// A key is stored once: adding a key that is there already keeps the first value.
     /// </summary>
-    public class AATree<TValue> : IEnumerable<KeyValuePair<int, TValue>>
+    public class AATree<TValue> : IEnumerable<KeyValuePair<double, TValue>>
     {
         private Node root;
 
@@ -29,7 +29,7 @@ namespace GraphSharp.Algorithms.AlgorithmDataStructures
         /// <summary>
         /// Adds the value under the key; false if the key is taken.
         /// </summary>
-        public bool Add(int key, TValue value)
+        public bool Add(double key, TValue value)
         {
             var added = false;
             root = Insert(root, key, value, ref added);
@@ -40,7 +40,7 @@ namespace GraphSharp.Algorithms.AlgorithmDataStructures
             return added;
         }
 
-        public IEnumerator<KeyValuePair<int, TValue>> GetEnumerator()
+        public IEnumerator<KeyValuePair<double, TValue>> GetEnumerator()
         {
             var stack = new Stack<Node>();
             var node = root;
@@ -54,7 +54,7 @@ namespace GraphSharp.Algorithms.AlgorithmDataStructures
                 else
                 {
                     node = stack.Pop();
-                    yield return new KeyValuePair<int, TValue>(node.Key, node.Value);
+                    yield return new KeyValuePair<double, TValue>(node.Key, node.Value);
                     node = node.Right;
                 }
             }
@@ -65,7 +65,7 @@ namespace GraphSharp.Algorithms.AlgorithmDataStructures
             return GetEnumerator();
         }
 
-        private static Node Insert(Node node, int key, TValue value, ref bool added)
+        private static Node Insert(Node node, double key, TValue value, ref bool added)
         {
             if (node == null)
             {
@@ -120,14 +120,14 @@ namespace GraphSharp.Algorithms.AlgorithmDataStructures
 
         private sealed class Node
         {
-            public Node(int key, TValue value)
+            public Node(double key, TValue value)
             {
                 Key = key;
                 Value = value;
                 Level = 1;
             }
 
-            public int Key { get; }
+            public double Key { get; }
 
             public TValue Value { get; }
 
