@@ -27,9 +27,21 @@ namespace Dorroro.Domain
 
         public string Id { get; set; }
 
-        public ushort SubslotNumber { get; set; }
+        public int SubslotNumber { get; set; }
 
-        public uint SubmoduleIdentNumber { get; set; }
+        public int SubmoduleIdentNumber { get; set; }
+
+        ushort IScannerSubmodule.SubslotNumber
+        {
+            get { return (ushort)this.SubslotNumber; }
+            set { this.SubslotNumber = value; }
+        }
+
+        uint IScannerSubmodule.SubmoduleIdentNumber
+        {
+            get { return unchecked((uint)this.SubmoduleIdentNumber); }
+            set { this.SubmoduleIdentNumber = unchecked((int)value); }
+        }
 
         /// <summary>
         /// The submodule whose records carry the module's parameters.
