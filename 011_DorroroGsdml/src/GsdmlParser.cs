@@ -11,6 +11,7 @@ using Dorroro.Utilities.SerializableCollections;
 using Velteza.Common.Base;
 using Velteza.Services.Interfaces;
 using Velteza.Services.Xml;
+using Velteza.Scanner.Domain.Utils;
 
 namespace Dorroro.Gsdml
 {

@@ -8,7 +8,6 @@ namespace Dorroro.Domain.TopologyUtils
     using Dorroro.Gsdml.Extensions;
     using Dorroro.Gsdml.Interfaces;
     using Dorroro.Utilities;
-    using Dorroro.Utilities.Exceptions;
 
     using Velteza.Common.Extensions;
     using Velteza.Scanner.Domain.Utils;

@@ -1,5 +1,5 @@
 using Dorroro.Domain.TopologyUtils.Domain;
-using Dorroro.Gsdml;
+using Velteza.Gsdml.Domain;
 
 namespace Dorroro.Domain.TopologyUtils.Classifiers
 {

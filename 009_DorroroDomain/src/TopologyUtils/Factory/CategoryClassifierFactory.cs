@@ -1,6 +1,6 @@
 using Dorroro.Domain.TopologyUtils.Classifiers;
 using Dorroro.Domain.TopologyUtils.Domain;
-using Dorroro.Gsdml;
+using Velteza.Gsdml.Domain;
 
 namespace Dorroro.Domain.TopologyUtils.Factory
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Dorroro.Utilities
+namespace Velteza.Scanner.Domain.Utils
 {
     /// <summary>
     /// Devices whose reported ident numbers differ from the ones their GSDML file describes.
@@ -8,6 +8,11 @@ namespace Dorroro.Utilities
     /// </summary>
     public static class ExtraTreatment
     {
+        /// <summary>
+        /// Device ids whose channel numbers ChannelConverter remaps. No device data of this kind is held in this tree.
+        /// </summary>
+        public static readonly List<int> ChangeChannelNumberDevices = new List<int>();
+
         /// <summary>
         /// (vendor id, device id, reported module ident number) -> module ident number in the GSDML file.
         /// </summary>
