@@ -1,0 +1,20 @@
+using System.Windows;
+
+namespace Velteza.UI.Common.Services.Events
+{
+    /// <summary>
+    /// The button chosen in a message box together with the state of its check box.
+    /// </summary>
+    public class DorroroMessageBoxResult
+    {
+        public DorroroMessageBoxResult(MessageBoxResult result, bool isChecked)
+        {
+            Result = result;
+            IsChecked = isChecked;
+        }
+
+        public MessageBoxResult Result { get; set; }
+
+        public bool IsChecked { get; set; }
+    }
+}
