@@ -6,6 +6,8 @@ using Velteza.Services.Interfaces;
 using Dorroro.Scanner.Snmp.OidLists;
 using System.Windows.Threading;
 using Velteza.Scanner.Domain.Configuration;
+using Dorroro.Utilities;
+using Velteza.Scanner.Infrastructure;
 
 namespace Dorroro.Scanner.Infrastructure
 {
@@ -13,7 +15,7 @@ namespace Dorroro.Scanner.Infrastructure
     /// Holds the protocol constants, the address defaults and properties that read user options,
     /// each with a fallback when the option can't be read.
     /// </summary>
-    public class ScannerSettings
+    public class ScannerSettings : IScannerSettings
     {
         public const string defaultIpAddress = "0.0.0.0";
         public const int ProfinetPort = 34964;
@@ -341,6 +343,15 @@ namespace Dorroro.Scanner.Infrastructure
         public bool IsDebug { get; private set; }
 
         public bool IsCapture { get; set; }
+
+        public string TraceDirectory => DorroroPath.DorroroTracePath + System.IO.Path.DirectorySeparatorChar;
+
+        public string RecordDirectory => DorroroPath.DorroroRecordsPath;
+
+        public string GetNextRecordPath()
+        {
+            return DorroroPath.GetNextRecordPath();
+        }
 
         /// <summary>
         /// At least ArpLowTimeLimit (10); a missing option or any smaller value, including

@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 using Velteza.Services.Localization;
 
-namespace Dorroro.Scanner.Infrastructure
+namespace Velteza.Scanner.Infrastructure
 {
     /// <summary>
     /// Configuration for network interface
