@@ -25,6 +25,7 @@ namespace Dorroro.Scanner
         private readonly EpmProcessor epmProcessor;
         private readonly PnioRecordRequestTable requests;
         private readonly List<IScannerRecordParameters> pendingRequests;
+        private readonly HashSet<PnioRecordRequestTableEntry> singleSteps;
         private uint sequenceNumber;
         private ushort sessionKey;
         private bool isPhaseActive;
@@ -35,6 +36,22 @@ namespace Dorroro.Scanner
             this.epmProcessor = epmProcessor;
             requests = new PnioRecordRequestTable();
             pendingRequests = new List<IScannerRecordParameters>();
+            singleSteps = new HashSet<PnioRecordRequestTableEntry>();
+        }
+
+        /// <summary>
+        /// Sends only the connect (which keeps the AR) or only the release of an AR.
+        /// </summary>
+        public void SendSingleStep(IScannerRecordParameters parameters, bool connect)
+        {
+            if (string.IsNullOrEmpty(DataManager.MacAddress))
+                return;
+
+            var entry = new PnioRecordRequestTableEntry(parameters, connect ? RpcOperation.Connect : RpcOperation.Release, ++sequenceNumber, Utilities.HandleException);
+            entry.TimerElapsed += Entry_TimerElapsed;
+            singleSteps.Add(entry);
+            requests.Add(entry);
+            SendStep(entry);
         }
 
         /// <summary>
@@ -89,7 +106,7 @@ namespace Dorroro.Scanner
                 return;
             }
 
-            if (entry.IsFinished)
+            if (entry.IsFinished || singleSteps.Contains(entry))
             {
                 Complete(entry);
             }
@@ -193,6 +210,7 @@ namespace Dorroro.Scanner
         private void Complete(PnioRecordRequestTableEntry entry)
         {
             entry.TimerElapsed -= Entry_TimerElapsed;
+            singleSteps.Remove(entry);
             entry.StopTimer();
             requests.Remove(entry);
             if (entry.Parameters.Trace)
