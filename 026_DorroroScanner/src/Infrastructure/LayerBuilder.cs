@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using PcapDotNet.Packets;
 using PcapDotNet.Packets.Arp;
+using PcapDotNet.Packets.Epm;
 using PcapDotNet.Packets.Ethernet;
 using PcapDotNet.Packets.IpV4;
 using PcapDotNet.Packets.Lldp;
