@@ -64,7 +64,7 @@ namespace PcapDotNet.StandIn
         /// Answers an SNMP request (the UDP payload sent to port 161 of a device) with the payload
         /// of the reply, or null for none. Without a responder SNMP requests stay unanswered.
         /// </summary>
-        public static Func<StandInDevice, byte[], byte[]> SnmpResponder { get; set; }
+        public static Func<StandInDevice, byte[], byte[]> SnmpResponder { get; set; } = StandInSnmp.Respond;
 
         internal static void Attach(PacketCommunicator communicator)
         {
