@@ -11,6 +11,7 @@ using Dorroro.Scanner.Utilities.Extensions;
 using Velteza.Scanner.Domain;
 using Velteza.Scanner.Domain.Configuration;
 using Velteza.Scanner.Domain.Interfaces;
+using Velteza.Common.Extensions;
 using Velteza.Scanner.Domain.Utils;
 using LayerBuilder = Dorroro.Scanner.Infrastructure.LayerBuilder;
 

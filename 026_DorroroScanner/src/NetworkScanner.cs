@@ -19,9 +19,11 @@ using Dorroro.Scanner.Interfaces;
 using Dorroro.Scanner.Logging;
 using Dorroro.Scanner.ScannerPhases.Factories;
 using Velteza.Scanner.Domain;
+using Velteza.Scanner.Common.Interfaces;
 using Velteza.Scanner.Domain.Interfaces;
 using Velteza.Scanner.Domain.Utils;
 using Velteza.Services.Interfaces;
+using RecordParameters = Dorroro.Scanner.DataStructures.RecordParameters;
 
 namespace Dorroro.Scanner
 {
@@ -89,9 +91,10 @@ namespace Dorroro.Scanner
         /// Opens the packet device: the consumer reads every frame into the classifiers, the
         /// producer sends the queued frames. The adapter's addresses become the scanner's own.
         /// </summary>
-        public void Connect(IPacketDevice device, string macAddress, string ipAddress, string subnetMask, string gateway, List<Velteza.Scanner.Domain.Configuration.ScannerIpRangeConfiguration> ipRanges)
+        public void Connect(IPacketDevice device, string macAddress, string ipAddress, string subnetMask, string userIpAddress, string gateway,
+            List<Velteza.Scanner.Domain.Configuration.ScannerIpRangeConfiguration> ipRanges)
         {
-            DataManager.SetCommunicatorParameters(macAddress, ipAddress, subnetMask, ipAddress, gateway, ipRanges);
+            DataManager.SetCommunicatorParameters(macAddress, ipAddress, subnetMask, userIpAddress, gateway, ipRanges);
             state.OutputSleepTime = 0;
             consumer.StartCommunication(device);
             producer.StartCommunication(device);
@@ -105,7 +108,7 @@ namespace Dorroro.Scanner
         {
             adapterManager.SelectNetworkAdapter();
             var adapter = adapterManager.SelectedAdapter;
-            Connect(adapterManager.SelectedDevice, adapter.MacAddress, adapter.IpAddress, adapter.SubnetMask, adapter.Gateway, adapter.IpRanges);
+            Connect(adapterManager.SelectedDevice, adapter.MacAddress, adapter.IpAddress, adapter.SubnetMask, adapter.UserIpAddress, adapter.Gateway, adapter.IpRanges);
         }
 
         public void Disconnect()

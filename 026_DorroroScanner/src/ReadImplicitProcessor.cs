@@ -9,7 +9,6 @@ using PcapDotNet.Packets.Rpc;
 using PcapDotNet.Packets.Transport;
 using Dorroro.Scanner.DataStructures;
 using Dorroro.Scanner.Infrastructure;
-using Dorroro.Scanner.Infrastructure.BaseProcessors;
 using Dorroro.Scanner.Pnio.ReadImplicit.Domain;
 using Dorroro.Scanner.Pnio.ReadImplicit.Factories;
 using Dorroro.Scanner.Utilities.Extensions;

@@ -1,6 +1,7 @@
 namespace Dorroro.Scanner
 {
   using System;
+  using Dorroro.Utilities.SerializableCollections;
   using System.Collections.Generic;
   using System.Globalization;
   using System.Linq;

@@ -1,4 +1,5 @@
 using PcapDotNet.Core;
+using Velteza.Scanner.Common.Interfaces;
 using Velteza.Scanner.Domain.Interfaces;
 using System.ComponentModel;
 using System.Windows;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using Velteza.Scanner.Domain.Interfaces;
+using Velteza.Common.Extensions;
 using Velteza.Scanner.Domain.Utils;
 using Dorroro.Scanner.Utilities.Extensions;
 

@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using Dorroro.Scanner.Infrastructure;
 using Velteza.Scanner.Domain;
+using Velteza.Common.Extensions;
 using Velteza.Scanner.Domain.Utils;
 
 namespace Dorroro.Scanner.DataStructures

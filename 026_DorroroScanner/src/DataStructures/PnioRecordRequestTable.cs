@@ -2,7 +2,6 @@ using System.Linq;
 using PcapDotNet.Packets.Ethernet;
 using Dorroro.Scanner.Utilities.Extensions;
 using Velteza.Scanner.Domain;
-using Velteza.Scanner.Domain.Constants;
 using Velteza.Scanner.Domain.Interfaces;
 
 namespace Dorroro.Scanner.DataStructures

@@ -331,7 +331,7 @@ namespace Dorroro.Scanner.DataStructures
 				// For example, 3000 bytes go out as 1350, 1350 and 300, numbered 0, 1 and 2.
 				int no_of_bytes = (leftData > 1350 ? 1350 : leftData);
 				byte[] fragmentLayerBytes = arLayerBytes.Skip(currentDataIndex).Take(no_of_bytes).ToArray();
-				result = new RecordParameters(Parameters.Device, Parameters.Api, Parameters.Slot, Parameters.Subslot, Parameters.Index, Parameters.TracePath, Parameters.FrameCallback, fragmentLayerBytes, Parameters.KeepConnection, isFragment: true, tag: "");
+				result = new RecordParameters(Parameters.Device, Parameters.Api, Parameters.Slot, Parameters.Subslot, Parameters.Index, Parameters.TracePath, Parameters.FrameCallback, fragmentLayerBytes, Parameters.KeepConnection, Parameters.WaitForFack, Parameters.ArUuid);
 				result.IsFragment = true;
 				result.FragmentNumber = currentFragment;
 				result.SerialNumber = (byte)currentFragment++;

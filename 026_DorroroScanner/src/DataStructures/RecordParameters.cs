@@ -1,3 +1,4 @@
+using Dorroro.Scanner.Infrastructure;
 using Velteza.Scanner.Domain;
 using Velteza.Scanner.Domain.Interfaces;
 
@@ -85,6 +86,14 @@ namespace Dorroro.Scanner.DataStructures
         #endregion
 
         #region Constructors
+
+        /// <summary>
+        /// An implicit read of a whole record, without trace or callback.
+        /// </summary>
+        public RecordParameters(IScannerDevice device, uint api, ushort slot, ushort subslot, ushort recordIndex)
+            : this(device, api, slot, subslot, recordIndex, string.Empty, null, ScannerSettings.DefaultRecordLength)
+        {
+        }
 
         public RecordParameters(IScannerDevice device, uint api, ushort slot, ushort subslot, ushort recordIndex, string tracePath, FrameCallback frameCallback,
                                 int dataLength, bool keepConnection = false, bool waitForFack = true, bool forceRefresh = false, string arUuid = "")

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using Velteza.Common.Extensions;
+using Velteza.Scanner.Domain.Interfaces;
 
 namespace Dorroro.Scanner.Infrastructure
 {
@@ -28,9 +29,36 @@ namespace Dorroro.Scanner.Infrastructure
 
         public IScannerUtilities Utilities { get; private set; }
 
+        /// <summary>
+        /// True from the start of a phase's exchange until it is reported finished.
+        /// </summary>
+        public bool IsActive { get; protected set; }
+
         protected void NotifyCommunicationFinished()
         {
+            IsActive = false;
             CommunicationFinished?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The scanner's own address in the device's subnet: the DSC table's local address for
+        /// that subnet, else the adapter address.
+        /// </summary>
+        protected string GetDscIpAddress(IScannerDevice device)
+        {
+            if (DataManager.DscTable.TryGetIpAddress(device, out var entry) && entry.IpAddress != null)
+            {
+                return entry.IpAddress.ToString();
+            }
+            return DataManager.IpAddress;
+        }
+
+        /// <summary>
+        /// The engineering PC's own interface is left out of the device reads.
+        /// </summary>
+        protected bool IsStep7Pc(IScannerDevice device)
+        {
+            return device.IsStep7Pc();
         }
 
         protected static bool IsIpAddressEqualOrHigher(IPAddress address, IPAddress other)

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Windows.Threading;
 using Velteza.Scanner.Domain.Configuration;
+using Velteza.Common.Extensions;
 using Velteza.Scanner.Domain.Utils;
 
 namespace Dorroro.Scanner.Infrastructure

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using Dorroro.Utilities.SerializableCollections;
 using Velteza.Services.Xml;
 
 namespace Dorroro.Scanner.Snmp.OidLists

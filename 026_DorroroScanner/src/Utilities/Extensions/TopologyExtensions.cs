@@ -1,5 +1,6 @@
 using Dorroro.Domain.Utils;
 using Velteza.Scanner.Domain.Interfaces;
+using Velteza.Common.Extensions;
 using Velteza.Scanner.Domain.Utils;
 using System.Collections.Generic;
 using System.Globalization;

@@ -5,9 +5,9 @@ namespace Velteza.Scanner.Domain
     /// </summary>
     public enum ScannerInterfaceRole
     {
-        Device,
-        Controller,
-        Centralunit,
-        LocalController
+        Device = 0x01,
+        Controller = 0x02,
+        Centralunit = 0x03,
+        LocalController = 0x08
     }
 }

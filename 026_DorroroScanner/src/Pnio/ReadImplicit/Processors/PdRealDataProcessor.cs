@@ -210,6 +210,22 @@ namespace Dorroro.Scanner.Pnio.ReadImplicit.Processors
         }
 
         /// <summary>
+        /// The port's own id, its submodule, the interface it belongs to and its link state.
+        /// </summary>
+        private static void UpdatePortData(MultipleBlockDataStructure dataReal, PdInterfaceDataRealStructure pdPortInterfaceDataReal, IScannerPort port)
+        {
+            PdPortDataRealStructure pdPortDataReal = dataReal.PdPortDataRealStructure;
+            port.PortID = pdPortDataReal.OwnPortID;
+            port.SlotNumber = dataReal.SlotNumber;
+            port.SubslotNumber = dataReal.SubslotNumber;
+            port.ChassisId = pdPortInterfaceDataReal.MacAddress.ToString();
+            port.NameOfStation = pdPortInterfaceDataReal.OwnChassisId;
+            port.IsGhostPort = false;
+            port.ScannerPortState = pdPortDataReal.LinkState == LinkStateEnum.Up ? Velteza.Scanner.Domain.ScannerPortState.PORTSTATE_ACTIVE
+                : pdPortDataReal.LinkState == LinkStateEnum.Down ? Velteza.Scanner.Domain.ScannerPortState.PORTSTATE_INACTIVE : Velteza.Scanner.Domain.ScannerPortState.Unknown;
+        }
+
+        /// <summary>
         /// A statistic is added on every cycle even when the record has no statistic block, in
         /// which case it keeps the factory defaults.
         /// </summary>

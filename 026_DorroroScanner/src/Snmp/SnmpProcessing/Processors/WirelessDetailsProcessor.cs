@@ -1,3 +1,4 @@
+using Dorroro.Utilities.SerializableCollections;
 using Dorroro.Scanner.Snmp.OidLists;
 using Dorroro.Scanner.Snmp.SnmpProcessing.Domain;
 using Dorroro.Scanner.Utilities.Extensions;

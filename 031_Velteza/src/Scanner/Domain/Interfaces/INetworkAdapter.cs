@@ -15,5 +15,23 @@ namespace Velteza.Scanner.Domain.Interfaces
         /// The capture device behind the adapter.
         /// </summary>
         object Device { get; }
+
+        string MacAddress { get; }
+
+        string IpAddress { get; }
+
+        string SubnetMask { get; }
+
+        string Gateway { get; }
+
+        /// <summary>
+        /// The address the user gave the adapter, as against the one it has now.
+        /// </summary>
+        string UserIpAddress { get; }
+
+        /// <summary>
+        /// Every address and subnet of the adapter.
+        /// </summary>
+        System.Collections.Generic.List<Velteza.Scanner.Domain.Configuration.ScannerIpRangeConfiguration> IpRanges { get; }
     }
 }

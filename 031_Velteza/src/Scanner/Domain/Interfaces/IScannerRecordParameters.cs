@@ -42,5 +42,17 @@ namespace Velteza.Scanner.Domain.Interfaces
         byte Flags1 { get; set; }
 
         bool ForceRefresh { get; set; }
+
+        /// <summary>
+        /// The record written by a write request.
+        /// </summary>
+        byte[] RecordData { get; set; }
+
+        /// <summary>
+        /// The AR of an explicit record access; empty takes a new one.
+        /// </summary>
+        string ArUuid { get; set; }
+
+        bool UseSupervisorAr { get; set; }
     }
 }

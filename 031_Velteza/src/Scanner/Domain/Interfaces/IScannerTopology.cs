@@ -16,5 +16,10 @@ namespace Velteza.Scanner.Domain.Interfaces
         void RemoveDevices(IList<IScannerDevice> scannerDevices);
 
         void Clear();
+
+        /// <summary>
+        /// The scanning PC as a device of the topology, or null before it is known.
+        /// </summary>
+        IScannerDevice ScannerPc { get; }
     }
 }

@@ -48,5 +48,13 @@ namespace Velteza.Scanner.Domain.Interfaces
         {
             return role != ScannerInterfaceRole.Device;
         }
+
+        /// <summary>
+        /// The role holds the IO-controller bit of the DCP device role.
+        /// </summary>
+        public static bool CanBeController(this ScannerInterfaceRole role)
+        {
+            return ((int)role & (int)ScannerInterfaceRole.Controller) != 0;
+        }
     }
 }
