@@ -51,7 +51,6 @@ using Velteza.Services.WinPcap;
 using Velteza.UI.Common.DataGrid;
 using Velteza.UI.Common.Events;
 using Velteza.UI.Common.Interfaces;
-using Velteza.UI.Common.NavigationUI;
 using Velteza.UI.Common.Services;
 
 namespace Dorroro.Gui

@@ -1,7 +1,6 @@
 using Prism.Events;
 using Prism.Ioc;
 using Dorroro.Common.Events;
-using Dorroro.Common.HelperClasses;
 using Dorroro.Common.Interfaces;
 using Dorroro.Domain;
 using Dorroro.Domain.Gsdml;

@@ -1,4 +1,3 @@
-using Dorroro.Common.Enums;
 using Dorroro.Common.Interfaces;
 using Velteza.Common.Base;
 using Velteza.Common.ViewModels;

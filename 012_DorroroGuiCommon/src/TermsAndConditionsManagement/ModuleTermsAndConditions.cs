@@ -1,8 +1,6 @@
 using Velteza.Common.Extensions;
 using Velteza.Common.ViewModels;
-using Velteza.UI.Common.Helpers;
 using Velteza.UI.Common.Localization;
-using Velteza.UI.Common.Resources;
 using PgResources = Dorroro.Gui.Common.Properties.Resources;
 
 namespace Dorroro.Gui.Common.TermsAndConditionsManagement

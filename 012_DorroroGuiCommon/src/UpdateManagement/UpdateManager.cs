@@ -1,5 +1,4 @@
 using HtmlAgilityPack;
-using Dorroro.Common.Base;
 using Dorroro.Gui.Common.Properties;
 using Velteza.Common;
 using Velteza.Common.Base;
@@ -8,7 +7,6 @@ using System.IO.Compression;
 using System;
 using System.Collections.Generic;
 using Res = Dorroro.Gui.Common.Properties.Resources;
-using Velteza.UI.Common.Resources;
 
 namespace Dorroro.Gui.Common.UpdateManagement
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using System.Globalization;
-using Velteza.UI.Common.Resources;
 using System.Windows;
 using Pg = Dorroro.Gui.Common.Properties;
 

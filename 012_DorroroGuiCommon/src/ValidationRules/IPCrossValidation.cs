@@ -1,13 +1,9 @@
-using Dorroro.Common.Enums;
-using Dorroro.Common.Structures;
 using Dorroro.Exceptions;
 using Velteza.Common.Base;
 using Velteza.Common.DesignPatterns.Validation;
-using Velteza.UI.Common.Resources;
 using System;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
-using Velteza.UI.Common.Helpers;
 
 namespace Dorroro.Gui.Common.ValidationRules
 {

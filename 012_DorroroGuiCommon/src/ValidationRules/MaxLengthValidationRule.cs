@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Windows.Controls;
 using Dorroro.Gui.Common.Properties;
-using Velteza.UI.Common.Resources;
 using Pg = Dorroro.Gui.Common.Properties;
 
 namespace Dorroro.Gui.Common.ValidationRules

@@ -3,7 +3,6 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
-using Velteza.UI.Common.Resources;
 using Pg = Dorroro.Gui.Common.Properties;
 
 namespace Dorroro.Gui.Common.ValidationRules

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Controls;
 using Pg = Dorroro.Gui.Common.Properties;
-using Velteza.UI.Common.Resources;
 
 namespace Dorroro.Gui.Common.ValidationRules
 {

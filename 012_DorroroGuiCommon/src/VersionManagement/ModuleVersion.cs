@@ -1,7 +1,6 @@
 using Velteza.Common.ViewModels;
 using Velteza.Services.Licensing;
 using Velteza.UI.Common.Localization;
-using Velteza.UI.Common.Resources;
 using System;
 
 namespace Dorroro.Gui.Common.VersionManagement

@@ -8,7 +8,6 @@ using GraphSharp.Controls;
 using WPFExtensions.Controls;
 using Prism.Events;
 using Dorroro.Common.Interfaces;
-using Dorroro.Common.Interfaces.Events;
 using Dorroro.Domain;
 using Dorroro.Domain.Helpers;
 using Dorroro.Domain.Interfaces;

@@ -30,7 +30,6 @@ using Velteza.Common.ViewModels;
 using Velteza.PlatformDependent.Collections.SerializableCollections;
 using Velteza.Scanner.Common.Events;
 using Velteza.UI.Common.Commands;
-using Velteza.UI.Common.Events.CommonEventArgs;
 using Velteza.UI.Common.Interfaces;
 using Velteza.UI.Common.Services;
 using Velteza.Scanner.Common.Interfaces;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using ModulesInterop;
 using Prism.Events;
-using Dorroro.Common.Enums;
 using Dorroro.Common.Events;
 using Dorroro.Common.Interfaces;
 using Dorroro.Domain;

@@ -9,7 +9,6 @@ using Dorroro.Gui.Common.Models;
 using Dorroro.Gui.Common.ViewModels;
 using Dorroro.IoCheckerControls.Properties;
 using Dorroro.IoCheckerControls.Views;
-using Velteza.UI.Common.DialogService.Interfaces;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -5,9 +5,6 @@ namespace Dorroro.IoCheckerControls.ViewModels
     using Dorroro.Common;
     using Dorroro.Common.Interfaces;
     using Dorroro.Common.Logging;
-    using Dorroro.Common.Module.Parameters;
-    using Dorroro.Common.Module.Parameters.ChannelParameter;
-    using Dorroro.Common.Module.Parameters.ModuleParameter;
     using Dorroro.Domain;
     using Dorroro.Domain.Gsdml;
     using Dorroro.Gui.Common.Events.IOCheck;
@@ -21,7 +18,6 @@ namespace Dorroro.IoCheckerControls.ViewModels
     using Velteza.UI.Common.Commands;
     using Velteza.UI.Common.Services;
     using Velteza.UI.Common.Services.Events;
-    using Velteza.UI.Common.Services.Events.Eventargs;
     using Velteza.Common.ViewModels;
     using System;
     using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using FileHelpers;
 using Prism.Events;
-using Dorroro.Common.Helpers;
 using Dorroro.Common.Interfaces;
 using Dorroro.Domain;
 using Dorroro.Gui.Common.DataServices;

@@ -1,6 +1,4 @@
 using System.Windows;
-using Dorroro.Common.Enums;
-using Dorroro.Common.Errors;
 using Dorroro.Domain;
 using Dorroro.Domain.SinetplanDomain;
 using Dorroro.Domain.Utils;

@@ -14,7 +14,6 @@ using Velteza.UI.Common.Services;
 using Dorroro.Common;
 using Dorroro.Common.CommunicationManager;
 using Dorroro.Common.Domain;
-using Dorroro.Common.Enumerations;
 using Dorroro.Common.Events;
 using Dorroro.Common.Interfaces;
 using Dorroro.Domain;

@@ -6,7 +6,6 @@ using Dorroro.Gui.Common.WpfControls.Views;
 using Dorroro.Utilities;
 using Velteza.Common.ViewModels;
 using Velteza.UI.Common.Commands;
-using Velteza.UI.Common.Enums;
 using Velteza.UI.Common.Localization;
 
 namespace Dorroro.Gui.Common.WpfControls.ViewModels
