@@ -5,6 +5,7 @@ namespace Velteza.Scanner.Domain
     /// </summary>
     public enum ScannerInterfaceRole
     {
+        None = 0x00,
         Device = 0x01,
         Controller = 0x02,
         Centralunit = 0x03,
