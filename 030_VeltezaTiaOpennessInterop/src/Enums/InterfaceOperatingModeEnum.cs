@@ -11,6 +11,16 @@ namespace Velteza.Tia.Openness.Interop.Enums
     {
         None = 1,
         IoDevice = 1 << 1,
-        IoController = 1 << 2
+        IoController = 1 << 2,
+
+        /// <summary>
+        /// The name the topology import uses for IoDevice.
+        /// </summary>
+        D_Device = IoDevice,
+
+        /// <summary>
+        /// The name the topology import uses for IoController.
+        /// </summary>
+        C_Controller = IoController
     }
 }

@@ -7,6 +7,21 @@ namespace Velteza.Tia.Openness.Interop.Enums
     {
         None,
         CPU,
-        HM
+        HM,
+
+        /// <summary>
+        /// Module that controls an IO system, for example a communication processor.
+        /// </summary>
+        IOController,
+
+        /// <summary>
+        /// Head module of a distributed device.
+        /// </summary>
+        Devices,
+
+        /// <summary>
+        /// CPU of a network device.
+        /// </summary>
+        NetCPU
     }
 }
