@@ -37,6 +37,14 @@ namespace Dorroro.Domain.Utils
         }
 
         /// <summary>
+        /// Null or empty input comes back unchanged.
+        /// </summary>
+        public static string GetOriginalDeviceNameWithoutValidation(string networkDeviceName)
+        {
+            return string.IsNullOrEmpty(networkDeviceName) ? networkDeviceName : deviceNameConverter.GetOriginalNameOfStation(networkDeviceName);
+        }
+
+        /// <summary>
         /// Throws ValidationException with the converter's message when the name cannot be
         /// converted.
         /// </summary>
