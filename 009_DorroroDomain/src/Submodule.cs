@@ -20,7 +20,7 @@ namespace Dorroro.Domain
             this.Name = string.Empty;
             this.Id = string.Empty;
             this.IoDataInfo = new IoData();
-            this.UseableSubmodules = new List<IGsdmlSubmodule>();
+            this.UseableSubmodules = new List<UseableSubmoduleItem>();
         }
 
         public string Name { get; set; }
@@ -60,9 +60,14 @@ namespace Dorroro.Domain
         /// The GSDML submodules that fit the subslot; not written to snapshots.
         /// </summary>
         [XmlIgnore]
-        public IList<IGsdmlSubmodule> UseableSubmodules { get; set; }
+        public IList<UseableSubmoduleItem> UseableSubmodules { get; set; }
 
         [XmlIgnore]
-        public IGsdmlSubmodule SelectedUseableSubmodule { get; set; }
+        public UseableSubmoduleItem SelectedUseableSubmodule { get; set; }
+
+        /// <summary>
+        /// Added for a subslot the GSDML file declares but the device did not report.
+        /// </summary>
+        public bool IsArtificial { get; set; }
     }
 }

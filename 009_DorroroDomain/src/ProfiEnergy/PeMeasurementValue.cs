@@ -90,9 +90,9 @@ namespace Dorroro.Domain.ProfiEnergy
         [XmlIgnore]
         public ScannerMeasurementCategoryEnum ScannerCategory
         {
-            get => this.Category;
+            get => (ScannerMeasurementCategoryEnum)this.Category;
 
-            set => this.Category = value;
+            set => this.Category = (MeasurementCategoryEnum)value;
         }
 
         [XmlElement("SubCategory")]
@@ -115,9 +115,9 @@ namespace Dorroro.Domain.ProfiEnergy
         /// </summary>
         public ScannerMeasurementSubCategoryEnum ScannerSubCategory
         {
-            get => this.SubCategory;
+            get => (ScannerMeasurementSubCategoryEnum)this.SubCategory;
 
-            set => this.SubCategory = value;
+            set => this.SubCategory = (MeasurementSubCategoryEnum)value;
         }
 
         public MeasurementUnitEnum Units
@@ -149,7 +149,7 @@ namespace Dorroro.Domain.ProfiEnergy
             // Prefers the subcategory description and falls back to the category only when the
             // subcategory is Unknown. For example, this gives "Phase Voltage: L1" rather than
             // "Voltage: L1".
-            if (this.subCategory != MeasurementSubCategoryEnum.Unknown)
+            if (this.subCategory != MeasurementSubCategoryEnum.None)
             {
                 measurementValue = this.subCategory.GetDescription() + ": " + this.Name;
             }

@@ -104,7 +104,7 @@ namespace Dorroro.Domain.TopologyUtils
 
                             // This must run after the module's order number is final, because
                             // virtual item selection filters on it.
-                            module.SetVirtualSubmoduleItem(gsdmlModule.VirtualSubmoduleItems, submoduleIdentNumber);
+                            module.SetVirtualSubmoduleItem(gsdmlModule.VirtualSubmoduleItems.ToDomainItems(), submoduleIdentNumber);
                         }
 
                         // update normal submodules
@@ -157,15 +157,15 @@ namespace Dorroro.Domain.TopologyUtils
                     // if not already selected
                     unselectedSubmodule.UseableSubmodules = unselectedSubmodule.UseableSubmodules.Any()
                                                                 ? unselectedSubmodule.UseableSubmodules
-                                                                : subslot.UseableSubmodules.ToList();
+                                                                : subslot.UseableSubmodules.ToDomainItems();
                 }
                 else
                 {
                     // it is artificial module
                     var artificialSubmodule = new Submodule
                                               {
-                                                  UseableSubmodules = subslot.UseableSubmodules.ToList(),
-                                                  SelectedUseableSubmodule = subslot.UseableSubmodules.FirstOrDefault(),
+                                                  UseableSubmodules = subslot.UseableSubmodules.ToDomainItems(),
+                                                  SelectedUseableSubmodule = subslot.UseableSubmodules.FirstOrDefault().ToDomainItem(),
                                                   SubslotNumber = subslot.SubslotNumber,
                                                   IsArtificial = true
                                               };
@@ -197,7 +197,7 @@ namespace Dorroro.Domain.TopologyUtils
             return deviceOrderNumber;
         }
 
-        private static void SetVirtualSubmoduleItem(this IModule module, List<VirtualSubmoduleItems> virtualSubmoduleItems, int submoduleIdentNumber)
+        private static void SetVirtualSubmoduleItem(this IModule module, List<Dorroro.Domain.Gsdml.VirtualSubmoduleItems> virtualSubmoduleItems, int submoduleIdentNumber)
         {
             // The ident is written as 8-digit hex so it compares against the hex strings in the
             // GSDML items.

@@ -14,6 +14,11 @@ namespace Velteza.Scanner.Domain.Utils
         public static readonly List<int> ChangeChannelNumberDevices = new List<int>();
 
         /// <summary>
+        /// Device id of an IO-Check controller -> the device id its GSDML file is looked up under. No file of this tree holds data of this kind.
+        /// </summary>
+        public static readonly Dictionary<int, ushort> IoCheckControllersGsdmlDeviceIds = new Dictionary<int, ushort>();
+
+        /// <summary>
         /// (vendor id, device id, reported module ident number) -> module ident number in the GSDML file.
         /// </summary>
         private static readonly Dictionary<(uint, uint, uint), uint> ModuleIdentNumberReplacements = new Dictionary<(uint, uint, uint), uint>();
