@@ -1,4 +1,4 @@
-namespace Dorroro.Domain
+namespace Dorroro
 {
     /// <summary>
     /// The parameters of one record read or write as the domain hands them on; the device control
