@@ -95,7 +95,9 @@ namespace Dorroro.Scanner
             List<Velteza.Scanner.Domain.Configuration.ScannerIpRangeConfiguration> ipRanges)
         {
             DataManager.SetCommunicatorParameters(macAddress, ipAddress, subnetMask, userIpAddress, gateway, ipRanges);
-            state.OutputSleepTime = 0;
+            state.OutputBufferSize = Settings.OutputBufferSize;
+            state.OutputSleepTime = Settings.OutputSleepTime;
+            state.OutputMaxTraffic = Settings.OutputMaxTraffic;
             consumer.StartCommunication(device);
             producer.StartCommunication(device);
             state.IsRunning = true;

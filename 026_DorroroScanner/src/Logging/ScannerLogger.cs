@@ -39,7 +39,16 @@ namespace Dorroro.Scanner.Logging
             LogException(ex);
             if (packet != null)
             {
-                captureController()?.CaptureTracePacket(packet);
+                // The logger runs inside the receive loop: a trace that cannot be written is
+                // logged too, so it does not end the loop.
+                try
+                {
+                    captureController()?.CaptureTracePacket(packet);
+                }
+                catch (Exception traceFailure)
+                {
+                    LogException(traceFailure);
+                }
             }
         }
     }

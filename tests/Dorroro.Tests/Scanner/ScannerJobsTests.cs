@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Threading;
+using Dorroro.Domain.Factories;
+using Dorroro.Scanner;
+using Dorroro.Scanner.Infrastructure;
+using PcapDotNet.Core;
+using Velteza.Scanner.Domain;
+using Velteza.Scanner.Domain.Interfaces;
+using Velteza.Services.Options;
+using Xunit;
+
+namespace Dorroro.Tests.Scanner
+{
+    /// <summary>
+    /// The scanner's jobs on the stand-in network of Data/Scanner/standin-network.xml: a
+    /// controller (plc-1), an IO device (io-1) and a device without a name of station.
+    /// </summary>
+    [Collection("StandInNetwork")]
+    public class ScannerJobsTests
+    {
+        private const int Timeout = 20000;
+
+        /// <summary>
+        /// One scanner on the stand-in network for all tests. It stays connected: under Mono its
+        /// receive loop cannot be stopped, because the end of the loop is reported through
+        /// Dispatcher.BeginInvoke.
+        /// </summary>
+        private static readonly Lazy<NetworkScanner> Scanner = new Lazy<NetworkScanner>(Connect);
+
+        static ScannerJobsTests()
+        {
+            Environment.SetEnvironmentVariable("DORRORO_STANDIN_NETWORK", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Scanner", "standin-network.xml"));
+        }
+
+        [Fact]
+        public void IdentifyFindsTheThreeDevicesWithTheirDcpData()
+        {
+            {
+                var scanner = Scanner.Value;
+                RunAndWait(scanner.Processors.DcpProcessor, scanner.IdentifyDevices);
+
+                var devices = scanner.DataManager.Devices.ToList();
+                Assert.Equal(3, devices.Count);
+                var plc = devices.Single(d => d.NameOfStation == "plc-1");
+                Assert.Equal("02:1B:1B:10:00:01", plc.ChassisId, StringComparer.OrdinalIgnoreCase);
+                Assert.Equal("192.168.0.1", plc.IpAddress);
+                Assert.Equal("255.255.255.0", plc.NetworkMask);
+                Assert.Equal(0x002A, plc.ManufacturerID);
+                Assert.Equal(0x0E01, plc.DeviceID);
+                Assert.True(plc.InterfaceRole.CanBeController());
+                Assert.Contains(plc, scanner.DataManager.Controllers);
+                var io = devices.Single(d => d.NameOfStation == "io-1");
+                Assert.Equal(ScannerInterfaceRole.Device, io.InterfaceRole);
+                Assert.Equal(0x0313, io.DeviceID);
+                var unnamed = devices.Single(d => d.ChassisId.Equals("02:1b:1b:40:00:01", StringComparison.OrdinalIgnoreCase));
+                Assert.Equal(string.Empty, unnamed.NameOfStation);
+                Assert.Equal("192.168.0.3", unnamed.IpAddress);
+            }
+        }
+
+        private static NetworkScanner Connect()
+        {
+            // Started outside the test's synchronization context, which would otherwise wait for
+            // the receive loop to end.
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                var options = new OptionsManager(Path.GetTempPath());
+                var scanner = new NetworkScanner(Dispatcher.CurrentDispatcher, options, new ScannerTopologyFactory(), null);
+                scanner.Connect(LivePacketDevice.AllLocalMachine.First(), "02:00:00:00:00:01", "192.168.0.10", "255.255.255.0", "192.168.0.10", "0.0.0.0", null);
+                return scanner;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        /// <summary>
+        /// Starts a step and waits until its processor reports the exchange finished.
+        /// </summary>
+        private static void RunAndWait(ProcessorBase processor, Action step)
+        {
+            using (var finished = new ManualResetEventSlim())
+            {
+                EventHandler handler = (s, e) => finished.Set();
+                processor.CommunicationFinished += handler;
+                step();
+                Assert.True(finished.Wait(Timeout), processor.GetType().Name + " did not finish");
+                processor.CommunicationFinished -= handler;
+            }
+        }
+    }
+}
