@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -8,6 +9,7 @@ using Dorroro.Scanner;
 using Dorroro.Scanner.Infrastructure;
 using PcapDotNet.Core;
 using Velteza.Scanner.Domain;
+using Velteza.Scanner.Domain.Configuration;
 using Velteza.Scanner.Domain.Interfaces;
 using Velteza.Services.Options;
 using Xunit;
@@ -61,7 +63,54 @@ namespace Dorroro.Tests.Scanner
             }
         }
 
+        [Fact]
+        public void SubnetRangeScanFindsTheDevicesInTheRangeOnly()
+        {
+            // 192.168.0.2/31: the sweep covers .2 and .3 (io-1 and the unnamed device), not plc-1.
+            var options = new OptionsManager(Path.GetTempPath());
+            options.SetOptionValue("SubnetIpRanges", new List<ScannerIpRangeConfiguration>
+            {
+                new ScannerIpRangeConfiguration { IsActive = true, IpAddress = "192.168.0.2", SubnetMask = "255.255.255.254", GatewayIpAddress = "0.0.0.0" },
+                new ScannerIpRangeConfiguration { IsActive = false, IpAddress = "192.168.0.1", SubnetMask = "255.255.255.255", GatewayIpAddress = "0.0.0.0" }
+            }, false);
+            var scanner = Connect(options);
+
+            RunAndWait(scanner.Processors.IcmpProcessor, scanner.Processors.IcmpProcessor.DiscoverDevicesInSubnetIpRanges);
+
+            var found = scanner.DataManager.SubnetIpRangeDevices.Select(d => d.IpAddress + " " + d.ChassisId.ToLowerInvariant()).OrderBy(t => t);
+            Assert.Equal(new[] { "192.168.0.2 02:1b:1b:30:00:01", "192.168.0.3 02:1b:1b:40:00:01" }, found);
+        }
+
+        [Fact]
+        public void CaptureFileHoldsTheFramesThatWereCaptured()
+        {
+            var scanner = Scanner.Value;
+            var file = Path.Combine(Path.GetTempPath(), "scanner-capture-" + Guid.NewGuid() + ".pcap");
+            try
+            {
+                var frames = Enumerable.Range(1, 3).Select(i => scanner.Processors.DcpProcessor.BuildDcpPacket("02:00:00:00:00:01", "02:1b:1b:30:00:0" + i,
+                    LayerBuilder.BuildDcpSignalLayer(), PcapDotNet.Packets.Pn.PnioFrameId.Alarm)).ToList();
+
+                scanner.CaptureController.StartCapture(file);
+                frames.ForEach(scanner.CaptureController.CapturePacket);
+                scanner.CaptureController.StopCapture();
+
+                var readBack = NetworkScanner.ReadDumpFile(file).ToList();
+                Assert.Equal(frames.Select(f => Convert.ToBase64String(f.Buffer)), readBack.Select(f => Convert.ToBase64String(f.Buffer)));
+                Assert.False(scanner.CaptureController.IsCapturing);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         private static NetworkScanner Connect()
+        {
+            return Connect(new OptionsManager(Path.GetTempPath()));
+        }
+
+        private static NetworkScanner Connect(OptionsManager options)
         {
             // Started outside the test's synchronization context, which would otherwise wait for
             // the receive loop to end.
@@ -69,7 +118,6 @@ namespace Dorroro.Tests.Scanner
             SynchronizationContext.SetSynchronizationContext(null);
             try
             {
-                var options = new OptionsManager(Path.GetTempPath());
                 var scanner = new NetworkScanner(Dispatcher.CurrentDispatcher, options, new ScannerTopologyFactory(), null);
                 scanner.Connect(LivePacketDevice.AllLocalMachine.First(), "02:00:00:00:00:01", "192.168.0.10", "255.255.255.0", "192.168.0.10", "0.0.0.0", null);
                 return scanner;
