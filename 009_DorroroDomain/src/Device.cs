@@ -243,7 +243,16 @@ namespace Dorroro.Domain
 
         public bool IsIpForwardingActive { get; set; }
 
-        public string RoutingGatewayMac { get; set; }
+        /// <summary>
+        /// The MAC that frames to the device go to: its own unless a router forwards to it.
+        /// </summary>
+        public string RoutingGatewayMac
+        {
+            get { return string.IsNullOrEmpty(this.routingGatewayMac) ? this.ChassisId : this.routingGatewayMac; }
+            set { this.routingGatewayMac = value; }
+        }
+
+        private string routingGatewayMac;
 
         [XmlIgnore]
         public IEnumerable<IScannerInterface> ScannerInterfaces => this.Interfaces.Cast<IScannerInterface>().ToList();

@@ -82,6 +82,25 @@ namespace Dorroro.Tests.Scanner
         }
 
         [Fact]
+        public void ImplicitReadsGiveIm0AndTheRealIdentification()
+        {
+            var scanner = Connect();
+            var processors = scanner.Processors;
+            RunAndWait(processors.DcpProcessor, scanner.IdentifyDevices);
+            CommunicationFilter ioOnly = d => d.NameOfStation == "io-1";
+            RunAndWait(processors.EpmProcessor, () => processors.EpmProcessor.SendLookupRequests(ioOnly));
+            RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(ioOnly, 0xF821, true, true));
+            RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(ioOnly, 0xF000, true, false));
+            RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(ioOnly, 0xAFF0, true, false));
+
+            var io = scanner.DataManager.Devices.Single(d => d.NameOfStation == "io-1");
+            Assert.Equal("IM-155-6", io.ImData.OrderID.Trim());
+            Assert.Equal("IO0001", io.ImData.SerialNumber.Trim());
+            var modules = io.ScannerModules.Select(m => m.SlotNumber + ":" + string.Join(",", m.Submodules.Select(s => s.SubslotNumber))).ToList();
+            Assert.Equal(new[] { "0:1,32768,32769,32770", "1:1" }, modules);
+        }
+
+        [Fact]
         public void CaptureFileHoldsTheFramesThatWereCaptured()
         {
             var scanner = Scanner.Value;
