@@ -1,3 +1,4 @@
+using System.IO;
 using Velteza.Services.Interfaces;
 
 namespace Dorroro.Core.OptionsManagerV2;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using Velteza.Services.Interfaces;
 using Velteza.Services.IO;
