@@ -1,13 +1,14 @@
 using System;
 using System.Windows;
 using System.Windows.Threading;
-using Dorroro.Domain.DataContracts;
-using Dorroro.Gui.Common.Email;
 using Dorroro.Gui.Common.Properties;
-using Dorroro.Gui.Common.Services.Events;
 using Dorroro.Gui.Common.Services.ViewModels;
 using Dorroro.Gui.Common.Services.Views;
+using Velteza.Services.Email;
 using Velteza.Services.Localization;
+using Velteza.UI.Common.Services;
+using Velteza.UI.Common.Services.Events;
+using Velteza.UI.Common.Services.ViewModels;
 
 namespace Dorroro.Gui.Common.Services
 {

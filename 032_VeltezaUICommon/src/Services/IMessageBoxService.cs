@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Velteza.Services.Email;
 using Velteza.UI.Common.Services.Events;
 using Velteza.UI.Common.Services.ViewModels;
 
@@ -46,6 +47,11 @@ namespace Velteza.UI.Common.Services
         /// </summary>
         DorroroMessageBoxResult ShowConfirmation(string title, string message, string okButtonText, string cancelButtonText, MessageBoxImage image,
                                                  string failSafeTitle, string failSafeMessage, string failSafeQuestion, bool useFailSafe);
+
+        /// <summary>
+        /// A message with an OK button that names the mail <paramref name="emailInfo"/> describes.
+        /// </summary>
+        MessageBoxResult ShowEmailMessage(string title, string message, EmailInfo emailInfo, MessageBoxImage image);
 
         MessageBoxResult ShowUriMessage(string title, string message, Uri websiteUri, MessageBoxImage image);
 

@@ -3,9 +3,10 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
-using Dorroro.Gui.Common.Email;
 using Dorroro.Gui.Common.Services.Events;
+using Velteza.Services.Email;
 using Velteza.UI.Common.Commands;
+using Velteza.UI.Common.Services.ViewModels;
 using Velteza.UI.Common.ViewModels;
 
 namespace Dorroro.Gui.Common.Services.ViewModels
