@@ -6,7 +6,7 @@ namespace Dorroro.Gui.Common.Events.Topology
     /// <summary>
     /// Carries the model Topology of a comparison as its payload.
     /// </summary>
-    public class ComparisonModelTopologyEvent : PubSubEvent<Topology>
+    public class ComparisonModelTopologyEvent : PubSubEvent<Dorroro.Domain.Topology>
     {
     }
 }

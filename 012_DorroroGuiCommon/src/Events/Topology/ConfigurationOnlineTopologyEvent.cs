@@ -6,7 +6,7 @@ namespace Dorroro.Gui.Common.Events.Topology
     /// <summary>
     /// Payload is a Topology for the online configuration side.
     /// </summary>
-    public class ConfigurationOnlineTopologyEvent : PubSubEvent<Topology>
+    public class ConfigurationOnlineTopologyEvent : PubSubEvent<Dorroro.Domain.Topology>
     {
     }
 }

@@ -1,4 +1,5 @@
 using Dorroro.Common.Snapshots;
+using Dorroro.Domain;
 
 namespace Dorroro.Gui.Common.Events.Topology
 {

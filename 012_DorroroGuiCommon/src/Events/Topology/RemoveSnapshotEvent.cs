@@ -1,5 +1,6 @@
 using Prism.Events;
 using Dorroro.Common.Snapshots;
+using Dorroro.Domain;
 namespace Dorroro.Gui.Common.Events.Topology
 {
     /// <summary>

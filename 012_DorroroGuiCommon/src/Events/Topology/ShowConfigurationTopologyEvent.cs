@@ -6,7 +6,7 @@ namespace Dorroro.Gui.Common.Events.Topology
     /// <summary>
     /// Payload is the configuration Topology to display.
     /// </summary>
-    public class ShowConfigurationTopologyEvent : PubSubEvent<Topology>
+    public class ShowConfigurationTopologyEvent : PubSubEvent<Dorroro.Domain.Topology>
     {
     }
 }

@@ -6,7 +6,7 @@ namespace Dorroro.Gui.Common.Events.Topology
     /// <summary>
     /// Payload is the online Topology to display.
     /// </summary>
-    public class ShowOnlineTopologyEvent : PubSubEvent<Topology>
+    public class ShowOnlineTopologyEvent : PubSubEvent<Dorroro.Domain.Topology>
     {
     }
 }

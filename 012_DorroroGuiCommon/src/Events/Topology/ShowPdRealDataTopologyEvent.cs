@@ -5,7 +5,7 @@ namespace Dorroro.Gui.Common.Events.Topology
     /// <summary>
     /// Payload is the Topology for the PdRealData display.
     /// </summary>
-    public class ShowPdRealDataTopologyEvent : PubSubEvent<Topology>
+    public class ShowPdRealDataTopologyEvent : PubSubEvent<Dorroro.Domain.Topology>
     {
     }
 }

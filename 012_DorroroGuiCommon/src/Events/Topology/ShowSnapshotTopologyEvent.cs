@@ -6,7 +6,7 @@ namespace Dorroro.Gui.Common.Events.Topology
     /// <summary>
     /// Payload is the snapshot Topology to display.
     /// </summary>
-    public class ShowSnapshotTopologyEvent : PubSubEvent<Topology>
+    public class ShowSnapshotTopologyEvent : PubSubEvent<Dorroro.Domain.Topology>
     {
     }
 }

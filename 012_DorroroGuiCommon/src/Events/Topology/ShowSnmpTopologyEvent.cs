@@ -6,7 +6,7 @@ namespace Dorroro.Gui.Common.Events.Topology
     /// <summary>
     /// Payload is the Snmp Topology to display.
     /// </summary>
-    public class ShowSnmpTopologyEvent : PubSubEvent<Topology>
+    public class ShowSnmpTopologyEvent : PubSubEvent<Dorroro.Domain.Topology>
     {
     }
 }

@@ -9,6 +9,7 @@ using Prism.Events;
 using Prism.Regions;
 using Dorroro.Common.Interfaces;
 using Dorroro.Common.Snapshots;
+using Dorroro.Domain;
 using Dorroro.Gui.Common.Events.Topology;
 using Dorroro.Gui.Common.Properties;
 using Velteza.Common.ViewModels;
