@@ -1,4 +1,3 @@
-using Dorroro.Gui.Common.Enums;
 using System;
 using System.Globalization;
 using System.Windows;
