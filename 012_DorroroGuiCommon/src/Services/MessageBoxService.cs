@@ -55,7 +55,7 @@ namespace Dorroro.Gui.Common.Services
         /// <summary>
         /// Callers pass showAgain in and get the possibly changed value back in the result.
         /// </summary>
-        public DorroroMessageBoxResult ShowQuestion(string title, string message, bool showAgain, MessageBoxImage image, string warningMessage = "")
+        public VeltezaMessageBoxResult ShowQuestion(string title, string message, bool showAgain, MessageBoxImage image, string warningMessage = "")
         {
             messageBoxViewModel = new MessageBoxViewModel(title, message, DorroroMessageButton.YesNo,
                                                           image, MessageBoxResult.OK,
@@ -64,7 +64,7 @@ namespace Dorroro.Gui.Common.Services
                                                           warningMessage);
             // ShowAgain is read after the dialog has closed, so it reflects what the dialog left
             // in the view model, not the value passed in.
-            return new DorroroMessageBoxResult(ShowDialog(), messageBoxViewModel.ShowAgain);
+            return new VeltezaMessageBoxResult(ShowDialog(), messageBoxViewModel.ShowAgain);
         }
 
         public MessageBoxResult ShowInformation(string title, string message)
@@ -137,7 +137,7 @@ namespace Dorroro.Gui.Common.Services
             return ShowDialog();
         }
 
-        public DorroroMessageBoxResult ShowWarning(string title, string message, bool showAgain,
+        public VeltezaMessageBoxResult ShowWarning(string title, string message, bool showAgain,
                                                                   bool showAgainInFooterArea)
         {
             messageBoxViewModel = new MessageBoxViewModel(title, message,
@@ -150,10 +150,10 @@ namespace Dorroro.Gui.Common.Services
 
             // Set before ShowDialog so the dialog sees the value when it opens.
             messageBoxViewModel.ShowAgainInFooterArea = showAgainInFooterArea;
-            return new DorroroMessageBoxResult(ShowDialog(), messageBoxViewModel.ShowAgain);
+            return new VeltezaMessageBoxResult(ShowDialog(), messageBoxViewModel.ShowAgain);
         }
 
-        public DorroroMessageBoxResult ShowWarningQuestion(string title, string message, bool showAgain)
+        public VeltezaMessageBoxResult ShowWarningQuestion(string title, string message, bool showAgain)
         {
             // The same as ShowQuestion with the exclamation image and no warning message.
             return ShowQuestion(title, message, showAgain, MessageBoxImage.Exclamation);
@@ -196,7 +196,22 @@ namespace Dorroro.Gui.Common.Services
             return ShowDialog();
         }
 
-        public DorroroMessageBoxResult ShowConfirmation(string title, string message, string okButtonText, string cancelButtonText, MessageBoxImage image,
+        /// <summary>
+        /// Continue/Cancel with the caller's texts and a check box when showAgain is set; the
+        /// result carries the check box state the dialog left.
+        /// </summary>
+        public VeltezaMessageBoxResult ShowConfirmation(string title, string message, string okButtonText, string cancelButtonText, MessageBoxImage image, bool showAgain)
+        {
+            messageBoxViewModel = new MessageBoxViewModel(title, message, okButtonText, cancelButtonText,
+                                                          DorroroMessageButton.ContinueCancel, image,
+                                                          MessageBoxResult.OK,
+                                                          MessageBoxOptions.DefaultDesktopOnly,
+                                                          showAgain,
+                                                          "");
+            return new VeltezaMessageBoxResult(ShowDialog(), messageBoxViewModel.ShowAgain);
+        }
+
+        public VeltezaMessageBoxResult ShowConfirmation(string title, string message, string okButtonText, string cancelButtonText, MessageBoxImage image,
             string failSafeTitle, string failSafeMessage, string failSafeQuestion, bool useFailSafe)
         {
             // This variant carries the fail-safe texts and returns UseFailSafe instead of
@@ -260,7 +275,7 @@ namespace Dorroro.Gui.Common.Services
         /// Mirrors ShowDialog, including the owner rules, but also returns UseFailSafe. Keep the
         /// two in step.
         /// </summary>
-        private DorroroMessageBoxResult ShowFailSafeDialog()
+        private VeltezaMessageBoxResult ShowFailSafeDialog()
         {
             messageBox = new MessageBoxDialog { DataContext = messageBoxViewModel };
 
@@ -269,7 +284,7 @@ namespace Dorroro.Gui.Common.Services
             messageBox.Owner = mainWindow == null || mainWindow.Equals(messageBox) || !mainWindow.IsLoaded ? null : mainWindow;
 
             messageBox.ShowDialog();
-            return new DorroroMessageBoxResult(messageBoxViewModel.Result, messageBoxViewModel.UseFailSafe);
+            return new VeltezaMessageBoxResult(messageBoxViewModel.Result, messageBoxViewModel.UseFailSafe);
         }
 
         #region IDisposable Members

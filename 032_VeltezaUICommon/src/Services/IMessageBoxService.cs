@@ -19,16 +19,16 @@ namespace Velteza.UI.Common.Services
         /// <summary>
         /// A yes/no question with a "show again" check box set to <paramref name="showAgain"/> and an optional warning line.
         /// </summary>
-        DorroroMessageBoxResult ShowQuestion(string title, string message, bool showAgain, MessageBoxImage image, string warningMessage = "");
+        VeltezaMessageBoxResult ShowQuestion(string title, string message, bool showAgain, MessageBoxImage image, string warningMessage = "");
 
         MessageBoxResult ShowWarning(string title, string message);
 
         /// <summary>
         /// A warning with a "show again" check box, in the footer when <paramref name="showAgainInFooterArea"/>.
         /// </summary>
-        DorroroMessageBoxResult ShowWarning(string title, string message, bool showAgain, bool showAgainInFooterArea);
+        VeltezaMessageBoxResult ShowWarning(string title, string message, bool showAgain, bool showAgainInFooterArea);
 
-        DorroroMessageBoxResult ShowWarningQuestion(string title, string message, bool showAgain);
+        VeltezaMessageBoxResult ShowWarningQuestion(string title, string message, bool showAgain);
 
         MessageBoxResult ShowError(string title, string message);
 
@@ -45,13 +45,18 @@ namespace Velteza.UI.Common.Services
         /// <summary>
         /// A confirmation that, with <paramref name="useFailSafe"/>, asks the fail-safe question as well; the result's check state is the fail-safe choice.
         /// </summary>
-        DorroroMessageBoxResult ShowConfirmation(string title, string message, string okButtonText, string cancelButtonText, MessageBoxImage image,
+        VeltezaMessageBoxResult ShowConfirmation(string title, string message, string okButtonText, string cancelButtonText, MessageBoxImage image,
                                                  string failSafeTitle, string failSafeMessage, string failSafeQuestion, bool useFailSafe);
 
         /// <summary>
         /// A message with an OK button that names the mail <paramref name="emailInfo"/> describes.
         /// </summary>
         MessageBoxResult ShowEmailMessage(string title, string message, EmailInfo emailInfo, MessageBoxImage image);
+
+        /// <summary>
+        /// A confirmation with custom button texts and, with <paramref name="showAgain"/>, a check box whose state the result carries.
+        /// </summary>
+        VeltezaMessageBoxResult ShowConfirmation(string title, string message, string okButtonText, string cancelButtonText, MessageBoxImage image, bool showAgain);
 
         MessageBoxResult ShowUriMessage(string title, string message, Uri websiteUri, MessageBoxImage image);
 

@@ -5,9 +5,9 @@ namespace Velteza.UI.Common.Services.Events
     /// <summary>
     /// The button chosen in a message box together with the state of its check box.
     /// </summary>
-    public class DorroroMessageBoxResult
+    public class VeltezaMessageBoxResult
     {
-        public DorroroMessageBoxResult(MessageBoxResult result, bool isChecked)
+        public VeltezaMessageBoxResult(MessageBoxResult result, bool isChecked)
         {
             Result = result;
             IsChecked = isChecked;
