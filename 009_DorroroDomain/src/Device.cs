@@ -52,6 +52,7 @@ namespace Dorroro.Domain
             this.InterfacesName = string.Empty;
             this.RoutingGatewayMac = string.Empty;
             this.Station = string.Empty;
+            this.InterfaceRole = ScannerInterfaceRole.Device;
         }
 
         /// <summary>
@@ -151,12 +152,13 @@ namespace Dorroro.Domain
             }
         }
 
-        public int DeviceID { get; set; }
-
         [XmlIgnore]
         public string DeviceIDString => $"0x{this.DeviceID:X4}";
 
-        public int ManufacturerID { get; set; }
+        /// <summary>
+        /// Position of the station in an imported STEP 7 project.
+        /// </summary>
+        public string StationPos { get; set; }
 
         [XmlIgnore]
         public string ManufacturerIDString => $"0x{this.ManufacturerID:X4}";

@@ -36,6 +36,10 @@ namespace Dorroro.Domain
 
         int DeviceTypeRefId { get; set; }
 
+        int DeviceID { get; set; }
+
+        int ManufacturerID { get; set; }
+
         IMData ImRecord { get; set; }
 
         /// <summary>

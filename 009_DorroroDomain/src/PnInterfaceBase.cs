@@ -141,6 +141,10 @@ namespace Dorroro.Domain
 
         public int DeviceTypeRefId { get; set; }
 
+        public int DeviceID { get; set; }
+
+        public int ManufacturerID { get; set; }
+
         public IMData IMRecord
         {
             get { return this.imRecord; }

@@ -266,7 +266,7 @@ namespace Dorroro.Common.Step7Import
                     pnInterface.IpAddress = hasIp ? s7Interface.IP : s7Device.IP;
                     pnInterface.NetworkMask = GetSubnetMask(pnInterface.IpAddress);
                     pnInterface.SubnetRefId = hasIp ? s7Interface.SubnetRefId : s7Device.SubnetRefId;
-                    pnInterface.PnControllerRefIds = hasIp ? s7Interface.PNControllerRefIds : s7Device.PNControllerRefIds;
+                    pnInterface.PnControllerRefIds = (hasIp ? s7Interface.PNControllerRefIds : s7Device.PNControllerRefIds).ToList();
                     // The role is Controller when the controller references include the device's
                     // own ID, compared as strings.
                     pnInterface.Role = pnInterface.PnControllerRefIds.Any(p => p.ToString().Equals(s7Device.ID)) ? DeviceRole.Controller : DeviceRole.Device;
@@ -460,7 +460,7 @@ namespace Dorroro.Common.Step7Import
                 device.IpAddress = interfaceData.IpAddress;
                 device.NetworkMask = GetSubnetMask(interfaceData.IpAddress);
                 device.SubnetRefId = interfaceData.SubnetRefId;
-                device.PnControllerRefIds = interfaceData.PnControllerRefIds;
+                device.PnControllerRefIds = interfaceData.PnControllerRefIds.ToList();
                 device.DeviceNo = interfaceData.DeviceNo;
                 device.DeviceTypeRefId = interfaceData.DeviceTypeRefId;
                 device.Station = interfaceData.Station;
@@ -533,7 +533,7 @@ namespace Dorroro.Common.Step7Import
 
         private MauTypeState GetMauType(string portTypeId)
         {
-            var result = MauTypeState.Auto;
+            var result = MauTypeState.Unknown;
             var portType = portTypes.FirstOrDefault(p => p.Id.Equals(portTypeId));
             if (portType != null)
             {
@@ -542,7 +542,7 @@ namespace Dorroro.Common.Step7Import
                 // wiring type stays Auto.
                 if (wiringType != null && !wiringType.Id.Equals("1"))
                 {
-                    result = MauTypeState.FO100BaseTFD;
+                    result = MauTypeState.Mau100BaseFXFD;
                 }
             }
             return result;
