@@ -8,6 +8,7 @@ namespace Dorroro.Domain
     using System.Xml.Serialization;
 
     using Dorroro.Domain.Events;
+    using Dorroro.Domain.Utils;
     using Dorroro.Domain.ProfiEnergy;
     using Velteza.PlatformDependent.Collections.SerializableCollections;
     using Velteza.Scanner.Domain;
@@ -244,6 +245,20 @@ namespace Dorroro.Domain
         public bool IsSnmpAvailable { get; set; }
 
         public bool IsIpForwardingActive { get; set; }
+
+        [XmlIgnore]
+        public bool IsDcpEditable => string.IsNullOrEmpty(this.RoutingGatewayMac) || this.HasMac(this.RoutingGatewayMac);
+
+        public string RoutingGatewayName { get; set; }
+
+        [XmlIgnore]
+        public string ReadableRoutingGatewayName => DeviceNameConverter.GetOriginalDeviceName(this.RoutingGatewayName);
+
+        [XmlIgnore]
+        public bool IsOmsReadWriteProtected { get; set; }
+
+        [XmlIgnore]
+        public bool IsOmsWriteProtected { get; set; }
 
         public string RoutingGatewayMac { get; set; }
 

@@ -152,6 +152,28 @@ namespace Dorroro.Domain
 
         AmInfo AmInfo { get; set; }
 
+        /// <summary>
+        /// DCP reaches the device only when no router stands between it and the scanner.
+        /// </summary>
+        bool IsDcpEditable { get; }
+
+        /// <summary>
+        /// Name of station of the router the device is reached through; empty when none.
+        /// </summary>
+        string RoutingGatewayName { get; set; }
+
+        string ReadableRoutingGatewayName { get; }
+
+        /// <summary>
+        /// The memory card of the CPU is protected against reading and writing.
+        /// </summary>
+        bool IsOmsReadWriteProtected { get; set; }
+
+        /// <summary>
+        /// The memory card of the CPU is protected against writing.
+        /// </summary>
+        bool IsOmsWriteProtected { get; set; }
+
         #endregion
 
         #endregion

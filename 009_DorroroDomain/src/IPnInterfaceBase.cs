@@ -40,6 +40,16 @@ namespace Dorroro.Domain
 
         int ManufacturerID { get; set; }
 
+        /// <summary>
+        /// True for a device or interface found by a live scan, false for one loaded from a file.
+        /// </summary>
+        bool IsOnline { get; set; }
+
+        /// <summary>
+        /// The name of station as the user wrote it.
+        /// </summary>
+        string ReadableNameOfStation { get; }
+
         IMData ImRecord { get; set; }
 
         /// <summary>

@@ -8,6 +8,7 @@ namespace Dorroro.Domain
     using System.Xml.Serialization;
 
     using Dorroro.Domain.Base;
+    using Dorroro.Domain.Utils;
     using Velteza.PlatformDependent.Collections.SerializableCollections;
     using Velteza.Scanner.Domain;
     using Velteza.Scanner.Domain.Interfaces;
@@ -144,6 +145,12 @@ namespace Dorroro.Domain
         public int DeviceID { get; set; }
 
         public int ManufacturerID { get; set; }
+
+        [XmlIgnore]
+        public bool IsOnline { get; set; }
+
+        [XmlIgnore]
+        public string ReadableNameOfStation => DeviceNameConverter.GetOriginalDeviceName(this.NameOfStation);
 
         public IMData IMRecord
         {

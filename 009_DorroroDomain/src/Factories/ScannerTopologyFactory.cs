@@ -45,7 +45,7 @@ namespace Dorroro.Domain.Factories
 
         public IScannerDevice CreateDevice()
         {
-            return new Device();
+            return new Device { IsOnline = true };
         }
 
         public IScannerImData CreateImData()
@@ -61,7 +61,7 @@ namespace Dorroro.Domain.Factories
         public IScannerInterface CreateInterface()
         {
             // The scanner's generic interface is realized as a PnInterface.
-            return new PnInterface();
+            return new PnInterface { IsOnline = true };
         }
 
         public IScannerModule CreateModule()
