@@ -11,7 +11,7 @@ namespace Dorroro.Tests.Domain
         public void OnlyDevicesReachedWithoutARouterAreDcpEditable()
         {
             var local = new Device { ChassisId = "00-1B-1B-00-00-01" };
-            var routed = new Device { ChassisId = "00-1b-1b-00-00-02", RoutingGatewayMac = "00-1b-1b-00-00-99"};
+            var routed = new Device { ChassisId = "00-1b-1b-00-00-02", RoutingGatewayMac = "00-1b-1b-00-00-99" };
             local.RoutingGatewayMac = "00:1b:1b:00:00:01";
 
             Assert.True(local.IsDcpEditable);
