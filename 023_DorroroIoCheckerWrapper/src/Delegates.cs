@@ -8,7 +8,7 @@ namespace Dorroro.IoCheckerWrapper
     /// <summary>
     /// Message arrives as a native ANSI string and is marshaled to a managed string.
     /// </summary>
-    public delegate void ErrorDelegate([MarshalAs(UnmanagedType.LPStr)]string message);
+    public delegate void ErrorDelegate(Shared.PCIOXServerExitCodes exitCode);
     public delegate void InfoDelegate([MarshalAs(UnmanagedType.LPStr)]string message);
     public delegate void ReadLedStatusDelegate(bool bfStatus, bool sfStatus ,bool mtStatus);
     public delegate void ReadRecordDelegate(int moduleNr, int recordIndex, byte[] receivedRecord);
@@ -18,7 +18,7 @@ namespace Dorroro.IoCheckerWrapper
     /// </summary>
     public delegate void ReadRecordWrapperDelegate(int moduleNr, int recordIndex, IntPtr receivedData,int size);
     public delegate void ReadIODataWrapperDelegate(IntPtr receivedData,int size, int ioxs);
-    public delegate void ReadIODataDelegate(byte[] receivedData, int ioxs);
+    public delegate void ReadIODataDelegate(int moduleNr, int submoduleNr, byte[] receivedData, int ioxs);
     /// <summary>
     /// Pointer to a native structure that must be marshaled into AlarmInfo before AlarmDelegate is
     /// raised.
