@@ -1,10 +1,7 @@
 using System;
 using Dorroro.Gui.Common.ViewModels;
 using Dorroro.Domain;
-using Dorroro.Domain.Base.SoftnetSecure;
 using Dorroro.Gsdml;
-using ModulesInterop.ModuleTemplates.BaseModule;
-using ModulesInterop.ModuleTemplates.DigitalModule.Converters;
 
 namespace ModulesInterop
 {

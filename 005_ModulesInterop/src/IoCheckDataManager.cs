@@ -3,7 +3,6 @@ using Dorroro.Gui.Common.ViewModels;
 using System.Collections.ObjectModel;
 using Dorroro.Domain;
 using Dorroro.Utilities.SerializableCollections;
-using Dorroro.Domain.Base.SoftnetSecure;
 
 namespace ModulesInterop
 {

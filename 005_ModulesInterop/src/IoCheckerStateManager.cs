@@ -3,7 +3,6 @@ using System.Windows;
 using Dorroro.Gui.Common.ViewModels;
 using ModulesInterop.Properties;
 using System.Windows.Threading;
-using Dorroro.Domain.Base.SoftnetSecure;
 
 namespace ModulesInterop
 {

@@ -1,6 +1,4 @@
 using Dorroro.Domain;
-using Dorroro.Gsdml.Gsdml;
-using Dorroro.Gsdml.Submodule;
 using Dorroro.Gui.Common.ViewModels;
 
 namespace ModulesInterop
