@@ -14,6 +14,11 @@ namespace Velteza.Scanner.Domain.Utils
         public static readonly List<int> ChangeChannelNumberDevices = new List<int>();
 
         /// <summary>
+        /// Device id of an IO-Check controller -> the device id its GSDML file is looked up under. No file of this tree holds data of this kind.
+        /// </summary>
+        public static readonly Dictionary<int, ushort> IoCheckControllersGsdmlDeviceIds = new Dictionary<int, ushort>();
+
+        /// <summary>
         /// Device ids of the stations the IO test supports. No device data of this kind is held in this tree.
         /// </summary>
         public static readonly List<int> IoCheckDevices = new List<int>();
@@ -129,11 +134,6 @@ namespace Velteza.Scanner.Domain.Utils
         public static readonly List<string> Et200iSpSpecialFeatureModulesOrderNumbers = new List<string>();
 
         /// <summary>
-        /// Device id -> device id of the GSDML file that describes it. No device data of this kind is held in this tree.
-        /// </summary>
-        private static readonly Dictionary<ushort, ushort> GsdmlDeviceIds = new Dictionary<ushort, ushort>();
-
-        /// <summary>
         /// ET 200S order number -> number of bit data items of the module. No device data of this kind is held in this tree.
         /// </summary>
         private static readonly Dictionary<string, int> Et200SBitDataItems = new Dictionary<string, int>();
@@ -143,7 +143,7 @@ namespace Velteza.Scanner.Domain.Utils
         /// </summary>
         public static ushort GetDeviceId(ushort deviceId)
         {
-            return GsdmlDeviceIds.TryGetValue(deviceId, out var gsdmlDeviceId) ? gsdmlDeviceId : deviceId;
+            return IoCheckControllersGsdmlDeviceIds.TryGetValue(deviceId, out var gsdmlDeviceId) ? gsdmlDeviceId : deviceId;
         }
 
         /// <summary>
