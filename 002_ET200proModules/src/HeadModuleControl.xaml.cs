@@ -5,7 +5,6 @@ namespace ET200proModules
 {
     using Dorroro.Domain;
 
-    using ET200proModules.Properties;
 
     using Colors = System.Windows.Media.Colors;
 

@@ -1,5 +1,3 @@
-using ET200proModules.Properties;
-using ET200proModules.Resources;
 using ModulesInterop;
 using Dorroro.Domain;
 using System.Windows;

@@ -1,4 +1,5 @@
 using Dorroro.Gui.Common.Services;
+using Velteza.UI.Common.Services;
 using System.Windows;
 using Dorroro.Gui.Common.ViewModels;
 using ModulesInterop.Properties;

@@ -1,0 +1,15 @@
+// Stand-in for the OMS stack: the PROFINET alarm types its alarm frames carry.
+namespace Velteza.Oms.Domain
+{
+    /// <summary>
+    /// Alarm types of PROFINET alarm frames, as far as the IO check tells them apart.
+    /// </summary>
+    public enum AlarmFrameIds
+    {
+        DiagnosisAlarm = 1,
+        PullAlarm = 3,
+        PlugAlarm = 4,
+        PlugWrongSubmoduleAlarm = 10,
+        DiagnosisDisappearsAlarm = 12,
+    }
+}
