@@ -57,6 +57,18 @@ namespace Dorroro.Domain
         }
 
         /// <summary>
+        /// A device of a network plan: its role stays Other until its description gives one.
+        /// </summary>
+        public Device(bool isPlanned)
+            : this()
+        {
+            if (isPlanned)
+            {
+                this.Role = DeviceRole.Other;
+            }
+        }
+
+        /// <summary>
         /// Raised when a port's neighbours change.
         /// </summary>
         [field: NonSerialized]
@@ -425,6 +437,20 @@ namespace Dorroro.Domain
             else if (string.IsNullOrEmpty(this.DeviceName))
             {
                 this.DeviceName = !string.IsNullOrEmpty(this.IPAddress) ? this.IPAddress : this.ChassisId;
+            }
+        }
+
+        /// <summary>
+        /// Takes the IP suite over from the first interface that has an IP address.
+        /// </summary>
+        public void UpdateIpSuite()
+        {
+            var pnInterface = this.Interfaces.FirstOrDefault(i => !string.IsNullOrEmpty(i.IPAddress));
+            if (pnInterface != null)
+            {
+                this.IPAddress = pnInterface.IPAddress;
+                this.NetworkMask = pnInterface.NetworkMask;
+                this.GatewayIP = pnInterface.GatewayIP;
             }
         }
 

@@ -49,5 +49,21 @@ namespace Dorroro.Domain
         /// </summary>
         [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Generic", typeof(Dorroro.Domain.Properties.Resources))]
         Generic = Multidevice | Supervisor,
+
+        /// <summary>
+        /// A planned device whose description names no role of its own.
+        /// </summary>
+        Other = 16,
+
+        /// <summary>
+        /// A planned device described as a network component.
+        /// </summary>
+        Switch = 32,
+
+        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Device", typeof(Dorroro.Domain.Properties.Resources))]
+        IODevice = Device,
+
+        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Controller", typeof(Dorroro.Domain.Properties.Resources))]
+        IOController = Controller,
     }
 }

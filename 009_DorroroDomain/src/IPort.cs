@@ -29,6 +29,11 @@ namespace Dorroro.Domain
 
         string ChassisId { get; set; }
 
+        /// <summary>
+        /// The MAC address of the port's device or interface: another name of ChassisId.
+        /// </summary>
+        string MAC { get; set; }
+
         string RemotePortID { get; set; }
 
         string RemoteNameOfStation { get; set; }

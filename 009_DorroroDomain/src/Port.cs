@@ -66,6 +66,13 @@ namespace Dorroro.Domain
             set { this.chassisId = value ?? string.Empty; this.OnPropertyChanged(); }
         }
 
+        [XmlIgnore]
+        public string MAC
+        {
+            get { return this.ChassisId; }
+            set { this.ChassisId = value; }
+        }
+
         public string RemotePortID
         {
             get { return this.remotePortId; }

@@ -21,6 +21,7 @@ namespace Dorroro.Domain
             this.Id = string.Empty;
             this.IoDataInfo = new IoData();
             this.UseableSubmodules = new List<UseableSubmoduleItem>();
+            this.Channels = new List<Channel>();
         }
 
         public string Name { get; set; }
@@ -53,6 +54,11 @@ namespace Dorroro.Domain
         /// </summary>
         [XmlIgnore]
         public IoData IoDataInfo { get; set; }
+
+        /// <summary>
+        /// The channels of the submodule from an engineering project.
+        /// </summary>
+        public List<Channel> Channels { get; set; }
 
         public ModuleConfigurationRecords ConfigurationRecords { get; set; }
 

@@ -155,23 +155,23 @@ namespace Sinetplan.Domain.TopologyConverters
         /// </summary>
         private static MauTypeState ResolveMauType(PortType portType)
         {
-            var mauType = MauTypeState.TypeUnknown;
+            var mauType = MauTypeState.Unknown;
 
             switch (portType)
             {
                 case PortType.RJ45:
-                    mauType = MauTypeState.Type100BaseTXFD;
+                    mauType = MauTypeState.Mau100BaseTXFD;
                     break;
                 case PortType.POF:
-                    mauType = MauTypeState.Type100BaseFXFD;
+                    mauType = MauTypeState.Mau100BaseFXFD;
                     break;
                 case PortType.UserSpecified:
-                    mauType = MauTypeState.TypeUnknown;
+                    mauType = MauTypeState.Unknown;
                     break;
                 case PortType.Unknown:
                     break;
                 default:
-                    mauType = MauTypeState.TypeUnknown;
+                    mauType = MauTypeState.Unknown;
                     break;
             }
 

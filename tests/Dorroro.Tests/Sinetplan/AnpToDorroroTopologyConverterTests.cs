@@ -79,8 +79,8 @@ namespace Dorroro.Tests.Sinetplan
             var switchPorts = scalance.Ports.Select(p => p.Port).ToList();
             Assert.Equal("port-001", plcPort.PortID);
             Assert.Equal(new[] { "port-001", "port-002" }, switchPorts.Select(p => p.PortID));
-            Assert.Equal(MauTypeState.Type100BaseTXFD, plcPort.MauType);
-            Assert.Equal(MauTypeState.Type100BaseFXFD, switchPorts[1].MauType);
+            Assert.Equal(MauTypeState.Mau100BaseTXFD, plcPort.MauType);
+            Assert.Equal(MauTypeState.Mau100BaseFXFD, switchPorts[1].MauType);
             Assert.Equal("11", plcPort.MAC);
 
             Assert.Equal(PortState.Up, plcPort.OperStatus);
