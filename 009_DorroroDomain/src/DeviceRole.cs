@@ -60,6 +60,9 @@ namespace Dorroro.Domain
         /// </summary>
         Switch = 32,
 
+        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Unspecified", typeof(Dorroro.Domain.Properties.Resources))]
+        None = Unspecified,
+
         [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Device", typeof(Dorroro.Domain.Properties.Resources))]
         IODevice = Device,
 
