@@ -21,6 +21,8 @@ namespace Dorroro.Scanner.Infrastructure
     /// </summary>
     public static class LayerBuilder
     {
+        private static int rpcSequenceNumber;
+
         public static EthernetLayer BuildEthernetLayer(string sourceMac, string destinationMac)
         {
             return new EthernetLayer
@@ -68,13 +70,15 @@ namespace Dorroro.Scanner.Infrastructure
         }
 
         /// <summary>
-        /// The RPC header; the fragment length written is that of the layers after it, so
-        /// <paramref name="length"/> only states what the caller expects there.
+        /// The RPC header with a sequence number of its own, by which the answer is matched; the
+        /// fragment length written is that of the layers after it, so <paramref name="length"/>
+        /// only states what the caller expects there.
         /// </summary>
         public static RpcLayer BuildRpcLayer(RpcPacketType packetType, string objectUuid, string interfaceUuid, string activityUuid, RpcOperation operation,
             uint interfaceVersion, ushort length, byte flags1, Endianity endianity)
         {
-            return FillRpcLayer(new RpcLayer { PacketType = packetType }, objectUuid, interfaceUuid, activityUuid, operation, interfaceVersion, flags1, endianity);
+            var layer = new RpcLayer { PacketType = packetType, SequenceNum = (uint)System.Threading.Interlocked.Increment(ref rpcSequenceNumber) };
+            return FillRpcLayer(layer, objectUuid, interfaceUuid, activityUuid, operation, interfaceVersion, flags1, endianity);
         }
 
         public static RpcAckLayer BuildRpcAckLayer(RpcPacketType packetType, string objectUuid, string interfaceUuid, string activityUuid, RpcOperation operation,

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Threading;
+using Dorroro.Domain;
 using Dorroro.Domain.Factories;
 using Dorroro.Scanner;
 using Dorroro.Scanner.Infrastructure;
@@ -98,6 +99,34 @@ namespace Dorroro.Tests.Scanner
             Assert.Equal("IO0001", io.ImData.SerialNumber.Trim());
             var modules = io.ScannerModules.Select(m => m.SlotNumber + ":" + string.Join(",", m.Submodules.Select(s => s.SubslotNumber))).ToList();
             Assert.Equal(new[] { "0:1,32768,32769,32770", "1:1" }, modules);
+        }
+
+        [Fact]
+        public void PdRealDataOfTheDevicesGivesTheirPortToPortConnections()
+        {
+            var scanner = Connect();
+            var processors = scanner.Processors;
+            RunAndWait(processors.DcpProcessor, scanner.IdentifyDevices);
+            CommunicationFilter devices = d => !d.InterfaceRole.IsHandledLikeController();
+            RunAndWait(processors.EpmProcessor, () => processors.EpmProcessor.SendLookupRequests(devices));
+            RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(devices, 0xF821, true, true));
+            RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(devices, 0xF841, true, false));
+
+            // What DataManager.ChangePorts and AddDevices hand to the dispatcher, and what the
+            // scan's end does: the topology's connections are built from the ports' neighbours.
+            foreach (var read in scanner.DataManager.PdRealDataDict)
+            {
+                read.Key.ChangePorts(new List<IScannerPort>(), read.Value);
+            }
+            var topology = (Topology)scanner.DataManager.Topology;
+            topology.AddDevices(scanner.DataManager.Devices);
+            topology.IsTopologyReady = true;
+
+            var io = scanner.DataManager.Devices.Single(d => d.NameOfStation == "io-1");
+            Assert.Equal(new[] { "port-001 plc-1/port-001.plc-1", "port-002 02-1b-1b-40-00-01/port-001" },
+                io.ScannerPorts.Select(p => p.PortID + " " + string.Join(",", p.ScannerRemotePoints.Select(r => r.RemoteNameOfStation + "/" + r.RemotePortID))));
+            var links = topology.Connections.Select(c => c.DeviceA.ChassisId.ToLowerInvariant() + " " + c.PortA.PortID + " - " + c.DeviceB.ChassisId.ToLowerInvariant() + " " + c.PortB.PortID);
+            Assert.Contains(links, l => l == "02:1b:1b:30:00:01 port-002 - 02:1b:1b:40:00:01 port-001" || l == "02:1b:1b:40:00:01 port-001 - 02:1b:1b:30:00:01 port-002");
         }
 
         [Fact]
