@@ -16,6 +16,7 @@ namespace PcapDotNet.StandIn
     /// The stand-in network: the simulated devices read from an XML file, and the open packet
     /// communicators. The file is named by the environment variable DORRORO_STANDIN_NETWORK, else
     /// it is standin-network.xml beside the program; without a file the network has no devices.
+    /// When the variable names another file, the network is read again from that file.
     /// <code>
     /// &lt;Network pcMac="00:1B:1B:00:00:01" pcIp="192.168.0.10" pcMask="255.255.255.0"&gt;
     ///   &lt;Device name="plc-1" mac="00:1B:1B:10:00:01" ip="192.168.0.1" mask="255.255.255.0"
@@ -42,14 +43,34 @@ namespace PcapDotNet.StandIn
     {
         private static readonly object Sync = new object();
         private static readonly List<PacketCommunicator> Communicators = new List<PacketCommunicator>();
-        private static readonly Lazy<IList<StandInDevice>> LoadedDevices = new Lazy<IList<StandInDevice>>(Load);
+        private static IList<StandInDevice> loadedDevices;
+        private static string loadedPath;
 
         /// <summary>
         /// The id that the adapter's name ends with.
         /// </summary>
         public const string AdapterId = "{5A1D0000-0000-4000-8000-00000000D0C0}";
 
-        public static IList<StandInDevice> Devices => LoadedDevices.Value;
+        public static IList<StandInDevice> Devices
+        {
+            get
+            {
+                lock (Sync)
+                {
+                    var path = Environment.GetEnvironmentVariable("DORRORO_STANDIN_NETWORK");
+                    if (string.IsNullOrEmpty(path))
+                    {
+                        path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "standin-network.xml");
+                    }
+                    if (loadedDevices == null || path != loadedPath)
+                    {
+                        loadedDevices = Load(path);
+                        loadedPath = path;
+                    }
+                    return loadedDevices;
+                }
+            }
+        }
 
         /// <summary>
         /// The address of this computer on the stand-in network.
@@ -112,13 +133,8 @@ namespace PcapDotNet.StandIn
             }
         }
 
-        private static IList<StandInDevice> Load()
+        private static IList<StandInDevice> Load(string path)
         {
-            var path = Environment.GetEnvironmentVariable("DORRORO_STANDIN_NETWORK");
-            if (string.IsNullOrEmpty(path))
-            {
-                path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "standin-network.xml");
-            }
             if (!File.Exists(path))
             {
                 return new List<StandInDevice>();
