@@ -254,7 +254,7 @@ namespace Dorroro.Domain
 
         public ScannerInterfaceRole InterfaceRole { get; set; }
 
-        public bool IsSnmpAvailable { get; set; }
+        public bool IsSnmpAvailable { get; set; } = true;
 
         public bool IsIpForwardingActive { get; set; }
 
