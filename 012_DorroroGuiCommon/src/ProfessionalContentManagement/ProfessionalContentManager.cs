@@ -7,6 +7,7 @@ namespace Dorroro.Gui.Common.ProfessionalContentManagement
     using System.Threading.Tasks;
     using System.Windows;
     using Gui.Common.Services;
+    using Velteza.UI.Common.Services;
     using Ionic.Zip;
     using Properties;
     using Dorroro.Common.Logging;
