@@ -8,7 +8,6 @@ using Dorroro.Gui.Common.Services.Events;
 using Dorroro.Utilities;
 using Velteza.Common.Extensions;
 using Velteza.Services.Interfaces;
-using Dorroro.Domain.DataContracts;
 
 namespace Dorroro.Gui.Common.Services
 {
