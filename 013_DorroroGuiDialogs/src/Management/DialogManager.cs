@@ -1,0 +1,38 @@
+using Dorroro.Gui.Dialogs.ViewModels;
+using Dorroro.Gui.Dialogs.Views;
+using Prism.Events;
+using Prism.Ioc;
+using Velteza.UI.Common.Events;
+
+namespace Dorroro.Gui.Dialogs.Management
+{
+    /// <summary>
+    /// Shows the version window and sends bug reports when asked through the event aggregator;
+    /// the dialogs run on the UI thread and their view models come from the container.
+    /// </summary>
+    public class DialogManager : IDorroroDialogManager
+    {
+        private readonly IContainerProvider container;
+
+        public DialogManager(IEventAggregator eventAggregator, IContainerProvider container)
+        {
+            this.container = container;
+            eventAggregator.GetEvent<ShowVersionEvent>().Subscribe(ShowVersion, ThreadOption.UIThread);
+            eventAggregator.GetEvent<ShowBugreportWindowEvent>().Subscribe(SendBugreport, ThreadOption.UIThread);
+        }
+
+        private void ShowVersion(object payload)
+        {
+            var window = new VersionWindow(container.Resolve<VersionViewModel>());
+            window.ShowDialog();
+        }
+
+        /// <summary>
+        /// A payload of true marks the report as one after a crash, which the user confirms first.
+        /// </summary>
+        private void SendBugreport(object payload)
+        {
+            container.Resolve<BugreportViewModel>().SendReport(payload is bool isCrash && isCrash);
+        }
+    }
+}
