@@ -10,6 +10,7 @@ using Dorroro.Gui.Common.Services;
 using Dorroro.Utilities;
 using Velteza.Domain.Exceptions;
 using Velteza.Services.Options;
+using Velteza.UI.Common.Services;
 
 namespace Dorroro.Gui
 {

@@ -122,6 +122,8 @@ namespace Dorroro.Gui
          // created.
          var dorroRoOptionsManager = InitOptionsManager();
          Container.RegisterInstance<IOptionsManagerV2>(dorroRoOptionsManager, new ContainerControlledLifetimeManager());
+         Container.RegisterInstance<Velteza.Common.Interfaces.IOptionsManagerV2>(dorroRoOptionsManager, new ContainerControlledLifetimeManager());
+         Container.RegisterInstance<Velteza.Common.Interfaces.ILanguageManager>(LanguageManager.Instance, new ContainerControlledLifetimeManager());
          LoadAndSetLanguage();
 
          Container.RegisterType<IDorroroLicenseManager, DorroroLicenseManager>(new ContainerControlledLifetimeManager());

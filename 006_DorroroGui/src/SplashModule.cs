@@ -14,7 +14,7 @@ namespace Dorroro.Gui
     /// Shows the splash on its own STA thread with its own dispatcher, so it keeps updating while
     /// the main thread does startup work.
     /// </summary>
-    public class SplashModule : ISplash, IModule
+    public partial class SplashModule : ISplash, IModule
     {
         public SplashModule(IEventAggregator eventAggregator, IUnityContainer container)
         {

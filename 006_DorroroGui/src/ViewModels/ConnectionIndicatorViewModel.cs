@@ -5,10 +5,12 @@ namespace Dorroro.Gui.ViewModels
   using Common.Events;
   using Dorroro.Common.Interfaces;
   using Common.Services;
+  using Velteza.UI.Common.Services;
   using Dorroro.Domain;
   using Prism.Events;
   using Prism.Regions;
   using Velteza.Common;
+  using Velteza.Scanner.Common.Interfaces;
   using Velteza.Scanner.Domain.Interfaces;
   using Velteza.Services.Interfaces;
   using Velteza.UI.Common.Commands;

@@ -13,6 +13,7 @@ namespace Dorroro.Gui.ViewModels
   using Dorroro.Common.Logging;
   using Dorroro.Gui.Common.Events;
   using Dorroro.Gui.Common.Services;
+  using Velteza.UI.Common.Services;
   using Dorroro.Gui.Common.TermsAndConditionsManagement;
   using Prism.Events;
   using Prism.Regions;
