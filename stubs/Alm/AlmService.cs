@@ -1,11 +1,12 @@
-// Stand-in for the ALM licence service: no licence service is installed or running here, so
-// every check refuses and no licence is ever looked up or granted.
+// Stand-in for the ALM licence service: no licence manager is present here, so it always refuses.
+// It never reports the manager as installed or its service as running, so no licence, trial or
+// activation can be reached through it.
 using Velteza.Services.Interfaces;
 
 namespace Velteza.Services.Alm
 {
     /// <summary>
-    /// Reports the licence service as absent.
+    /// The licence manager service as seen from the program; this stand-in always refuses.
     /// </summary>
     public class AlmService : IAlmService
     {

@@ -1,15 +1,17 @@
 namespace Velteza.Services.Interfaces
 {
     /// <summary>
-    /// Tells whether the licence service (ALM) is installed and running, before any licence is
-    /// looked up.
+    /// The local licence manager service (ALM) that licences are read from and claimed through.
     /// </summary>
     public interface IAlmService
     {
+        /// <summary>
+        /// Whether the licence manager is installed on this machine.
+        /// </summary>
         bool IsAlmInstalled();
 
         /// <summary>
-        /// Waits at most the given time for the licence service to run.
+        /// Whether the licence manager's service runs, waiting at most <paramref name="maximumWaitingTimeInMilliseconds"/> for it to start.
         /// </summary>
         bool IsServiceRunning(int maximumWaitingTimeInMilliseconds);
     }
