@@ -1,9 +1,9 @@
 using Dorroro.Gui.Common.Services;
+using Velteza.UI.Common.Services;
 using System.Windows;
 using Dorroro.Gui.Common.ViewModels;
 using ModulesInterop.Properties;
 using System.Windows.Threading;
-using Dorroro.Domain.Base.SoftnetSecure;
 
 namespace ModulesInterop
 {
