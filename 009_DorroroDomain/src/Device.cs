@@ -8,6 +8,7 @@ namespace Dorroro.Domain
     using System.Xml.Serialization;
 
     using Dorroro.Domain.Events;
+    using Dorroro.Domain.Utils;
     using Dorroro.Domain.ProfiEnergy;
     using Velteza.PlatformDependent.Collections.SerializableCollections;
     using Velteza.Scanner.Domain;
@@ -52,6 +53,7 @@ namespace Dorroro.Domain
             this.InterfacesName = string.Empty;
             this.RoutingGatewayMac = string.Empty;
             this.Station = string.Empty;
+            this.InterfaceRole = ScannerInterfaceRole.Device;
         }
 
         /// <summary>
@@ -151,12 +153,13 @@ namespace Dorroro.Domain
             }
         }
 
-        public int DeviceID { get; set; }
-
         [XmlIgnore]
         public string DeviceIDString => $"0x{this.DeviceID:X4}";
 
-        public int ManufacturerID { get; set; }
+        /// <summary>
+        /// Position of the station in an imported STEP 7 project.
+        /// </summary>
+        public string StationPos { get; set; }
 
         [XmlIgnore]
         public string ManufacturerIDString => $"0x{this.ManufacturerID:X4}";
@@ -242,6 +245,20 @@ namespace Dorroro.Domain
         public bool IsSnmpAvailable { get; set; }
 
         public bool IsIpForwardingActive { get; set; }
+
+        [XmlIgnore]
+        public bool IsDcpEditable => string.IsNullOrEmpty(this.RoutingGatewayMac) || this.HasMac(this.RoutingGatewayMac);
+
+        public string RoutingGatewayName { get; set; }
+
+        [XmlIgnore]
+        public string ReadableRoutingGatewayName => DeviceNameConverter.GetOriginalDeviceName(this.RoutingGatewayName);
+
+        [XmlIgnore]
+        public bool IsOmsReadWriteProtected { get; set; }
+
+        [XmlIgnore]
+        public bool IsOmsWriteProtected { get; set; }
 
         public string RoutingGatewayMac { get; set; }
 
