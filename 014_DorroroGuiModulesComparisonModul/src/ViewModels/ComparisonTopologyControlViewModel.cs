@@ -34,7 +34,7 @@ using Visibility = System.Windows.Visibility;
 
 namespace Dorroro.Gui.Modules.ComparisonModule.ViewModels
 {
-    public class ComparisonTopologyControlViewModel : TopologyControl.TopologyControlViewModel
+    public class ComparisonTopologyControlViewModel : TopologyControlViewModel
     {
         #region Attributes
 
