@@ -7,6 +7,7 @@ using Dorroro.Domain;
 using Dorroro.Domain.Interfaces;
 
 using Velteza.Scanner.Common.Interfaces;
+using Velteza.Scanner.Domain.Interfaces;
 
 namespace Dorroro.Interop.Abstract
 {

@@ -13,6 +13,7 @@ using Dorroro.Interop.Abstract;
 using Dorroro.IoCheckerApplication;
 
 using Velteza.Scanner.Common.Interfaces;
+using Velteza.Scanner.Domain.Interfaces;
 
 using Prism.Ioc;
 

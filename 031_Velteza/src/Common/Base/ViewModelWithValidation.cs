@@ -24,9 +24,15 @@ namespace Velteza.Common.Base
         /// </summary>
         protected ViewModelWithValidation(ILanguageManager languageManager)
         {
+            LanguageManager = languageManager;
             if (languageManager != null)
                 languageManager.LanguageChanged += OnLanguageChanged;
         }
+
+        /// <summary>
+        /// The language manager the view model was made with; copies of it are made with the same.
+        /// </summary>
+        public ILanguageManager LanguageManager { get; }
 
         /// <inheritdoc />
         public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
