@@ -52,6 +52,8 @@ using Velteza.UI.Common.DataGrid;
 using Velteza.UI.Common.Events;
 using Velteza.UI.Common.Interfaces;
 using Velteza.UI.Common.Services;
+using DialogService = Velteza.UI.Common.Services.DialogService;
+using IDialogService = Velteza.UI.Common.Services.IDialogService;
 
 namespace Dorroro.Gui
 {
