@@ -52,6 +52,8 @@ using Velteza.UI.Common.DataGrid;
 using Velteza.UI.Common.Events;
 using Velteza.UI.Common.Interfaces;
 using Velteza.UI.Common.Services;
+using DialogService = Velteza.UI.Common.Services.DialogService;
+using IDialogService = Velteza.UI.Common.Services.IDialogService;
 
 namespace Dorroro.Gui
 {
@@ -122,6 +124,8 @@ namespace Dorroro.Gui
          // created.
          var dorroRoOptionsManager = InitOptionsManager();
          Container.RegisterInstance<IOptionsManagerV2>(dorroRoOptionsManager, new ContainerControlledLifetimeManager());
+         Container.RegisterInstance<Velteza.Common.Interfaces.IOptionsManagerV2>(dorroRoOptionsManager, new ContainerControlledLifetimeManager());
+         Container.RegisterInstance<Velteza.Common.Interfaces.ILanguageManager>(LanguageManager.Instance, new ContainerControlledLifetimeManager());
          LoadAndSetLanguage();
 
          Container.RegisterType<IDorroroLicenseManager, DorroroLicenseManager>(new ContainerControlledLifetimeManager());
