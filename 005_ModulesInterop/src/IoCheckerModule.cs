@@ -9,7 +9,8 @@ using System.ComponentModel;
 using Dorroro.Utilities;
 using Dorroro.Utilities.SerializableCollections;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Unity;
+using Prism.Ioc;
+using Dorroro.Common.Interfaces;
 using System.Linq;
 using Dorroro.Gui.Common.ViewModels;
 using System.Globalization;
@@ -21,6 +22,10 @@ using ModulesInterop.CategoryViewModels.Domain;
 using Dorroro.Gsdml.Extensions;
 using System.Windows;
 using Dorroro.Gsdml.Interfaces;
+using Dorroro.Core.Gsdml;
+using IGsdmlManager = Dorroro.Common.Interfaces.IGsdmlManager;
+using ConfigurationRecord = Dorroro.Domain.Gsdml.ConfigurationRecord;
+using IoData = Dorroro.Domain.Gsdml.IoData;
 using Dorroro.Scanner.Infrastructure;
 
 namespace ModulesInterop
@@ -61,7 +66,7 @@ namespace ModulesInterop
         /// <summary>
         /// Unity Container
         /// </summary>
-        private IUnityContainer container;
+        private IContainerProvider container;
 
         /// <summary>
         /// Module category
@@ -144,9 +149,13 @@ namespace ModulesInterop
         /// Initializes a new instance of the <see cref="IoCheckerModule"/> class.
         /// </summary>
         /// <param name="module">The module.</param>
-        public IoCheckerModule(IDevice device, IModule module, bool isHead, RangeParser rangeParser, IIoCheckerStateManager stateManager, IEventLogger eventLogger,
-                               IEventAggregator eventAggregator, IUnityContainer container, IGsdmlManager gsdmlManager)
+        public IoCheckerModule(IDevice device, IModule module, bool isHead, IGsdmlValueItemRangeManager gsdmlValueItemRangeManager, IIoCheckerStateManager stateManager, IEventLogger eventLogger,
+                               IEventAggregator eventAggregator, IContainerProvider container, IGsdmlManager gsdmlManager, IIoTestModuleSettings ioTestModuleSettings, ITopologyManager topologyManager)
         {
+            // Parameter ranges come assigned by the range manager; the older RangeParser stays unset.
+            GsdmlValueItemRangeManager = gsdmlValueItemRangeManager;
+            IoTestModuleSettings = ioTestModuleSettings;
+            TopologyManager = topologyManager;
             // Construction order matters: IsHead must be set before ResolveCategory, because the
             // classifier reads this instance, and RangeParser must be set before ResolveRanges.
             // Otherwise ranges and IO directions are skipped.
@@ -169,7 +178,6 @@ namespace ModulesInterop
             // virtual submodule is taken.
             SelectedVirtualSubmodule = module.SelectedVirtualSubmoduleItem ?? module.VirtualSubmoduleItems.FirstOrDefault();
 
-            RangeParser = rangeParser;
             ResolveRanges();
 
             // A white base unit gets every parameter whose target contains "BaseUnit" forced to 1.
@@ -198,8 +206,10 @@ namespace ModulesInterop
         /// Constructor for plugged module in slot
         /// </summary>
         /// <param name="module">Empty module</param>
-        public IoCheckerModule(IDevice device, IModule module, IIoCheckerStateManager stateManager, IEventAggregator eventAggregator, IUnityContainer container)
+        public IoCheckerModule(IDevice device, IModule module, IIoCheckerStateManager stateManager, IEventAggregator eventAggregator, IContainerProvider container, IIoTestModuleSettings ioTestModuleSettings, ITopologyManager topologyManager)
         {
+            IoTestModuleSettings = ioTestModuleSettings;
+            TopologyManager = topologyManager;
             Device = device;
             Module = module;
             StateManager = stateManager;
@@ -227,8 +237,10 @@ namespace ModulesInterop
         /// Constructor for plugged module in slot
         /// </summary>
         /// <param name="module">Empty module</param>
-        public IoCheckerModule(IModule module, IEventAggregator eventAggregator, IUnityContainer container)
+        public IoCheckerModule(IModule module, IEventAggregator eventAggregator, IContainerProvider container, IIoTestModuleSettings ioTestModuleSettings, ITopologyManager topologyManager)
         {
+            IoTestModuleSettings = ioTestModuleSettings;
+            TopologyManager = topologyManager;
             // This minimal constructor sets no Device or StateManager. UpdateModuleParameters
             // would then fail on Device if a virtual submodule were later selected on this
             // instance.
@@ -416,7 +428,7 @@ namespace ModulesInterop
             }
         }
 
-        public IUnityContainer Container
+        public IContainerProvider Container
         {
             get { return container; }
             set
@@ -470,6 +482,12 @@ namespace ModulesInterop
         public IDevice Device { get; set; }
 
         public RangeParser RangeParser { get; private set; }
+
+        public IGsdmlValueItemRangeManager GsdmlValueItemRangeManager { get; private set; }
+
+        public IIoTestModuleSettings IoTestModuleSettings { get; private set; }
+
+        public ITopologyManager TopologyManager { get; private set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether this instance is selected.
@@ -936,19 +954,19 @@ namespace ModulesInterop
                 {
                     // order of submodules for the module is changed in xml data bank so the submodule has order number of virtual submodule
                     var virtualsubmoduleId = Module.Submodules.Count > 1 ? string.Empty : SelectedVirtualSubmodule.Id;
-                    var parameters = gsdmlManager.GetModuleParameters(manufacturerId, deviceId, moduleId, submodule.SubmoduleIdentNumber, Module.OrderNumber, virtualsubmoduleId);
+                    var parameters = gsdmlManager.GetModuleParameters((ushort)Device.ManufacturerID, (ushort)Device.DeviceID, moduleId, (uint)submodule.SubmoduleIdentNumber, Module.OrderNumber, virtualsubmoduleId);
 
                     if (parameters != null)
                     {
                         foreach (var record in parameters.Records)
                         {
-                            Module.ConfigurationRecords.Records.Add(record);
+                            Module.ConfigurationRecords.Records.Add((ConfigurationRecord)record);
                         }
 
                         // The ident is formatted as eight hex digits, for example 1 becomes
                         // "0x00000001", to match the GSDML lookup key.
                         var submoduleId = "0x" + submodule.SubmoduleIdentNumber.ToString("X8");
-                        submodule.IoDataInfo = gsdmlManager.GetModuleIOData(manufacturerId, deviceId, moduleId, submoduleId, Module.OrderNumber, virtualsubmoduleId);
+                        submodule.IoDataInfo = (IoData)gsdmlManager.GetModuleIOData((ushort)Device.ManufacturerID, (ushort)Device.DeviceID, moduleId, (uint)submodule.SubmoduleIdentNumber, Module.OrderNumber, virtualsubmoduleId);
                         // For the head module, index 0, only the first submodule with parameters
                         // is loaded. The remaining submodules keep their previous IO data.
                         if (Module.ModuleIndex == 0)
@@ -958,7 +976,8 @@ namespace ModulesInterop
                     }
                 }
 
-                Module.UpdateBasicModuleInfoFromGsdml(manufacturerId, deviceId, gsdmlManager);
+                // No head-module order number is passed, so the lookup goes by ident numbers alone.
+                Module.UpdateBasicModuleInfoFromGsdml((ushort)Device.ManufacturerID, (ushort)Device.DeviceID, gsdmlManager, string.Empty);
                 Module.IsModuleTypeSelected = true;
 
                 // Head status, category and ranges are recomputed in this order because category

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Prism.Ioc;
 using Dorroro.Gui.Common.Commands;
 using Dorroro.Gui.Common.ViewModels;
 

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using ModulesInterop.Helpers.ChannelValueDetector;
 using Dorroro.EventLogging.Events;
 using Dorroro.Gsdml;
 

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Prism.Ioc;
 using ModulesInterop.ModuleTemplates.ASiModule.AsiStates.Domain;
 using ModulesInterop.ModuleTemplates.ASiModule.Utilities;
 using ModulesInterop.ModuleTemplates.ASiModule.Views;

@@ -250,6 +250,16 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
             }
         }
 
+        public bool IsActive
+        {
+            get { return isActive; }
+            set
+            {
+                isActive = value;
+                OnPropertyChanged("IsActive");
+            }
+        }
+
         public bool IsHorizontal
         {
             get => this.isHorizontal;

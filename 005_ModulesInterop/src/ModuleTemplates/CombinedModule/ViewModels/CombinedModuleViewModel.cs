@@ -3,7 +3,6 @@ using Dorroro.Gsdml;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using ModulesInterop.Common;
 using ModulesInterop;
 using ModulesInterop.ModuleTemplates.AnalogModule.ViewModels;
 using ModulesInterop.ModuleTemplates.DigitalModule.ViewModels;
@@ -182,7 +181,7 @@ namespace ModulesInterop.ModuleTemplates.CombinedModule.ViewModels
             }
         }
 
-        public override List<ModulesInterop.Common.IModuleRecord> GetRecords()
+        public override List<IModuleRecord> GetRecords()
         {
             // The analog list is the base and is extended in place, so records come in analog,
             // digital, IO-Link order.

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using Microsoft.Practices.Prism;
-using ModulesInterop.ErrorHandling;
 using ModulesInterop.Extensions;
 using Dorroro.Common;
 using Dorroro.Domain;

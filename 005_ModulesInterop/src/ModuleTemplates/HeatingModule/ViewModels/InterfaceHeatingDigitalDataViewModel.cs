@@ -33,7 +33,7 @@ namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
 			var newValue = this.DataValue 
 				? Resources.Msg_ModuleInterop_ModuleTemplates_EventLogging_Off 
 				: Resources.Msg_ModuleInterop_ModuleTemplates_EventLogging_On;
-			var ev = new DataItemBitChangedEvent(this.Module.Device, this.Module.Module, this.BitDataItem.Description, this.IsOutput, newValue, oldValue);
+			var ev = new DataItemBitChangedEvent(this.Module.Device, this.Module.Module, this.ChannelSymbol, this.BitDataItem.Description, this.IsOutput, newValue, oldValue);
 			this.Module.EventLogger.LogEvent(ev);
 		}
 	}

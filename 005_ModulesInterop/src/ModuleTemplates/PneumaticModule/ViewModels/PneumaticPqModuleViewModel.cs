@@ -5,7 +5,6 @@ using ModulesInterop.Extensions;
 using ModulesInterop.ModuleTemplates.DigitalModule.ViewModels;
 using Dorroro.Domain;
 using Dorroro.Gsdml;
-using IODataInfo = Dorroro.Gsdml.IODataInfo;
 
 namespace ModulesInterop.ModuleTemplates.PneumaticModule.ViewModels
 {
