@@ -1,7 +1,9 @@
 using System;
 using Dorroro.Gui.Common.ViewModels;
 using Dorroro.Domain;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 
 namespace ModulesInterop
 {

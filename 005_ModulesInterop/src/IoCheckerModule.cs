@@ -1,6 +1,8 @@
 using Dorroro.Domain;
 using Dorroro.EventLogging;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.Events.IOCheck;
 using Dorroro.IoModuleRanges;
 using System;
@@ -88,7 +90,7 @@ namespace ModulesInterop
 
         private bool mtLedStatus;
 
-        private VirtualSubmoduleItem selectedVirtualSubmodule;
+        private VirtualSubmoduleItems selectedVirtualSubmodule;
 
         private IModuleViewModelCreator moduleViewModelCreator = new ModuleViewModelCreatorFactory().Create();
 
@@ -448,7 +450,7 @@ namespace ModulesInterop
             }
         }
 
-        public VirtualSubmoduleItem SelectedVirtualSubmodule
+        public VirtualSubmoduleItems SelectedVirtualSubmodule
         {
             get
             {

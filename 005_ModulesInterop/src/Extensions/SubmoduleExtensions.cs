@@ -1,5 +1,7 @@
 using Dorroro.Domain;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using System.Collections.Generic;
 using System.Linq;
 

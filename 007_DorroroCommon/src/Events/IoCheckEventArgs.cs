@@ -95,7 +95,17 @@ namespace Dorroro.Common.Events
 
         IoLinkIndicationError = 23,
 
-        UnknownModules = 24
+        UnknownModules = 24,
+
+        /// <summary>
+        ///     The function cannot be used on this device.
+        /// </summary>
+        NotUsable = 25,
+
+        /// <summary>
+        ///     The file path could not be opened.
+        /// </summary>
+        IoTest_Error_FileIoOpenErrorPath = 26
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using ModulesInterop.CategoryClassification.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Utilities;
 
 

@@ -1,6 +1,7 @@
 using System.Linq;
 
 using ModulesInterop.CategoryClassification.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Utilities;
 
 

@@ -1,5 +1,7 @@
 using ModulesInterop.CategoryClassification.Domain;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 
 
 namespace ModulesInterop.CategoryClassification.Classifiers

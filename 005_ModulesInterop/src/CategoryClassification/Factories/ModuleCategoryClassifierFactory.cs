@@ -1,7 +1,9 @@
 using ModulesInterop.CategoryClassification.Domain;
 using ModulesInterop.CategoryClassification.Classifiers;
 
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 
 
 namespace ModulesInterop.CategoryClassification.Factories

@@ -1,7 +1,9 @@
 using System.ComponentModel;
 using System.Windows;
 using Dorroro.EventLogging.Events;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 
 namespace ModulesInterop.ModuleTemplates.ASiModule.ViewModels
 {

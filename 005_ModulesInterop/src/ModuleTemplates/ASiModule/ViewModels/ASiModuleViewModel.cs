@@ -13,7 +13,9 @@ using ModulesInterop.ModuleTemplates.ASiModule.Views;
 using Dorroro.Domain;
 using Dorroro.Domain.Utils;
 using Dorroro.EventLogging.Events;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.Commands;
 
 namespace ModulesInterop.ModuleTemplates.ASiModule.ViewModels

@@ -1,5 +1,7 @@
 using Dorroro.EventLogging.Events;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.Commands;
 using Dorroro.Domain;
 using Dorroro.IoModuleRanges;

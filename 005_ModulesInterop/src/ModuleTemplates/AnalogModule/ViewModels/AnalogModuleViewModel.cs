@@ -2,7 +2,10 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Dorroro.Gsdml;
+using Dorroro.Domain;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 
 namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
 {

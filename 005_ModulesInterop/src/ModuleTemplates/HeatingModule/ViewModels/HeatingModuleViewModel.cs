@@ -4,7 +4,9 @@ using Microsoft.Practices.Prism.Mvvm;
 using ModulesInterop.ModuleTemplates.AnalogModule.ViewModels;
 using ModulesInterop.ModuleTemplates.HeatingModule.Views;
 using Dorroro.Domain;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.IoModuleRanges;
 
 namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels

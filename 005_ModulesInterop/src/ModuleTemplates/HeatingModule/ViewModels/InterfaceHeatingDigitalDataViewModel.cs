@@ -1,6 +1,8 @@
 using System.ComponentModel;
 using Dorroro.EventLogging.Events;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using ModulesInterop.Properties;
 
 namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels

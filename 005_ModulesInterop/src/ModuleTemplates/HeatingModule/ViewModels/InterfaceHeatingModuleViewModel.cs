@@ -1,6 +1,9 @@
 using System.Collections.ObjectModel;
 using ModulesInterop.ModuleTemplates.DigitalModule.ViewModels;
-using Dorroro.Gsdml;
+using Dorroro.Domain;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 
 namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
 {

@@ -7,7 +7,9 @@ using System.Windows.Threading;
 using PcapDotNet.Packets.PnioCm;
 using ModulesInterop.ModuleTemplates.DigitalModule.ViewModels;
 using Dorroro.Domain;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 
 namespace ModulesInterop.ModuleTemplates.IoLinkMasterModule.ViewModels
 {

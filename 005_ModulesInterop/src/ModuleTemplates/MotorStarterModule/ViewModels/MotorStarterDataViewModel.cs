@@ -4,7 +4,9 @@ using System.Windows;
 using Dorroro.Domain;
 using Dorroro.Domain.Utils;
 using Dorroro.EventLogging.Events;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.ViewModels;
 namespace ModulesInterop.ModuleTemplates.MotorStarterModule.ViewModels
 {

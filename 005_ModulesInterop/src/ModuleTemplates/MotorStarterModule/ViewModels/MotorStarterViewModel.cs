@@ -3,7 +3,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Timers;
 using Dorroro.Domain;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.Commands;
 
 namespace ModulesInterop.ModuleTemplates.MotorStarterModule.ViewModels

@@ -4,7 +4,9 @@ using System.Windows;
 using ModulesInterop.Extensions;
 using ModulesInterop.ModuleTemplates.DigitalModule.ViewModels;
 using Dorroro.Domain;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 
 namespace ModulesInterop.ModuleTemplates.PneumaticModule.ViewModels
 {

@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.ViewModels;
 
 namespace ModulesInterop.ModuleTemplates.PowerModule.ViewModels
