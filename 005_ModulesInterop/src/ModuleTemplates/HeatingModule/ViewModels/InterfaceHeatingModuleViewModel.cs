@@ -81,7 +81,7 @@ namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
         /// DataIndex is 1-based within the direction of one submodule: bit 3 of the item at offset 2
         /// gives 20.
         /// </summary>
-        private void AddItems(System.Collections.Generic.List<DataItem> items, bool isOutput)
+        private void AddItems(System.Collections.Generic.IList<DataItem> items, bool isOutput)
         {
             for (var byteOffset = 0; byteOffset < items.Count; byteOffset++)
             {
