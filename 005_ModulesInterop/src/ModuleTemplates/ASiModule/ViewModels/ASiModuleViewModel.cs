@@ -6,14 +6,16 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Prism.Ioc;
 using ModulesInterop.ModuleTemplates.ASiModule.AsiStates.Domain;
 using ModulesInterop.ModuleTemplates.ASiModule.Utilities;
 using ModulesInterop.ModuleTemplates.ASiModule.Views;
 using Dorroro.Domain;
 using Dorroro.Domain.Utils;
 using Dorroro.EventLogging.Events;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.Commands;
 
 namespace ModulesInterop.ModuleTemplates.ASiModule.ViewModels

@@ -1,6 +1,8 @@
 using System.ComponentModel;
 using Dorroro.EventLogging.Events;
-using Dorroro.Gsdml;
+using Dorroro.Domain.Gsdml;
+using Velteza.Gsdml.Domain;
+using Velteza.Scanner.Domain.Utils;
 using ModulesInterop.Properties;
 
 namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
@@ -33,7 +35,7 @@ namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
 			var newValue = this.DataValue 
 				? Resources.Msg_ModuleInterop_ModuleTemplates_EventLogging_Off 
 				: Resources.Msg_ModuleInterop_ModuleTemplates_EventLogging_On;
-			var ev = new DataItemBitChangedEvent(this.Module.Device, this.Module.Module, this.BitDataItem.Description, this.IsOutput, newValue, oldValue);
+			var ev = new DataItemBitChangedEvent(this.Module.Device, this.Module.Module, this.ChannelSymbol, this.BitDataItem.Description, this.IsOutput, newValue, oldValue);
 			this.Module.EventLogger.LogEvent(ev);
 		}
 	}
