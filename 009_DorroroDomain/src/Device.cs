@@ -22,7 +22,6 @@ namespace Dorroro.Domain
     [Serializable]
     public class Device : PnInterfaceBase, IDevice
     {
-        private readonly SerializableCollection<IPort> ownPorts = new SerializableCollection<IPort>();
         private SerializableCollection<IPnInterface> interfaces;
         private SerializableCollection<DiagnosticEntry> diagnosticEntries;
         private bool isChecked;
@@ -75,13 +74,14 @@ namespace Dorroro.Domain
         public event EventHandler<PortConnectionChangedEventArgs> PortConnectionsUpdate;
 
         /// <summary>
-        /// The ports of the device itself and of its interfaces.
+        /// The ports of the device's interfaces.
         /// </summary>
         [XmlIgnore]
-        public IEnumerable<IPort> PortList => this.ownPorts.Concat(this.Interfaces.SelectMany(i => i.PortList)).Distinct().ToList();
+        public IEnumerable<IPort> PortList => this.Interfaces.SelectMany(i => i.PortList).Distinct().ToList();
 
         /// <summary>
-        /// The ports that belong to no interface; written to and read from snapshots.
+        /// Ports listed under the device in older snapshots; read into the first interface,
+        /// written empty (the interfaces hold the ports).
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
         [XmlElement("Ports")]
@@ -89,16 +89,11 @@ namespace Dorroro.Domain
         {
             get
             {
-                return this.ownPorts;
+                return new SerializableCollection<IPort>();
             }
 
             set
             {
-                foreach (var port in this.ownPorts.ToList())
-                {
-                    this.RemovePort(port);
-                }
-
                 foreach (var port in value ?? new SerializableCollection<IPort>())
                 {
                     this.AddPort(port);
@@ -462,7 +457,12 @@ namespace Dorroro.Domain
                 return;
             }
 
-            this.ownPorts.Add(domainPort);
+            if (!this.Interfaces.Any())
+            {
+                this.AddInterface(new PnInterface());
+            }
+
+            this.Interfaces.First().PortList.Add(domainPort);
             domainPort.PropertyChanged += this.Port_PropertyChanged;
             this.OnPropertyChanged(nameof(this.PortList));
         }
@@ -483,7 +483,7 @@ namespace Dorroro.Domain
             }
 
             removedPort.PropertyChanged -= this.Port_PropertyChanged;
-            var removed = this.ownPorts.Remove(removedPort);
+            var removed = false;
             foreach (var pnInterface in this.Interfaces)
             {
                 removed |= pnInterface.PortList.Remove(removedPort);

@@ -41,6 +41,18 @@ namespace Dorroro.Tests.Domain
         }
 
         [Fact]
+        public void PortsGoIntoTheFirstInterface()
+        {
+            var topology = Topology.Deserialize(Path.Combine(DataFolder, "line-topology.xml"));
+            var device = new Device();
+            var port = new Port { PortID = "port-001" };
+            device.AddPort(port);
+
+            Assert.Equal(2, topology.DeviceCollection[1].Interfaces.Single().PortList.Count);
+            Assert.Same(port, device.Interfaces.Single().PortList.Single());
+        }
+
+        [Fact]
         public void BrokenSnapshotIsRefused()
         {
             Assert.Throws<InvalidOperationException>(() => Topology.Deserialize(Path.Combine(DataFolder, "broken-topology.xml")));
