@@ -6,8 +6,10 @@ namespace Dorroro.Scanner.Infrastructure
     using Gsdml.Interfaces;
     using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
     using Dorroro.Domain.Utils;
-    using Dorroro.Scanner.Communication.PacketConsuming.Factories;
-    using Dorroro.Scanner.Infrastructure.TopologyUtils.CategoryClassification.Domain;
+    using Dorroro.Domain.TopologyUtils.Factory;
+    using Dorroro.Domain.TopologyUtils.Domain;
+    using Dorroro.Domain.TopologyUtils;
+    using Velteza.Common.Extensions;
     using System;
     using System.Collections.Generic;
     using System.Globalization;
@@ -99,7 +101,7 @@ namespace Dorroro.Scanner.Infrastructure
                 if (submodule != null)
                 {
                     var moduleIdentNumber = module.ModuleIdentNumber.ParseModuleIdentNumber();
-                    var submoduleNode = gsdmlManager.GetModule(vendorId, deviceId, moduleIdentNumber, submodule.SubmoduleIdentNumber, orderNumber);
+                    var submoduleNode = gsdmlManager.GetModule(vendorId, deviceId, moduleIdentNumber, submodule.SubmoduleIdentNumber, orderNumber, string.Empty, orderNumber);
                     if (submoduleNode != null && !String.IsNullOrEmpty(submoduleNode.ModuleImage))
                     {
                         // Load module image
@@ -206,7 +208,7 @@ namespace Dorroro.Scanner.Infrastructure
                     #endregion
 
                     // We get the module here for reading the submodule info without actually needing any submodule list
-                    gsdmlModule = gsdmlManager.GetModule(vendorId, deviceId, moduleIdentNumber, submoduleIdentNumber, orderNumber, virtSubModId);
+                    gsdmlModule = gsdmlManager.GetModule(vendorId, deviceId, moduleIdentNumber, submoduleIdentNumber, orderNumber, virtSubModId, string.Empty);
 
                     if (gsdmlModule != null)
                     {
@@ -220,7 +222,7 @@ namespace Dorroro.Scanner.Infrastructure
                             module.IsFailSafe = gsdmlModule.IsFailSafe;
                             // Must follow the ModuleName assignment, because an empty category
                             // falls back to ModuleName.
-                            module.SetModuleCategory(gsdmlModule.Category, gsdmlModule.SubCategory);
+                            module.SetModuleCategory(gsdmlModule.CategoryId, gsdmlModule.SubCategoryId);
                             // The GSDML order number is used unless it is null or contains "*".
                             // For example, "6ES7 1**" keeps the module's own number.
                             module.OrderNumber = gsdmlModule.OrderNumber == null ?
@@ -233,7 +235,7 @@ namespace Dorroro.Scanner.Infrastructure
                             
                             SetSubmodules(module, gsdmlModule.Subslots);    
                             // Set the V SUBMODULE ITEMS                        
-                            SetVirtualSubmoduleItem(module, gsdmlModule.VirtualSubmoduleItems, submoduleIdentNumber);
+                            SetVirtualSubmoduleItem(module, gsdmlModule.VirtualSubmoduleItems.ToDomainItems(), submoduleIdentNumber);
                         }
 
                         // update submodule name
@@ -276,13 +278,13 @@ namespace Dorroro.Scanner.Infrastructure
 
                 if (subModule != null)
                 {
-                    subModule.UseableSubmodules = subModule.UseableSubmodules.Any() ?  subModule.UseableSubmodules : subslot.UseableSubmodules.ToList(); 
+                    subModule.UseableSubmodules = subModule.UseableSubmodules.Any() ?  subModule.UseableSubmodules : subslot.UseableSubmodules.ToDomainItems(); 
                 } else 
                 {
                     subModule = new Domain.Submodule()
                     {
-                        UseableSubmodules = subslot.UseableSubmodules.ToList(),
-                        SelectedUseableSubmodule = subslot.UseableSubmodules.FirstOrDefault(),
+                        UseableSubmodules = subslot.UseableSubmodules.ToDomainItems(),
+                        SelectedUseableSubmodule = subslot.UseableSubmodules.FirstOrDefault().ToDomainItem(),
                         SubslotNumber = (int)subslot.SubslotNumber
                     };
                     module.Submodules.Add(subModule);
@@ -316,9 +318,9 @@ namespace Dorroro.Scanner.Infrastructure
         /// <param name="module">module to update</param>
         /// <param name="virtualSubmoduleItems">available virtual submodule items</param>
         /// <param name="submoduleIdentNumber">submodule ident number used for selecting the item</param>
-        public static void SetVirtualSubmoduleItem(IModule module, List<VirtualSubmoduleItem> virtualSubmoduleItems, int submoduleIdentNumber)
+        public static void SetVirtualSubmoduleItem(IModule module, List<Domain.Gsdml.VirtualSubmoduleItems> virtualSubmoduleItems, int submoduleIdentNumber)
         {
-            var submoduleIdentNumberHex = HexExtension.ConvertToHex8(submoduleIdentNumber, true);
+            var submoduleIdentNumberHex = submoduleIdentNumber.ConvertToHex8(true);
 
             // Only the first call fills the list; once items are present, later calls change
             // nothing.
@@ -444,7 +446,7 @@ namespace Dorroro.Scanner.Infrastructure
                 DorroroPC.DeviceType = "DORRORO";
                 DorroroPC.IPAddress = ipAddress;
 
-                DorroroPC.RunState = DeviceTopologyState.On;
+                DorroroPC.RunState = DeviceTopologyState.Ok;
 
                 // Physical port  description
                 IPort port = new Port();
@@ -456,7 +458,7 @@ namespace Dorroro.Scanner.Infrastructure
                 port.PortIfIndex = 1;
 
                 DorroroPC.AddPort(port);
-                topology.SetDorroroPC(DorroroPC);
+                topology.DorroroPC = (Device)DorroroPC;
             }
         }
     }
