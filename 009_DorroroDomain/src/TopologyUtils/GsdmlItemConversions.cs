@@ -13,7 +13,7 @@ namespace Dorroro.Domain.TopologyUtils
     /// items a module holds. Each item converts once, so the same source item always gives the
     /// same module item (selections and comparisons by reference keep working).
     /// </summary>
-    internal static class GsdmlItemConversions
+    public static class GsdmlItemConversions
     {
         private static readonly ConditionalWeakTable<object, object> Converted = new ConditionalWeakTable<object, object>();
 
