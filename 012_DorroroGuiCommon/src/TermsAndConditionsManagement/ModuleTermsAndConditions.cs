@@ -1,5 +1,5 @@
 using Velteza.Common.Extensions;
-using Velteza.Common.ViewModels;
+using Velteza.UI.Common.ViewModels;
 using Velteza.UI.Common.Localization;
 using PgResources = Dorroro.Gui.Common.Properties.Resources;
 
@@ -26,7 +26,7 @@ namespace Dorroro.Gui.Common.TermsAndConditionsManagement
 
         public ModuleTermsAndConditions(TranslationData name, TranslationData additionalInfo, TranslationData licenseText,
                                         TranslationData alreadyAcceptedText, Velteza.Common.ApplicationVersion version, 
-                                        bool isLicenseAccepted, System.Action<bool> licenseAcceptanceChanged, System.Action<bool> saveTermsAndConditions)
+                                        bool isLicenseAccepted, System.Action<bool> licenseAcceptanceChanged, System.Action<bool> saveTermsAndConditions = null)
         {
             AlreadyAcceptedText = alreadyAcceptedText;
             // The field is set directly so that construction does not fire
@@ -141,12 +141,12 @@ namespace Dorroro.Gui.Common.TermsAndConditionsManagement
         }
 
         /// <summary>
-        /// Passes the current acceptance to the owner's save callback. This class stores nothing
+        /// Passes the current acceptance to the owner's save callback, if it gave one. This class stores nothing
         /// itself.
         /// </summary>
         public void SaveTermsAndConditions()
         {
-            saveTermsAndConditions(IsLicenseAccepted);
+            saveTermsAndConditions?.Invoke(IsLicenseAccepted);
         }
     }
 }
