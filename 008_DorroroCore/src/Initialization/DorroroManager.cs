@@ -1,13 +1,21 @@
+using Dorroro.Common.Interfaces;
+using Dorroro.Core.Gsdml;
+using Dorroro.Core.OptionsManagerV2;
 using Dorroro.Core.Properties;
 using Dorroro.Gui.Common.Events;
+using Dorroro.Utilities;
 using Prism.Events;
 using Prism.Ioc;
+using Velteza.Common.Interfaces;
+using Velteza.Services.Localization;
+using Velteza.Services.Options;
 
 namespace Dorroro.Core.Initialization
 {
     /// <summary>
-    /// Start-up of the core: keeps the container the program starts with and tells the splash
-    /// screen what the core is loading.
+    /// Start-up of the core: keeps the container the program starts with and puts the options and
+    /// the components the core managers are built from into it, telling the splash screen about it.
+    /// Without a bootstrapper (NetScanner, the interop) the core's own container gets them here.
     /// </summary>
     public class DorroroManager
     {
@@ -20,7 +28,7 @@ namespace Dorroro.Core.Initialization
         public static DorroroManager Instance => instance;
 
         /// <summary>
-        /// The bootstrapper's container; null when the core runs without one (NetScanner).
+        /// The bootstrapper's container; null when the core runs without one.
         /// </summary>
         public IContainerProvider ContainerProvider { get; private set; }
 
@@ -30,12 +38,47 @@ namespace Dorroro.Core.Initialization
         }
 
         /// <summary>
-        /// Announces the loading of the core components on the splash screen; without the
-        /// bootstrapper's container there is no splash screen to tell.
+        /// Registers what the bootstrapper has not: the options (loaded, with their defaults), the
+        /// event aggregator, the language manager, and the GSDML manager.
         /// </summary>
         public void InitDorroro()
         {
-            ContainerProvider?.Resolve<IEventAggregator>().GetEvent<SplashStatusEvent>().Publish(Resources.Msg_DorroroCore_Initialization_DorroroManager_LoadingComponents);
+            var container = ContainerProvider ?? ContainerLocator.Container;
+            var registry = (IContainerRegistry)container;
+
+            PublishStatus(registry, container, Resources.Msg_DorroroCore_Initialization_DorroroManager_LoadingOptions);
+            if (!registry.IsRegistered(typeof(Velteza.Services.Interfaces.IOptionsManagerV2)))
+            {
+                var optionsManager = new OptionsManager(DorroroPath.AppDataSubDirectory);
+                optionsManager.LoadOptions();
+                OptionManagerDefaultSettings.LoadDefaultSettings(optionsManager);
+                registry.RegisterInstance(typeof(Velteza.Services.Interfaces.IOptionsManagerV2), optionsManager);
+                registry.RegisterInstance(typeof(IOptionsManagerV2), optionsManager);
+            }
+
+            PublishStatus(registry, container, Resources.Msg_DorroroCore_Initialization_DorroroManager_LoadingComponents);
+            if (!registry.IsRegistered(typeof(IEventAggregator)))
+            {
+                registry.RegisterInstance(typeof(IEventAggregator), new EventAggregator());
+            }
+
+            if (!registry.IsRegistered(typeof(ILanguageManager)))
+            {
+                registry.RegisterInstance(typeof(ILanguageManager), LanguageManager.Instance);
+            }
+
+            registry.RegisterSingleton(typeof(IGsdmlManager), typeof(GsdmlManager));
+        }
+
+        /// <summary>
+        /// Only the bootstrapper's start has a splash screen, which listens on its event aggregator.
+        /// </summary>
+        private static void PublishStatus(IContainerRegistry registry, IContainerProvider container, string status)
+        {
+            if (registry.IsRegistered(typeof(IEventAggregator)))
+            {
+                container.Resolve<IEventAggregator>().GetEvent<SplashStatusEvent>().Publish(status);
+            }
         }
     }
 }

@@ -134,6 +134,13 @@ namespace Velteza.Scanner.Domain.Utils
         public static readonly List<string> Et200iSpSpecialFeatureModulesOrderNumbers = new List<string>();
 
         /// <summary>
+        /// The part of an order number that marks an ET 200iSP module whose first parameter record is
+        /// the watchdog module's. No device data of this kind is held in this tree: it is the NUL
+        /// character, which no order number contains.
+        /// </summary>
+        public static readonly string Et200iSPWatchdogModule = "\0";
+
+        /// <summary>
         /// ET 200S order number -> number of bit data items of the module. No device data of this kind is held in this tree.
         /// </summary>
         private static readonly Dictionary<string, int> Et200SBitDataItems = new Dictionary<string, int>();
