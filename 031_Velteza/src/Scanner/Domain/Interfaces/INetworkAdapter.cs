@@ -7,6 +7,11 @@ namespace Velteza.Scanner.Domain.Interfaces
     {
         string UniqueName { get; }
 
+        /// <summary>
+        /// The adapter's connection name as Windows shows it.
+        /// </summary>
+        string ConnectionName { get; }
+
         string DeviceDescription { get; }
 
         bool IsNetworkAvailable { get; }
