@@ -1,0 +1,18 @@
+namespace Velteza.Network.Communication.Domain.NetworkCommunication
+{
+    using PcapDotNet.Core;
+
+    /// <summary>
+    /// A capture device of the PC with the MAC address of its adapter.
+    /// </summary>
+    public interface INetworkPacketDevice
+    {
+        string Name { get; }
+
+        string Description { get; }
+
+        string MacAddress { get; }
+
+        IPacketDevice Device { get; }
+    }
+}
