@@ -133,6 +133,7 @@ namespace Dorroro.Core
                 CommunicationFailure = DcpCallbackProblem,
                 CommunicationException = DcpCallbackException
             };
+            networkCoreManager.ProcessingManager.ProcessRequest(parameters);
         }
 
         private void DcpCallbackFinished(ICommunicationResponse communicationResponse)

@@ -1,0 +1,9 @@
+namespace Velteza.Network.Communication.Domain.NetworkCommunication
+{
+    public class NetworkCommunicationSettings : INetworkCommunicationSettings
+    {
+        public INetworkPacketDevice SelectedPacketDevice { get; set; }
+
+        public int MaxTrafficInBytesPerSecond { get; set; }
+    }
+}
