@@ -1,6 +1,7 @@
 // Stand-in replacement of the PcapDotNet capture library, written for this project from its callers.
 using System;
 using System.Collections.ObjectModel;
+using PcapDotNet.Packets.IpV4;
 using PcapDotNet.StandIn;
 
 namespace PcapDotNet.Core
@@ -47,7 +48,42 @@ namespace PcapDotNet.Core
 
         public override string Description => "Stand-in network (" + StandInNetwork.Devices.Count + " simulated devices)";
 
+        /// <summary>
+        /// This computer's address and subnet mask on the stand-in network.
+        /// </summary>
+        public ReadOnlyCollection<DeviceAddress> Addresses =>
+            new ReadOnlyCollection<DeviceAddress>(new[] { new DeviceAddress(new IpV4SocketAddress(StandInNetwork.PcIpAddress), new IpV4SocketAddress(StandInNetwork.PcSubnetMask)) });
+
         public override PacketCommunicator Open(int snapshotLength, PacketDeviceOpenAttributes attributes, int readTimeout) =>
             new PacketCommunicator(snapshotLength, readTimeout);
+    }
+
+    public sealed class DeviceAddress
+    {
+        public DeviceAddress(SocketAddress address, SocketAddress netmask)
+        {
+            Address = address;
+            Netmask = netmask;
+        }
+
+        public SocketAddress Address { get; }
+
+        public SocketAddress Netmask { get; }
+    }
+
+    public abstract class SocketAddress
+    {
+    }
+
+    public sealed class IpV4SocketAddress : SocketAddress
+    {
+        public IpV4SocketAddress(IpV4Address address)
+        {
+            Address = address;
+        }
+
+        public IpV4Address Address { get; }
+
+        public override string ToString() => Address.ToString();
     }
 }

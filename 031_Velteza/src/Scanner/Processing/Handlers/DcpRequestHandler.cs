@@ -1,5 +1,7 @@
 namespace Velteza.Scanner.Processing.Handlers
 {
+    using System;
+
     using PcapDotNet.Packets;
     using PcapDotNet.Packets.Ethernet;
     using PcapDotNet.Packets.PnDcp;
@@ -28,9 +30,9 @@ namespace Velteza.Scanner.Processing.Handlers
                 return new PacketResponse();
             }
 
-            var ownMac = profinetSetup.NetworkCommunicationUtilities.Settings.SelectedPacketDevice?.MacAddress;
+            var ownDevice = profinetSetup.NetworkCommunicationUtilities.Settings.SelectedPacketDevice ?? throw new InvalidOperationException("No network adapter is selected.");
             var deviceMac = new MacAddress(parameters.ProfinetInterface.ChassisId);
-            var request = ProfinetPacketBuilder.BuildDcpPacket(ownMac, deviceMac.ToString(), dcpLayer);
+            var request = ProfinetPacketBuilder.BuildDcpPacket(ownDevice.MacAddress, deviceMac.ToString(), dcpLayer);
             return profinetSetup.NetworkCommunicationManager.Exchange(request, p => IsAnswer(p, deviceMac, dcpLayer), parameters.Timeout);
         }
 

@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Dorroro.Core;
+using PcapDotNet.StandIn;
+using Velteza.Network.Profinet.Utilities;
+using Velteza.Scanner.Domain;
+using Velteza.Scanner.Processing.Domain;
+using Velteza.Scanner.Processing.Parameters.Dcp;
+using Xunit;
+
+namespace Dorroro.Tests.Core
+{
+    /// <summary>
+    /// The network core as DorroroCore joins it (NetworkCoreManager, NetworkAdaptersManager) on the
+    /// stand-in network of Data/Scanner/standin-network.xml.
+    /// </summary>
+    [Collection("StandInNetwork")]
+    public class NetworkCoreTests
+    {
+        private const string IoDeviceMac = "02:1B:1B:30:00:01";
+
+        static NetworkCoreTests()
+        {
+            Environment.SetEnvironmentVariable("DORRORO_STANDIN_NETWORK", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Scanner", "standin-network.xml"));
+        }
+
+        private static NetworkCoreManager CreateCore(bool selectAdapter = true)
+        {
+            var core = new NetworkCoreManager(null, null);
+            var adapters = new NetworkAdaptersManager(core);
+            if (selectAdapter)
+            {
+                adapters.SelectAdapter(adapters.AvailableAdapters.Single());
+            }
+
+            return core;
+        }
+
+        [Fact]
+        public void DeviceAvailabilityAnswersByDcpIdentify()
+        {
+            var availability = new DeviceAvailabilityManager(CreateCore());
+
+            Assert.True(availability.IsDeviceAvailable(IoDeviceMac, 5000));
+            Assert.False(availability.IsDeviceAvailable("02:1B:1B:99:00:09", 1000));
+        }
+
+        [Fact]
+        public void DcpSetOfTheNameOfStationReachesTheDevice()
+        {
+            var core = CreateCore();
+            var device = core.ProcessingManager.DomainFactory.CreateDevice();
+            device.ChassisId = IoDeviceMac;
+            try
+            {
+                var finished = Send(core, new SetNameOfStationRequestParameters { ProfinetInterface = device, NameOfStation = "io-renamed", Priority = PacketPriority.High });
+
+                Assert.Equal(DcpErrors.NO_ERROR, finished.Response.Responses.Single().Packet.GetDcpGetSetError());
+                Assert.Equal("io-renamed", StandInNetwork.Devices.Single(d => d.MacAddress.ToString().Equals(IoDeviceMac, StringComparison.OrdinalIgnoreCase)).NameOfStation);
+            }
+            finally
+            {
+                Send(core, new SetNameOfStationRequestParameters { ProfinetInterface = device, NameOfStation = "io-1" });
+            }
+        }
+
+        [Fact]
+        public void DcpSetToAnAbsentDeviceTimesOut()
+        {
+            var core = CreateCore();
+            var device = core.ProcessingManager.DomainFactory.CreateDevice();
+            device.ChassisId = "02:1B:1B:99:00:09";
+            var timedOut = new ManualResetEventSlim();
+
+            core.ProcessingManager.ProcessRequest(new SetIpSuiteRequestParameters
+            {
+                ProfinetInterface = device, IpAddress = "192.168.0.50", SubnetMask = "255.255.255.0", Timeout = 500,
+                CommunicationTimedOut = p => timedOut.Set()
+            });
+
+            Assert.True(timedOut.Wait(5000));
+        }
+
+        [Fact]
+        public void RequestWithoutSelectedAdapterEndsInAnException()
+        {
+            var core = CreateCore(false);
+            var device = core.ProcessingManager.DomainFactory.CreateDevice();
+            device.ChassisId = IoDeviceMac;
+            ICommunicationException exception = null;
+            var done = new ManualResetEventSlim();
+
+            core.ProcessingManager.ProcessRequest(new SignalRequestParameters
+            {
+                ProfinetInterface = device, IsActive = true,
+                CommunicationException = e => { exception = e; done.Set(); }
+            });
+
+            Assert.True(done.Wait(5000));
+            Assert.IsType<InvalidOperationException>(exception.Exception);
+        }
+
+        private static ICommunicationResponse Send(NetworkCoreManager core, DcpRequestParameters parameters)
+        {
+            ICommunicationResponse response = null;
+            var done = new ManualResetEventSlim();
+            parameters.CommunicationFinished = r => { response = r; done.Set(); };
+            parameters.CommunicationTimedOut = p => done.Set();
+            core.ProcessingManager.ProcessRequest(parameters);
+            Assert.True(done.Wait(5000));
+            Assert.NotNull(response);
+            return response;
+        }
+    }
+}
