@@ -2,10 +2,12 @@ namespace Velteza.Scanner.Common.Interfaces
 {
     using System.Collections.Generic;
     using System.ComponentModel;
+
     using Velteza.Scanner.Domain.Interfaces;
 
     /// <summary>
-    /// Knows the network adapters of the PC and which one is in use; tells when they change.
+    /// Knows the network adapters of the PC and which one is in use; raises PropertyChanged for
+    /// "AvailableAdapters" and "SelectedAdapter".
     /// </summary>
     public interface INetworkAdaptersManager : INotifyPropertyChanged
     {
@@ -18,7 +20,7 @@ namespace Velteza.Scanner.Common.Interfaces
         void SelectAdapter(INetworkAdapter adapter);
 
         /// <summary>
-        /// Reads the adapters of the PC anew.
+        /// Reads the adapters of the PC again.
         /// </summary>
         void RefreshAdaptersList();
     }
