@@ -54,7 +54,7 @@ namespace Dorroro.Common.Interfaces
         /// </summary>
         void GetGenericImplicitRecord(CommunicationTicket ticket, IPnInterfaceBase device, IRecordParameters recordParameters, double timerInterval = 2000.0);
 
-        void GetGenericRecord(CommunicationTicket ticket, IPnInterfaceBase device, int api, int slot, int subslot, int index, string tracePath, bool keepConnection,
+        void GetGenericRecord(CommunicationTicket ticket, IPnInterfaceBase device, int api, int slot, int subSlotNumber, int index, string tracePath, bool keepConnection,
             int length = 0, double timerInterval = 2000.0, string arUuid = "");
 
         /// <summary>

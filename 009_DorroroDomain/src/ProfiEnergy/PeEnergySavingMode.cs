@@ -12,7 +12,7 @@ namespace Dorroro.Domain.ProfiEnergy
     [Serializable]
     [XmlRoot("PeMode")]
     [XmlType("PeEnergySavingMode")]
-    public class PeEnergySavingMode : PeMode, IPeEnergySavingMode
+    public class PeEnergySavingMode : PeMode, IPeEnergySavingMode, Interfaces.IPeEnergySavingMode
     {
         /// <summary>
         /// Stored as a raw byte. Its bits are not interpreted anywhere in this class.

@@ -1,6 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using Velteza.Scanner.Domain;
+using PcapDotNet.Packets.PnioCm.ProfiEnergy.Enums;
 using Velteza.Scanner.Domain.Interfaces;
 
 namespace Dorroro.Domain.ProfiEnergy
@@ -13,7 +14,7 @@ namespace Dorroro.Domain.ProfiEnergy
     [Serializable]
     [XmlRoot(ElementName = nameof(PeMode))]
     [XmlType(TypeName = nameof(PeSleepMode))]
-    public class PeSleepMode : PeMode, IPeSleepMode
+    public class PeSleepMode : PeMode, IPeSleepMode, Interfaces.IPeEnergySavingMode
     {
         private byte modeAttributes;
         private uint timeMinPause;
@@ -24,7 +25,7 @@ namespace Dorroro.Domain.ProfiEnergy
         private float modePowerConsumption;
         private float energyConsumptionToPause;
         private float energyConsumptionToOperate;
-        private PeEWakeUpMethod wakeUpMethod;
+        private EWakeUpMethod wakeUpMethod;
         /// <summary>
         /// The setter keeps the caller's array reference, so later changes to that array show
         /// through without raising a change notification.
@@ -168,7 +169,7 @@ namespace Dorroro.Domain.ProfiEnergy
             }
         }
 
-        public PeEWakeUpMethod WakeUpMethod
+        public EWakeUpMethod WakeUpMethod
         {
             get
             {

@@ -1,5 +1,6 @@
 using System;
 using Dorroro.Domain.Base;
+using PcapDotNet.Packets.PnioCm.ProfiEnergy;
 using Velteza.Scanner.Domain.Interfaces;
 
 namespace Dorroro.Domain.ProfiEnergy
@@ -22,10 +23,18 @@ namespace Dorroro.Domain.ProfiEnergy
         /// <summary>
         /// Goes through the properties, so change notifications fire during construction.
         /// </summary>
-        public PeVersion(byte major, byte minor)
+        public PeVersion(byte versionMajor, byte versionMinor)
         {
-            Major = major;
-            Minor = minor;
+            Major = versionMajor;
+            Minor = versionMinor;
+        }
+
+        /// <summary>
+        /// The version a device answered to the Query Version request.
+        /// </summary>
+        public PeVersion(QueryVersionData data)
+            : this(data.VersionMajor, data.VersionMinor)
+        {
         }
 
         public byte Major

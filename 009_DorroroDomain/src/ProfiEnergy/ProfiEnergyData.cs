@@ -26,7 +26,7 @@ namespace Dorroro.Domain.ProfiEnergy
         private bool isProfiEnergyChecked;
         private bool isNoEnergySavingModeSupported;
         private uint defaultSavingTime;
-        private uint profiEnergySlot;
+        private int profiEnergySlot;
 
         public ProfiEnergyData()
         {
@@ -93,7 +93,7 @@ namespace Dorroro.Domain.ProfiEnergy
             }
         }
 
-        public uint ProfiEnergySlot
+        public int ProfiEnergySlot
         {
             get
             {

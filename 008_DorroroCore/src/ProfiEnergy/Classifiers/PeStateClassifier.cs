@@ -1,5 +1,4 @@
 using PcapDotNet.Packets.PnioCm.ProfiEnergy.Domain;
-using Dorroro.Core.Services.Interfaces;
 using Velteza.Common.Base;
 
 namespace Dorroro.Core.ProfiEnergy.Classifiers;

@@ -33,7 +33,7 @@ namespace Dorroro.Core.ProfiEnergy.DataProcessors
                 foreach (var measurementValue in packet.ServiceDataResponse.MeasurementValues)
                 {
                     PeMeasurementValue value =
-                            peData.Measurement.MeasurementValues.FirstOrDefault(m => m.Id == measurementValue.MeasurementId) ??
+                            (PeMeasurementValue)peData.Measurement.MeasurementValues.FirstOrDefault(m => m.Id == measurementValue.MeasurementId) ??
                             new PeMeasurementValue { Id = measurementValue.MeasurementId };
 
                     // Classify runs only while the category is empty, so each entry is classified

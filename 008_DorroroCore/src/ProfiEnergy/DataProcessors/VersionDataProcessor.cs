@@ -1,3 +1,4 @@
+using System;
 using PcapDotNet.Packets.PnioCm.ProfiEnergy;
 using Dorroro.Common.Logging;
 using Dorroro.Core.ProfiEnergy.Interfaces;

@@ -1,5 +1,3 @@
-using Dorroro.Core.ProfiEnergy.States.ReadingPeData;
-
 namespace Dorroro.Core.ProfiEnergy.Interfaces
 {
     /// <summary>

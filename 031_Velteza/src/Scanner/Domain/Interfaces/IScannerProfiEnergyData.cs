@@ -11,7 +11,7 @@ namespace Velteza.Scanner.Domain.Interfaces
 
         bool IsProfiEnergySupported { get; set; }
 
-        uint ProfiEnergySlot { get; set; }
+        int ProfiEnergySlot { get; set; }
 
         IScannerDevicePemStatus PemStatus { get; set; }
 
