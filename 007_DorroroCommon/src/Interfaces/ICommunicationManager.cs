@@ -54,6 +54,12 @@ namespace Dorroro.Common.Interfaces
         /// </summary>
         void GetGenericImplicitRecord(CommunicationTicket ticket, IPnInterfaceBase device, IRecordParameters recordParameters, double timerInterval = 2000.0);
 
+        /// <summary>
+        /// Reads a record without an AR at api, slot, subslot and index; a length of 0 reads up to
+        /// 0x8000 bytes.
+        /// </summary>
+        void GetGenericImplicitRecord(CommunicationTicket ticket, IPnInterfaceBase device, int api, int slot, int subslot, int index, string tracePath, int length = 0, double timerInterval = 2000.0);
+
         void GetGenericRecord(CommunicationTicket ticket, IPnInterfaceBase device, int api, int slot, int subSlotNumber, int index, string tracePath, bool keepConnection,
             int length = 0, double timerInterval = 2000.0, string arUuid = "");
 
