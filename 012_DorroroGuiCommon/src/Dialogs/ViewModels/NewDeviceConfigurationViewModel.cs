@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Input;
 using Velteza.Common.Base;
 using Velteza.Common.DesignPatterns.Validation;
+using Velteza.Common.DesignPatterns.Validation.GenericRules;
 using Velteza.Common.Interfaces;
 using Velteza.Network.Communication.PacketCommunication.Builders;
 using Velteza.Scanner.Domain.Interfaces;

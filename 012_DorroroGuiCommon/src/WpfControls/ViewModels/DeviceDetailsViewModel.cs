@@ -209,7 +209,7 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
             {
                 // A fresh read cycle clears any failure state left over from an earlier device or
                 // cycle.
-                this.DiagBufferState = FailureType.NoFailiure;
+                this.DiagBufferState = FailureType.None;
                 diagBufferUpdateTimer.Enabled = true;
                 this.UpdateData();
             }

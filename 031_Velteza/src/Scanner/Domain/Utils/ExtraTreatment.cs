@@ -124,6 +124,21 @@ namespace Velteza.Scanner.Domain.Utils
         public static readonly List<int> HcsHeatingModule16Channel = new List<int>();
 
         /// <summary>
+        /// Module ident numbers of the first module of narrow ET 200eco PN stations (image choice). No device data of this kind is held in this tree.
+        /// </summary>
+        public static readonly uint[] Et200ecoNarrowModules = new uint[0];
+
+        /// <summary>
+        /// Module ident numbers of the first module of 4-wide ET 200eco PN stations (image choice). No device data of this kind is held in this tree.
+        /// </summary>
+        public static readonly uint[] Et200eco4WideModules = new uint[0];
+
+        /// <summary>
+        /// Module ident numbers of the first module of middle-width ET 200eco PN stations (image choice). No device data of this kind is held in this tree.
+        /// </summary>
+        public static readonly uint[] Et200ecoMiddleModules = new uint[0];
+
+        /// <summary>
         /// Order numbers of controllers with on-board IOs. No device data of this kind is held in this tree.
         /// </summary>
         public static readonly List<string> ControllersWithOnBoardIOsOrderNumbers = new List<string>();
