@@ -1,3 +1,5 @@
+using Dorroro.Domain;
+using Dorroro.Gui.Common.Events;
 using Dorroro.Gui.Dialogs.ViewModels;
 using Dorroro.Gui.Dialogs.Views;
 using Prism.Events;
@@ -7,23 +9,34 @@ using Velteza.UI.Common.Events;
 namespace Dorroro.Gui.Dialogs.Management
 {
     /// <summary>
-    /// Shows the version window and sends bug reports when asked through the event aggregator;
-    /// the dialogs run on the UI thread and their view models come from the container.
+    /// Shows the version window and the F-address reset dialog and sends bug reports when asked
+    /// through the event aggregator; the dialogs run on the UI thread and their view models come
+    /// from the container.
     /// </summary>
     public class DialogManager : IDorroroDialogManager
     {
         private readonly IContainerProvider container;
+        private readonly IEventAggregator eventAggregator;
 
         public DialogManager(IEventAggregator eventAggregator, IContainerProvider container)
         {
             this.container = container;
+            this.eventAggregator = eventAggregator;
             eventAggregator.GetEvent<ShowVersionEvent>().Subscribe(ShowVersion, ThreadOption.UIThread);
             eventAggregator.GetEvent<ShowBugreportWindowEvent>().Subscribe(SendBugreport, ThreadOption.UIThread);
+            eventAggregator.GetEvent<ShowResetFAddressDialogEvent>().Subscribe(ShowResetFAddresses, ThreadOption.UIThread);
         }
 
         private void ShowVersion(object payload)
         {
             var window = new VersionWindow(container.Resolve<VersionViewModel>());
+            window.ShowDialog();
+        }
+
+        private void ShowResetFAddresses(IDevice device)
+        {
+            var window = new ResetFAddressesWindow(container.Resolve<ResetFAddressesViewModel>(), eventAggregator);
+            window.UpdateData(device);
             window.ShowDialog();
         }
 
