@@ -122,6 +122,11 @@ namespace ModulesInterop
             get {return Module.Module.ModuleIndex; }
         }
 
+        /// <summary>
+        /// The channel's direction; each kind of channel keeps its own.
+        /// </summary>
+        public virtual bool IsOutput { get; set; }
+
         public IChannelViewModel ChannelDataContext
         {
             // Returns the instance itself, so bindings to ChannelDataContext and to the channel

@@ -28,6 +28,7 @@ namespace ModulesInterop
         string Comment { get; set; }
         int DataIndex { get; set; }
         bool IsCollapsed { get; set; }
+        bool IsOutput { get; }
 
         #endregion
 

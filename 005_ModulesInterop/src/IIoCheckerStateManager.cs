@@ -16,6 +16,8 @@ namespace ModulesInterop
         bool AreControlsAvailable { get; }
         bool IsIOCheckEnabled { get; set; }
         bool IsApi { get; set; }
+        bool UseFailSafe { get; set; }
+        bool IsFailSafe { get; set; }
 
         #endregion
 

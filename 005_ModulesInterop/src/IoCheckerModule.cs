@@ -5,6 +5,9 @@ using Velteza.Gsdml.Domain;
 using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.Events.IOCheck;
 using Dorroro.IoModuleRanges;
+using IValueItemRange = Velteza.Gsdml.ValueItemRanges.Domain.IValueItemRange;
+using IValueItemRangeValue = Velteza.Gsdml.ValueItemRanges.Domain.IValueItemRangeValue;
+using ValueItemRange = Velteza.Gsdml.ValueItemRanges.Domain.ValueItemRange;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -727,8 +730,8 @@ namespace ModulesInterop
                 // A channel assignment takes its range from the option currently selected in the
                 // channel parameter. The item-wide range table is used only when no assignment
                 // exists for the item TextId.
-                Range range = null;
-                var ioModuleRange = new Range();
+                IValueItemRange range = null;
+                var ioModuleRange = new ValueItemRange();
                 ParameterAssignment parameterAssignment;
                 // int.MinValue marks "no temperature unit parameter found", so a unit index of 0
                 // still counts as found.
@@ -780,7 +783,7 @@ namespace ModulesInterop
                         Range rangeValues;
                         if (RangeParser.Ranges != null && RangeParser.Ranges.TryGetValue(dataItem.TextId, out rangeValues))
                         {
-                            ioModuleRange.RangeValues = rangeValues.RangeValues;
+                            ioModuleRange.RangeValues = rangeValues.RangeValues.ToDictionary(p => p.Key, p => (IValueItemRangeValue)p.Value);
                             ioModuleRange.RangeID = rangeValues.RangeID;
                             dataItem.Range = ioModuleRange;
                         }
@@ -863,7 +866,7 @@ namespace ModulesInterop
 
                 var isAssigned = false;
 
-                Range range = null;
+                IValueItemRange range = null;
                 if (changedParameter.Ranges != null)
                 {
                     var opt = Convert.ToInt32(changedParameter.Value);
@@ -897,7 +900,7 @@ namespace ModulesInterop
             }
         }
 
-        private void SetAllowedTemperatureValues(ModuleParameter temperatureParameter, Range range)
+        private void SetAllowedTemperatureValues(ModuleParameter temperatureParameter, IValueItemRange range)
         {
             var limitedValues = new SerializableDictionary<string, string>();
             foreach (var allowedValue in temperatureParameter.AllowedValues)

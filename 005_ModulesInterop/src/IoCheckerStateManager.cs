@@ -16,6 +16,8 @@ namespace ModulesInterop
         private IMessageBoxService messageBoxService;
         private Dispatcher dispatcher;
         private IOCheckState state;
+        private bool useFailSafe;
+        private bool isFailSafe;
         private bool isControlEnabled;
         private bool isRunning;
         private bool isAREstablished;
@@ -137,6 +139,32 @@ namespace ModulesInterop
             { 
                 isApi = value;
                 OnPropertyChanged("IsApi");
+            }
+        }
+
+        /// <summary>
+        /// The IO test takes the fail-safe modules in (and so assigns their F-addresses).
+        /// </summary>
+        public bool UseFailSafe
+        {
+            get { return useFailSafe; }
+            set
+            {
+                useFailSafe = value;
+                OnPropertyChanged("UseFailSafe");
+            }
+        }
+
+        /// <summary>
+        /// The device under test holds fail-safe modules.
+        /// </summary>
+        public bool IsFailSafe
+        {
+            get { return isFailSafe; }
+            set
+            {
+                isFailSafe = value;
+                OnPropertyChanged("IsFailSafe");
             }
         }
 

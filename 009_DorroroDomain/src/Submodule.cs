@@ -75,5 +75,11 @@ namespace Dorroro.Domain
         /// Added for a subslot the GSDML file declares but the device did not report.
         /// </summary>
         public bool IsArtificial { get; set; }
+
+        /// <summary>
+        /// The subslots that the GSDML file allows this submodule in; not written to snapshots.
+        /// </summary>
+        [XmlIgnore]
+        public HashSet<int> AllowedInSubSlots { get; set; }
     }
 }

@@ -38,9 +38,9 @@ namespace Dorroro.IoCheckerApplication
         /// The parameter is typed as object so this method can be bound directly as a command
         /// handler.
         /// </summary>
-        void StartIoCheck(object parameter);
+        void StartIoCheck(object parameter = null);
 
-        void StopIoCheck(object parameter);
+        void StopIoCheck(object parameter = null);
 
         /// <summary>
         /// Passing true attaches the event handlers and passing false detaches them again.

@@ -1,10 +1,12 @@
+using Velteza.Gsdml.ValueItemRanges.Domain;
+
 namespace Dorroro.IoModuleRanges
 {
     /// <summary>
     /// A range element with values related to the physical definition of
     /// the measuring/output range.
     /// </summary>
-    public class RangeValues
+    public class RangeValues : IValueItemRangeValue
     {
         #region Privates
 
@@ -81,6 +83,10 @@ namespace Dorroro.IoModuleRanges
         public double MaxLimitValue { get; set; }
         public bool IsLimited { get; set; }
         public bool IsDecimal { get; set; }
+
+        string IValueItemRangeValue.UnitName => ValueName;
+
+        double IValueItemRangeValue.ZeroUnitsValue => ZeroValue;
 
         #endregion
 

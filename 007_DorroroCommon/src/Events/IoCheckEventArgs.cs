@@ -117,6 +117,16 @@ namespace Dorroro.Common.Events
         Information = 0,
         Warning     = 1,
         Error       = 2,
+
+        /// <summary>
+        /// A step finished well.
+        /// </summary>
+        Success     = 3,
+
+        /// <summary>
+        /// Handled inside the IO test; not shown or forwarded.
+        /// </summary>
+        Hidden      = 4,
     }
 
     public class IoCheckEventArgs : EventArgs

@@ -6,7 +6,6 @@ using Velteza.Common;
 using Velteza.Common.Extensions;
 using Velteza.Gsdml.Domain;
 using Velteza.Gsdml.Domain.Interfaces;
-using Velteza.Scanner.Domain.Device;
 using Velteza.Scanner.Domain.Utils;
 using System;
 using System.Collections.Generic;

@@ -69,6 +69,18 @@ namespace Dorroro.EventLogging.Events
 		{
 		}
 
+		/// <summary> A bit of a data byte without symbolic name: logged by its index (a.0, b.3, ...). </summary>
+		public BitChangedEvent(IDevice device, IModule module, bool isOutput, int byteIndex, int bitOffset, string oldValue, string newValue)
+			: this(device, module, isOutput, string.Empty, byteIndex, bitOffset, oldValue, newValue)
+		{
+		}
+
+		/// <summary> A bit of an AS-i slave without symbolic name: logged by slave address and bit. </summary>
+		public BitChangedEvent(IDevice device, IModule module, string slaveAddress, bool isOutput, int bitOffset, string oldValue, string newValue)
+			: this(device, module, string.Empty, slaveAddress, isOutput, bitOffset, oldValue, newValue)
+		{
+		}
+
 		/// <summary> Initializes a new instance of the <see cref="BitChangedEvent"> class. </see></summary>
 		/// <param name="device"> The device. </param>
 		/// <param name="module"> The module. </param>

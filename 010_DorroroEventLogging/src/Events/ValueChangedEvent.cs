@@ -8,6 +8,12 @@ namespace Dorroro.EventLogging.Events
 	/// </summary>
 	public class ValueChangedEvent : ModuleOutputChangedEvent
 	{
+		/// <summary> An analog value without symbolic name: logged by its byte offset. </summary>
+		public ValueChangedEvent(IDevice device, IModule module, bool isOutput, int byteOffset, string oldValue, string newValue, string unit)
+			: this(device, module, isOutput, string.Empty, byteOffset, oldValue, newValue, unit)
+		{
+		}
+
 		/// <summary> Initializes a new instance of the <see cref="ValueChangedEvent"> class. </see></summary>
 		/// <param name="device"> The device. </param>
 		/// <param name="module"> The module. </param>

@@ -50,7 +50,7 @@ namespace Dorroro.IoCheckerApplication.Events
 
             // Both the routed and the forwarded text are reported with the same routed message
             // type.
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, text, EventSeverity.Error, IoTestMessageType.IsRouted);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, text, EventSeverity.Error, IoTestMessageType.IsIpForwarded);
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Dorroro.IoCheckerApplication.Events
         {
             // Missing and duplicated configurations share one message type and differ only in the
             // text.
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_MissingConfigurationMessage, EventSeverity.Error, IoTestMessageType.NoConfigurationMessage);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_MissingConfigurationMessage, EventSeverity.Error, IoTestMessageType.IsNotConfiguredCorrectly);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Dorroro.IoCheckerApplication.Events
         /// </returns>
         public static IoCheckEventArgs GetDuplicatedConfigurationArgs(this IDevice device)
         {
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_DuplicatedConfigurationMessage, EventSeverity.Error, IoTestMessageType.NoConfigurationMessage);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_DuplicatedConfigurationMessage, EventSeverity.Error, IoTestMessageType.IsNotConfiguredCorrectly);
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Dorroro.IoCheckerApplication.Events
             fAddressMessage.AppendLine();
             fAddressMessage.Append(Resources.Msg_IoCheckerApplication_FAddressAssignment_CheckDiagnostics);
 
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, fAddressMessage.ToString(), EventSeverity.Error, IoTestMessageType.FAddressVerificationFailed);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, fAddressMessage.ToString(), EventSeverity.Error, IoTestMessageType.FAddressesProcessingFailed);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Dorroro.IoCheckerApplication.Events
         public static IoCheckEventArgs GetFAddressesConsistantArgs(this IDevice device)
         {
             // Success uses its own reset title rather than the assignment title.
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_ResetSuccessfulTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_ResetSuccessfulMessage, EventSeverity.Success, IoTestMessageType.Success);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_ResetSuccessfulTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_ResetSuccessfulMessage, EventSeverity.Success, IoTestMessageType.FAddressesConsistant);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace Dorroro.IoCheckerApplication.Events
         {
             // This failure message is raised with success severity; the failure is carried only by
             // its message type.
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_ParametrizationFailedMessage, EventSeverity.Success, IoTestMessageType.FAddressParameterizationFailed);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_ParametrizationFailedMessage, EventSeverity.Success, IoTestMessageType.FAddressesPreparationFailed);
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Dorroro.IoCheckerApplication.Events
         /// </returns>
         public static IoCheckEventArgs GetFAddressesProcessingArgs(this IDevice device)
         {
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_ProcessingMessage, EventSeverity.Success, IoTestMessageType.FAddressVerification);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_ProcessingMessage, EventSeverity.Success, IoTestMessageType.FAddressesProcessing);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace Dorroro.IoCheckerApplication.Events
         /// </returns>
         public static IoCheckEventArgs GetFAddressesPreparationArgs(this IDevice device)
         { 
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_PreparingMessage, EventSeverity.Success, IoTestMessageType.FAddressParameterization);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_PreparingMessage, EventSeverity.Success, IoTestMessageType.FAddressesPreparation);
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace Dorroro.IoCheckerApplication.Events
                 messageText = string.Format(Resources.Msg_IoCheckerApplication_FAddressAssignment_UnknownModulesMessage, unknownModulesCount.Count);
             }
 
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, messageText, EventSeverity.Error, IoTestMessageType.AnyUnknownModulesOccurred);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, messageText, EventSeverity.Error, IoTestMessageType.UnknownModules);
         }
     }
 }

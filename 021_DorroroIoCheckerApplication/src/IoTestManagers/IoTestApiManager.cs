@@ -19,7 +19,6 @@ using Dorroro.IoCheckerApplication.IoTestManagers.ApiDiagnosticsHandlers.Diagnos
 using Dorroro.IoCheckerApplication.IoTestManagers.ApiDiagnosticsHandlers.Domain;
 using Dorroro.IoCheckerApplication.IoTestManagers.ApiDiagnosticsHandlers.Factories;
 using Dorroro.IoCheckerApplication.Properties;
-using Velteza.Network.Profinet.Utils;
 using Velteza.PlatformDependent.Collections.SerializableCollections;
 
 namespace Dorroro.IoCheckerApplication.IoTestManagers
@@ -104,9 +103,9 @@ namespace Dorroro.IoCheckerApplication.IoTestManagers
                     .Error_IoCheckerApplication_IoTestApiManager_IsStationIoTestReady_NetworkparametersNotSetProperly);
             }
 
-            if ((device.RunState.HasFlag(DeviceTopologyState.RemoteStationDuplicated)) ||
-                (device.RunState.HasFlag(DeviceTopologyState.LocalDuplicatedNameOfStation)) ||
-                (device.RunState.HasFlag(DeviceTopologyState.LocalDuplicated)))
+            if ((device.RunState.HasFlag(DeviceTopologyState.DuplicatedName)) ||
+                (device.RunState.HasFlag(DeviceTopologyState.DuplicatedName)) ||
+                (device.RunState.HasFlag(DeviceTopologyState.DuplicatedIp)))
             {
                 return Result.Fail(Resources
                     .Error_IoCheckerApplication_IoTestApiManager_IsStationIoTestReady_NetworkparametersNotSetProperlyAndDuplicid);
@@ -520,9 +519,9 @@ namespace Dorroro.IoCheckerApplication.IoTestManagers
                 }
             }
 
-            // Every module that takes part in the test must receive parameters. Only NotIoCheck
+            // Every module that takes part in the test must receive parameters. Only Unsupported
             // modules may be left without any.
-            if (dataManager.Modules.Any(m => m.ParametersModule == null && m.Category != IoCheckerModuleCategory.NotIoCheck))
+            if (dataManager.Modules.Any(m => m.ParametersModule == null && m.Category != IoCheckerModuleCategory.Unsupported))
             {
                 mapped = false;
             }

@@ -14,7 +14,7 @@ namespace Dorroro.Tests.Gsdml
             var manager = new ValueItemRangeManager(File);
 
             var ranges = manager.RangeAssignments["MeasType"];
-            Assert.Equal("PT100", ranges[7].RangeId);
+            Assert.Equal("PT100", ranges[7].RangeID);
             Assert.Equal(new[] { 0, 1 }, ranges[7].RangeValues.Keys);
             Assert.Equal(850, ranges[7].RangeValues[0].MaxValue);
             Assert.Equal(-405.4, ranges[7].RangeValues[1].MinLimitValue);

@@ -91,6 +91,12 @@ namespace Velteza.Gsdml.Domain
         [GsdmlDataType("Float32", true)]
         OctetStringFloat32,
         [GsdmlDataType("VisibleString", true)]
-        OctetStringVisibleString
+        OctetStringVisibleString,
+        UinSigned8,
+        UnSigned16,
+        UnSigned24,
+        UnSigned32,
+        Unsigned40,
+        UnSigned40
     }
 }

@@ -55,10 +55,14 @@ namespace Velteza.Gsdml.ValueItemRanges
                         MinUnits = (int?)values.Attribute("MinUnits") ?? 0,
                         MaxUnits = (int?)values.Attribute("MaxUnits") ?? 0,
                         MinLimitValue = ToDouble(values, "MinLimitValue"),
-                        MaxLimitValue = ToDouble(values, "MaxLimitValue")
+                        MaxLimitValue = ToDouble(values, "MaxLimitValue"),
+                        // The table holds no decimal flag and writes limits for every entry, so
+                        // each range read from it is decimal and limited.
+                        IsDecimal = true,
+                        IsLimited = true
                     };
                 }
-                ranges[range.RangeId] = range;
+                ranges[range.RangeID] = range;
             }
 
             foreach (var allowed in document.Descendants("AllowedRange"))

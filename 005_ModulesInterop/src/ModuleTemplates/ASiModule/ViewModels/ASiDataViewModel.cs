@@ -108,7 +108,7 @@ namespace ModulesInterop.ModuleTemplates.ASiModule.ViewModels
         /// <value>
         ///   <c>true</c> if this instance is output; otherwise, <c>false</c>.
         /// </value>
-        public bool IsOutput
+        public override bool IsOutput
         {
             get => isOutput;
             set

@@ -5,6 +5,7 @@ using Velteza.Scanner.Domain.Utils;
 using Dorroro.Gui.Common.Commands;
 using Dorroro.Domain;
 using Dorroro.IoModuleRanges;
+using Velteza.Gsdml.ValueItemRanges.Domain;
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -25,7 +26,7 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
         private bool      isRangeAvailable;
         private double    upperBound;
         private double    lowerBound;
-        private Range     range;
+        private IValueItemRange range;
         private bool      isDataValueChanged;
         private bool      isLocked;
         private bool      isValueValid;
@@ -94,7 +95,7 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
             IsDataValueChanged = false;
         }
 
-        public bool IsOutput
+        public override bool IsOutput
         {
             get { return isOutput; }
             set 
@@ -219,7 +220,7 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
             }
         }
 
-        public Range Range
+        public IValueItemRange Range
         {
             get { return range; }
             set

@@ -118,7 +118,7 @@ namespace ModulesInterop.ModuleTemplates.CombinedModule.ViewModels
         {
             // Every category other than Analog, IO-Link master included, uses the digital child's
             // zoom command.
-            ShowZoomCommand = Module.Module.Category == ModuleCategory.Analog ? AnalogModuleVm.ShowZoomCommand : DigitalModuleVm.ShowZoomCommand;
+            ShowZoomCommand = Module.Module.Category == Velteza.Gsdml.Domain.ModuleCategory.Analog ? AnalogModuleVm.ShowZoomCommand : DigitalModuleVm.ShowZoomCommand;
         }
 
         private void CombinedModuleViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -128,9 +128,9 @@ namespace ModulesInterop.ModuleTemplates.CombinedModule.ViewModels
                 // Marks that the next child IsExpanded notification comes from this push-down, so
                 // the child does not push the value back up.
                 isInnerChange = true;
-                if (Module.Module.Category == ModuleCategory.Analog) AnalogModuleVm.IsExpanded = IsExpanded;
-                if (Module.Module.Category == ModuleCategory.Digital) DigitalModuleVm.IsExpanded = IsExpanded;
-                if (Module.Module.Category == ModuleCategory.IOLinkMaster)
+                if (Module.Module.Category == Velteza.Gsdml.Domain.ModuleCategory.Analog) AnalogModuleVm.IsExpanded = IsExpanded;
+                if (Module.Module.Category == Velteza.Gsdml.Domain.ModuleCategory.Digital) DigitalModuleVm.IsExpanded = IsExpanded;
+                if (Module.Module.Category == Velteza.Gsdml.Domain.ModuleCategory.IOLinkMaster)
                 {
                     // For an IO-Link master, Data is refreshed from the child on every expand or
                     // collapse.

@@ -61,7 +61,7 @@ namespace ModulesInterop.ModuleTemplates.DigitalModule.ViewModels
 
         public BitDataItem BitDataItem { get; private set; }
 
-        public bool IsOutput
+        public override bool IsOutput
         {
             get { return isOutput; }
             set

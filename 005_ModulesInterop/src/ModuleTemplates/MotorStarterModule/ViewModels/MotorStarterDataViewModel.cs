@@ -102,7 +102,7 @@ namespace ModulesInterop.ModuleTemplates.MotorStarterModule.ViewModels
         /// <summary>
         /// Whether the dataitem is outputs or inputs
         /// </summary>
-        public bool IsOutput
+        public override bool IsOutput
         {
             get { return isOutput; }
             set

@@ -1,18 +1,110 @@
+using System;
 using System.Collections.Generic;
 
 namespace Velteza.Gsdml.ValueItemRanges.Domain
 {
     public class ValueItemRange : IValueItemRange
     {
+        // A value may pass the nominal range by this much before it counts as out of range, and
+        // must change by this much before it is logged again.
+        private const double Hysteresis = 0.05;
+
+        public ValueItemRange()
+            : this("not supported")
+        {
+        }
+
         public ValueItemRange(string rangeId)
         {
-            RangeId = rangeId;
+            RangeID = rangeId;
             RangeValues = new Dictionary<int, IValueItemRangeValue>();
         }
 
-        public string RangeId { get; }
+        public string RangeID { get; set; }
 
-        public IDictionary<int, IValueItemRangeValue> RangeValues { get; }
+        public IDictionary<int, IValueItemRangeValue> RangeValues { get; set; }
+
+        public int SelectedRange { get; set; }
+
+        public string ValueName => Selected?.UnitName ?? string.Empty;
+
+        public bool IsDecimal => Selected?.IsDecimal ?? false;
+
+        public bool IsOutOfRange { get; private set; }
+
+        public bool IsLogNeeded { get; private set; }
+
+        public double OldLogValue { get; set; }
+
+        private IValueItemRangeValue Selected
+        {
+            get
+            {
+                IValueItemRangeValue value;
+                return RangeValues.TryGetValue(SelectedRange, out value) ? value : null;
+            }
+        }
+
+        /// <summary>
+        /// Physical value of raw units; rounded unless decimal, clamped to the limits when limited.
+        /// </summary>
+        public double GetValue(double units)
+        {
+            var selected = Selected;
+            if (selected == null)
+            {
+                return 0;
+            }
+
+            var value = (units * GetUnitValue(selected)) + selected.ZeroUnitsValue;
+            IsOutOfRange = value > selected.MaxValue + Hysteresis || value < selected.MinValue - Hysteresis;
+            if (!selected.IsDecimal)
+            {
+                value = Math.Round(value);
+            }
+
+            if (selected.IsLimited)
+            {
+                value = Math.Max(Math.Min(value, selected.MaxLimitValue), selected.MinLimitValue);
+            }
+
+            IsLogNeeded = Math.Abs(value - OldLogValue) >= Hysteresis;
+            return value;
+        }
+
+        /// <summary>
+        /// Raw units of a physical value, within MinUnits..MaxUnits.
+        /// </summary>
+        public int GetUnits(double value)
+        {
+            var selected = Selected;
+            if (selected == null)
+            {
+                return 0;
+            }
+
+            return Math.Max(Math.Min(Convert.ToInt32((value - selected.ZeroUnitsValue) / GetUnitValue(selected)), selected.MaxUnits), selected.MinUnits);
+        }
+
+        /// <summary>
+        /// Outputs are bounded by the nominal range, inputs by the limit values.
+        /// </summary>
+        public double GetMinValue(bool isOutput)
+        {
+            var selected = Selected;
+            return selected == null ? 0 : isOutput ? selected.MinValue : selected.MinLimitValue;
+        }
+
+        public double GetMaxValue(bool isOutput)
+        {
+            var selected = Selected;
+            return selected == null ? 0 : isOutput ? selected.MaxValue : selected.MaxLimitValue;
+        }
+
+        private static double GetUnitValue(IValueItemRangeValue selected)
+        {
+            return (selected.MaxValue - selected.ZeroUnitsValue) / selected.MaxUnits;
+        }
     }
 
     public class ValueItemRangeValue : IValueItemRangeValue
@@ -32,6 +124,10 @@ namespace Velteza.Gsdml.ValueItemRanges.Domain
         public double MinLimitValue { get; set; }
 
         public double MaxLimitValue { get; set; }
+
+        public bool IsDecimal { get; set; }
+
+        public bool IsLimited { get; set; }
     }
 
     public class ParameterAssignment : IParameterAssignment
