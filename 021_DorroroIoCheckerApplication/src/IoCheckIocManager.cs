@@ -1,6 +1,5 @@
 using Prism.Ioc;
 using ModulesInterop.CategoryViewModels.Domain;
-using ModulesInterop.ModuleParameterAssignment.Domain;
 using Dorroro.Common;
 using Dorroro.Common.CommunicationManager;
 using Dorroro.Common.Events;
@@ -36,7 +35,6 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
 using Dorroro.Utilities;
-using ModulesInterop.ModuleParameterAssignment;
 using Dorroro.Gui.Common.Events;
 using Dorroro.Gui.Common.Events.IOCheck;
 using Dorroro.Gui.Common.Events.Topology;
@@ -1186,7 +1184,7 @@ namespace Dorroro.IoCheckerApplication
         {
             foreach (var module in this.Device.Modules)
             {
-                this.ioTestModuleSettings.ParameterInitialization.AssignParameters(new ParameterCommonData(this.Device, module));
+                this.ioTestModuleSettings.ParameterInitializationActions.PerformActions(this.Device, module);
             }
         }
 

@@ -105,7 +105,17 @@ namespace Dorroro.Common.Events
         /// <summary>
         ///     The file path could not be opened.
         /// </summary>
-        IoTest_Error_FileIoOpenErrorPath = 26
+        IoTest_Error_FileIoOpenErrorPath = 26,
+
+        /// <summary>
+        ///     The file may not be read or written.
+        /// </summary>
+        IoTest_Error_FileIoFileAccessRight = 27,
+
+        /// <summary>
+        ///     The file does not exist.
+        /// </summary>
+        IoTest_Error_FileIoFileDoesntExist = 28
     }
 
     /// <summary>
