@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Dorroro.Common.Domain;
 using Dorroro.Core;
+using Dorroro.Core.DcpManager;
+using Dorroro.Domain;
 using PcapDotNet.StandIn;
 using Velteza.Network.Profinet.Utilities;
 using Velteza.Scanner.Domain;
@@ -64,6 +67,52 @@ namespace Dorroro.Tests.Core
             {
                 Send(core, new SetNameOfStationRequestParameters { ProfinetInterface = device, NameOfStation = "io-1" });
             }
+        }
+
+        [Fact]
+        public void DcpSetNetworkParametersSetsNameAndAddressOfTheDevice()
+        {
+            var core = CreateCore();
+            var device = (Device)core.ProcessingManager.DomainFactory.CreateDevice();
+            device.ChassisId = IoDeviceMac;
+            device.NameOfStation = "io-1";
+            ((Velteza.Scanner.Domain.Interfaces.IScannerPnInterfaceBase)device).IpAddress = "192.168.0.2";
+            device.NetworkMask = "255.255.255.0";
+            var newConfiguration = new PnInterface { NameOfStation = "io-renamed", NetworkMask = "255.255.255.0" };
+            ((Velteza.Scanner.Domain.Interfaces.IScannerPnInterfaceBase)newConfiguration).IpAddress = "192.168.0.22";
+            var finished = new ManualResetEventSlim();
+            try
+            {
+                new DcpSetNetworkParametersManager(core).SetNetworkParameters(
+                    new DcpSetRequestParameters(new DeviceConfiguration(device, newConfiguration, string.Empty)) { SetNetworkParametersFinished = () => finished.Set() });
+
+                Assert.True(finished.Wait(10000));
+                var standIn = StandInNetwork.Devices.Single(d => d.MacAddress.ToString().Equals(IoDeviceMac, StringComparison.OrdinalIgnoreCase));
+                Assert.Equal("io-renamed", standIn.NameOfStation);
+                Assert.Equal("192.168.0.22", standIn.IpAddress.ToString());
+                Assert.Equal("io-renamed", device.NameOfStation);
+            }
+            finally
+            {
+                Send(core, new SetNameOfStationRequestParameters { ProfinetInterface = device, NameOfStation = "io-1" });
+                Send(core, new SetIpSuiteRequestParameters { ProfinetInterface = device, IpAddress = "192.168.0.2", SubnetMask = "255.255.255.0" });
+            }
+        }
+
+        [Fact]
+        public void DcpSetNetworkParametersReportsAnInvalidAddress()
+        {
+            var core = CreateCore();
+            var device = (Device)core.ProcessingManager.DomainFactory.CreateDevice();
+            device.ChassisId = IoDeviceMac;
+            var newConfiguration = new PnInterface { NameOfStation = "io-1", NetworkMask = "255.255.255.0" };
+            ((Velteza.Scanner.Domain.Interfaces.IScannerPnInterfaceBase)newConfiguration).IpAddress = "192.168.0.300";
+            string faulty = null;
+
+            new DcpSetNetworkParametersManager(core).SetNetworkParameters(
+                new DcpSetRequestParameters(new DeviceConfiguration(device, newConfiguration, string.Empty)) { ShowFaultyParameterInfo = p => faulty = p });
+
+            Assert.Equal(DcpParameterNames.IpAddress, faulty);
         }
 
         [Fact]

@@ -13,6 +13,11 @@ namespace Velteza.Network.Communication.Domain.NetworkCommunication
 
         string MacAddress { get; }
 
+        /// <summary>
+        /// The first IPv4 address of the adapter; empty when it has none.
+        /// </summary>
+        string IpAddress { get; }
+
         IPacketDevice Device { get; }
     }
 }

@@ -1,5 +1,7 @@
 namespace Velteza.Network.Communication.Domain.NetworkCommunication
 {
+    using System.Linq;
+
     using PcapDotNet.Core;
     using PcapDotNet.Core.Extensions;
 
@@ -20,6 +22,8 @@ namespace Velteza.Network.Communication.Domain.NetworkCommunication
         public string Description => this.device.Description;
 
         public string MacAddress => this.device.GetMacAddress().ToString();
+
+        public string IpAddress => this.device.Addresses.Select(a => a.Address).OfType<IpV4SocketAddress>().FirstOrDefault()?.ToString() ?? string.Empty;
 
         public IPacketDevice Device => this.device;
     }

@@ -7,8 +7,9 @@ namespace Velteza.Scanner.Processing.DataProcessors.Factories
     using Velteza.Scanner.Processing.Handlers;
 
     /// <summary>
-    /// Creates the processors of the processing manager. The IO-Link vendor names and the
-    /// diagnosis texts are for the record processors, which are not written yet (see README).
+    /// Creates the processors of the processing manager: DCP requests and implicit record reads.
+    /// The IO-Link vendor names and the diagnosis texts are for the processors that turn records
+    /// into domain objects, which are not written yet.
     /// </summary>
     public class PnioProcessorFactory
     {
@@ -18,7 +19,7 @@ namespace Velteza.Scanner.Processing.DataProcessors.Factories
 
         public IEnumerable<IProcessingHandler> Create(IScannerDomainFactory domainFactory)
         {
-            return new List<IProcessingHandler> { new DcpRequestHandler() };
+            return new List<IProcessingHandler> { new DcpRequestHandler(), new ImplicitReadHandler() };
         }
     }
 }
