@@ -105,7 +105,17 @@ namespace Dorroro.Common.Events
         /// <summary>
         ///     The file path could not be opened.
         /// </summary>
-        IoTest_Error_FileIoOpenErrorPath = 26
+        IoTest_Error_FileIoOpenErrorPath = 26,
+
+        /// <summary>
+        ///     The file may not be read or written.
+        /// </summary>
+        IoTest_Error_FileIoFileAccessRight = 27,
+
+        /// <summary>
+        ///     The file does not exist.
+        /// </summary>
+        IoTest_Error_FileIoFileDoesntExist = 28
     }
 
     /// <summary>
@@ -117,6 +127,16 @@ namespace Dorroro.Common.Events
         Information = 0,
         Warning     = 1,
         Error       = 2,
+
+        /// <summary>
+        /// A step finished well.
+        /// </summary>
+        Success     = 3,
+
+        /// <summary>
+        /// Handled inside the IO test; not shown or forwarded.
+        /// </summary>
+        Hidden      = 4,
     }
 
     public class IoCheckEventArgs : EventArgs
