@@ -12,8 +12,8 @@ namespace Velteza.Network.Communication.Domain.NetworkCapture
 
         bool IsOverwriteAllowed { get; set; }
 
-        int MaxFileSizeInMegaBytes { get; set; }
+        uint MaxFileSizeInMegaBytes { get; set; }
 
-        int MaxNumberOfFiles { get; set; }
+        uint MaxNumberOfFiles { get; set; }
     }
 }

@@ -6,8 +6,8 @@ namespace Velteza.Network.Communication.Domain.NetworkCapture
 
         public bool IsOverwriteAllowed { get; set; }
 
-        public int MaxFileSizeInMegaBytes { get; set; }
+        public uint MaxFileSizeInMegaBytes { get; set; }
 
-        public int MaxNumberOfFiles { get; set; }
+        public uint MaxNumberOfFiles { get; set; }
     }
 }
