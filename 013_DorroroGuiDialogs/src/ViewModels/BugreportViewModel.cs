@@ -26,6 +26,15 @@ namespace Dorroro.Gui.Dialogs.ViewModels
         }
 
         /// <summary>
+        /// Gathers what the report carries before it is sent: the options are saved, so that the
+        /// diagnosis zip holds the ones in use; the result of the save is not checked.
+        /// </summary>
+        public void CollectData()
+        {
+            optionsManager.SaveOptions();
+        }
+
+        /// <summary>
         /// A crash report first asks the user to confirm; a manual report is sent straight away.
         /// </summary>
         public void SendReport(bool isCrash)
