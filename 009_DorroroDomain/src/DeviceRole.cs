@@ -68,5 +68,11 @@ namespace Dorroro.Domain
 
         [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Controller", typeof(Dorroro.Domain.Properties.Resources))]
         IOController = Controller,
+
+        /// <summary>
+        /// A device that a controller drives, as the TIA import names it.
+        /// </summary>
+        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Device", typeof(Dorroro.Domain.Properties.Resources))]
+        Slave = Device,
     }
 }

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Dorroro.Core.TopologyImporters.AML;
 using Dorroro.Core.TopologyImporters.Domain;
+using Dorroro.Core.TopologyImporters.TIA;
+using Velteza.Services.Interfaces;
 
 namespace Dorroro.Core.TopologyImporters
 {
@@ -10,9 +12,12 @@ namespace Dorroro.Core.TopologyImporters
     /// </summary>
     public class TopologyDataProviders
     {
-        public TopologyDataProviders(AmlDataProvider amlDataProvider)
+        /// <summary>
+        /// The AML provider and the TIA Portal project provider, which converts with the TIA converters.
+        /// </summary>
+        public TopologyDataProviders(AmlDataProvider amlDataProvider, IOptionsManagerV2 optionsManager)
         {
-            Providers = new List<TopologyDataProvider> { amlDataProvider };
+            Providers = new List<TopologyDataProvider> { amlDataProvider, new CAxTiaTopologyProvider(new TiaToDorroroConvertersFactory(), optionsManager) };
         }
 
         public IList<TopologyDataProvider> Providers { get; }

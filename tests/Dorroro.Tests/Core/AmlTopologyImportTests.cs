@@ -12,7 +12,7 @@ namespace Dorroro.Tests.Core
 
         private static TopologyImportManager CreateImportManager()
         {
-            return new TopologyImportManager(new TopologyDataProviders(new AmlDataProvider(null)));
+            return new TopologyImportManager(new TopologyDataProviders(new AmlDataProvider(null), null));
         }
 
         [Fact]
