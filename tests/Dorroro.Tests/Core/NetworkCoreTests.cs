@@ -116,6 +116,31 @@ namespace Dorroro.Tests.Core
         }
 
         [Fact]
+        public void DcpResetClearsTheAddressOfTheDevice()
+        {
+            const string newDeviceMac = "02:1B:1B:40:00:01";
+            var core = CreateCore();
+            var device = core.ProcessingManager.DomainFactory.CreateDevice();
+            device.ChassisId = newDeviceMac;
+            device.IpAddress = "192.168.0.3";
+            var finished = new ManualResetEventSlim();
+            var notReset = 0;
+            try
+            {
+                new DcpResetNetworkParametersManager(core).ResetDevicesNetworkParameters(new[] { device }, (title, message) => true,
+                    (title, message, devices) => notReset = devices.Count, () => finished.Set());
+
+                Assert.True(finished.Wait(10000));
+                Assert.Equal(0, notReset);
+                Assert.Equal("0.0.0.0", StandInNetwork.Devices.Single(d => d.MacAddress.ToString().Equals(newDeviceMac, StringComparison.OrdinalIgnoreCase)).IpAddress.ToString());
+            }
+            finally
+            {
+                Send(core, new SetIpSuiteRequestParameters { ProfinetInterface = device, IpAddress = "192.168.0.3", SubnetMask = "255.255.255.0" });
+            }
+        }
+
+        [Fact]
         public void DcpSetToAnAbsentDeviceTimesOut()
         {
             var core = CreateCore();
