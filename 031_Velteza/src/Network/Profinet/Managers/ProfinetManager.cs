@@ -48,10 +48,10 @@ namespace Velteza.Network.Profinet.Managers
 
         private void SendWakeOnLan(WakeOnLanRequestParameters parameters)
         {
-            var settings = this.setup.NetworkCommunicationUtilities.Settings;
+            var ownDevice = this.setup.NetworkCommunicationUtilities.Settings.SelectedPacketDevice ?? throw new InvalidOperationException("No network adapter is selected.");
             var ethernet = new EthernetLayer
             {
-                Source = new MacAddress(settings.SelectedPacketDevice?.MacAddress ?? "00:00:00:00:00:00"),
+                Source = new MacAddress(ownDevice.MacAddress),
                 Destination = new MacAddress("FF:FF:FF:FF:FF:FF"),
                 EtherType = WakeOnLanEtherType
             };
