@@ -206,6 +206,8 @@ namespace PcapDotNet.StandIn
                     return ArDataRecord.WriteEmpty();
                 case 0xF80C:
                     return new byte[0];
+                case PeRecordIndex:
+                    return ReadPeRecord(ref error);
                 default:
                     return Fail(ref error, InvalidIndex);
             }
@@ -256,6 +258,10 @@ namespace PcapDotNet.StandIn
                 {
                     return InvalidType;
                 }
+            }
+            if (index == PeRecordIndex)
+            {
+                return WritePeRecord(data);
             }
             if (index >= 0x8000)
             {

@@ -37,7 +37,8 @@ namespace PcapDotNet.StandIn
     /// file (peerPort its port id), "pc" for the link to this computer (whose LLDP the device
     /// then reports), or any other name with peerMac. Ports without mac count up from the device
     /// MAC; modules default to slot 0 with subslot 1, the interface (0x8000) and one subslot per
-    /// port (0x8001...). function, location, date and descriptor are I&amp;M1-3.
+    /// port (0x8001...). function, location, date and descriptor are I&amp;M1-3. A ProfiEnergy
+    /// element gives the device PROFIenergy (see <see cref="StandInProfiEnergy"/>).
     /// </summary>
     public static class StandInNetwork
     {
@@ -200,6 +201,25 @@ namespace PcapDotNet.StandIn
                     module.Submodules.Add(Tuple.Create((ushort)Number(s, "subslot", 1), (uint)Number(s, "ident", 1)));
                 }
                 device.Modules.Add(module);
+            }
+            var pe = e.Element("ProfiEnergy");
+            if (pe != null)
+            {
+                device.ProfiEnergy = new StandInProfiEnergy
+                {
+                    TimeMinPause = (uint)Number(pe, "timeMinPause", 0),
+                    TimeToPause = (uint)Number(pe, "timeToPause", 0),
+                    TimeToOperate = (uint)Number(pe, "timeToOperate", 0),
+                    Power = float.Parse(Text(pe, "power", "0"), CultureInfo.InvariantCulture)
+                };
+                foreach (var mode in Text(pe, "modes", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    device.ProfiEnergy.Modes.Add(byte.Parse(mode.Trim(), CultureInfo.InvariantCulture));
+                }
+                foreach (var m in pe.Elements("Measurement"))
+                {
+                    device.ProfiEnergy.Measurements[(ushort)Number(m, "id", 0)] = float.Parse(Text(m, "value", "0"), CultureInfo.InvariantCulture);
+                }
             }
             if (device.Modules.Count == 0)
             {
