@@ -54,7 +54,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
                 (int)api,
                 (int)peDevice.ProfiEnergyData.ProfiEnergySlot,
                 subSlotNumber: 1,
-                0x8080,
+                0x80A0,
                 string.Empty,
                 keepConnection);
         }

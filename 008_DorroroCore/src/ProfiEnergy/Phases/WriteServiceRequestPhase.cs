@@ -43,7 +43,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
                 Device,
                 (int)api,
                 (int)peDevice.ProfiEnergyData.ProfiEnergySlot,
-                subSlotNumber: 1, 0x8080,
+                subSlotNumber: 1, 0x80A0,
                 Command, string.Empty, true);
         }
 
