@@ -1,4 +1,3 @@
-using Dorroro.Gui.Common.Domain;
 using Dorroro.Gui.Common.Events.DeviceList;
 using Dorroro.Gui.Common.Properties;
 using Prism.Events;

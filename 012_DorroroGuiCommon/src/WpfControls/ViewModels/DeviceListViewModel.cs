@@ -10,14 +10,11 @@ using Dorroro.Domain;
 using Dorroro.Domain.Interfaces;
 using Dorroro.Gui.Common.Dialogs.ViewModels;
 using Dorroro.Gui.Common.Dialogs.Views;
-using Dorroro.Gui.Common.Enums;
 using Dorroro.Gui.Common.Events;
 using Dorroro.Gui.Common.Events.DeviceList;
 using Dorroro.Gui.Common.Events.Topology;
-using Dorroro.Gui.Common.IoCheck.Enums;
 using Dorroro.Gui.Common.Properties;
 using Dorroro.Gui.Common.Regions;
-using Dorroro.Utilities.Events;
 using Velteza.Common.ViewModels;
 using Velteza.Network.Communication.PacketCommunication.Builders;
 using Velteza.PlatformDependent.Collections.SerializableCollections;
@@ -39,7 +36,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
-using DeviceProgressifStatusEventArgs = Dorroro.Domain.DeviceProgressifStatusEventArgs;
 using ElapsedEventArgs = System.Timers.ElapsedEventArgs;
 
 namespace Dorroro.Gui.Common.WpfControls.ViewModels
