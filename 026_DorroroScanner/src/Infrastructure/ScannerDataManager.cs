@@ -2,6 +2,7 @@ using PcapDotNet.Core;
 using Dorroro.Scanner.DataStructures;
 using Dorroro.Scanner.Interfaces;
 using Velteza.Scanner.Domain.Interfaces;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -9,6 +10,8 @@ using System.Windows.Threading;
 using Velteza.Scanner.Domain.Configuration;
 using Velteza.Common.Extensions;
 using Velteza.Scanner.Domain.Utils;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Dorroro.Tests")]
 
 namespace Dorroro.Scanner.Infrastructure
 {
@@ -33,6 +36,7 @@ namespace Dorroro.Scanner.Infrastructure
         public ScannerDataManager(Dispatcher dispatcher, IScannerDeviceControl deviceControl, IScannerDomainFactory domainFactory)
         {
             this.dispatcher = dispatcher;
+            InvokePortChange = action => dispatcher.Invoke(action);
             Topology = domainFactory.CreateTopology();
             DomainFactory = domainFactory;
             Devices = new List<IScannerDevice>();
@@ -153,6 +157,12 @@ namespace Dorroro.Scanner.Infrastructure
 
         public IScannerDeviceControl DeviceControl { get; private set; }
 
+        /// <summary>
+        /// Runs a port change on the dispatcher's thread and waits for it (tests run it beneath the
+        /// dispatcher, whose Invoke Mono lacks).
+        /// </summary>
+        internal Action<Action> InvokePortChange { get; set; }
+
         #region Topology
 
         /// <summary>
@@ -205,7 +215,7 @@ namespace Dorroro.Scanner.Infrastructure
         /// </summary>
         public void ChangePorts(IScannerDevice device, List<IScannerPort> removedPorts, List<IScannerPort> addedPorts)
         {
-            dispatcher.Invoke(new System.Action(() =>
+            InvokePortChange(new System.Action(() =>
             {
                 if (addedPorts.Any() || removedPorts.Any())
                 {

@@ -10,7 +10,8 @@ namespace PcapDotNet.StandIn
     /// <summary>
     /// The SNMP agent of a simulated device (community "public"): system description, the
     /// interface and IP address tables, and the LLDP-MIB local and remote port tables with the
-    /// PROFINET extension, built from the device's entry in the network file.
+    /// PROFINET extension (local and remote name of station), built from the device's entry in
+    /// the network file.
     /// </summary>
     internal static class StandInSnmp
     {
@@ -46,17 +47,19 @@ namespace PcapDotNet.StandIn
                 Add(Lldp + "3.7.1.3." + number, new OctetString(port.LldpPortId));
                 Add(Lldp + "3.7.1.4." + number, new OctetString(port.Id));
                 Add(Lldp + "5.3791.1.2.1.1.1." + number, new Integer32(port.IsLinkUp ? 10 : 0));
-                Add(Lldp + "5.3791.1.2.1.1.6." + number, new OctetString(Mac(port.MacAddress)));
+                Add(Lldp + "5.3791.1.2.1.1.6." + number, new OctetString(device.NameOfStation ?? string.Empty));
                 Add(Lldp + "5.4623.1.2.1.1.4." + number, new Integer32(port.IsLinkUp ? 16 : 0));
                 if (port.IsLinkUp && !string.IsNullOrEmpty(port.RemoteChassisId))
                 {
                     var remote = "0." + number + ".1";
-                    Add(Lldp + "4.1.1.4." + remote, new Integer32(7));
-                    Add(Lldp + "4.1.1.5." + remote, new OctetString(port.RemoteChassisId));
+                    // A neighbour without a name of station is known by its MAC address (subtype 4).
+                    bool byMac = port.Peer != null && string.IsNullOrEmpty(port.Peer.NameOfStation);
+                    Add(Lldp + "4.1.1.4." + remote, new Integer32(byMac ? 4 : 7));
+                    Add(Lldp + "4.1.1.5." + remote, byMac ? new OctetString(Mac(port.Peer.MacAddress)) : new OctetString(port.RemoteChassisId));
                     Add(Lldp + "4.1.1.7." + remote, new OctetString(port.RemotePortId));
-                    if (port.RemoteMacAddress.HasValue)
+                    if (!byMac)
                     {
-                        Add(Lldp + "5.3791.1.3.1.1.6." + remote, new OctetString(Mac(port.RemoteMacAddress.Value)));
+                        Add(Lldp + "5.3791.1.3.1.1.6." + remote, new OctetString(port.RemoteChassisId));
                     }
                 }
             }

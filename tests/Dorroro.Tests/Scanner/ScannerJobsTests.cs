@@ -130,6 +130,29 @@ namespace Dorroro.Tests.Scanner
         }
 
         [Fact]
+        public void SnmpLldpDataOfTheDevicesGivesTheirPortToPortConnections()
+        {
+            var scanner = Connect();
+            scanner.DataManager.InvokePortChange = change => change();
+            var processors = scanner.Processors;
+            RunAndWait(processors.DcpProcessor, scanner.IdentifyDevices);
+            // What ReadTopologyPhase runs. The controller is walked as the merged device of the
+            // controller phase, whose ItfTable entries Mono cannot make (no WeakEventManager<,>).
+            RunAndWait(processors.SnmpProcessor, () => processors.SnmpProcessor.ReadTopology(d => true, SnmpActiveDevices.All));
+
+            var io = scanner.DataManager.Devices.Single(d => d.NameOfStation == "io-1");
+            Assert.Equal(new[] { "port-001.io-1 io-1 plc-1/port-001.plc-1", "port-002.io-1 io-1 02-1b-1b-40-00-01/port-001" },
+                io.ScannerPorts.OrderBy(p => p.PortID).Select(Neighbours));
+            var unnamed = scanner.DataManager.Devices.Single(d => d.NameOfStation == string.Empty);
+            Assert.Equal(new[] { "port-001  io-1/port-002.io-1" }, unnamed.ScannerPorts.Select(Neighbours));
+        }
+
+        private static string Neighbours(IScannerPort port)
+        {
+            return port.PortID + " " + port.NameOfStation + " " + string.Join(",", port.ScannerRemotePoints.Select(r => r.RemoteNameOfStation + "/" + r.RemotePortID));
+        }
+
+        [Fact]
         public void CaptureFileHoldsTheFramesThatWereCaptured()
         {
             var scanner = Scanner.Value;
