@@ -49,6 +49,17 @@ namespace Dorroro.Domain
         /// Defines the state if a scanned device is not existent in the project hardware catalog.
         /// </summary>
         [LocalizedDescription("Msg_DorroroDomain_DataTypes_Missing", typeof(Dorroro.Domain.Properties.Resources))]
-        Missing = 32
+        Missing = 32,
+
+        /// <summary>
+        /// Defines the state of a device that was removed from the topology; comparisons skip it.
+        /// </summary>
+        Removed = 64,
+
+        /// <summary>
+        /// Defines the state of a device that stands in the topology as a part of another device;
+        /// the topology comparison does not match it.
+        /// </summary>
+        IsSubModule = 128
     }
 }

@@ -22,5 +22,10 @@ namespace Dorroro.Domain.Enums
         OrderNumber = 16,
         Connections = 32,
         Range = 64,
+        /// <summary>
+        /// The names that the topology comparison gives Connections and Range.
+        /// </summary>
+        Ports = Connections,
+        IpRange = Range,
     }
 }

@@ -138,12 +138,34 @@ namespace Dorroro.TopologyControl.CustomGraph
         }
 
         /// <summary>
-        /// True when <paramref name="edge"/> is this link in the other direction.
+        /// In a comparison of the real topology with a snapshot: the snapshot's link that matches
+        /// this real link.
+        /// </summary>
+        public DorroroEdge SnapshotEdge { get; set; }
+
+        /// <summary>
+        /// True when this link is a snapshot's link that a real link matches.
+        /// </summary>
+        public bool IsSnapshotEdge { get; set; }
+
+        /// <summary>
+        /// True when both links leave their devices at the same port number.
+        /// </summary>
+        public bool CompareSourcePortLabels(DorroroEdge edge)
+        {
+            return edge?.SourcePort != null && SourcePort != null && SourcePort.PortNumber == edge.SourcePort.PortNumber;
+        }
+
+        /// <summary>
+        /// True when <paramref name="edge"/> joins the same two ports as this link, in either
+        /// direction (the loop search looks for the other direction, the comparison for a link of
+        /// the other topology).
         /// </summary>
         public bool CompareEdges(DorroroEdge edge)
         {
             return edge != null && SourcePort?.Port != null && TargetPort?.Port != null
-                   && SourcePort.Port == edge.TargetPort?.Port && TargetPort.Port == edge.SourcePort?.Port;
+                   && ((SourcePort.Port == edge.TargetPort?.Port && TargetPort.Port == edge.SourcePort?.Port)
+                       || (SourcePort.Port == edge.SourcePort?.Port && TargetPort.Port == edge.TargetPort?.Port));
         }
 
         /// <summary>

@@ -215,6 +215,8 @@ namespace Dorroro.TopologyControl.DeviceEncapsulations
             }
         }
 
+        private string deviceOption;
+
         public string ErrorText
         {
             get { return errorText; }
@@ -224,6 +226,24 @@ namespace Dorroro.TopologyControl.DeviceEncapsulations
                 OnPropertyChanged("ErrorText");
             }
         }
+
+        /// <summary>
+        /// The rank of this device among the possible matches of a selected device ("1" is best).
+        /// </summary>
+        public string DeviceOption
+        {
+            get { return deviceOption; }
+            set
+            {
+                deviceOption = value;
+                OnPropertyChanged("DeviceOption");
+            }
+        }
+
+        /// <summary>
+        /// Score that ranks this device among the possible matches; higher ranks first.
+        /// </summary>
+        public int DeviceOptionPriority { get; set; }
 
         /// <summary>
         /// Takes the device and makes port data for each of its ports, interface by interface;

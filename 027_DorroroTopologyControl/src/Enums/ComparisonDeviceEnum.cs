@@ -14,6 +14,11 @@ namespace Dorroro.TopologyControl.Enums
         /// <summary>
         /// Name compares by asset name rather than by device data.
         /// </summary>
-        Name = 3 //Asset Name like MM_Loc_C01_A01_M01
+        Name = 3, //Asset Name like MM_Loc_C01_A01_M01
+        /// <summary>
+        /// The first (model) topology of a comparison of two topologies: the advanced comparison
+        /// creates its links as Real and reads them as Model.
+        /// </summary>
+        Model = Real
     }
 }

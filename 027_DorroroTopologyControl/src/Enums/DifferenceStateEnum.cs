@@ -27,6 +27,11 @@ namespace Dorroro.TopologyControl.Enums
         /// <summary>
         /// Range not selected
         /// </summary>
-        NotInRange = 4
+        NotInRange = 4,
+        /// <summary>
+        /// The names that the comparison API gives Identical and DifferentDevice
+        /// </summary>
+        None = Identical,
+        Different = DifferentDevice
     }
 }
