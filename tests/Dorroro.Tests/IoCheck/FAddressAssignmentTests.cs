@@ -12,11 +12,13 @@ namespace Dorroro.Tests.IoCheck
     {
         private readonly EventAggregator eventAggregator = new EventAggregator();
         private readonly List<IoCheckEventArgs> messages = new List<IoCheckEventArgs>();
+        private readonly FAddressAssignmentManager manager;
 
         public FAddressAssignmentTests()
         {
             // The stations below are refused before any IO test starts, so no check manager is needed.
-            new FAddressAssignmentManager(null, null, eventAggregator);
+            // The event holds its subscriber weakly, as the container's singleton is held in the program.
+            manager = new FAddressAssignmentManager(null, null, eventAggregator);
             eventAggregator.GetEvent<FAddressMessageEvent>().Subscribe(messages.Add);
         }
 
