@@ -31,6 +31,7 @@ namespace ModulesInterop
         PneumaticPSUL,
         PneumaticPSUR,
         PneumaticPSUM,
-        Profibus
+        Profibus,
+        Failsafe
     }
 }

@@ -37,7 +37,8 @@ namespace Dorroro.IoCheckerApplication.ControllerConfiguration
             // The parameterless constructor exists for XML serialization; this one copies the
             // values from the GSDML data item.
             this.dataItem = dataItem;
-            this.DataType = dataItem.DataType;
+            // The controller names the GSDML data types alike; a type it does not know is Unknown.
+            this.DataType = System.Enum.TryParse(dataItem.DataType.ToString(), out ConfigurationParameterDataType dataType) ? dataType : ConfigurationParameterDataType.Unknown;
             // The source length is cast to unsigned; a negative source length would wrap to a
             // large value.
             this.Length = (uint)dataItem.Length;

@@ -334,7 +334,7 @@ namespace Dorroro.IoCheckerApplication.ControllerConfiguration
 
             foreach (var module in filteredModules)
             {
-                // Do not process NoApi and unknown modules and only process failsafes when the useFailsafe checkbox is checked.
+                // Do not process unsupported and unknown modules and only process failsafes when the useFailsafe checkbox is checked.
                 if (module.Module.IsFailSafe && !this.UseFailSafe)
                 {
                     // Fail-safe modules are skipped entirely when fail-safe use is off, whatever
@@ -342,8 +342,8 @@ namespace Dorroro.IoCheckerApplication.ControllerConfiguration
                     continue;
                 }
 
-                // NoApi, unknown and disabled modules are never configured.
-                if (module.Category != IoCheckerModuleCategory.NoApi && module.Category != IoCheckerModuleCategory.Unknown && module.IsDisabled == false)
+                // Unsupported, unknown and disabled modules are never configured.
+                if (module.Category != IoCheckerModuleCategory.Unsupported && module.Category != IoCheckerModuleCategory.Unknown && module.IsDisabled == false)
                 {
                     filteredModulesWithoutFailsafes.Add(module);
                 }
