@@ -21,7 +21,6 @@ using Velteza.Network.Communication.Infrastructure;
 using Velteza.Scanner.Common.Events;
 using Velteza.Scanner.Common.Interfaces;
 using Velteza.Scanner.Infrastructure;
-using Velteza.UI.Common.Controls.Slider;
 using Velteza.UI.Common.Localization;
 using Velteza.UI.Common.Services;
 using Prism.Events;
