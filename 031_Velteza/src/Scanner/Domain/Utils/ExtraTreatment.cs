@@ -124,6 +124,21 @@ namespace Velteza.Scanner.Domain.Utils
         public static readonly List<int> HcsHeatingModule16Channel = new List<int>();
 
         /// <summary>
+        /// Module ident numbers of the first module of narrow ET 200eco PN stations (image choice). No device data of this kind is held in this tree.
+        /// </summary>
+        public static readonly uint[] Et200ecoNarrowModules = new uint[0];
+
+        /// <summary>
+        /// Module ident numbers of the first module of 4-wide ET 200eco PN stations (image choice). No device data of this kind is held in this tree.
+        /// </summary>
+        public static readonly uint[] Et200eco4WideModules = new uint[0];
+
+        /// <summary>
+        /// Module ident numbers of the first module of middle-width ET 200eco PN stations (image choice). No device data of this kind is held in this tree.
+        /// </summary>
+        public static readonly uint[] Et200ecoMiddleModules = new uint[0];
+
+        /// <summary>
         /// Order numbers of controllers with on-board IOs. No device data of this kind is held in this tree.
         /// </summary>
         public static readonly List<string> ControllersWithOnBoardIOsOrderNumbers = new List<string>();
@@ -132,6 +147,13 @@ namespace Velteza.Scanner.Domain.Utils
         /// Order numbers of ET 200iSP modules with special features. No device data of this kind is held in this tree.
         /// </summary>
         public static readonly List<string> Et200iSpSpecialFeatureModulesOrderNumbers = new List<string>();
+
+        /// <summary>
+        /// The part of an order number that marks an ET 200iSP module whose first parameter record is
+        /// the watchdog module's. No device data of this kind is held in this tree: it is the NUL
+        /// character, which no order number contains.
+        /// </summary>
+        public static readonly string Et200iSPWatchdogModule = "\0";
 
         /// <summary>
         /// ET 200S order number -> number of bit data items of the module. No device data of this kind is held in this tree.
