@@ -26,6 +26,11 @@ namespace Dorroro.Common.Interfaces
         event EventHandler DevicesUpdate;
 
         /// <summary>
+        /// Raised at the end of a scan cycle, before the online topology takes the cycle's changes.
+        /// </summary>
+        event EventHandler<EventArgs> IdlePreprocessing;
+
+        /// <summary>
         /// Raised when the scan stopped on an exception nobody expected.
         /// </summary>
         event EventHandler<ExceptionEventArgs> UnexpectedException;
