@@ -8,6 +8,7 @@ using Dorroro.Domain;
 using Dorroro.Domain.Factories;
 using Dorroro.Scanner;
 using Dorroro.Utilities;
+using PcapDotNet.Core;
 using Velteza.Scanner.Common.Interfaces;
 using Velteza.Scanner.Domain;
 using Velteza.Scanner.Domain.Interfaces;
@@ -40,7 +41,9 @@ namespace Dorroro.Core
             this.optionsManager = optionsManager;
             this.dispatcher = Dispatcher.CurrentDispatcher;
             DomainFactory = new ScannerTopologyFactory();
-            Scanner = new NetworkScanner(this.dispatcher, optionsManager, DomainFactory, adaptersManager);
+            // The manager follows the adapters manager itself and connects the scanner to the
+            // selected adapter, so the scanner gets none.
+            Scanner = new NetworkScanner(this.dispatcher, optionsManager, DomainFactory, null);
             Scanner.ScannerStatusChanged += ScannerStatusChanged;
             adaptersManager.PropertyChanged += AdaptersManagerPropertyChanged;
         }
@@ -95,7 +98,8 @@ namespace Dorroro.Core
                 return;
             }
 
-            Scanner.ConnectSelectedAdapter();
+            var adapter = adaptersManager.SelectedAdapter;
+            Scanner.Connect((IPacketDevice)adapter.Device, adapter.MacAddress, adapter.IpAddress, adapter.SubnetMask, adapter.UserIpAddress, adapter.Gateway, adapter.IpRanges);
             ((TopologyManager)topologyManager).OnlineTopology = (Topology)Scanner.DataManager.Topology;
             IsInitialized = true;
             AdapterStatusChanged?.Invoke(this, new AdapterStatusChangeEventArgs(true));
