@@ -2,8 +2,6 @@ using Dorroro.Common.CommunicationManager;
 using Dorroro.Domain.Gsdml;
 using Velteza.Common.Cache;
 using Velteza.Network.Communication.PacketCommunication.Domain;
-using Velteza.Oms.Domain;
-using Velteza.Oms.Scanner;
 using Velteza.Scanner.Domain;
 using PcapDotNet.Packets.PnioCm;
 

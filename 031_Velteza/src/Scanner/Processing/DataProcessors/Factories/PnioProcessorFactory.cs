@@ -8,13 +8,18 @@ namespace Velteza.Scanner.Processing.DataProcessors.Factories
 
     /// <summary>
     /// Creates the processors of the processing manager: DCP requests and implicit record reads.
-    /// The IO-Link vendor names and the diagnosis texts are for the processors that turn records
-    /// into domain objects, which are not written yet.
+    /// It keeps the IO-Link vendor names and the diagnosis texts for the processors that turn
+    /// records into domain objects; neither of the two it creates now needs them.
     /// </summary>
     public class PnioProcessorFactory
     {
+        private readonly IIoLinkVendorManager ioLinkVendorManager;
+        private readonly IDiagnosticDataManager diagnosticDataManager;
+
         public PnioProcessorFactory(IIoLinkVendorManager ioLinkVendorManager, IDiagnosticDataManager diagnosticDataManager)
         {
+            this.ioLinkVendorManager = ioLinkVendorManager;
+            this.diagnosticDataManager = diagnosticDataManager;
         }
 
         public IEnumerable<IProcessingHandler> Create(IScannerDomainFactory domainFactory)
