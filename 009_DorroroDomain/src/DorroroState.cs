@@ -11,6 +11,12 @@ namespace Dorroro.Domain {
         ReadDetails,
 		ReadIM,
         ReadModules,
+        TOPOLOGY_INIT,
+        TOPOLOGY_DISCOVERY_RUNNING,
+        TOPOLOGY_READY_BASICINFO,
+        GSDML_DIAGNOSTICS_RUNNING,
+        GSDML_CONFIGURATION_RUNNING,
+        GSDML_TOPOLOGY_READY,
         Idle
     }
 }
