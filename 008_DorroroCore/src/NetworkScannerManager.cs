@@ -99,6 +99,12 @@ namespace Dorroro.Core
             }
 
             var adapter = adaptersManager.SelectedAdapter;
+            if (adapter is INotifyPropertyChanged notifyingAdapter)
+            {
+                notifyingAdapter.PropertyChanged -= AdapterPropertyChanged;
+                notifyingAdapter.PropertyChanged += AdapterPropertyChanged;
+            }
+
             Scanner.Connect((IPacketDevice)adapter.Device, adapter.MacAddress, adapter.IpAddress, adapter.SubnetMask, adapter.UserIpAddress, adapter.Gateway, adapter.IpRanges);
             ((TopologyManager)topologyManager).OnlineTopology = (Topology)Scanner.DataManager.Topology;
             IsInitialized = true;
@@ -265,6 +271,24 @@ namespace Dorroro.Core
             IsTopologyReady = false;
             IsScanFinished = false;
             AdapterStatusChanged?.Invoke(this, new AdapterStatusChangeEventArgs(false));
+        }
+
+        /// <summary>
+        /// Reports the link of the selected adapter going up or down; an adapter that is no longer
+        /// selected is left.
+        /// </summary>
+        private void AdapterPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (sender != adaptersManager.SelectedAdapter)
+            {
+                ((INotifyPropertyChanged)sender).PropertyChanged -= AdapterPropertyChanged;
+                return;
+            }
+
+            if (e.PropertyName == nameof(INetworkAdapter.IsNetworkAvailable))
+            {
+                AdapterStatusChanged?.Invoke(this, new AdapterStatusChangeEventArgs(((INetworkAdapter)sender).IsNetworkAvailable));
+            }
         }
 
         private static DorroroState ToDorroroState(ScannerState state)
