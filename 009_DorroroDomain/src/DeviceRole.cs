@@ -63,6 +63,9 @@ namespace Dorroro.Domain
         [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Unspecified", typeof(Dorroro.Domain.Properties.Resources))]
         None = Unspecified,
 
+        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Unspecified", typeof(Dorroro.Domain.Properties.Resources))]
+        Unknown = Unspecified,
+
         [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Device", typeof(Dorroro.Domain.Properties.Resources))]
         IODevice = Device,
 

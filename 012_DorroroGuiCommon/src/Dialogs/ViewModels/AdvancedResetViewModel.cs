@@ -12,9 +12,7 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
 	using Velteza.Network.Communication.PacketCommunication.Builders;
 	using Velteza.Network.Profinet.Utilities;
 	using Velteza.Scanner.Common.Interfaces;
-	using Velteza.Scanner.Domain.Constants;
 	using Velteza.Scanner.Processing.Parameters.Dcp;
-	using Velteza.Scanner.Processing.Utilities.Builders.DCP;
 	using Velteza.UI.Common.Commands;
 	using Velteza.UI.Common.Services;
 

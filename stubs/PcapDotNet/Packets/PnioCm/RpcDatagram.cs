@@ -77,7 +77,7 @@ namespace PcapDotNet.Packets.PnioCm
 
         public PnioRead PnioRead => read ?? (read = IsPnioResponse(RpcOperation.Read) ? Parse(() => new PnioRead(Payload, Endianity)) : null);
 
-        public PnioCallDatagram PnioWrite => IsPnioResponse(RpcOperation.Write) ? Parse(() => new PnioCallDatagram(Payload, Endianity)) : null;
+        public PnioWrite PnioWrite => IsPnioResponse(RpcOperation.Write) ? Parse(() => new PnioWrite(Payload, Endianity)) : null;
 
         public PnioCallDatagram PnioControl => IsPnioResponse(RpcOperation.Control) ? Parse(() => new PnioCallDatagram(Payload, Endianity)) : null;
 
@@ -164,5 +164,42 @@ namespace PcapDotNet.Packets.PnioCm
         }
 
         public PnioReadRes PnioReadRes { get; }
+    }
+
+    /// <summary>
+    /// IODWriteResHeader (block 0x8008): which record was written.
+    /// </summary>
+    public sealed class PnioWriteResHeader
+    {
+        internal PnioWriteResHeader(byte[] b, int offset)
+        {
+            SlotNumber = Bytes.ReadUShort(b, offset + 28, Endianity.Big);
+            SubslotNumber = Bytes.ReadUShort(b, offset + 30, Endianity.Big);
+            Index = Bytes.ReadUShort(b, offset + 34, Endianity.Big);
+        }
+
+        public ushort SlotNumber { get; }
+
+        public ushort SubslotNumber { get; }
+
+        public ushort Index { get; }
+    }
+
+    /// <summary>
+    /// The answer of a record write: one write header for each record written.
+    /// </summary>
+    public sealed class PnioWrite : PnioCallDatagram
+    {
+        internal PnioWrite(byte[] body, Endianity endianity)
+            : base(body, endianity)
+        {
+            for (int offset = 0; offset + IodReadResHeader.Size <= Blocks.Length && Bytes.ReadUShort(Blocks, offset, Endianity.Big) == 0x8008;
+                offset += Bytes.ReadUShort(Blocks, offset + 2, Endianity.Big) + 4)
+            {
+                PnioWriteRes.Add(new PnioWriteResHeader(Blocks, offset));
+            }
+        }
+
+        public IList<PnioWriteResHeader> PnioWriteRes { get; } = new List<PnioWriteResHeader>();
     }
 }
