@@ -11,6 +11,15 @@ namespace Dorroro.Domain {
         ReadDetails,
 		ReadIM,
         ReadModules,
-        Idle
+        Idle,
+
+        // Names the modules read the scanner's states by.
+        NewCycle = IdentifyDevices,
+        ReadTopologyChange = ReadTopology,
+        ReadDevicesDone = ReadDetails,
+        ReadTopologyDone = Idle,
+        TopologyTimeSyncedFinished = Idle,
+        LoadedOnline = Idle,
+        ScanningFinished = Idle
     }
 }

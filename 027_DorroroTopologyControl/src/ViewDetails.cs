@@ -14,5 +14,11 @@ namespace Dorroro.TopologyControl
         Differences2 = 0x03,
         Snapshot1 = 0x04,
         Snapshot2 = 0x05,
+
+        // Names the comparison module reads the shown snapshot by: the first (model) or the
+        // second (comparison) one.
+        FirstTopology = Snapshot1,
+        Model = Snapshot1,
+        Comparison = Snapshot2,
     }
 }

@@ -9,7 +9,6 @@ using Dorroro.Gui.Common.Events;
 using Dorroro.Gui.Common.Events.Topology;
 using Dorroro.Gui.Modules.ComparisonModule.Properties;
 using Dorroro.Domain;
-using Velteza.Scanner.Common.Events;
 using Velteza.Scanner.Common.Interfaces;
 using Dorroro.Common.Events;
 using Velteza.Common.ViewModels;

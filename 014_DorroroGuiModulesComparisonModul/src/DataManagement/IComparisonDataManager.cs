@@ -1,7 +1,9 @@
 using Dorroro.Common.Snapshots;
 using Dorroro.Domain;
+using Dorroro.Domain.Api.Comparison;
 using Dorroro.Gui.Common.WpfControls.ViewModels;
 using Dorroro.Gui.Modules.ComparisonModule.ViewModels;
+using Dorroro.TopologyControl;
 using Dorroro.TopologyControl.Comparison;
 using Velteza.Common.Base;
 

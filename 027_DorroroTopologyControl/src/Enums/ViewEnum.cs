@@ -14,6 +14,11 @@ namespace Dorroro.TopologyControl.Enums
         NetworkLoadView = 0,
         ConfigurationView = 1,
         NetworkView = 2,
-        ComparisonView = 3
+        ComparisonView = 3,
+
+        // Names the modules set the view by.
+        MonitoringView = NetworkLoadView,
+        Physical = NetworkView,
+        Comparison = ComparisonView
     }
 }

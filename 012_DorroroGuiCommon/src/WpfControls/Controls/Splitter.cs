@@ -16,6 +16,10 @@ namespace Dorroro.Gui.Common.WpfControls.Controls
         Maximized,
         // minimized Content of the parentPane
         Minimized,
+        // Names the modules set a details pane by
+        Close = Minimized,
+        Collapsed = Minimized,
+        Expanded = UserDefined,
     }
 
     [Serializable]
