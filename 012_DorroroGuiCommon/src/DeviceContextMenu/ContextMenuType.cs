@@ -10,6 +10,9 @@ namespace Dorroro.Gui.Common.DeviceContextMenu
         Offline,
         Comparison,
         Configuration,
-        ProfiEnergy
+        ProfiEnergy,
+
+        // The snapshot module names its offline topology so.
+        Snapshot = Offline
     }
 }

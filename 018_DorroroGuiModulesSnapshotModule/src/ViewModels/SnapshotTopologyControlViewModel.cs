@@ -9,6 +9,7 @@ using Dorroro.Gui.Common.Events.Topology;
 using Dorroro.TopologyControl;
 using Dorroro.TopologyControl.CustomGraph;
 using Dorroro.TopologyControl.ViewModels;
+using Enums = Dorroro.TopologyControl.Enums;
 using Velteza.Common.Interfaces;
 using Velteza.UI.Common.Services;
 
@@ -39,7 +40,7 @@ namespace Dorroro.Gui.Modules.SnapshotModule.ViewModels
                 IMessageBoxService messageBoxService,
                 IOptionsManagerV2 optionsManager,
                 IDialogService dialogService,
-                CommunicationManager communicationManager,
+                ICommunicationManager communicationManager,
                 INetworkCoreManager networkCoreManager,
                 IArDomainManager arDomainManager
             )
