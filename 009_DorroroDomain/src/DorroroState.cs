@@ -17,6 +17,15 @@ namespace Dorroro.Domain {
         GSDML_DIAGNOSTICS_RUNNING,
         GSDML_CONFIGURATION_RUNNING,
         GSDML_TOPOLOGY_READY,
-        Idle
+        Idle,
+
+        // Names the modules read the scanner's states by.
+        NewCycle = IdentifyDevices,
+        ReadTopologyChange = ReadTopology,
+        ReadDevicesDone = ReadDetails,
+        ReadTopologyDone = Idle,
+        TopologyTimeSyncedFinished = Idle,
+        LoadedOnline = Idle,
+        ScanningFinished = Idle
     }
 }
