@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 
+using Dorroro.Common.Interfaces;
 using Dorroro.Domain;
 using Dorroro.Domain.Api.Comparison;
 using Dorroro.Domain.Enums;
@@ -16,6 +17,7 @@ using Dorroro.Utilities;
 using ModulesInterop;
 
 using Prism.Events;
+using Prism.Ioc;
 
 using Velteza.Services.Options;
 
@@ -45,9 +47,11 @@ namespace InteropExample
             var comparison = Pump(comparisonManager.CompareTopologies(args[0], args[1], configuration));
             Console.WriteLine(comparison.IsSuccess ? "Comparison: topologies " + (comparison.Value ? "equal" : "differ") : "Comparison failed: " + comparison.ErrorMessage);
 
-            // Built from the parts that its station, module and state calls use: no IO check manager
-            // (it drives the controller server), no message box service and no alarm log (both WPF).
-            var ioTestApi = new IoTestApiManager(null, new IoCheckerStateManager(null), new IoCheckDataManager(), new EventAggregator(), null);
+            // The IO-test API that IoCheckCore registered when DorroroInterop set up the container; else one
+            // built from the parts its station, module and state calls use: no IO check manager (it drives
+            // the controller server), no message box service and no alarm log (both WPF).
+            IIoTestApiManager ioTestApi = ContainerLocator.Container?.Resolve<IIoTestApiManager>()
+                ?? new IoTestApiManager(null, new IoCheckerStateManager(null), new IoCheckDataManager(), new EventAggregator(), null);
             foreach (var station in ioTestApi.GetIoTestApiStations(devices, devices))
             {
                 Console.WriteLine($"Station {station.Id} '{station.NameOfStation}' {station.IpAddress} {station.MacAddress}: IO test possible {station.IsIoTestPossible}, ready {station.IsIoTestReady}");
