@@ -10,6 +10,8 @@ using Dorroro.Core.IoLink;
 using Dorroro.Core.Netscanner;
 using Dorroro.Core.OmsScanner;
 using Dorroro.Core.ProfiEnergy;
+using Dorroro.Core.ProfiEnergy.Factories;
+using Dorroro.Core.ProfiEnergy.Interfaces;
 using Dorroro.Core.Reports;
 using Dorroro.Core.ScannerFactories;
 using Dorroro.Core.VendorManager;
@@ -66,6 +68,8 @@ namespace Dorroro.Core
             cr.RegisterSingleton<IProfiEnergyScannerManager, ProfiEnergyScannerManager>();
             cr.RegisterSingleton<IProfiEnergyOmsScannerManager, ProfiEnergyOmsScannerManager>();
             cr.RegisterSingleton<IReadPeDataStateFactory, ReadPeDataStateFactory>();
+            cr.RegisterSingleton<IReadPeDataPhaseFactory, ReadPeDataPhaseFactory>();
+            cr.RegisterSingleton<IPeStateFactory, PeStateFactory>();
             cr.RegisterSingleton<IProfiEnergyObjectFactory, ProfiEnergyObjectFactory>();
             cr.RegisterSingleton<IPeCommandsStateFactory, PeCommandsStateFactory>();
             cr.RegisterSingleton<IVendorTableManager, VendorTableManager>();
