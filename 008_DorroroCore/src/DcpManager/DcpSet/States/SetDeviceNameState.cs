@@ -1,7 +1,4 @@
-using System.Linq;
 using Dorroro.Core.DcpManager.DcpSet.Domain;
-using Velteza.Network.Profinet.Utilities;
-using Velteza.Scanner.Domain;
 using Velteza.Scanner.Processing.Parameters.Dcp;
 
 namespace Dorroro.Core.DcpManager.DcpSet.States
@@ -14,35 +11,19 @@ namespace Dorroro.Core.DcpManager.DcpSet.States
         public override void EnterState(DcpSetContext context)
         {
             var parameters = context.DcpSetParameters;
-            context.NetworkCoreManager.ProcessingManager.ProcessRequest(new SetNameOfStationRequestParameters
+            SendSet(context, new SetNameOfStationRequestParameters { NameOfStation = parameters.NameOfStation, IsPermanent = parameters.IsPermanent }, confirmed =>
             {
-                ProfinetInterface = parameters.Interface,
-                NameOfStation = parameters.NameOfStation,
-                IsPermanent = parameters.IsPermanent,
-                Priority = PacketPriority.High,
-                CommunicationFinished = response =>
+                if (confirmed)
                 {
-                    if (response.Response.Responses.FirstOrDefault()?.Packet.GetDcpGetSetError() == DcpErrors.NO_ERROR)
-                    {
-                        parameters.Interface.NameOfStation = parameters.NameOfStation;
-                    }
-                    else
-                    {
-                        context.IsNotTreated = true;
-                    }
+                    parameters.Interface.NameOfStation = parameters.NameOfStation;
+                }
+                else
+                {
+                    context.IsNotTreated = true;
+                }
 
-                    SetNetworkParametersState.SetAddresses(context);
-                },
-                CommunicationFailure = p => Failed(context),
-                CommunicationTimedOut = p => Failed(context),
-                CommunicationException = e => Failed(context)
+                SetNetworkParametersState.SetAddresses(context);
             });
-        }
-
-        private static void Failed(DcpSetContext context)
-        {
-            context.IsNotTreated = true;
-            SetNetworkParametersState.SetAddresses(context);
         }
     }
 }

@@ -1,7 +1,4 @@
-using System.Linq;
 using Dorroro.Core.DcpManager.DcpSet.Domain;
-using Velteza.Network.Profinet.Utilities;
-using Velteza.Scanner.Domain;
 using Velteza.Scanner.Processing.Parameters.Dcp;
 
 namespace Dorroro.Core.DcpManager.DcpSet.States
@@ -14,28 +11,17 @@ namespace Dorroro.Core.DcpManager.DcpSet.States
         public override void EnterState(DcpSetContext context)
         {
             var parameters = context.DcpSetParameters;
-            context.NetworkCoreManager.ProcessingManager.ProcessRequest(new SetDhcpClientIdRequestParameters
+            var request = new SetDhcpClientIdRequestParameters
             {
-                ProfinetInterface = parameters.Interface,
                 DhcpIdentificationOption = parameters.DhcpIdentification,
                 ClientId = parameters.DhcpClientId,
-                IsPermanent = parameters.IsPermanent,
-                Priority = PacketPriority.High,
-                CommunicationFinished = response =>
-                {
-                    context.DhcpIsNotTreated = response.Response.Responses.FirstOrDefault()?.Packet.GetDcpGetSetError() != DcpErrors.NO_ERROR;
-                    context.TransitionToState(context.StateFactory.CreateEndState());
-                },
-                CommunicationFailure = p => Failed(context),
-                CommunicationTimedOut = p => Failed(context),
-                CommunicationException = e => Failed(context)
+                IsPermanent = parameters.IsPermanent
+            };
+            SendSet(context, request, confirmed =>
+            {
+                context.DhcpIsNotTreated = !confirmed;
+                context.TransitionToState(context.StateFactory.CreateEndState());
             });
-        }
-
-        private static void Failed(DcpSetContext context)
-        {
-            context.DhcpIsNotTreated = true;
-            context.TransitionToState(context.StateFactory.CreateEndState());
         }
     }
 }

@@ -1,7 +1,4 @@
-using System.Linq;
 using Dorroro.Core.DcpManager.DcpSet.Domain;
-using Velteza.Network.Profinet.Utilities;
-using Velteza.Scanner.Domain;
 using Velteza.Scanner.Processing.Parameters.Dcp;
 
 namespace Dorroro.Core.DcpManager.DcpSet.States
@@ -14,44 +11,28 @@ namespace Dorroro.Core.DcpManager.DcpSet.States
         public override void EnterState(DcpSetContext context)
         {
             var parameters = context.DcpSetParameters;
-            context.NetworkCoreManager.ProcessingManager.ProcessRequest(new SetIpSuiteRequestParameters
+            var request = new SetIpSuiteRequestParameters
             {
-                ProfinetInterface = parameters.Interface,
                 IpAddress = parameters.IpAddress,
                 SubnetMask = parameters.SubnetMask,
                 Gateway = parameters.Gateway,
-                IsPermanent = parameters.IsPermanent,
-                Priority = PacketPriority.High,
-                CommunicationFinished = response =>
+                IsPermanent = parameters.IsPermanent
+            };
+            SendSet(context, request, confirmed =>
+            {
+                if (confirmed)
                 {
-                    if (response.Response.Responses.FirstOrDefault()?.Packet.GetDcpGetSetError() == DcpErrors.NO_ERROR)
-                    {
-                        parameters.Interface.IpAddress = parameters.IpAddress;
-                        parameters.Interface.NetworkMask = parameters.SubnetMask;
-                        parameters.Interface.GatewayIp = parameters.Gateway;
-                    }
-                    else
-                    {
-                        context.IsNotTreated = true;
-                    }
+                    parameters.Interface.IpAddress = parameters.IpAddress;
+                    parameters.Interface.NetworkMask = parameters.SubnetMask;
+                    parameters.Interface.GatewayIp = parameters.Gateway;
+                }
+                else
+                {
+                    context.IsNotTreated = true;
+                }
 
-                    End(context);
-                },
-                CommunicationFailure = p => Failed(context),
-                CommunicationTimedOut = p => Failed(context),
-                CommunicationException = e => Failed(context)
+                context.TransitionToState(context.StateFactory.CreateEndState());
             });
-        }
-
-        private static void Failed(DcpSetContext context)
-        {
-            context.IsNotTreated = true;
-            End(context);
-        }
-
-        private static void End(DcpSetContext context)
-        {
-            context.TransitionToState(context.StateFactory.CreateEndState());
         }
     }
 }
