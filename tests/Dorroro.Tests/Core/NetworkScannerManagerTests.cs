@@ -13,6 +13,7 @@ using Velteza.Scanner.Domain;
 using Velteza.Scanner.Domain.Interfaces;
 using Velteza.Services.Localization;
 using Velteza.Services.Options;
+using Dorroro.Tests.Scanner;
 using Xunit;
 
 namespace Dorroro.Tests.Core
@@ -67,11 +68,11 @@ namespace Dorroro.Tests.Core
             // dispatcher, so the steps run one by one, as ScannerJobsTests runs them).
             var scanner = manager.Scanner;
             var processors = scanner.Processors;
-            RunAndWait(processors.DcpProcessor, scanner.IdentifyDevices);
+            ScannerJobsTests.RunAndWait(processors.DcpProcessor, scanner.IdentifyDevices);
             CommunicationFilter devices = d => !d.InterfaceRole.IsHandledLikeController();
-            RunAndWait(processors.EpmProcessor, () => processors.EpmProcessor.SendLookupRequests(devices));
-            RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(devices, 0xF821, true, true));
-            RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(devices, 0xF841, true, false));
+            ScannerJobsTests.RunAndWait(processors.EpmProcessor, () => processors.EpmProcessor.SendLookupRequests(devices));
+            ScannerJobsTests.RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(devices, 0xF821, true, true));
+            ScannerJobsTests.RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(devices, 0xF841, true, false));
             using (var updated = new ManualResetEventSlim())
             {
                 manager.DevicesUpdate += (s, e) => updated.Set();
@@ -91,18 +92,6 @@ namespace Dorroro.Tests.Core
             lock (states)
             {
                 Assert.Equal(new[] { DorroroState.IdentifyDevices, DorroroState.Idle }, states.Distinct().ToArray());
-            }
-        }
-
-        private static void RunAndWait(ProcessorBase processor, Action step)
-        {
-            using (var finished = new ManualResetEventSlim())
-            {
-                EventHandler handler = (s, e) => finished.Set();
-                processor.CommunicationFinished += handler;
-                step();
-                Assert.True(finished.Wait(20000), processor.GetType().Name + " did not finish");
-                processor.CommunicationFinished -= handler;
             }
         }
 

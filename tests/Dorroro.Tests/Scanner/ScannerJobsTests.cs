@@ -176,7 +176,7 @@ namespace Dorroro.Tests.Scanner
             }
         }
 
-        private static NetworkScanner Connect()
+        internal static NetworkScanner Connect()
         {
             return Connect(new OptionsManager(Path.GetTempPath()));
         }
@@ -202,7 +202,7 @@ namespace Dorroro.Tests.Scanner
         /// <summary>
         /// Starts a step and waits until its processor reports the exchange finished.
         /// </summary>
-        private static void RunAndWait(ProcessorBase processor, Action step)
+        internal static void RunAndWait(ProcessorBase processor, Action step)
         {
             using (var finished = new ManualResetEventSlim())
             {
