@@ -10,35 +10,21 @@ namespace Dorroro.Common.CommunicationManager
 
         AbortCommunication,
 
-        ArDataRead,
-
         Connect,
 
         ConnectDevice,
 
         ConnectGeneric,
 
-        DiagBufer,
-
-        DiagnosticBufferRead,
 
         GenericReadRecord,
 
-        GetArData,
 
-        GetDeviceArDataRecord,
 
-        GetDeviceArDataRecords,
-
-        GetDeviceModuleRecords,
-
-        GetDeviceModulesRecord,
 
         IMDataRead,
 
         PEWriteData,
-
-        POIReadDiagnosticBuffer,
 
         PdRealData,
 
@@ -76,12 +62,22 @@ namespace Dorroro.Common.CommunicationManager
 
         ReadWhiteBaseUnit,
 
-        RefreshModules,
-
         ReleaseGeneric,
 
         WriteGenericRecord,
 
-        WriteRecordData
+        WriteRecordData,
+
+        // Names of the same operations that the readers of the events use.
+        ArDataRead = ReadArData,
+        GetArData = ReadArData,
+        GetDeviceArDataRecord = ReadArData,
+        GetDeviceArDataRecords = ReadArDataMultiple,
+        DiagBufer = ReadDiagnosticData,
+        DiagnosticBufferRead = ReadDiagnosticData,
+        POIReadDiagnosticBuffer = ReadDiagnosticData,
+        RefreshModules = ReadRealIdentificationData,
+        GetDeviceModulesRecord = ReadRealIdentificationData,
+        GetDeviceModuleRecords = ReadRealIdentificationData
     }
 }

@@ -3,7 +3,7 @@ namespace Dorroro.Common.Events
     using System;
     using Common.CommunicationManager;
     using Dorroro.Domain;
-    using Scanner;
+    using Velteza.Scanner.Domain;
 
     /// <summary>
     /// This type has no constructor, so every property starts at null or its default. TypeOfFailure

@@ -85,7 +85,7 @@ namespace Dorroro.Core.CommunicationManager
                             // its fields are filled.
                             var iConnection = iArDataBlocks.FirstOrDefault(p => p.Uuid.Equals(arDataBlock.ArUuid.Uuid, StringComparison.InvariantCultureIgnoreCase)) ?? new ArConnection();
                             iConnection.Uuid                 = arDataBlock.ArUuid.Uuid;
-                            iConnection.Type                 = arDataBlock.ArType;
+                            iConnection.Type                 = (ArTypes)arDataBlock.ArType;
                             iConnection.InitiatorStationName = arDataBlock.InitiatorStationName;
                             iConnection.IsValid              = arDataBlock.IsValid;
 

@@ -3,6 +3,7 @@ namespace Dorroro.Core.CommunicationManager
     using System;
     using System.ComponentModel;
     using System.Timers;
+    using Dorroro.Common.CommunicationManager;
     using Dorroro.Common.Events;
     using Dorroro.Domain;
 

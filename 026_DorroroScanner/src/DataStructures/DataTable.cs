@@ -46,6 +46,14 @@ namespace Dorroro.Scanner.DataStructures
       }
     }
 
+    public bool Contains(T entry)
+    {
+      lock (collectionLock)
+      {
+        return Entries.Contains(entry);
+      }
+    }
+
     public void Clear()
     {
       lock (collectionLock)

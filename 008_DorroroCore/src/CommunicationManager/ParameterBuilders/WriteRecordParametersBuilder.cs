@@ -1,4 +1,5 @@
-using Dorroro.Common.Scanner;
+using Dorroro.Domain;
+using Velteza.Scanner.Domain;
 
 namespace Dorroro.Core.CommunicationManager.ParameterBuilders
 {

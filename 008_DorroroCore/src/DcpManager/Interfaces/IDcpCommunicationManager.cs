@@ -2,6 +2,7 @@ using System;
 
 using Velteza.Common.Base;
 using Velteza.Network.Profinet.Domain.Parameters;
+using Velteza.Scanner.Common.Interfaces;
 using Velteza.Scanner.Domain.Interfaces;
 using Velteza.Scanner.Processing.Domain;
 

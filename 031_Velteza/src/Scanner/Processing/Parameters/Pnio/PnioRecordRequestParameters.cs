@@ -3,7 +3,8 @@ namespace Velteza.Scanner.Processing.Parameters.Pnio
     using Velteza.Scanner.Processing.Domain;
 
     /// <summary>
-    /// An implicit read of one record of a submodule; at most DataLength bytes are asked for.
+    /// A record of a submodule, read implicitly unless the request says otherwise; at most DataLength
+    /// bytes are asked for. Requests for a fixed record set its index.
     /// </summary>
     public abstract class PnioRecordRequestParameters : CommunicationRequestParameters
     {
@@ -13,7 +14,7 @@ namespace Velteza.Scanner.Processing.Parameters.Pnio
 
         public ushort Subslot { get; set; }
 
-        public abstract ushort Index { get; }
+        public ushort Index { get; set; }
 
         public uint DataLength { get; set; } = 0x8000;
     }

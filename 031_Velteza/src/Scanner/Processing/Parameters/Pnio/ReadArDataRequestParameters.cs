@@ -5,6 +5,9 @@ namespace Velteza.Scanner.Processing.Parameters.Pnio
     /// </summary>
     public class ReadArDataRequestParameters : PnioRecordRequestParameters
     {
-        public override ushort Index => 0xF820;
+        public ReadArDataRequestParameters()
+        {
+            this.Index = 0xF820;
+        }
     }
 }
