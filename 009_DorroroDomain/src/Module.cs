@@ -212,6 +212,13 @@ namespace Dorroro.Domain
 
         IEnumerable<IScannerSubmodule> IScannerModule.Submodules => this.Submodules.Cast<IScannerSubmodule>().ToList();
 
+        IEnumerable<IScannerPortConfiguration> IScannerModule.ScannerPortConfigurations => this.PortConfigurations.ToList();
+
+        void IScannerModule.AddPortConfiguration(IScannerPortConfiguration portConfiguration)
+        {
+            this.PortConfigurations.Add((PortConfiguration)portConfiguration);
+        }
+
         public void AddSubmodule(IScannerSubmodule submodule)
         {
             var domainSubmodule = submodule as Submodule;

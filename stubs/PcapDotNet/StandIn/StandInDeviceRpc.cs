@@ -203,9 +203,11 @@ namespace PcapDotNet.StandIn
                 case 0xF841:
                     return PdRealData();
                 case 0xF820:
-                    return ArDataRecord.WriteEmpty();
+                    return ArDataRecordOfEntry();
                 case 0xF80C:
-                    return new byte[0];
+                    return DiagnosisRecordOfEntry();
+                case IoLinkPortConfigurationIndex:
+                    return IoLinkPortConfigurationOfEntry(slot, ref error);
                 case PeRecordIndex:
                     return ReadPeRecord(ref error);
                 default:

@@ -39,6 +39,14 @@ namespace PcapDotNet.StandIn
     /// MAC; modules default to slot 0 with subslot 1, the interface (0x8000) and one subslot per
     /// port (0x8001...). function, location, date and descriptor are I&amp;M1-3. A ProfiEnergy
     /// element gives the device PROFIenergy (see <see cref="StandInProfiEnergy"/>).
+    /// Record entries (StandInDeviceRecords.cs): &lt;Ar uuid="..." type="0x0001" initiator="plc-1"
+    /// valid="true" run="true"/&gt; elements are the ARs of the ARData record (0xF820);
+    /// &lt;Diagnosis slot="0" subslot="1" channel="0x8000" error="0x0002" maintenance="0" api="0"/&gt;
+    /// elements are the channel diagnoses of the diagnosis record (0xF80C, empty without them),
+    /// extended ones with extError="0x8001" extValue="0"; &lt;IoLinkPort number="1" mode="1" vendorId="0x0136"
+    /// deviceId="0x000102"/&gt; elements under a Module make it an IO-Link master whose port
+    /// configuration record (0xB100) lists them. A record the device does not hold is answered
+    /// with the PNIO error "invalid index" (error code 1 0xB0).
     /// </summary>
     public static class StandInNetwork
     {
@@ -221,6 +229,7 @@ namespace PcapDotNet.StandIn
                     device.ProfiEnergy.Measurements[(ushort)Number(m, "id", 0)] = float.Parse(Text(m, "value", "0"), CultureInfo.InvariantCulture);
                 }
             }
+            device.ReadRecordEntries(e);
             if (device.Modules.Count == 0)
             {
                 var module = new StandInModule(0, 1);

@@ -35,14 +35,15 @@ namespace Dorroro.Core.CommunicationManager.Utilities
                 return FailureType.ConnectionLevel;
             }
 
-            // Only these two record requests treat a zero status as a missing record; for other
-            // requests the same packet gives None.
+            // Only these two record requests treat a zero status without record data as a missing
+            // record; for other requests the same packet gives None.
             if (communicationResponse.Parameters is ReadDiagnosticBufferRequestParameters ||
                 communicationResponse.Parameters is ReadIoLinkPortConfigurationRequestParameters)
             {
-                if (packet.PnioRead() != null || packet.PnioCmImplicitRead() != null)
+                var readHeader = packet.PnioRead()?.PnioReadRes?.ReadResHeader ?? packet.PnioCmImplicitRead()?.ReadResHeader;
+                if (readHeader != null)
                 {
-                    if (errorCode.ErrorCode1 == 0)
+                    if (errorCode.ErrorCode1 == 0 && readHeader.RecordDataLength == 0)
                     {
                         return FailureType.RequestedRecordNotFound;
                     }

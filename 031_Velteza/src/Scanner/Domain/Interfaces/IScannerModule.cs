@@ -26,5 +26,16 @@ namespace Velteza.Scanner.Domain.Interfaces
         bool IsImRecordSupported { get; set; }
 
         IEnumerable<IScannerSubmodule> Submodules { get; }
+
+        /// <summary>
+        /// An IO-Link master's ports as its port configuration record lists them.
+        /// </summary>
+        IEnumerable<IScannerPortConfiguration> ScannerPortConfigurations { get; }
+
+        void AddPortConfiguration(IScannerPortConfiguration portConfiguration);
+
+        bool IsPortConfigurationAvailable { get; set; }
+
+        bool IsPortConfigurationReadable { get; set; }
     }
 }

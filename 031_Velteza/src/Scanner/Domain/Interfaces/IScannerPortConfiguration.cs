@@ -5,6 +5,12 @@ namespace Velteza.Scanner.Domain.Interfaces
     /// </summary>
     public interface IScannerPortConfiguration
     {
+        uint PortNumber { get; set; }
 
+        uint VendorId { get; set; }
+
+        uint DeviceId { get; set; }
+
+        string VendorName { get; set; }
     }
 }

@@ -7,9 +7,9 @@ namespace Velteza.Scanner.Processing.DataProcessors.Factories
     using Velteza.Scanner.Processing.Handlers;
 
     /// <summary>
-    /// Creates the processors of the processing manager: DCP requests and implicit record reads.
-    /// It keeps the IO-Link vendor names and the diagnosis texts for the processors that turn
-    /// records into domain objects; neither of the two it creates now needs them.
+    /// Creates the processors of the processing manager: DCP requests, record accesses through an
+    /// AR and implicit record reads, whose answers the record data processor fills into the domain
+    /// objects with the IO-Link vendor names and the diagnosis texts.
     /// </summary>
     public class PnioProcessorFactory
     {
@@ -24,7 +24,8 @@ namespace Velteza.Scanner.Processing.DataProcessors.Factories
 
         public IEnumerable<IProcessingHandler> Create(IScannerDomainFactory domainFactory)
         {
-            return new List<IProcessingHandler> { new DcpRequestHandler(), new ImplicitReadHandler() };
+            var dataProcessor = new PnioRecordDataProcessor(domainFactory, this.ioLinkVendorManager, this.diagnosticDataManager);
+            return new List<IProcessingHandler> { new DcpRequestHandler(), new ArRecordHandler(), new ImplicitReadHandler(dataProcessor) };
         }
     }
 }

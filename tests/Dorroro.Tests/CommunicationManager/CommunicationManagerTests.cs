@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Dorroro.Common.CommunicationManager;
+using Dorroro.Common.Events;
+using Dorroro.Core;
+using Dorroro.Core.CommunicationManager;
+using Dorroro.Core.Gsdml;
+using Dorroro.Core.VendorManager;
+using Dorroro.Domain;
+using PcapDotNet.Packets.PnioCm;
+using Velteza.Network.Communication.Utilities;
+using Velteza.Services.Localization;
+using Xunit;
+
+namespace Dorroro.Tests.CommunicationManager
+{
+    /// <summary>
+    /// CommunicationManager as DorroroCore registers it (over NetworkCoreManager with the vendor
+    /// table and the diagnosis data manager) on the stand-in network of
+    /// Data/CommunicationManager/standin-network.xml.
+    /// </summary>
+    [Collection("StandInNetwork")]
+    public class CommunicationManagerTests : IDisposable
+    {
+        private const string CmDeviceMac = "02:1B:1B:50:00:01";
+        private readonly string previousNetwork = Environment.GetEnvironmentVariable("DORRORO_STANDIN_NETWORK");
+        private readonly NetworkCoreManager core;
+        private readonly global::Dorroro.Core.CommunicationManager.CommunicationManager manager;
+
+        public CommunicationManagerTests()
+        {
+            Environment.SetEnvironmentVariable("DORRORO_STANDIN_NETWORK", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "CommunicationManager", "standin-network.xml"));
+            core = new NetworkCoreManager(new VendorTableManager(), new DeviceDiagnosticDataManager(new GsdmlManager(LanguageManager.Instance)));
+            var adapters = new NetworkAdaptersManager(core);
+            adapters.SelectAdapter(adapters.AvailableAdapters.Single());
+            manager = new global::Dorroro.Core.CommunicationManager.CommunicationManager(core);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("DORRORO_STANDIN_NETWORK", previousNetwork);
+        }
+
+        [Fact]
+        public void ReadingDeviceDataGivesTheValuesOfItsEntry()
+        {
+            var device = CreateDevice(CmDeviceMac, "192.168.0.5");
+            var dap = device.Modules.Single();
+
+            var im = Run(4, t => manager.GetModuleImRecords(t, device, dap));
+            Assert.Equal(4, im.Finished.Count);
+            Assert.Equal("IM-155-6", dap.IMRecord.OrderID.Trim());
+            Assert.Equal("CM0001", dap.IMRecord.SerialNumber.Trim());
+            Assert.Equal("Conveyor 3", dap.IMRecord.Function.Trim());
+            Assert.Equal("Hall B", dap.IMRecord.Location.Trim());
+            Assert.Equal("2026-12-01 08:00", dap.IMRecord.InstallationDate.Trim());
+            Assert.Equal("Infeed station", dap.IMRecord.Descriptor.Trim());
+
+            var diagnosis = Run(1, t => manager.GetDeviceDiagnosticBuffer(t, device)).Finished.Single();
+            Assert.Equal(Operation.DiagBufer, diagnosis.OperationType);
+            var entry = device.DiagnosticEntries.Single();
+            Assert.Equal(new ushort[] { 1, 1, 2, 0x0002 }, new[] { entry.SlotNumber, entry.SubslotNumber, entry.ChannelNumber, entry.ErrorType });
+
+            Assert.Single(Run(1, t => manager.GetDeviceArDataRecord(t, device)).Finished);
+            Assert.Equal(new[] { "engineering", "plc-1" }, device.ArData.ArConnections.Select(c => c.InitiatorStationName).OrderBy(n => n));
+            Assert.True(device.ArData.ArConnections.Single(c => c.InitiatorStationName == "plc-1").IsCpuInRunState);
+
+            Assert.Single(Run(1, t => manager.GetDeviceModulesRecord(t, device, dap)).Finished);
+            Assert.Equal(new[] { 0, 1 }, device.Modules.Select(m => m.ModuleIndex).OrderBy(s => s));
+            Assert.Equal(0x301u, ((Velteza.Scanner.Domain.Interfaces.IScannerModule)device.Modules.Single(m => m.ModuleIndex == 1)).ModuleIdentNumber);
+        }
+
+        [Fact]
+        public void ARecordTheDeviceDoesNotHoldEndsInAFailure()
+        {
+            var plain = CreateDevice("02:1B:1B:60:00:01", "192.168.0.6");
+            var emptyDiagnosis = Run(1, t => manager.GetDeviceDiagnosticBuffer(t, plain)).Failed.Single();
+            Assert.Equal(FailureType.RequestedRecordNotFound, emptyDiagnosis.TypeOfFailure);
+
+            var unknownIndex = Run(1, t => manager.GetGenericImplicitRecord(t, plain, 0, 0, 1, 0x7777, string.Empty)).Failed.Single();
+            Assert.Equal(FailureType.ConnectionLevel, unknownIndex.TypeOfFailure);
+        }
+
+        [Fact]
+        public void WritingIm1ChangesWhatTheNextReadGives()
+        {
+            var device = CreateDevice(CmDeviceMac, "192.168.0.5");
+            var dap = device.Modules.Single();
+            var im1 = new Im1Record { ImTagFunction = "Palletizer", ImTagLocation = "Hall C" };
+
+            var write = Run(1, t => manager.SetGenericRecord(t, device, 0, 0, 1, 0xAFF1, im1.GetBytes(), string.Empty, false)).Finished.Single();
+            Assert.Equal(0xAFF1, write.Response.ResponsePacket.RpcDatagram().PnioWrite.PnioWriteRes.Single().Index);
+
+            Run(4, t => manager.GetModuleImRecords(t, device, dap));
+            Assert.Equal("Palletizer", dap.IMRecord.Function.Trim());
+            Assert.Equal("Hall C", dap.IMRecord.Location.Trim());
+        }
+
+        [Fact]
+        public void IoLinkMasterPortConfigurationIsRead()
+        {
+            var device = CreateDevice(CmDeviceMac, "192.168.0.5");
+            var master = new Module { ModuleIndex = 1, Category = Velteza.Gsdml.Domain.ModuleCategory.IOLinkMaster };
+            master.AddSubmodule(new Submodule { SubslotNumber = 1 });
+            device.AddModule(master);
+
+            Assert.Single(Run(1, t => manager.GetIoLinkMasterPortConfigurationRecords(t, device)).Finished);
+            Assert.True(master.IsPortConfigurationAvailable);
+            Assert.Equal(new uint[] { 0x0136, 0, 0x0888 }, master.PortConfigurations.Select(p => p.VendorId));
+            Assert.Equal(0x000207u, master.PortConfigurations.Single(p => p.PortNumber == 3).DeviceId);
+        }
+
+        private Device CreateDevice(string mac, string ip)
+        {
+            var device = (Device)core.ProcessingManager.DomainFactory.CreateDevice();
+            device.ChassisId = mac;
+            ((Velteza.Scanner.Domain.Interfaces.IScannerPnInterfaceBase)device).IpAddress = ip;
+            device.DeviceID = 0x0313;
+            device.ManufacturerID = 0x002A;
+            var dap = new Module { ModuleIndex = 0 };
+            dap.AddSubmodule(new Submodule { SubslotNumber = 1 });
+            device.AddModule(dap);
+            return device;
+        }
+
+        /// <summary>
+        /// Starts the requests under one ticket and waits for that many events of the ticket.
+        /// </summary>
+        private (List<CommunicationFinishedEventArgs> Finished, List<CommunicationFailureEventArgs> Failed) Run(int events, Action<CommunicationTicket> start)
+        {
+            var ticket = new CommunicationTicket();
+            var finished = new List<CommunicationFinishedEventArgs>();
+            var failed = new List<CommunicationFailureEventArgs>();
+            var done = new CountdownEvent(events);
+            EventHandler<CommunicationFinishedEventArgs> onFinished = (s, e) => { if (e.Ticket == ticket) { lock (finished) finished.Add(e); done.Signal(); } };
+            EventHandler<CommunicationFailureEventArgs> onFailed = (s, e) => { if (e.Ticket == ticket) { lock (failed) failed.Add(e); done.Signal(); } };
+            manager.CommunicationFinished += onFinished;
+            manager.CommunicationFailure += onFailed;
+            try
+            {
+                start(ticket);
+                Assert.True(done.Wait(20000));
+            }
+            finally
+            {
+                manager.CommunicationFinished -= onFinished;
+                manager.CommunicationFailure -= onFailed;
+            }
+
+            return (finished, failed);
+        }
+    }
+}
