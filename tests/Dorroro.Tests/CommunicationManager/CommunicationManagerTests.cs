@@ -10,7 +10,10 @@ using Dorroro.Core.CommunicationManager;
 using Dorroro.Core.Gsdml;
 using Dorroro.Core.VendorManager;
 using Dorroro.Domain;
+using Dorroro.Tests.Scanner;
 using PcapDotNet.Packets.PnioCm;
+using PcapDotNet.Packets.PnioCm.ProfiEnergy.Enums;
+using Velteza.Scanner.Domain;
 using Velteza.Network.Communication.Utilities;
 using Velteza.Services.Localization;
 using Xunit;
@@ -26,13 +29,14 @@ namespace Dorroro.Tests.CommunicationManager
     public class CommunicationManagerTests : IDisposable
     {
         private const string CmDeviceMac = "02:1B:1B:50:00:01";
+        private static readonly string NetworkFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "CommunicationManager", "standin-network.xml");
         private readonly string previousNetwork = Environment.GetEnvironmentVariable("DORRORO_STANDIN_NETWORK");
         private readonly NetworkCoreManager core;
         private readonly global::Dorroro.Core.CommunicationManager.CommunicationManager manager;
 
         public CommunicationManagerTests()
         {
-            Environment.SetEnvironmentVariable("DORRORO_STANDIN_NETWORK", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "CommunicationManager", "standin-network.xml"));
+            Environment.SetEnvironmentVariable("DORRORO_STANDIN_NETWORK", NetworkFile);
             core = new NetworkCoreManager(new VendorTableManager(), new DeviceDiagnosticDataManager(new GsdmlManager(LanguageManager.Instance)));
             var adapters = new NetworkAdaptersManager(core);
             adapters.SelectAdapter(adapters.AvailableAdapters.Single());
@@ -61,8 +65,11 @@ namespace Dorroro.Tests.CommunicationManager
 
             var diagnosis = Run(1, t => manager.GetDeviceDiagnosticBuffer(t, device)).Finished.Single();
             Assert.Equal(Operation.DiagBufer, diagnosis.OperationType);
-            var entry = device.DiagnosticEntries.Single();
-            Assert.Equal(new ushort[] { 1, 1, 2, 0x0002 }, new[] { entry.SlotNumber, entry.SubslotNumber, entry.ChannelNumber, entry.ErrorType });
+            var channel = device.DiagnosticEntries.Single(e => e.SlotNumber == 1);
+            Assert.Equal(new ushort[] { 1, 2, 0x0002 }, new[] { channel.SubslotNumber, channel.ChannelNumber, channel.ErrorType });
+            var extended = device.DiagnosticEntries.Single(e => e.SlotNumber == 0);
+            Assert.Equal(new ushort[] { 0x8000, 0x8000, 0x8001 }, new[] { extended.SubslotNumber, extended.ErrorType, extended.ExtErrorType });
+            Assert.StartsWith("Data transmission impossible", extended.ErrorText);
 
             Assert.Single(Run(1, t => manager.GetDeviceArDataRecord(t, device)).Finished);
             Assert.Equal(new[] { "engineering", "plc-1" }, device.ArData.ArConnections.Select(c => c.InitiatorStationName).OrderBy(n => n));
@@ -111,6 +118,33 @@ namespace Dorroro.Tests.CommunicationManager
             Assert.True(master.IsPortConfigurationAvailable);
             Assert.Equal(new uint[] { 0x0136, 0, 0x0888 }, master.PortConfigurations.Select(p => p.VendorId));
             Assert.Equal(0x000207u, master.PortConfigurations.Single(p => p.PortNumber == 3).DeviceId);
+        }
+
+        [Fact]
+        public void ProfiEnergyCommandWriterSendsItsCommandToTheDevice()
+        {
+            // The scanner tests' class constructor names their network: this test's is named again.
+            var scanner = ScannerJobsTests.Connect();
+            Environment.SetEnvironmentVariable("DORRORO_STANDIN_NETWORK", NetworkFile);
+            CommunicationFilter cmOnly = d => d.NameOfStation == "io-cm";
+            ScannerJobsTests.RunAndWait(scanner.Processors.DcpProcessor, scanner.IdentifyDevices);
+            ScannerJobsTests.RunAndWait(scanner.Processors.EpmProcessor, () => scanner.Processors.EpmProcessor.SendLookupRequests(cmOnly));
+            var device = (Device)scanner.DataManager.Devices.Single(d => d.NameOfStation == "io-cm");
+            var ticket = new CommunicationTicket();
+            var writer = new ProfiEnergyCommandWriter(ticket, device, 0, 0, 1, EServiceRequestId.PeIdentify, string.Empty, false, 5000);
+            CommunicationFinishedEventArgs finished = null;
+            var done = new ManualResetEventSlim();
+            writer.CommunicationFinished += (s, e) => { finished = e; done.Set(); };
+            writer.CommunicationFailure += (s, e) => done.Set();
+
+            writer.Start();
+
+            Assert.True(done.Wait(10000));
+            Assert.Equal(Operation.PEWriteData, finished.OperationType);
+            Assert.Equal(0x80A0, finished.Response.ResponsePacket.RpcDatagram().PnioWrite.PnioWriteRes.Single().Index);
+            var answer = Run(1, t => manager.GetGenericImplicitRecord(t, device, 0, 0, 1, 0x80A0, string.Empty)).Finished.Single();
+            var record = answer.Response.ResponsePacket.PnioCmImplicitRead().RecordData;
+            Assert.Equal(new byte[] { 0x08, 0x01, (byte)EServiceRequestId.PeIdentify }, new[] { record[0], record[1], record[6] });
         }
 
         private Device CreateDevice(string mac, string ip)
