@@ -15,6 +15,10 @@ namespace ModulesInterop
         List<ushort> RecordsForAllModules { get; set; }
         ModuleSettings.ModuleInitializationActions SubmoduleInitializationActions { get; set; }
         ModuleSettings.ModuleInitializationActions ParameterInitializationActions { get; set; }
+        /// <summary>
+        /// The parameter initialization actions, as the parameter assignment calls them.
+        /// </summary>
+        ModuleParameterAssignment.Domain.IParameterAssignment ParameterInitialization { get; }
         ModuleSettings.ModuleConversionActions<Int32> DiagnosticsChannelNumberActions { get; set; }
 
 

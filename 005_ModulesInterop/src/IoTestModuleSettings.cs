@@ -40,6 +40,8 @@ namespace ModulesInterop
         /// <value>The parameter initialization actions.</value>
         public ModuleInitializationActions ParameterInitializationActions { get; set; }
 
+        public ModuleParameterAssignment.Domain.IParameterAssignment ParameterInitialization => ParameterInitializationActions;
+
         /// <summary>
         /// Gets or sets the diagnostics channel number actions.
         /// </summary>

@@ -1,4 +1,5 @@
 using Dorroro.Domain;
+using ModulesInterop.ModuleParameterAssignment.Domain;
 using Velteza.Common.Base;
 using System;
 using System.Collections.Generic;
@@ -65,7 +66,7 @@ namespace ModulesInterop.ModuleSettings
         }
     }
 
-    public class ModuleInitializationActions
+    public class ModuleInitializationActions : IParameterAssignment
     {
         public ModuleInitializationActions()
         {
@@ -89,6 +90,11 @@ namespace ModulesInterop.ModuleSettings
         public void RegisterAction(ModuleInitializationAction action)
         {
             this.InitializationActions.Add(action);
+        }
+
+        public void AssignParameters(ParameterCommonData data)
+        {
+            this.PerformActions(data.Device, data.Module);
         }
     }
 }

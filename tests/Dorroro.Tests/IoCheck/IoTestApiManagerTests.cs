@@ -41,26 +41,19 @@ namespace Dorroro.Tests.IoCheck
         public void StationIsReadyOnlyWhenSupportedFreeAndAddressed()
         {
             var manager = new IoTestApiManager(null, null, null, new EventAggregator(), null);
-            var device = new Device { DeviceID = 0x0313, NameOfStation = "et200sp", IPAddress = "192.168.0.10", NetworkMask = "255.255.255.0", InterfaceRole = Velteza.Scanner.Domain.ScannerInterfaceRole.Device };
+            var device = new Device { DeviceID = 0x0101, NameOfStation = "et200sp", IPAddress = "192.168.0.10", NetworkMask = "255.255.255.0", InterfaceRole = Velteza.Scanner.Domain.ScannerInterfaceRole.Device };
 
             Assert.False(manager.IsStationIoTestPossible(device).IsSuccess);
 
-            ExtraTreatment.IoCheckDevices.Add(device.DeviceID);
-            try
-            {
-                Assert.True(manager.IsStationIoTestReady(device).IsSuccess);
+            device.DeviceID = 0x0313;
+            Assert.True(manager.IsStationIoTestReady(device).IsSuccess);
 
-                device.NetworkMask = "0.0.0.0";
-                Assert.False(manager.IsStationIoTestReady(device).IsSuccess);
+            device.NetworkMask = "0.0.0.0";
+            Assert.False(manager.IsStationIoTestReady(device).IsSuccess);
 
-                device.NetworkMask = "255.255.255.0";
-                device.ArData.ArConnections.Add(new ArConnection { InitiatorStationName = "plc-1" });
-                Assert.Contains("plc-1", manager.IsStationIoTestReady(device).ErrorMessage);
-            }
-            finally
-            {
-                ExtraTreatment.IoCheckDevices.Remove(device.DeviceID);
-            }
+            device.NetworkMask = "255.255.255.0";
+            device.ArData.ArConnections.Add(new ArConnection { InitiatorStationName = "plc-1" });
+            Assert.Contains("plc-1", manager.IsStationIoTestReady(device).ErrorMessage);
         }
 
         /// <summary>

@@ -19,14 +19,17 @@ namespace Velteza.Scanner.Domain.Utils
         public static readonly Dictionary<int, ushort> IoCheckControllersGsdmlDeviceIds = new Dictionary<int, ushort>();
 
         /// <summary>
-        /// Device ids of the stations the IO test supports. No device data of this kind is held in this tree.
+        /// Device ids of the stations the IO test supports: those the IO check's own code gives a
+        /// device treatment (module templates, module loading, protocol, topology fixes), and the
+        /// controllers below.
         /// </summary>
-        public static readonly List<int> IoCheckDevices = new List<int>();
+        public static readonly List<int> IoCheckDevices = new List<int> { 769, 770, 773, 774, 783, 786, 787, 788, 793, 794, 4098, 4099 };
 
         /// <summary>
-        /// Device ids of controllers whose on-board IOs the IO test checks. No device data of this kind is held in this tree.
+        /// Device ids of controllers whose on-board IOs the IO test checks: 0x0312, the CPU the OMS
+        /// IO check treats as its CPU 1516 (central modules from slot 1).
         /// </summary>
-        public static readonly List<int> IoCheckControllers = new List<int>();
+        public static readonly List<int> IoCheckControllers = new List<int> { 0x0312 };
 
         /// <summary>
         /// Device ids of stations whose last module is a terminator. No device data of this kind is held in this tree.
