@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ModulesInterop;
 using Dorroro.Domain;
+using Dorroro.Domain.Utils;
 using Velteza.Common.Extensions;
 using Velteza.Gsdml.Domain;
 
@@ -46,17 +47,20 @@ namespace Dorroro.IoCheckerApplication
                     {
                         case ModuleParameterDataType.Boolean:
                         case ModuleParameterDataType.Byte:
+                        case ModuleParameterDataType.Unsigned8:
                             // Single-byte values are read straight from the received data, so byte
                             // order does not matter here.
                             convertedData = receivedData[this.byteOffset];
                             break;
                         case ModuleParameterDataType.UnsignedShort:
+                        case ModuleParameterDataType.Unsigned16:
                             convertedData = BitConverter.ToUInt16(sourceData, 0);
                             break;
                         case ModuleParameterDataType.Short:
                             convertedData = BitConverter.ToInt16(sourceData, 0);
                             break;
                         case ModuleParameterDataType.UnsignedInt:
+                        case ModuleParameterDataType.Unsigned32:
                             convertedData = BitConverter.ToUInt32(sourceData, 0);
                             break;
                         case ModuleParameterDataType.TimeSpan:
@@ -88,6 +92,7 @@ namespace Dorroro.IoCheckerApplication
                             convertedData = BitConverter.ToDouble(sourceData, 0);
                             break;
                         case ModuleParameterDataType.String:
+                        case ModuleParameterDataType.OctetString:
                             // Strings take their length with the flag set to false, and this new
                             // length also sets where the next item starts.
                             this.dataLength = InitConvertor.GetDataTypeLength(item.DataType, item.Length, false);

@@ -197,6 +197,7 @@ namespace PcapDotNet.StandIn
             {
                 case EthernetType.Profinet:
                     AnswerDcp(ethernet, toMe, answers);
+                    AnswerCyclic(ethernet, toMe, answers);
                     break;
                 case EthernetType.Arp:
                     AnswerArp(ethernet, answers);

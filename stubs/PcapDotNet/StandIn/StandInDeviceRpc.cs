@@ -110,6 +110,9 @@ namespace PcapDotNet.StandIn
                     return blocks.Length >= 64 && Bytes.ReadUShort(blocks, 0, Endianity.Big) == 0x0008 ? WriteResponse(blocks, argsMaximum, e) : null;
                 case RpcOperation.Connect:
                     return Response(0, ConnectBlocks(blocks), argsMaximum, e);
+                case RpcOperation.Release:
+                    ar = null;
+                    return Response(0, ControlBlocks(blocks), argsMaximum, e);
                 default:
                     return Response(0, ControlBlocks(blocks), argsMaximum, e);
             }
@@ -341,6 +344,7 @@ namespace PcapDotNet.StandIn
                         break;
                 }
             }
+            ConnectIo(blocks, answer);
             return answer.ToArray();
         }
 

@@ -39,6 +39,14 @@ namespace PcapDotNet.StandIn
     /// MAC; modules default to slot 0 with subslot 1, the interface (0x8000) and one subslot per
     /// port (0x8001...). function, location, date and descriptor are I&amp;M1-3. A ProfiEnergy
     /// element gives the device PROFIenergy (see <see cref="StandInProfiEnergy"/>).
+    /// <para>IO data of an IO controller's AR (see StandInDeviceIo.cs): a Submodule's inputs attribute
+    /// holds the input values it sends, hex bytes separated by blanks (inputs="01 00 2A"); the
+    /// outputs that the controller writes are kept per submodule (<see cref="StandInDevice.Outputs"/>).
+    /// An Alarm element of a device (&lt;Alarm type="1" slot="2" subslot="1" specifier="0x8000"/&gt;,
+    /// type 1 diagnosis, 3 pull, 4 plug ...) is raised once on each AR, with the first input frame.
+    /// A connect whose expected submodules (slot, subslot and ident numbers) differ from the device's
+    /// modules is answered with a ModuleDiffBlock: those submodules wrong or missing, locked
+    /// (AR info 2).</para>
     /// </summary>
     public static class StandInNetwork
     {
@@ -199,8 +207,17 @@ namespace PcapDotNet.StandIn
                 foreach (var s in m.Elements("Submodule"))
                 {
                     module.Submodules.Add(Tuple.Create((ushort)Number(s, "subslot", 1), (uint)Number(s, "ident", 1)));
+                    if (s.Attribute("inputs") != null)
+                    {
+                        device.Inputs[Tuple.Create(module.Slot, module.Submodules.Last().Item1)] = Text(s, "inputs", string.Empty)
+                            .Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(b => Convert.ToByte(b, 16)).ToArray();
+                    }
                 }
                 device.Modules.Add(module);
+            }
+            foreach (var a in e.Elements("Alarm"))
+            {
+                device.Alarms.Add(new StandInAlarm { Type = (ushort)Number(a, "type", 1), Slot = (ushort)Number(a, "slot", 0), Subslot = (ushort)Number(a, "subslot", 1), Specifier = (ushort)Number(a, "specifier", 0) });
             }
             var pe = e.Element("ProfiEnergy");
             if (pe != null)

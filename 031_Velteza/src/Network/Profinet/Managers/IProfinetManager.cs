@@ -8,5 +8,10 @@ namespace Velteza.Network.Profinet.Managers
     public interface IProfinetManager
     {
         void ProcessRequest(IRequestParameters parameters);
+
+        /// <summary>
+        /// The channel, capture and utilities the requests go through.
+        /// </summary>
+        ProfinetSetup Setup { get; }
     }
 }

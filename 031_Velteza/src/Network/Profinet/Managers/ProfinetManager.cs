@@ -23,6 +23,8 @@ namespace Velteza.Network.Profinet.Managers
             this.setup = setup;
         }
 
+        public ProfinetSetup Setup => this.setup;
+
         public void ProcessRequest(IRequestParameters parameters)
         {
             ThreadPool.QueueUserWorkItem(_ =>

@@ -12,5 +12,10 @@ namespace Velteza.Network.Communication.PacketCommunication.Domain
         IList<IPacketData> Responses { get; }
 
         ICaptureData CaptureData { get; }
+
+        /// <summary>
+        /// The request that was answered.
+        /// </summary>
+        Velteza.Network.Profinet.Domain.Parameters.IRequestParameters Parameters { get; }
     }
 }

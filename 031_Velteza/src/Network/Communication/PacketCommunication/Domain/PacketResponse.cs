@@ -9,5 +9,7 @@ namespace Velteza.Network.Communication.PacketCommunication.Domain
         public IList<IPacketData> Responses { get; } = new List<IPacketData>();
 
         public ICaptureData CaptureData { get; set; }
+
+        public Velteza.Network.Profinet.Domain.Parameters.IRequestParameters Parameters { get; set; }
     }
 }

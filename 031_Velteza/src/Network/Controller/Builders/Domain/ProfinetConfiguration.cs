@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Velteza.Network.Communication.PacketCommunication.Domain;
 
 namespace Velteza.Network.Controller.Builders.Domain
 {
@@ -55,6 +56,13 @@ namespace Velteza.Network.Controller.Builders.Domain
         string IpAddress { get; set; }
 
         string SubnetMask { get; set; }
+
+        /// <summary>
+        /// The UUID of the AR the controller sets up with the device.
+        /// </summary>
+        Uuid ArUuid { get; set; }
+
+        Uuid CmInitiatorObjectUuid { get; set; }
 
         string CmInitiatorMacAddress { get; set; }
 
