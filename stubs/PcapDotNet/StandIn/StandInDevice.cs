@@ -123,6 +123,11 @@ namespace PcapDotNet.StandIn
 
         public MacAddress MacAddress { get; }
 
+        /// <summary>
+        /// The device's element in the stand-in network file, for stand-ins that read more of it.
+        /// </summary>
+        public System.Xml.Linq.XElement Entry { get; internal set; }
+
         public string NameOfStation { get; internal set; }
 
         public IpV4Address IpAddress { get; internal set; }

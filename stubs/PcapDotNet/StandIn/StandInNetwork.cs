@@ -39,6 +39,19 @@ namespace PcapDotNet.StandIn
     /// MAC; modules default to slot 0 with subslot 1, the interface (0x8000) and one subslot per
     /// port (0x8001...). function, location, date and descriptor are I&amp;M1-3. A ProfiEnergy
     /// element gives the device PROFIenergy (see <see cref="StandInProfiEnergy"/>).
+    /// A controller's on-board rack, as the OMS stand-in (stubs/Oms) reads it from the entry:
+    /// <code>
+    ///   &lt;Device ... role="controller" cpuSwitch="run"&gt;
+    ///     &lt;CentralModule slot="1" name="CPU" orderNumber="6ES7 ..." serial="..." hwRev="1" swRev="V4.5.0"
+    ///                    whiteBaseUnit="false"&gt;
+    ///       &lt;CentralSubmodule subslot="2" name="DI 14/DQ 10" inputs="05 00"/&gt;
+    ///     &lt;/CentralModule&gt;
+    ///     &lt;CpuDiagnostic eventId="0x3942" slot="2" channel="0" text="Module removed"/&gt;
+    ///   &lt;/Device&gt;
+    /// </code>
+    /// cpuSwitch (run or stop, default run) is the mode switch; inputs are the submodule's input
+    /// bytes in hex (outputs start at zero and keep what is written); CpuDiagnostic elements are
+    /// the diagnostic buffer, oldest first.
     /// </summary>
     public static class StandInNetwork
     {
@@ -173,7 +186,8 @@ namespace PcapDotNet.StandIn
                 Function = Text(e, "function", string.Empty),
                 Location = Text(e, "location", string.Empty),
                 Date = Text(e, "date", string.Empty),
-                Descriptor = Text(e, "descriptor", string.Empty)
+                Descriptor = Text(e, "descriptor", string.Empty),
+                Entry = e
             };
             ulong macValue = ulong.Parse(mac.ToString().Replace(":", string.Empty), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             int number = 0;
@@ -243,7 +257,7 @@ namespace PcapDotNet.StandIn
 
         private static string Text(XElement e, string name, string fallback) => (string)e.Attribute(name) ?? fallback;
 
-        private static long Number(XElement e, string name, long fallback)
+        public static long Number(XElement e, string name, long fallback)
         {
             var text = (string)e.Attribute(name);
             if (string.IsNullOrEmpty(text))

@@ -1,4 +1,3 @@
-// Stand-in for the OMS stack: the PROFINET alarm types its alarm frames carry.
 namespace Velteza.Oms.Domain
 {
     /// <summary>

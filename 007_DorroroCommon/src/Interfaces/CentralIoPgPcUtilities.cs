@@ -3,13 +3,13 @@ using Velteza.Core.S7Dos;
 using Dorroro.Utilities;
 using Velteza.Common.Base;
 
-namespace Dorroro.IoCheckerApplication
+namespace Dorroro.Common.Interfaces
 {
 	/// <summary>
 	/// All the install prompts and notifications are no-ops or return success, so the checker never
 	/// asks the user anything here.
 	/// </summary>
-	public class CentralIoPgPcUtilities : IPgPcCheckerUtilities
+	public class CentralIoPgPcUtilities : ICentralIoPgPcUtilities
 	{
 		#region IPgPcCheckerUtilities
 

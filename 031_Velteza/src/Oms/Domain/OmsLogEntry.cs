@@ -1,4 +1,3 @@
-// Stand-in for the OMS stack: an entry of a controller's diagnostic buffer as the stack decodes it.
 namespace Velteza.Oms.Domain
 {
     /// <summary>
