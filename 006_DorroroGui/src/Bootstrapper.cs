@@ -12,7 +12,9 @@ using Dorroro.Core.OptionsManagerV2;
 using Dorroro.Core.TopologyImporters;
 using Dorroro.Core.TopologyImporters.AML;
 using Dorroro.Core.UnifiedExportManager;
+using Dorroro.Gui.Common.DeviceContextMenu;
 using Dorroro.Gui.Common.Helpers;
+using Dorroro.Gui.Common.MissingSnmpManagement;
 using Dorroro.Gui.Common.ProfessionalContentManagement;
 using Dorroro.Gui.Common.Services;
 using Dorroro.Gui.Common.SyncManagement;
@@ -26,6 +28,7 @@ using Dorroro.Gui.Dialogs.ViewModels;
 using Dorroro.Gui.Dialogs.Views;
 using Dorroro.Gui.Views;
 using Dorroro.Print;
+using Dorroro.TopologyControl.ArDomainManagement;
 using Dorroro.Utilities;
 using System;
 using System.Collections.Specialized;
@@ -39,6 +42,7 @@ using ModulesInterop;
 using ModulesInterop.ModuleTemplates.ModuleZoomContainer;
 using Prism.Unity;
 using Velteza.Common.Base;
+using Velteza.Core.S7Dos;
 using Velteza.Core.DataGridManagement;
 using Velteza.Domain.Exceptions;
 using Velteza.Scanner.Domain;
@@ -174,6 +178,14 @@ namespace Dorroro.Gui
          Container.RegisterType<IDataGridManager, DataGridManager>(new ContainerControlledLifetimeManager());
 
          Container.RegisterType<IDeviceIndicationManager, DeviceIndicationManager>(new ContainerControlledLifetimeManager());
+
+         // One AR domain manager for the device context menu and the topology views.
+         var arDomainManager = new ArDomainManager();
+         Container.RegisterInstance<IArDomainManager>(arDomainManager);
+         Container.RegisterInstance<ISimpleArDomainManager>(arDomainManager);
+         Container.RegisterType<IMissingSnmpPgPcUtilities, MissingSnmpPgPcUtilities>(new ContainerControlledLifetimeManager());
+         Container.RegisterType<Velteza.Common.Interfaces.IPgPcChecker<IMissingSnmpPgPcUtilities>, PgPcChecker<IMissingSnmpPgPcUtilities>>(new ContainerControlledLifetimeManager());
+         Container.RegisterType<IMissingSnmpManager, MissingSnmpManager>(new ContainerControlledLifetimeManager());
 
          // Resolving here creates DataGridManager now instead of on first use.
          Container.Resolve<DataGridManager>();

@@ -2,6 +2,7 @@ using System.Runtime;
 using System.Runtime.InteropServices;
 using Prism.Ioc;
 using Dorroro.Common.Interfaces;
+using Dorroro.Common.Statistics;
 using Dorroro.Core.CommunicationManager;
 using Dorroro.Core.Container;
 using Dorroro.Core.DcpManager;
@@ -15,6 +16,7 @@ using Dorroro.Core.ProfiEnergy.Interfaces;
 using Dorroro.Core.Reports;
 using Dorroro.Core.ScannerFactories;
 using Dorroro.Core.VendorManager;
+using Dorroro.Utilities;
 using Velteza.Common.Interfaces;
 using Velteza.Core.S7Dos;
 using Velteza.PlatformDependent.Synchronization;
@@ -64,6 +66,7 @@ namespace Dorroro.Core
             DorroroManager.Instance.InitDorroro();
 
             cr.RegisterSingleton<IIolCallDataManager, IolCallDataManager>();
+            cr.RegisterSingleton<IStatisticsManager>(c => new StatisticsManager(DorroroPath.AppDataSubDirectory));
             cr.RegisterSingleton<IReportManager, ReportManager>();
             cr.RegisterSingleton<IProfiEnergyScannerManager, ProfiEnergyScannerManager>();
             cr.RegisterSingleton<IProfiEnergyOmsScannerManager, ProfiEnergyOmsScannerManager>();

@@ -39,7 +39,8 @@ namespace Dorroro.Core.Initialization
 
         /// <summary>
         /// Registers what the bootstrapper has not: the options (loaded, with their defaults), the
-        /// event aggregator, the language manager, and the GSDML manager.
+        /// event aggregator, the language manager, the capture and device indication managers, and the
+        /// GSDML managers.
         /// </summary>
         public void InitDorroro()
         {
@@ -68,6 +69,16 @@ namespace Dorroro.Core.Initialization
             }
 
             registry.RegisterSingleton(typeof(IGsdmlManager), typeof(GsdmlManager));
+            registry.RegisterSingleton(typeof(IGsdmlValueItemRangeManager), typeof(GsdmlValueItemRangeManager));
+            if (!registry.IsRegistered(typeof(ICaptureManager)))
+            {
+                registry.RegisterSingleton(typeof(ICaptureManager), typeof(CaptureManager));
+            }
+
+            if (!registry.IsRegistered(typeof(IDeviceIndicationManager)))
+            {
+                registry.RegisterSingleton(typeof(IDeviceIndicationManager), typeof(CommunicationManager.DeviceIndicationManager));
+            }
         }
 
         /// <summary>

@@ -171,6 +171,11 @@ namespace PcapDotNet.StandIn
 
         public string Descriptor { get; internal set; }
 
+        /// <summary>
+        /// How often a DCP signal request (flash the LED) came.
+        /// </summary>
+        public int SignalCount { get; private set; }
+
         public IList<StandInPort> Ports { get; } = new List<StandInPort>();
 
         public IList<StandInModule> Modules { get; } = new List<StandInModule>();
@@ -313,9 +318,11 @@ namespace PcapDotNet.StandIn
                     // DHCP takes over the address; there is no DHCP server on the stand-in network.
                     IpAddress = SubnetMask = Gateway = IpV4Address.Zero;
                     return DcpBlockError.BlockNoError;
+                case 0x0503:
+                    SignalCount++;
+                    return DcpBlockError.BlockNoError;
                 case 0x0501:
                 case 0x0502:
-                case 0x0503:
                     return DcpBlockError.BlockNoError;
                 case 0x0505:
                 case 0x0506:
