@@ -19,7 +19,8 @@ namespace Dorroro.Domain {
         GSDML_TOPOLOGY_READY,
         Idle,
 
-        // Names the modules read the scanner's states by.
+        // Names the modules and the interop read the scanner's states by.
+        Stopped = ScannerStopped,
         NewCycle = IdentifyDevices,
         ReadTopologyChange = ReadTopology,
         ReadDevicesDone = ReadDetails,
