@@ -123,6 +123,11 @@ namespace PcapDotNet.StandIn
 
         public MacAddress MacAddress { get; }
 
+        /// <summary>
+        /// The device's element in the stand-in network file, for stand-ins that read more of it.
+        /// </summary>
+        public System.Xml.Linq.XElement Entry { get; internal set; }
+
         public string NameOfStation { get; internal set; }
 
         public IpV4Address IpAddress { get; internal set; }
@@ -165,6 +170,11 @@ namespace PcapDotNet.StandIn
         public string Date { get; internal set; }
 
         public string Descriptor { get; internal set; }
+
+        /// <summary>
+        /// How often a DCP signal request (flash the LED) came.
+        /// </summary>
+        public int SignalCount { get; private set; }
 
         public IList<StandInPort> Ports { get; } = new List<StandInPort>();
 
@@ -309,9 +319,11 @@ namespace PcapDotNet.StandIn
                     // DHCP takes over the address; there is no DHCP server on the stand-in network.
                     IpAddress = SubnetMask = Gateway = IpV4Address.Zero;
                     return DcpBlockError.BlockNoError;
+                case 0x0503:
+                    SignalCount++;
+                    return DcpBlockError.BlockNoError;
                 case 0x0501:
                 case 0x0502:
-                case 0x0503:
                     return DcpBlockError.BlockNoError;
                 case 0x0505:
                 case 0x0506:
