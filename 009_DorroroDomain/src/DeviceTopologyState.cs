@@ -60,6 +60,12 @@ namespace Dorroro.Domain
         /// Defines the state of a device that stands in the topology as a part of another device;
         /// the topology comparison does not match it.
         /// </summary>
-        IsSubModule = 128
+        IsSubModule = 128,
+
+        /// <summary>
+        /// The device was found, but not where it sits in the topology (the configuration view
+        /// offers no such device as a match).
+        /// </summary>
+        RealPositionNotDetected = 256
     }
 }

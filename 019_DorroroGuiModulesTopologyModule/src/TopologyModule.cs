@@ -1,8 +1,11 @@
+using Dorroro.Common.Interfaces;
+using Dorroro.Gui.Common.DeviceContextMenu;
 using Dorroro.Gui.Common.Events;
 using Dorroro.Gui.Common.Regions;
 using Dorroro.Gui.Modules.TopologyModule.DataManagement;
 using Dorroro.Gui.Modules.TopologyModule.NavigationManagement;
 using Dorroro.Gui.Modules.TopologyModule.Views;
+using Dorroro.TopologyControl.ArDomainManagement;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -71,6 +74,9 @@ namespace Dorroro.Gui.Modules.TopologyModule
 
 			//Register services
 			containerRegistry.RegisterSingleton<IOnlineTopologyDataManager, OnlineTopologyDataManager>();
+			// One AR domain manager for the topology views and the device context menu.
+			containerRegistry.RegisterSingleton<IArDomainManager, ArDomainManager>();
+			containerRegistry.RegisterSingleton(typeof(ISimpleArDomainManager), c => c.Resolve<IArDomainManager>());
 
 			//Register views
 			containerRegistry.Register<object, TopologyWorkspace>(typeof(TopologyWorkspace).Name);

@@ -9,7 +9,7 @@ using WPFExtensions.Controls;
 using Prism.Events;
 using Dorroro.Common.Interfaces;
 using Dorroro.Domain;
-using Dorroro.Domain.Helpers;
+using Dorroro.TopologyControl;
 using Dorroro.Domain.Interfaces;
 using Dorroro.Gui.Common.Events;
 using Dorroro.Gui.Common.Events.Topology;
@@ -463,6 +463,13 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ViewModels
                 return this.compareModulesCommand;
             }
         }
+
+        public RelayCommand LoadCommand { get; set; }
+
+        /// <summary>
+        /// The plain comparison of two graphs (ports and connections of a highlighted pair).
+        /// </summary>
+        public TopologyComparison ComparisonHelper { get; set; }
 
         public RelayCommand RefreshCommand
         {

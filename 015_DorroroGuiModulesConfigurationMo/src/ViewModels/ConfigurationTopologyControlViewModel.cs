@@ -434,6 +434,11 @@ public class ConfigurationTopologyControlViewModel : TopologyControlViewModel
     }
 
 
+    /// <summary>
+    /// The possible match the matches index points at; none outside the list.
+    /// </summary>
+    public DorroroVertex SelectedItem => MatchesIndex >= 0 && MatchesIndex < PossibleMatches.Count ? PossibleMatches[MatchesIndex] : null;
+
     public Velteza.UI.Common.Commands.RelayCommand IncreaseMatchesIndexCommand
     {
         get => increaseMatchesIndexCommand;
@@ -671,6 +676,20 @@ public class ConfigurationTopologyControlViewModel : TopologyControlViewModel
         FindMatches();
         ResolveDetails();
         ZoomMode = ZoomControlModes.Original;
+    }
+
+    /// <summary>
+    /// Gives the planned devices the type names that the scanned devices of their type carry.
+    /// </summary>
+    private void UpdateDeviceTypes(Topology topology, ObservableDictionary<string, string> deviceTypes)
+    {
+        foreach (var device in topology.DeviceCollection)
+        {
+            if (deviceTypes.TryGetValue(onlineTopology.GetDeviceLabel(device), out var deviceType) && !string.IsNullOrEmpty(deviceType))
+            {
+                device.DeviceType = deviceType;
+            }
+        }
     }
 
     private void DeviceCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

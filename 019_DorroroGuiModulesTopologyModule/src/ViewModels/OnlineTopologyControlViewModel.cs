@@ -304,7 +304,7 @@ namespace Dorroro.Gui.Modules.TopologyModule.ViewModels {
             ReduceDetails = false;
             if (topology != null) {
                 IsTopologyAvailable = true;
-                OnlineTopology = new TopologyViewModel(topology, true, false, true, OptionsManager, reArrangeTrigger: true, loadDeviceAttributes: true);
+                OnlineTopology = new TopologyViewModel(topology, true, false, true, OptionsManager, true, true);
                 OnlineTopology.IsPositionAddicted = false;
                 ChangeState();
             }
@@ -466,6 +466,13 @@ namespace Dorroro.Gui.Modules.TopologyModule.ViewModels {
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// While offline, the frozen copy follows the name and IP changes of the live devices.
+        /// </summary>
+        private void Device_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
+            OfflineTopology?.DevicePropertyChanged(sender, e);
         }
 
         private void OrderedResetAll(List<IPnInterfaceBase> resetDevices) {

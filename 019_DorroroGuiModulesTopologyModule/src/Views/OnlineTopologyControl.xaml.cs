@@ -90,6 +90,22 @@ namespace Dorroro.Gui.Modules.TopologyModule.Views
 				onlineTopologyControlViewModel.PrintableArea = TopologyImage;
 		}
 
+		private void GraphOnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		{
+			// A click on a device selects it (and its details beside the topology); a double-click
+			// runs the view model's device double-click command on it.
+			DependencyObject element = e.OriginalSource as DependencyObject;
+			while (element != null && !(element is GraphSharp.Controls.VertexControl))
+				element = System.Windows.Media.VisualTreeHelper.GetParent(element);
+			if (element is GraphSharp.Controls.VertexControl vertexControl && vertexControl.Vertex is Dorroro.TopologyControl.CustomGraph.DorroroVertex vertex)
+			{
+				this.viewModel.HighlightedVertexControl = vertexControl;
+				this.viewModel.HighlightedVertex = vertex;
+				if (e.ClickCount == 2 && this.viewModel.DeviceDoubleClickCommand?.CanExecute(null) == true)
+					this.viewModel.DeviceDoubleClickCommand.Execute(null);
+			}
+		}
+
 		private void GraphOnTargetUpdated(object sender, DataTransferEventArgs e)
 		{
 			if (sender is Dorroro.TopologyControl.CustomGraph.DorroroGraphLayout graphLayout)

@@ -72,6 +72,13 @@ namespace Dorroro.TopologyControl.CustomGraph
         public DorroroVertex ModelVertex { get; set; }
 
         /// <summary>
+        /// The key the comparison view finds a device's vertex by: name of station, device ID and
+        /// manufacturer ID (hex, four digits at least).
+        /// </summary>
+        public string NameLabel => DeviceData?.Device == null ? null
+            : DeviceData.Device.NameOfStation + DeviceData.Device.DeviceID.ToString("X4") + DeviceData.Device.ManufacturerID.ToString("X4");
+
+        /// <summary>
         /// In a comparison graph: the vertex of the second topology that this vertex shows.
         /// </summary>
         public DorroroVertex ComparisonVertex { get; set; }

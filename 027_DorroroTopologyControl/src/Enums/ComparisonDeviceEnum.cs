@@ -19,6 +19,17 @@ namespace Dorroro.TopologyControl.Enums
         /// The first (model) topology of a comparison of two topologies: the advanced comparison
         /// creates its links as Real and reads them as Model.
         /// </summary>
-        Model = Real
+        Model = Real,
+        /// <summary>
+        /// The names the comparison view reads the states by: in both topologies (shown in both
+        /// views), only in the first (model) one, only in the second one.
+        /// </summary>
+        Removed = Both,
+        Unchanged = Real,
+        Added = Snapshot,
+        /// <summary>
+        /// The configuration view's name for a device found in both topologies.
+        /// </summary>
+        InModel = Both
     }
 }

@@ -27,6 +27,17 @@ namespace Dorroro.TopologyControl.Enums
         /// <summary>
         /// Scanner Device (not in the configuration)
         /// </summary>
-        RealOnly = 4
+        RealOnly = 4,
+        /// <summary>
+        /// The names the configuration view reads the states by: a planned and a scanned device
+        /// paired (Exist), a scanned device not paired yet (NotExist), a planned device not paired
+        /// yet (Assigned), a scanned device of a type the plan lacks (NotAssigned), a planned
+        /// device of a type the network lacks (Missing).
+        /// </summary>
+        Exist = Configured,
+        NotExist = Real,
+        Assigned = Projected,
+        NotAssigned = RealOnly,
+        Missing = ProjectedOnly
     }
 }

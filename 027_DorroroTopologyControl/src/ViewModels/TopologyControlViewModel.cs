@@ -4,12 +4,14 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
 using Dorroro.Common.Interfaces;
 using Dorroro.Domain;
 using Dorroro.Domain.Interfaces;
 using Dorroro.Gui.Common.DeviceContextMenu;
 using Dorroro.Gui.Common.Events.DeviceList;
 using Dorroro.Gui.Common.Events.Topology;
+using Dorroro.TopologyControl.Comparison;
 using Dorroro.TopologyControl.CustomGraph;
 using Dorroro.TopologyControl.DeviceEncapsulations;
 using Dorroro.TopologyControl.Enums;
@@ -38,6 +40,10 @@ namespace Dorroro.TopologyControl.ViewModels
         private double zoom = 1;
         private ZoomControlModes zoomMode = ZoomControlModes.Original;
         private VertexControl highlightedVertexControl;
+        private ICommand deviceDoubleClickCommand;
+        private bool updateLayoutTrigger;
+        private bool isClearNeeded;
+        private bool isInResetState;
 
         protected TopologyControlViewModel(IEventAggregator eventAggregator, IMessageBoxService messageBoxService, IOptionsManagerV2 optionsManager,
             IDialogService dialogService, ICommunicationManager communicationManager, INetworkCoreManager networkCoreManager, IArDomainManager arDomainManager)
@@ -152,6 +158,63 @@ namespace Dorroro.TopologyControl.ViewModels
         }
 
         /// <summary>
+        /// The comparison that matches the devices of two topologies (comparison and configuration views).
+        /// </summary>
+        public TopologyAdvancedComparison AdvancedComparisonHelper { get; set; }
+
+        /// <summary>
+        /// Run when a device of the graph is double-clicked; each view sets its own.
+        /// </summary>
+        public ICommand DeviceDoubleClickCommand
+        {
+            get => deviceDoubleClickCommand;
+            set
+            {
+                deviceDoubleClickCommand = value;
+                OnPropertyChanged(nameof(DeviceDoubleClickCommand));
+            }
+        }
+
+        /// <summary>
+        /// A toggle: each change asks the view to lay the graph out again.
+        /// </summary>
+        public bool UpdateLayoutTrigger
+        {
+            get => updateLayoutTrigger;
+            set
+            {
+                updateLayoutTrigger = value;
+                OnPropertyChanged(nameof(UpdateLayoutTrigger));
+            }
+        }
+
+        /// <summary>
+        /// Set when the shown graph was cleared and must be built again from the next topology.
+        /// </summary>
+        public bool IsClearNeeded
+        {
+            get => isClearNeeded;
+            set
+            {
+                isClearNeeded = value;
+                OnPropertyChanged(nameof(IsClearNeeded));
+            }
+        }
+
+        /// <summary>
+        /// True from an ordered reset until the view sees the scanner's answer (or gives up).
+        /// </summary>
+        public bool IsInResetState
+        {
+            get => isInResetState;
+            set
+            {
+                isInResetState = value;
+                OnPropertyChanged(nameof(IsInResetState));
+            }
+        }
+
+        /// <summary>
         /// Clears the highlight and the selection.
         /// </summary>
         public abstract void UnselectAll();
@@ -231,6 +294,30 @@ namespace Dorroro.TopologyControl.ViewModels
                     printing.SaveToBmp(PrintableArea, result.FullPath);
                 else
                     printing.SaveToPng(PrintableArea, result.FullPath);
+            }
+        }
+
+        /// <summary>
+        /// Resets the devices (or interfaces) to factory settings, the one farthest from this PC
+        /// in the graph first, so that no reset cuts the path to a device still waiting for its own.
+        /// </summary>
+        protected void OrderedResetAll(IList<IPnInterfaceBase> resetDevices, TopologyViewModel topology)
+        {
+            if (resetDevices == null || resetDevices.Count == 0 || topology == null)
+                return;
+
+            new TopologyOrderedReset().CalculateResetDistance(topology.Graph);
+            var vertices = topology.CreatedDevices.Values.Where(v => v.DeviceData?.Device != null).ToList();
+            var ordered = resetDevices
+                .Select(item => new { Item = item, Vertex = vertices.FirstOrDefault(v => v.DeviceData.Device == item || v.DeviceData.Device.HasMac(item.MAC)) })
+                .OrderByDescending(p => p.Vertex?.ResetDistance ?? 0)
+                .ToList();
+
+            IsInResetState = true;
+            foreach (var entry in ordered)
+            {
+                var device = entry.Vertex?.DeviceData.Device as Device ?? entry.Item as Device;
+                (device?.DeviceControl as IDeviceControl)?.FactoryReset(entry.Item.MAC);
             }
         }
 

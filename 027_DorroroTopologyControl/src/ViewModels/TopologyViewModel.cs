@@ -211,7 +211,7 @@ namespace Dorroro.TopologyControl.ViewModels
             originalCollection = new List<IDevice>();
         }
 
-        public TopologyViewModel(Topology topology, bool isOnline, bool isConfigured, bool isConfigurable, IOptionsManagerV2 optionsManager, bool areCouplersCreated = false, bool isDorroroPcVisible = true) : this()
+        public TopologyViewModel(Topology topology, bool isOnline, bool isConfigured = false, bool isConfigurable = false, IOptionsManagerV2 optionsManager = null, bool areCouplersCreated = false, bool isDorroroPcVisible = true) : this()
         {
             this.Topology = topology;
             IsOnline = isOnline;
@@ -1242,7 +1242,7 @@ namespace Dorroro.TopologyControl.ViewModels
             }
         }
 
-        private void DevicePropertyChanged(object sender, PropertyChangedEventArgs e)
+        public void DevicePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             var device = sender as IDevice;
             if (device != null)

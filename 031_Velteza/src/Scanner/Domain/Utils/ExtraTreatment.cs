@@ -9,6 +9,12 @@ namespace Velteza.Scanner.Domain.Utils
     public static class ExtraTreatment
     {
         /// <summary>
+        /// Device IDs of the devices the program makes itself: this PC (int.MaxValue) and a
+        /// detected unmanaged switch (int.MaxValue - 1).
+        /// </summary>
+        public static readonly List<int> ArtifitialDevices = new List<int> { int.MaxValue, int.MaxValue - 1 };
+
+        /// <summary>
         /// Device ids whose channel numbers ChannelConverter remaps. No device data of this kind is held in this tree.
         /// </summary>
         public static readonly List<int> ChangeChannelNumberDevices = new List<int>();
