@@ -16,7 +16,6 @@ using Dorroro.TopologyControl.CustomGraph;
 using Dorroro.TopologyControl.DeviceEncapsulations;
 using Dorroro.TopologyControl.Enums;
 using Dorroro.TopologyControl.Helpers;
-using GraphSharp.Controls;
 using Prism.Events;
 using Velteza.Common.Interfaces;
 using Velteza.UI.Common.Services;
@@ -39,7 +38,7 @@ namespace Dorroro.TopologyControl.ViewModels
         private bool reduceDetails;
         private double zoom = 1;
         private ZoomControlModes zoomMode = ZoomControlModes.Original;
-        private VertexControl highlightedVertexControl;
+        private object highlightedVertexControl;
         private ICommand deviceDoubleClickCommand;
         private bool updateLayoutTrigger;
         private bool isClearNeeded;
@@ -72,9 +71,11 @@ namespace Dorroro.TopologyControl.ViewModels
         protected IArDomainManager ArDomainManager { get; }
 
         /// <summary>
-        /// The element that printing renders: the view sets its topology image once loaded.
+        /// The element that printing renders (a FrameworkElement): the view sets its topology
+        /// image once loaded. Typed object, like HighlightedVertexControl, so that the view model
+        /// needs no WPF control type until it prints.
         /// </summary>
-        public FrameworkElement PrintableArea { get; set; }
+        public object PrintableArea { get; set; }
 
         /// <summary>
         /// The vertices selected together (for example with a frame or Ctrl+click).
@@ -147,7 +148,10 @@ namespace Dorroro.TopologyControl.ViewModels
             }
         }
 
-        public VertexControl HighlightedVertexControl
+        /// <summary>
+        /// The vertex control (GraphSharp) the view shows highlighted.
+        /// </summary>
+        public object HighlightedVertexControl
         {
             get => highlightedVertexControl;
             set
@@ -278,7 +282,7 @@ namespace Dorroro.TopologyControl.ViewModels
         /// </summary>
         protected void PrintElement(bool print)
         {
-            if (!print || PrintableArea == null)
+            if (!print || !(PrintableArea is FrameworkElement printableArea))
                 return;
 
             var result = DialogService.ShowSaveFileDialog("TopologyPrint", DialogType.InitialDir);
@@ -289,11 +293,11 @@ namespace Dorroro.TopologyControl.ViewModels
             {
                 var extension = Path.GetExtension(result.FullPath);
                 if (string.Equals(extension, ".xps", StringComparison.OrdinalIgnoreCase))
-                    printing.SaveToXps(PrintableArea, result.FullPath);
+                    printing.SaveToXps(printableArea, result.FullPath);
                 else if (string.Equals(extension, ".bmp", StringComparison.OrdinalIgnoreCase))
-                    printing.SaveToBmp(PrintableArea, result.FullPath);
+                    printing.SaveToBmp(printableArea, result.FullPath);
                 else
-                    printing.SaveToPng(PrintableArea, result.FullPath);
+                    printing.SaveToPng(printableArea, result.FullPath);
             }
         }
 

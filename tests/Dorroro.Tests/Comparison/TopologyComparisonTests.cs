@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Dorroro.Domain;
 using Dorroro.Domain.Api.Comparison;
 using Dorroro.Domain.Enums;
+using Dorroro.Gui.Modules.ComparisonModule.ViewModels;
 using Dorroro.TopologyControl.Comparison;
 using Dorroro.TopologyControl.CustomGraph;
 using Dorroro.TopologyControl.DeviceEncapsulations;
@@ -40,6 +41,52 @@ namespace Dorroro.Tests.Comparison
         }
 
         /// <summary>
+        /// The comparison view's job with the configuration its data manager starts with: the
+        /// renamed device and the device whose module changed are marked, and the module
+        /// comparison of that device's slot gives the module as differing.
+        /// </summary>
+        [Fact]
+        public void RenamedDeviceAndChangedModuleAreMarkedInTheComparisonAndTheModuleComparison()
+        {
+            var first = Topology.Deserialize(Snapshot);
+            var second = Topology.Deserialize(Snapshot);
+            second.DeviceCollection.Single(d => d.NameOfStation == "et200sp-2").NameOfStation = "et200sp-9";
+            var changedModule = second.DeviceCollection.Single(d => d.NameOfStation == "et200sp-1").Modules.Single();
+            changedModule.OrderNumber = "6ES7 132-6BF00-0BA0";
+
+            var result = Compare(first, second, new ComparisonConfiguration());
+
+            var devices = result.Graph.Vertices.Select(v => v.DeviceData).ToList();
+            Assert.All(devices, d => Assert.Equal(ComparisonDeviceEnum.Both, d.ComparisonState));
+            Assert.Equal(new[] { "et200sp-1 DifferentModules", "et200sp-2 DifferentName" }, devices.Where(d => d.DifferenceType != DifferenceTypeEnum.None)
+                .Select(d => d.Device.NameOfStation + " " + d.DifferenceType).OrderBy(t => t));
+            var module = new ModuleViewModel(first.DeviceCollection.Single(d => d.NameOfStation == "et200sp-1").Modules.Single(), changedModule);
+            Assert.Equal(ModuleDifferenceTypeEnum.DifferentOrderNumber, module.Differences);
+        }
+
+        /// <summary>
+        /// The commissioning view's job (ConfigurationTopologyControlViewModel, which needs WPF):
+        /// its comparison of the online topology (model) with the planned one, at the comparison's
+        /// own criteria, pairs each device found in both; the pairs give the devices to name and
+        /// the planned names to set.
+        /// </summary>
+        [Fact]
+        public void PlannedTopologyAgainstTheOnlineOneGivesTheDevicesToNameAndTheirNames()
+        {
+            var online = Topology.Deserialize(Snapshot);
+            foreach (var device in online.DeviceCollection)
+            {
+                device.NameOfStation = string.Empty;
+            }
+
+            var result = Compare(online, Topology.Deserialize(Snapshot), null);
+
+            var names = result.Graph.Vertices.Where(v => v.DeviceData.ComparisonState == ComparisonDeviceEnum.InModel && v.ModelVertex.DeviceData.Device.IsDcpEditable)
+                .Select(v => v.ModelVertex.DeviceData.Device.ChassisId + " " + v.ComparisonVertex.DeviceData.Device.NameOfStation).OrderBy(t => t);
+            Assert.Equal(new[] { "00:1b:1b:00:00:01 plc-1", "00:1b:1b:00:00:02 et200sp-1", "00:1b:1b:00:00:03 et200sp-2" }, names);
+        }
+
+        /// <summary>
         /// What TopologyComparisonManager does with the graphs of two TopologyViewModels (whose
         /// vertex handlers need WPF's WeakEventManager&lt;,&gt;, which Mono lacks): the vertices
         /// grouped by label, the links filed under both ends keyed by port number.
@@ -49,7 +96,10 @@ namespace Dorroro.Tests.Comparison
             var comparison = new TopologyAdvancedComparisonFactory().Create();
             var result = new TaskCompletionSource<TopologyViewModel>();
             comparison.Callback = topology => result.SetResult(topology);
-            comparison.SetConfiguration(configuration.Criteria, configuration.DevicesFromIpAddress, configuration.DevicesToIpAddress);
+            if (configuration != null)
+            {
+                comparison.SetConfiguration(configuration.Criteria, configuration.DevicesFromIpAddress, configuration.DevicesToIpAddress);
+            }
             var a = Graph(model);
             var b = Graph(comparable);
             comparison.CreateTopologyWithChanges(a.Item1, a.Item2, b.Item1, b.Item2, false);
