@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Input;
 
 using Dorroro.Gui.Modules.ComparisonModule.ViewModels;
 using Dorroro.TopologyControl.CustomGraph;
@@ -53,6 +54,22 @@ namespace Dorroro.Gui.Modules.ComparisonModule.Views
             // The outer grid holds all three graphs, so the printable area covers the merged
             // topology and both snapshot subgraphs.
             this.viewModel.PrintableArea = this.TopologyImage2;
+        }
+
+        private void GraphOnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // A click selects a device of the comparison; a double-click on a device found in both
+            // topologies opens the comparison of its modules.
+            var vertexControl = DorroroGraphLayout.VertexControlAt(e.OriginalSource);
+            if (vertexControl?.Vertex is DorroroVertex vertex)
+            {
+                this.viewModel.HighlightedVertexControl = vertexControl;
+                this.viewModel.HighlightedVertex = vertex;
+                if (e.ClickCount == 2)
+                {
+                    this.viewModel.CompareModulesCommand.Execute(vertex);
+                }
+            }
         }
 
         private void GraphOnTargetUpdated(object sender, DataTransferEventArgs e)

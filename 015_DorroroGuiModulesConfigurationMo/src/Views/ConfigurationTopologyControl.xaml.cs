@@ -6,6 +6,7 @@ using Dorroro.Gui.Modules.ConfigurationModule.ViewModels;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Data;
+using Dorroro.TopologyControl.CustomGraph;
 
 namespace Dorroro.Gui.Modules.ConfigurationModule.Views {
     /// <summary>
@@ -28,10 +29,14 @@ namespace Dorroro.Gui.Modules.ConfigurationModule.Views {
         }
 
         public void OnlineSubgraph_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            // The device the dragged planned device is dropped on.
+            viewModel.OnlineSelectedVertex = DorroroGraphLayout.VertexControlAt(e.OriginalSource);
             viewModel.StopDragging();
         }
 
         public void ConfiguredSubgraph_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
+            // The planned device that is dragged.
+            viewModel.ConfiguredSelectedVertex = DorroroGraphLayout.VertexControlAt(e.OriginalSource);
             viewModel.StartDragging();
             // Hooked on the main window so a release outside this control still ends the drag.
             Application.Current.MainWindow.PreviewMouseLeftButtonUp += Grid_PreviewMouseLeftButtonUp;
@@ -43,10 +48,14 @@ namespace Dorroro.Gui.Modules.ConfigurationModule.Views {
         }
 
         public void OnlineGraph_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            if (DorroroGraphLayout.VertexControlAt(e.OriginalSource)?.Vertex is DorroroVertex vertex)
+                viewModel.HighlightedVertex = vertex;
             viewModel.SelectOnlineHighlightedVertex();
         }
 
         public void ConfiguredGraph_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            if (DorroroGraphLayout.VertexControlAt(e.OriginalSource)?.Vertex is DorroroVertex vertex)
+                viewModel.ConfiguredHighlightedVertex = vertex;
             viewModel.SelectConfiguredHighlightedVertex();
         }
         

@@ -94,10 +94,8 @@ namespace Dorroro.Gui.Modules.TopologyModule.Views
 		{
 			// A click on a device selects it (and its details beside the topology); a double-click
 			// runs the view model's device double-click command on it.
-			DependencyObject element = e.OriginalSource as DependencyObject;
-			while (element != null && !(element is GraphSharp.Controls.VertexControl))
-				element = System.Windows.Media.VisualTreeHelper.GetParent(element);
-			if (element is GraphSharp.Controls.VertexControl vertexControl && vertexControl.Vertex is Dorroro.TopologyControl.CustomGraph.DorroroVertex vertex)
+			var vertexControl = Dorroro.TopologyControl.CustomGraph.DorroroGraphLayout.VertexControlAt(e.OriginalSource);
+			if (vertexControl?.Vertex is Dorroro.TopologyControl.CustomGraph.DorroroVertex vertex)
 			{
 				this.viewModel.HighlightedVertexControl = vertexControl;
 				this.viewModel.HighlightedVertex = vertex;

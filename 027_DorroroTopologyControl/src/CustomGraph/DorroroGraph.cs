@@ -74,6 +74,21 @@ namespace Dorroro.TopologyControl.CustomGraph
         {
             
         }
+
+        /// <summary>
+        /// The vertex control that holds the element a mouse event came from; null when the
+        /// pointer is on no vertex.
+        /// </summary>
+        public static VertexControl VertexControlAt(object originalSource)
+        {
+            var element = originalSource as System.Windows.DependencyObject;
+            while (element != null && !(element is VertexControl))
+            {
+                element = System.Windows.Media.VisualTreeHelper.GetParent(element);
+            }
+
+            return element as VertexControl;
+        }
     }
     #endregion
 }
