@@ -27,6 +27,12 @@ namespace Dorroro.Gui.Modules.TopologyModule.Views
 			// Preview handler so the resize handle gets the press before the map zoom control
 			// underneath can handle it.
 			Rectangle.PreviewMouseLeftButtonDown += RectangleOnMouseLeftButtonDown;
+			// Each flip of the view model's layout trigger lays the graph out again.
+			onlineTopologyControlViewModel.PropertyChanged += (sender, e) =>
+			{
+				if (e.PropertyName == nameof(OnlineTopologyControlViewModel.UpdateLayoutTrigger))
+					graphLayout.InvalidateMeasure();
+			};
 		}
 
 
