@@ -27,6 +27,12 @@ namespace Dorroro.Gui.Modules.TopologyModule.Views
 			// Preview handler so the resize handle gets the press before the map zoom control
 			// underneath can handle it.
 			Rectangle.PreviewMouseLeftButtonDown += RectangleOnMouseLeftButtonDown;
+			// Each flip of the view model's layout trigger lays the graph out again.
+			onlineTopologyControlViewModel.PropertyChanged += (sender, e) =>
+			{
+				if (e.PropertyName == nameof(OnlineTopologyControlViewModel.UpdateLayoutTrigger))
+					graphLayout.InvalidateMeasure();
+			};
 		}
 
 
@@ -88,6 +94,20 @@ namespace Dorroro.Gui.Modules.TopologyModule.Views
 			// exists after loading.
 			if (DataContext is OnlineTopologyControlViewModel onlineTopologyControlViewModel)
 				onlineTopologyControlViewModel.PrintableArea = TopologyImage;
+		}
+
+		private void GraphOnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		{
+			// A click on a device selects it (and its details beside the topology); a double-click
+			// runs the view model's device double-click command on it.
+			var vertexControl = Dorroro.TopologyControl.CustomGraph.DorroroGraphLayout.VertexControlAt(e.OriginalSource);
+			if (vertexControl?.Vertex is Dorroro.TopologyControl.CustomGraph.DorroroVertex vertex)
+			{
+				this.viewModel.HighlightedVertexControl = vertexControl;
+				this.viewModel.HighlightedVertex = vertex;
+				if (e.ClickCount == 2 && this.viewModel.DeviceDoubleClickCommand?.CanExecute(null) == true)
+					this.viewModel.DeviceDoubleClickCommand.Execute(null);
+			}
 		}
 
 		private void GraphOnTargetUpdated(object sender, DataTransferEventArgs e)

@@ -47,6 +47,27 @@ namespace PcapDotNet.StandIn
     /// deviceId="0x000102"/&gt; elements under a Module make it an IO-Link master whose port
     /// configuration record (0xB100) lists them. A record the device does not hold is answered
     /// with the PNIO error "invalid index" (error code 1 0xB0).
+    /// <para>IO data of an IO controller's AR (see StandInDeviceIo.cs): a Submodule's inputs attribute
+    /// holds the input values it sends, hex bytes separated by blanks (inputs="01 00 2A"); the
+    /// outputs that the controller writes are kept per submodule (<see cref="StandInDevice.Outputs"/>).
+    /// An Alarm element of a device (&lt;Alarm type="1" slot="2" subslot="1" specifier="0x8000"/&gt;,
+    /// type 1 diagnosis, 3 pull, 4 plug ...) is raised once on each AR, with the first input frame.
+    /// A connect whose expected submodules (slot, subslot and ident numbers) differ from the device's
+    /// modules is answered with a ModuleDiffBlock: those submodules wrong or missing, locked
+    /// (AR info 2).</para>
+    /// A controller's on-board rack, as the OMS stand-in (stubs/Oms) reads it from the entry:
+    /// <code>
+    ///   &lt;Device ... role="controller" cpuSwitch="run"&gt;
+    ///     &lt;CentralModule slot="1" name="CPU" orderNumber="6ES7 ..." serial="..." hwRev="1" swRev="V4.5.0"
+    ///                    whiteBaseUnit="false"&gt;
+    ///       &lt;CentralSubmodule subslot="2" name="DI 14/DQ 10" inputs="05 00"/&gt;
+    ///     &lt;/CentralModule&gt;
+    ///     &lt;CpuDiagnostic eventId="0x3942" slot="2" channel="0" text="Module removed"/&gt;
+    ///   &lt;/Device&gt;
+    /// </code>
+    /// cpuSwitch (run or stop, default run) is the mode switch; inputs are the submodule's input
+    /// bytes in hex (outputs start at zero and keep what is written); CpuDiagnostic elements are
+    /// the diagnostic buffer, oldest first.
     /// </summary>
     public static class StandInNetwork
     {
@@ -181,7 +202,8 @@ namespace PcapDotNet.StandIn
                 Function = Text(e, "function", string.Empty),
                 Location = Text(e, "location", string.Empty),
                 Date = Text(e, "date", string.Empty),
-                Descriptor = Text(e, "descriptor", string.Empty)
+                Descriptor = Text(e, "descriptor", string.Empty),
+                Entry = e
             };
             ulong macValue = ulong.Parse(mac.ToString().Replace(":", string.Empty), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             int number = 0;
@@ -207,8 +229,17 @@ namespace PcapDotNet.StandIn
                 foreach (var s in m.Elements("Submodule"))
                 {
                     module.Submodules.Add(Tuple.Create((ushort)Number(s, "subslot", 1), (uint)Number(s, "ident", 1)));
+                    if (s.Attribute("inputs") != null)
+                    {
+                        device.Inputs[Tuple.Create(module.Slot, module.Submodules.Last().Item1)] = Text(s, "inputs", string.Empty)
+                            .Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(b => Convert.ToByte(b, 16)).ToArray();
+                    }
                 }
                 device.Modules.Add(module);
+            }
+            foreach (var a in e.Elements("Alarm"))
+            {
+                device.Alarms.Add(new StandInAlarm { Type = (ushort)Number(a, "type", 1), Slot = (ushort)Number(a, "slot", 0), Subslot = (ushort)Number(a, "subslot", 1), Specifier = (ushort)Number(a, "specifier", 0) });
             }
             var pe = e.Element("ProfiEnergy");
             if (pe != null)
@@ -252,7 +283,7 @@ namespace PcapDotNet.StandIn
 
         private static string Text(XElement e, string name, string fallback) => (string)e.Attribute(name) ?? fallback;
 
-        private static long Number(XElement e, string name, long fallback)
+        public static long Number(XElement e, string name, long fallback)
         {
             var text = (string)e.Attribute(name);
             if (string.IsNullOrEmpty(text))
