@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using Dorroro.Gui.Common.Services;
+using Velteza.UI.Common.Services;
 using Dorroro.Utilities;
 using Velteza.Common.Base;
 using Velteza.Common.Extensions;

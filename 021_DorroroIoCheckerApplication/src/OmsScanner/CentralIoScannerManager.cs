@@ -2,6 +2,8 @@ using System;
 using System.Windows;
 using Dorroro.Common.Interfaces;
 using Dorroro.Gsdml.Interfaces;
+using Velteza.Scanner.Common.Interfaces;
+using IGsdmlManager = Dorroro.Gsdml.Interfaces.IGsdmlManager;
 using Dorroro.IoCheckerApplication.OmsScanner.OmsScannerStates.Domain;
 using Dorroro.IoCheckerApplication.OmsScanner.OmsScannerStates.Factories;
 using Dorroro.Utilities;

@@ -1057,6 +1057,12 @@ namespace Dorroro.IoCheckerApplication.Properties {
             }
         }
         
+        public static string Msg_IoCheckerApplication_IoCheckManager_PGPCRegKeyInstalled {
+            get {
+                return ResourceManager.GetString("Msg_IoCheckerApplication_IoCheckManager_PGPCRegKeyInstalled", resourceCulture);
+            }
+        }
+        
         public static string Msg_IoCheckerApplication_IoCheckManager_PGPCRegKeyNotInstalledTitle {
             get {
                 return ResourceManager.GetString("Msg_IoCheckerApplication_IoCheckManager_PGPCRegKeyNotInstalledTitle", resourceCulture);

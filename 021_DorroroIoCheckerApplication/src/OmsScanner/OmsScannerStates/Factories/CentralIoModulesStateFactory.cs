@@ -4,6 +4,7 @@ using Dorroro.Gsdml;
 using Dorroro.Domain;
 using Dorroro.Common.Interfaces;
 using Dorroro.Gsdml.Interfaces;
+using IGsdmlManager = Dorroro.Gsdml.Interfaces.IGsdmlManager;
 using Dorroro.IoCheckerApplication.OmsScanner.OmsScannerStates.Domain;
 using Dorroro.IoCheckerApplication.OmsScanner.OmsScannerStates.States;
 

@@ -1,4 +1,5 @@
 using Dorroro.IoCheckerApplication.OmsScanner.OmsScannerStates.Domain;
+using Velteza.Common.Extensions;
 using Velteza.Oms.Domain;
 using Velteza.Oms.Managers;
 using Velteza.Scanner.Domain.Interfaces;

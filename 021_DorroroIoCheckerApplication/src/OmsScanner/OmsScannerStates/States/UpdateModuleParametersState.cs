@@ -1,6 +1,7 @@
 using Dorroro.Domain;
 using Dorroro.Domain.TopologyUtils;
 using Dorroro.Gsdml;
+using Dorroro.Gsdml.Extensions;
 using Dorroro.Gsdml.Interfaces;
 using Dorroro.IoCheckerApplication.OmsScanner.OmsScannerStates.Domain;
 using Velteza.Scanner.Domain.Utils;
@@ -80,7 +81,7 @@ namespace Dorroro.IoCheckerApplication.OmsScanner.OmsScannerStates.States
         private static void UpdateSubmodule(Submodule submodule, SubmoduleGsdml gsdmlSubmodule)
         {
             submodule.Name = gsdmlSubmodule.Name;
-            submodule.SubmoduleIdentNumber = gsdmlSubmodule.SubmoduleIdentNumber.ConvertHexToIntNumber();
+            submodule.SubmoduleIdentNumber = gsdmlSubmodule.SubmoduleIdentNumber.ParseHexToIntNumber();
         }
 
     }
