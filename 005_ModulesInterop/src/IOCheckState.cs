@@ -9,6 +9,11 @@ namespace ModulesInterop
         Parametrisation,
         ParameterLoading,
         IOChecking,
-        Idle
+        Idle,
+
+        // Names the OMS IO check uses: running, off after a failed start, off after a stop.
+        On = IOChecking,
+        Off = Idle,
+        Off_SV = Idle
     }
 }

@@ -376,6 +376,22 @@ namespace ModulesInterop
             }
         }
 
+        /// <summary>
+        /// The position of a CPU's mode switch (a <c>CpuSwitchStateEnum</c> value of the OMS stack)
+        /// while the OMS IO check runs.
+        /// </summary>
+        public int CpuSwitchState
+        {
+            get { return cpuSwitchState; }
+            set
+            {
+                cpuSwitchState = value;
+                OnPropertyChanged("CpuSwitchState");
+            }
+        }
+
+        private int cpuSwitchState;
+
         public IModule ParametersModule
         {
             get

@@ -32,6 +32,13 @@ namespace ModulesInterop
         PneumaticPSUR,
         PneumaticPSUM,
         Profibus,
-        Failsafe
+        Failsafe,
+
+        // Names the OMS IO check uses for the categories above.
+        Legacy = Unsupported,
+        NotSupported = Unsupported,
+        NotDefined = Unknown,
+        SafetyFModule = Failsafe,
+        SafetyModule = Power
     }
 }

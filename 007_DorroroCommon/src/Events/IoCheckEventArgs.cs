@@ -115,7 +115,11 @@ namespace Dorroro.Common.Events
         /// <summary>
         ///     The file does not exist.
         /// </summary>
-        IoTest_Error_FileIoFileDoesntExist = 28
+        IoTest_Error_FileIoFileDoesntExist = 28,
+
+        // Names the OMS IO check uses for the messages above.
+        DeviceInfrastructureError = MissingServerModuleError,
+        ProtectedCpuMemoryCardError = MemoryCardProtected
     }
 
     /// <summary>

@@ -143,6 +143,9 @@ namespace Velteza.Gsdml.Domain
         PneumaticPSUL,
         PneumaticPSUR,
         PneumaticPSUM,
-        ProfibusModule
+        ProfibusModule,
+
+        // The device access point (head) of a station, as the OMS IO check names it.
+        DAP = InterfaceModule
     }
 }
