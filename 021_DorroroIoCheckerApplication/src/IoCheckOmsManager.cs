@@ -400,7 +400,8 @@ namespace Dorroro.IoCheckerApplication
                                 ModuleName = omsModule.Name,
                                 ModuleIndex = (int)omsModule.SlotNumber,
                                 HasWhiteBaseUnit = omsModule.HasWhiteBaseUnit,
-                                Category = omsModule.Name.Equals("CPU") ? ModuleCategory.CPU : ModuleCategory.Unknown
+                                Category = omsModule.Name.Equals("CPU") ? ModuleCategory.CPU : ModuleCategory.Unknown,
+                                ConfigurationRecords = new ModuleConfigurationRecords()
                             };
                             Device.Modules.Add(module);
 
@@ -409,7 +410,8 @@ namespace Dorroro.IoCheckerApplication
                                 var submodule = new Submodule
                                 {
                                     Name = omsSubmodule.Name,
-                                    SubslotNumber = (int)omsSubmodule.SubslotNumber
+                                    SubslotNumber = (int)omsSubmodule.SubslotNumber,
+                                    ConfigurationRecords = new ModuleConfigurationRecords()
                                 };
                                 module.Submodules.Add(submodule);
 

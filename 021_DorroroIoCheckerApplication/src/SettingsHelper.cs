@@ -161,8 +161,9 @@ namespace Dorroro.IoCheckerApplication
         }
 
         /// <summary>
-        /// Byte length per data type. Bit counts as a whole byte. ArrayOfBytes uses the given
-        /// length, and any other type throws ArgumentException.
+        /// Byte length per data type, under the names of both versions of the type list (as
+        /// Uint8 and GSDML's Unsigned8). Bit counts as a whole byte. ArrayOfBytes and OctetString
+        /// use the given length, and any other type throws ArgumentException.
         /// </summary>
         public static int GetDataTypeLength(ModuleParameterDataType dataType, int octetStringLength)
         {
@@ -174,14 +175,20 @@ namespace Dorroro.IoCheckerApplication
                     break;
                 case ModuleParameterDataType.Char:
                 case ModuleParameterDataType.Uint8:
+                case ModuleParameterDataType.Integer8:
+                case ModuleParameterDataType.Unsigned8:
                     res = 1;
                     break;
                 case ModuleParameterDataType.Int16:
                 case ModuleParameterDataType.Uint16:
+                case ModuleParameterDataType.Integer16:
+                case ModuleParameterDataType.Unsigned16:
                     res = 2;
                     break;
                 case ModuleParameterDataType.Int32:
                 case ModuleParameterDataType.Uint32:
+                case ModuleParameterDataType.Integer32:
+                case ModuleParameterDataType.Unsigned32:
                 case ModuleParameterDataType.Float32:
                 case ModuleParameterDataType.PBoolean:
                     res = 4;
@@ -191,10 +198,13 @@ namespace Dorroro.IoCheckerApplication
                     break;
                 case ModuleParameterDataType.Int64:
                 case ModuleParameterDataType.Uint64:
+                case ModuleParameterDataType.Integer64:
+                case ModuleParameterDataType.Unsigned64:
                 case ModuleParameterDataType.Float64:
                     res = 8;
                     break;
                 case ModuleParameterDataType.ArrayOfBytes:
+                case ModuleParameterDataType.OctetString:
                     res = octetStringLength;
                     break;
                 default:

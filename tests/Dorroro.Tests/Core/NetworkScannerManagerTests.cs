@@ -95,7 +95,7 @@ namespace Dorroro.Tests.Core
             }
         }
 
-        private static NetworkScannerManager CreateOnDispatcherThread(Func<NetworkScannerManager> create)
+        internal static NetworkScannerManager CreateOnDispatcherThread(Func<NetworkScannerManager> create)
         {
             NetworkScannerManager manager = null;
             Exception error = null;
