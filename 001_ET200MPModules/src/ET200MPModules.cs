@@ -1,5 +1,6 @@
 using Microsoft.Practices.Prism.Modularity;
 using ModulesInterop;
+using ModulesInterop.Extensions;
 using ModulesInterop.ModuleTemplates;
 using ModulesInterop.ViewCreators.Domain;
 
@@ -20,6 +21,11 @@ namespace ET200MPModules
         {
             // The view creator chain is built once per plug-in instance.
             viewCreator = new ModuleCreatorsFactory().Create();
+        }
+
+        public override void Initialize()
+        {
+            this.InitializeModule((int)DeviceId.ET200MP, this.viewCreator.GetView);
         }
     }
 }

@@ -7,8 +7,10 @@ namespace ET200proModules
     using Microsoft.Practices.Prism.Modularity;
 
     using Dorroro.Domain;
+    using IModule = Dorroro.Domain.IModule;
 
     using ModulesInterop;
+    using ModulesInterop.Extensions;
     using ModulesInterop.ModuleTemplates;
     using ModulesInterop.ViewCreators.Domain;
 
@@ -42,6 +44,15 @@ namespace ET200proModules
             // The whole creator chain is built once here and kept for the life of this module
             // instance.
             this.viewCreator = new ModuleCreatorsFactory().Create();
+        }
+
+        /// <summary>
+        /// Registers the view creators and the PCT parameter setting for ET200pro stations.
+        /// </summary>
+        public override void Initialize()
+        {
+            this.InitializeModule((int)DeviceId.ET200pro, this.viewCreator.GetView);
+            this.IoTestModuleSettings.RegisterParameterInitializationAction((ushort)DeviceId.ET200pro, this.SetPctConfiguration);
         }
 
         /// <summary>

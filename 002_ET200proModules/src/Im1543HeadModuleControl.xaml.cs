@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using SimaticModuleModel;
-using Dorroro.Utilities.Utilities;
 
 namespace ET200proModules
 {

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Dorroro.Gsdml;
-using Dorroro.Utilities.Utilities;
 
 namespace ET200proModules
 {

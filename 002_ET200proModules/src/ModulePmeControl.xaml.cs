@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Dorroro.Gsdml;
-using Dorroro.Utilities.Utilities;
 
 
 namespace ET200proModules

@@ -8,6 +8,8 @@ namespace Hcs4X00Modules
     using System.Linq;
 
     using Dorroro.Domain;
+    using IModule = Dorroro.Domain.IModule;
+    using Velteza.Scanner.Domain.Utils;
     using Dorroro.Gsdml.Extensions;
     using Dorroro.Utilities;
 
@@ -21,6 +23,18 @@ namespace Hcs4X00Modules
         {
             // The creator chain is built once per loader instance and kept for its lifetime.
             this.viewCreator = new ModuleCreatorsFactory().Create();
+        }
+
+        /// <summary>
+        /// Registers the view creators and the diagnostics channel conversion for both HCS stations.
+        /// </summary>
+        public override void Initialize()
+        {
+            foreach (var deviceId in new[] { DeviceId.HCS4300, DeviceId.HCS4200 })
+            {
+                this.InitializeModule((int)deviceId, this.viewCreator.GetView);
+                this.IoTestModuleSettings.RegisterDiagnosticsChannelNumberActions((ushort)deviceId, this.ConvertDiagnosticsChannelNumber);
+            }
         }
 
 

@@ -1,4 +1,5 @@
 using Dorroro.Domain;
+using ModulesInterop.ViewCreators.Domain;
 
 
 namespace ModulesInterop
@@ -9,6 +10,7 @@ namespace ModulesInterop
     public interface IModuleVisuals
     {
         IModuleView CreateModuleView(int deviceID, IoCheckerModule module);
+        IModuleView CreateModuleView(ModuleViewCreatorData data);
         void RegisterGetViewDelegate(int deviceId, GetViewsDelegate getView);
     }
 

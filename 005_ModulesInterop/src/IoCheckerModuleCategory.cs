@@ -32,6 +32,18 @@ namespace ModulesInterop
         PneumaticPSUR,
         PneumaticPSUM,
         Profibus,
-        Failsafe
+        Failsafe,
+
+        // Categories of another version that the device view modules (001, 002, 004) and the IO
+        // check controls (022) name. None of the classifiers sets them, so a check against one of
+        // them does not match.
+        IoTest,
+        CPU,
+        EthernetTunnel,
+        DummyModule,
+        PowerSupplyAP,
+        IoMasterSystemRedundancyS2,
+        PnForSafetyModule,
+        PnForSafetyPowerModule
     }
 }

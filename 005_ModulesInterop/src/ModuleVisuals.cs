@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ModulesInterop.ViewCreators.Domain;
 
 namespace ModulesInterop
 {
@@ -41,6 +42,11 @@ namespace ModulesInterop
         }
       }
       return ret;
+    }
+
+    public IModuleView CreateModuleView(ModuleViewCreatorData data)
+    {
+      return CreateModuleView(data.DeviceId, data.Module);
     }
 
     public void RegisterGetViewDelegate(int deviceId, GetViewsDelegate getView)

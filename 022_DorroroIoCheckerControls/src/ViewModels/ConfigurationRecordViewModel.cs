@@ -303,7 +303,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
             ParameterName = Parameter.Description;
             // Only digital modules with more than 8 units of I/O data have their "Channel N" names
             // rewritten. Example: "Channel 11" gives slot offset 1 and channel 3 before resolving.
-            if (Module.Category == IoCheckerModuleCategory.DigitalModule
+            if (Module.Category == IoCheckerModuleCategory.Digital
                 && GetModuleDataLength() > 8
                 && ParameterName.StartsWith("Channel"))
             {

@@ -231,7 +231,7 @@ public class DeviceViewModel : Velteza.Common.ViewModels.ViewModelBase, INavigat
 
         if (this.DataManager.Modules.Count >= 2 &&
                 ((773 == this.DataManager.Device.DeviceID) &&
-                    (this.DataManager.Modules[1].Category == IoCheckerModuleCategory.PowerModule)))
+                    (this.DataManager.Modules[1].Category == IoCheckerModuleCategory.Power)))
         {
             isPowerModuleRemoved = true;
         }

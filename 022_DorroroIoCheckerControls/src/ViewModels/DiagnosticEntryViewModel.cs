@@ -378,7 +378,7 @@ public class DiagnosticEntryViewModel : ViewModelBase
             {
                 // For special modules the channel is matched as text: an index containing the
                 // number and no "Q". Because of that, channel 1 also matches "I11".
-                if (currentModule.Category == IoCheckerModuleCategory.SpecialModule)
+                if (currentModule.Category == IoCheckerModuleCategory.IOLinkMaster)
                 {
                     //// Get the correct view model of the managed module
                     this.ChannelDataContext = moduleView.GetChannelData().Where(p => p.Module == currentModule).FirstOrDefault(p => !p.ChannelIndex.Contains("Q") && p.ChannelIndex.Contains(this.AbsoluteChannelNumber.ToString()));

@@ -434,7 +434,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
             }
 
             if (module == default(IoCheckerModule)
-                || module.Category == IoCheckerModuleCategory.Header
+                || module.Category == IoCheckerModuleCategory.Head
                 || module.Category == IoCheckerModuleCategory.EthernetTunnel
                 || module.Category == IoCheckerModuleCategory.PnForSafetyPowerModule)
             {
@@ -739,11 +739,11 @@ namespace Dorroro.IoCheckerControls.ViewModels
                                         isFirstChannel = false;
                                     }
                 
-                                    var iolinkModule = this.dataManager.Modules.FirstOrDefault(p => p.Category == IoCheckerModuleCategory.IoLink);
+                                    var iolinkModule = this.dataManager.Modules.FirstOrDefault(p => p.Category == IoCheckerModuleCategory.IOLinkMaster);
 
                                     channelViewModelsList = this.dispatcher.Invoke(() =>
                                     {
-                                        return iolinkModule.ResolveModuleViewModel().GetChannelData().Where(p => p.Module.Category == IoCheckerModuleCategory.IoLink);
+                                        return iolinkModule.ResolveModuleViewModel().GetChannelData().Where(p => p.Module.Category == IoCheckerModuleCategory.IOLinkMaster);
                                     }).ToList();
 
                                     // Matching uses Contains on the index text, so index 1 also
@@ -756,14 +756,14 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
                                 // When the selected module is IO-Link, the port is matched without
                                 // an offset. This overwrites any link set just above.
-                                if (this.SelectedModule.Category == IoCheckerModuleCategory.IoLink)
+                                if (this.SelectedModule.Category == IoCheckerModuleCategory.IOLinkMaster)
                                 {
                                     var iolinkChannelViewModel = channelViewModelsList.FirstOrDefault(p => !p.ChannelIndex.Contains("Q") && p.ChannelIndex.Contains(identifier.ChannelIndex.ToString()));
                                     identifier.ChannelViewModel = iolinkChannelViewModel;
                                  
                                 }
                             }
-                            else if (channelViewModel.ChannelName.ToLower().Contains("subslot") && this.SelectedModule.Category == IoCheckerModuleCategory.IoLink)
+                            else if (channelViewModel.ChannelName.ToLower().Contains("subslot") && this.SelectedModule.Category == IoCheckerModuleCategory.IOLinkMaster)
                             {
                                 // IO-Link subslot identifiers are one higher than the channel
                                 // index; for example, identifier 3 matches a channel index

@@ -142,7 +142,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
         {
             // The Count check has to come first, because Modules[1] would throw on a list with one
             // entry.
-            if (dataManager.Modules.Count > 1 && dataManager.SelectedModule.Category == IoCheckerModuleCategory.GeneralModule && dataManager.Device.DeviceID == 773 && dataManager.Modules[1].Category == IoCheckerModuleCategory.PowerModule)
+            if (dataManager.Modules.Count > 1 && dataManager.SelectedModule.Category == IoCheckerModuleCategory.Head && dataManager.Device.DeviceID == 773 && dataManager.Modules[1].Category == IoCheckerModuleCategory.Power)
             {
                 return true;
             }

@@ -100,7 +100,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
             AddDataViewModel(module);
             if (!module.IsDisabled)
             {
-                if (module.Category == IoCheckerModuleCategory.IoModuleAnalog || module.Category == IoCheckerModuleCategory.HcsModules)
+                if (module.Category == IoCheckerModuleCategory.Analog || module.Category == IoCheckerModuleCategory.HcsHeatingModule)
                 {
                     isFirst = true;
                     channelNumber = 0;
@@ -108,7 +108,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
                     channelNumber = 0;
                     CreateAnalogOutputs(module);
                 }
-                if (module.Category == IoCheckerModuleCategory.IoModuleDiscrete)
+                if (module.Category == IoCheckerModuleCategory.Digital)
                 {
                     isFirst = true;
                     CreateDigitalInputs(module);

@@ -33,7 +33,7 @@ namespace ET200proModules.ViewCreators.Creators
 
             // The view model is wrapped together with the fixed display name and the device ID, so
             // the view sees all three.
-            IModuleViewModel moduleContainer = new ModuleViewModelContainer(ModuleName, module.Device.DeviceID, moduleViewModel);
+            IModuleViewModelContainer moduleContainer = new ModuleViewModelContainer(ModuleName, module.Device.DeviceID, moduleViewModel);
 
             return new Im1543HeadModuleView { DataContext = moduleContainer };
         }

@@ -26,7 +26,7 @@ namespace ET200proModules.ViewCreators.Factories
             // matching from the digital check.
             var digitalModuleCreator = new StandardModuleViewCreator<DigitalModuleView>(
                 DeviceName,
-                IoCheckerModuleCategory.DigitalIoModule);
+                IoCheckerModuleCategory.Digital);
 
             // Creators are tried in this order; the order-number head creator must stay before the
             // category head creator, or that category creator could take the module first, and
@@ -35,28 +35,28 @@ namespace ET200proModules.ViewCreators.Factories
                 .RegisterNextCreator(
                     new StandardModuleViewCreator<AnalogModuleView>(
                         DeviceName,
-                        IoCheckerModuleCategory.AnalogIoModule))
+                        IoCheckerModuleCategory.Analog))
                 .RegisterNextCreator(
                     new StandardModuleViewCreator<EmptySlotView>(
                         DeviceName,
-                        IoCheckerModuleCategory.EmptySlot))
+                        IoCheckerModuleCategory.Empty))
                 .RegisterNextCreator(
                     new StandardModuleViewCreator<IoLinkMasterModuleView>(
                         DeviceName,
-                        IoCheckerModuleCategory.SpecialModule))
+                        IoCheckerModuleCategory.IOLinkMaster))
                 .RegisterNextCreator(new Im1543HeadModuleCreator())
                 .RegisterNextCreator(
                     new StandardModuleViewCreator<HeadModuleView>(
                         DeviceName,
-                        IoCheckerModuleCategory.HeadModule))
+                        IoCheckerModuleCategory.Head))
                 .RegisterNextCreator(
                     new StandardModuleViewCreator<PowerModuleView>(
                         DeviceName,
-                        IoCheckerModuleCategory.PowerModule))
+                        IoCheckerModuleCategory.Power))
                 .RegisterNextCreator(
                     new StandardModuleViewCreator<UnsupportedModuleView>(
                         DeviceName,
-                        IoCheckerModuleCategory.None))
+                        IoCheckerModuleCategory.Unsupported))
                 .RegisterNextCreator(
                     new UnknownModuleViewCreator<UnknownModuleView>(
                         DeviceName,

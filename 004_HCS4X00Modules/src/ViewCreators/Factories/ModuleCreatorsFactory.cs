@@ -15,11 +15,11 @@ namespace HCS4X00Modules.ViewCreators.Factories
         /// </summary>
         public IModuleViewCreator Create()
         {
-            var standardModuleViewCreator = new StandardModuleViewCreator<AnalogModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_MESSEINGANG_IMPLEMENTATION);
-            standardModuleViewCreator.RegisterNextCreator(new StandardModuleViewCreator<InterfaceModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_INTERFACE_IMPLEMENTATION))
-                .RegisterNextCreator(new StandardModuleViewCreator<HeadModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_HEAD_IMPLEMENTATION))
-                .RegisterNextCreator(new StandardModuleViewCreator<EmptyModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_EMPTY_IMPLEMENTATION))
-                .RegisterNextCreator(new UnknownModuleViewCreator<UnknownModuleView>(DeviceName, IoCheckerModuleCategory.PCA_ET200800HC_UNKNOWN_IMPLEMENTATION));
+            var standardModuleViewCreator = new StandardModuleViewCreator<AnalogModuleView>(DeviceName, IoCheckerModuleCategory.HcsHeatingModule);
+            standardModuleViewCreator.RegisterNextCreator(new StandardModuleViewCreator<InterfaceModuleView>(DeviceName, IoCheckerModuleCategory.HcsInterfaceModule))
+                .RegisterNextCreator(new StandardModuleViewCreator<HeadModuleView>(DeviceName, IoCheckerModuleCategory.HcsHeadModule))
+                .RegisterNextCreator(new StandardModuleViewCreator<EmptyModuleView>(DeviceName, IoCheckerModuleCategory.Empty))
+                .RegisterNextCreator(new UnknownModuleViewCreator<UnknownModuleView>(DeviceName, IoCheckerModuleCategory.Unknown));
             return standardModuleViewCreator;
         }
     }

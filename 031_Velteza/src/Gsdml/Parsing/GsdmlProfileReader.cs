@@ -320,7 +320,7 @@ namespace Velteza.Gsdml.Parsing
         }
 
         /// <summary>
-        /// Parameter records (ParameterRecordData) of the given submodule elements.
+        /// Parameter records (ParameterRecordDataItem) of the given submodule elements.
         /// </summary>
         public IGsdmlModuleConfigurationRecords ReadRecords(GsdmlProfile profile, IGsdmlModule module, IEnumerable<XElement> submodules)
         {
@@ -329,7 +329,7 @@ namespace Velteza.Gsdml.Parsing
             records.ModuleDescription = module.Name;
             foreach (var submodule in submodules)
             {
-                foreach (var recordElement in submodule.Child("RecordDataList").Children("ParameterRecordData"))
+                foreach (var recordElement in submodule.Child("RecordDataList").Children("ParameterRecordDataItem"))
                 {
                     records.AddRecord(ReadRecord(profile, submodule, recordElement));
                 }
@@ -404,10 +404,8 @@ namespace Velteza.Gsdml.Parsing
                 parameter.UpperValueBound = upper;
             }
 
-            // The default value is shown by its assignment text when there is one.
-            var defaultValue = reference.Attr("DefaultValue");
-            var defaultText = allowedValues.Where(p => p.Value == defaultValue).Select(p => p.Key).FirstOrDefault();
-            parameter.DefaultValue = defaultText ?? (object)defaultValue;
+            // The default value is the content the record's bytes hold, as the values of AllowedValues are.
+            parameter.DefaultValue = reference.Attr("DefaultValue");
             parameter.Value = parameter.DefaultValue;
             return parameter;
         }
