@@ -34,6 +34,18 @@ namespace ModulesInterop
         Profibus,
         Failsafe,
 
+        // Categories of another version that the device view modules (001, 002, 004) and the IO
+        // check controls (022) name. None of the classifiers sets them, so a check against one of
+        // them does not match.
+        IoTest,
+        CPU,
+        EthernetTunnel,
+        DummyModule,
+        PowerSupplyAP,
+        IoMasterSystemRedundancyS2,
+        PnForSafetyModule,
+        PnForSafetyPowerModule,
+
         // Names the OMS IO check uses for the categories above.
         Legacy = Unsupported,
         NotSupported = Unsupported,
