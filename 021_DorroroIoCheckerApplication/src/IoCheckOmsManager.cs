@@ -103,7 +103,7 @@ namespace Dorroro.IoCheckerApplication
             // thread.
             exitTimer = new DispatcherTimer(TimeSpan.FromSeconds(10), DispatcherPriority.Normal, ExitTimerElapsed, dispatcher);
             errorDecoder = new ErrorParserFactory().Create();
-            PgPcAlias = GlobalPropertiesService.Instance.GetStringValueOrDefault("PGPCAlias");
+            PgPcAlias = GlobalPropertiesService.Instance.GetStringValueOrDefault("PGPCAlias", Utilities.DorroroPgPc.PGPCAlias);
             this.pgPcChecker = pgPcChecker;
         }
 
