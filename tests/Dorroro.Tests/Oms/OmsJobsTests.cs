@@ -12,6 +12,8 @@ using Dorroro.Domain.Gsdml;
 using Dorroro.IoCheckerApplication;
 using Dorroro.Tests.Core;
 using Dorroro.Tests.Scanner;
+using ModulesInterop.DataItemProcessing.Domain;
+using ModulesInterop.DataItemProcessing.Factories;
 using Velteza.Core.S7Dos;
 using Velteza.Gsdml.Domain;
 using Velteza.Oms.Domain;
@@ -29,7 +31,7 @@ namespace Dorroro.Tests.Oms
     /// <summary>
     /// The jobs that go over OMS (the S7 online services) on the stand-in network of
     /// Data/Oms/standin-network.xml, whose CPU cpu-1 answers from its rack: a power supply without
-    /// I&amp;M data (slot 0), the CPU with its on-board DI 8/DQ 8 (slot 1) and a DI 16 (slot 2).
+    /// I&amp;M data (slot 0), the CPU with its on-board DI 8/DQ 8/AI 1 (slot 1) and a DI 16 (slot 2).
     /// </summary>
     [Collection("StandInNetwork")]
     public class OmsJobsTests
@@ -88,7 +90,7 @@ namespace Dorroro.Tests.Oms
             {
                 // What IoCheckOmsManager does beneath its dispatcher: the session with the CPU
                 // (formatting its memory card), the rack of the tested device, the configuration of
-                // its on-board DI 8/DQ 8 and the channels' values.
+                // its on-board DI 8/DQ 8/AI 1 and the channels' values.
                 var session = new OmsSessionManager();
                 var config = new OmsConfiguration("stand-in adapter", CpuIp, "Dorroro IO Test", false);
                 Assert.True(session.InitializeWithFormat(config, new ErrorParserFactory().Create()).IsSuccess);
@@ -101,16 +103,21 @@ namespace Dorroro.Tests.Oms
                 var module = new Module { ModuleIndex = 1, ModuleName = "CPU", ConfigurationRecords = new ModuleConfigurationRecords() };
                 var submodule = new Submodule { SubslotNumber = 2, ConfigurationRecords = new ModuleConfigurationRecords() };
                 submodule.IoDataInfo.Input.Add(new DataItem { DataType = ModuleParameterDataType.Unsigned8, UseAsBits = true });
+                var analogInput = new DataItem { DataType = ModuleParameterDataType.Integer16 };
+                submodule.IoDataInfo.Input.Add(analogInput);
                 submodule.IoDataInfo.Output.Add(new DataItem { DataType = ModuleParameterDataType.Unsigned8, UseAsBits = true });
                 module.Submodules.Add(submodule);
                 device.Modules.Add(module);
                 Assert.True(session.Configure(new List<OmsDeviceConfig> { new IoCheckOmsSettings().CreateDeviceSettings(device, false) }).IsSuccess);
 
                 var channels = omsModule.Submodules.Single(s => s.SubslotNumber == 2).Channels;
-                Assert.Equal(16, channels.Count);
+                Assert.Equal(17, channels.Count);
                 session.RefreshInputChannels();
-                // The entry's input byte 0xA5: bits 0, 2, 5 and 7.
-                Assert.Equal(new[] { true, false, true, false, false, true, false, true }, channels.Where(c => !c.IsOutput).Select(session.GetDigitalChannel));
+                // The entry's inputs A5 6C 00: bits 0, 2, 5 and 7, then the analog value 0x6C00,
+                // which the data item processor takes as its units (as IoCheckOmsDataProcessor does).
+                Assert.Equal(new[] { true, false, true, false, false, true, false, true }, channels.Where(c => !c.IsOutput && c.IsBit).Select(session.GetDigitalChannel));
+                new DataItemProcessorFactory().Create().SetDataItemUnits(new DataItemUnitsData(analogInput, session.GetChannelValue(channels.Single(c => !c.IsOutput && !c.IsBit))));
+                Assert.Equal((short)27648, analogInput.Value);
                 session.SetDigitalChannel(channels.Where(c => c.IsOutput).ElementAt(3), true);
                 var cpu = OmsStandInCpu.Find(CpuIp);
                 Assert.Equal(new byte[] { 0x08 }, cpu.FindSubmodule(1, 2).Outputs);

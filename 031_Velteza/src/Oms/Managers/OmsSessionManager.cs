@@ -228,30 +228,30 @@ namespace Velteza.Oms.Managers
             {
                 case 'f':
                     return channel.Length == 4 ? BitConverter.ToSingle(bytes.Reverse().ToArray(), 0) : BitConverter.ToDouble(bytes.Reverse().ToArray(), 0);
-                case 'i':
+                case 'b':
+                    return bytes;
+                default:
                     var number = bytes.Aggregate(0L, (n, b) => (n << 8) | b);
                     var unused = 64 - (8 * bytes.Length);
-                    return IsSigned(channel.DataType) ? (number << unused) >> unused : number;
-                default:
-                    return bytes;
+                    return KindOf(channel) == 's' ? (number << unused) >> unused : number;
             }
         }
 
+        /// <summary>
+        /// Writes a value channel: bytes as they are, any other value as a number of the channel's
+        /// type.
+        /// </summary>
         public void SetChannelValue(OmsChannel channel, object value)
         {
-            byte[] bytes;
-            switch (value is byte[]? 'b' : KindOf(channel))
+            var bytes = value as byte[];
+            if (bytes == null && KindOf(channel) == 'f')
             {
-                case 'b':
-                    bytes = (byte[])value;
-                    break;
-                case 'f':
-                    bytes = (channel.Length == 4 ? BitConverter.GetBytes(Convert.ToSingle(value)) : BitConverter.GetBytes(Convert.ToDouble(value))).Reverse().ToArray();
-                    break;
-                default:
-                    var number = Convert.ToInt64(value);
-                    bytes = Enumerable.Range(0, (int)channel.Length).Select(i => (byte)(number >> (8 * ((int)channel.Length - 1 - i)))).ToArray();
-                    break;
+                bytes = (channel.Length == 4 ? BitConverter.GetBytes(Convert.ToSingle(value)) : BitConverter.GetBytes(Convert.ToDouble(value))).Reverse().ToArray();
+            }
+            else if (bytes == null)
+            {
+                var number = Convert.ToInt64(value);
+                bytes = Enumerable.Range(0, (int)channel.Length).Select(i => (byte)(number >> (8 * ((int)channel.Length - 1 - i)))).ToArray();
             }
             WriteChannel(channel, data => Array.Copy(bytes, 0, data, channel.ByteOffset, Math.Min(bytes.Length, data.Length - (int)channel.ByteOffset)));
         }
@@ -346,33 +346,79 @@ namespace Velteza.Oms.Managers
 
         private static uint SizeOf(ModuleParameterDataType dataType)
         {
-            var name = dataType.ToString();
-            if (name.EndsWith("64") || dataType == ModuleParameterDataType.Double || name.EndsWith("Long"))
+            switch (dataType)
             {
-                return 8;
+                case ModuleParameterDataType.Integer16:
+                case ModuleParameterDataType.Unsigned16:
+                case ModuleParameterDataType.Int16:
+                case ModuleParameterDataType.Uint16:
+                case ModuleParameterDataType.UnSigned16:
+                case ModuleParameterDataType.Short:
+                case ModuleParameterDataType.UnsignedShort:
+                    return 2;
+                case ModuleParameterDataType.Integer32:
+                case ModuleParameterDataType.Unsigned32:
+                case ModuleParameterDataType.Int32:
+                case ModuleParameterDataType.Uint32:
+                case ModuleParameterDataType.UnSigned24:
+                case ModuleParameterDataType.UnSigned32:
+                case ModuleParameterDataType.Int:
+                case ModuleParameterDataType.UnsignedInt:
+                case ModuleParameterDataType.Float32:
+                case ModuleParameterDataType.Single:
+                case ModuleParameterDataType.PBoolean:
+                    return 4;
+                case ModuleParameterDataType.V2:
+                    return 5;
+                case ModuleParameterDataType.Integer64:
+                case ModuleParameterDataType.Unsigned64:
+                case ModuleParameterDataType.Int64:
+                case ModuleParameterDataType.Uint64:
+                case ModuleParameterDataType.Unsigned40:
+                case ModuleParameterDataType.UnSigned40:
+                case ModuleParameterDataType.Long:
+                case ModuleParameterDataType.UnsignedLong:
+                case ModuleParameterDataType.Float64:
+                case ModuleParameterDataType.Double:
+                    return 8;
+                default:
+                    return 1;
             }
-            if (name.EndsWith("32") || name.EndsWith("24") || dataType == ModuleParameterDataType.Single || dataType == ModuleParameterDataType.PBoolean || name.EndsWith("Int"))
-            {
-                return 4;
-            }
-            return name.EndsWith("16") || name.EndsWith("Short") ? 2u : dataType == ModuleParameterDataType.V2 ? 5u : 1u;
         }
 
+        /// <summary>
+        /// How a value channel's bytes read: 'f' floating point, 's' signed or 'u' unsigned
+        /// integer, 'b' bytes.
+        /// </summary>
         private static char KindOf(OmsChannel channel)
         {
-            var name = channel.DataType.ToString();
-            if (name.StartsWith("Float") || channel.DataType == ModuleParameterDataType.Single || channel.DataType == ModuleParameterDataType.Double)
+            switch (channel.DataType)
             {
-                return channel.Length == 4 || channel.Length == 8 ? 'f' : 'b';
+                case ModuleParameterDataType.Float32:
+                case ModuleParameterDataType.Single:
+                case ModuleParameterDataType.Float64:
+                case ModuleParameterDataType.Double:
+                    return channel.Length == 4 || channel.Length == 8 ? 'f' : 'b';
+                case ModuleParameterDataType.Integer8:
+                case ModuleParameterDataType.Integer16:
+                case ModuleParameterDataType.Integer32:
+                case ModuleParameterDataType.Integer64:
+                case ModuleParameterDataType.Int16:
+                case ModuleParameterDataType.Int32:
+                case ModuleParameterDataType.Int64:
+                case ModuleParameterDataType.Short:
+                case ModuleParameterDataType.Int:
+                case ModuleParameterDataType.Long:
+                    return channel.Length <= 8 ? 's' : 'b';
+                case ModuleParameterDataType.OctetString:
+                case ModuleParameterDataType.ArrayOfBytes:
+                case ModuleParameterDataType.VisibleString:
+                case ModuleParameterDataType.String:
+                case ModuleParameterDataType.V2:
+                    return 'b';
+                default:
+                    return channel.Length <= 8 ? 'u' : 'b';
             }
-            var isInteger = name.Contains("Int") || name.Contains("int") || name.Contains("Unsigned") || name.Contains("Signed") || name == "Byte" || name == "Short" || name == "Long";
-            return isInteger && channel.Length <= 8 ? 'i' : 'b';
-        }
-
-        private static bool IsSigned(ModuleParameterDataType dataType)
-        {
-            var name = dataType.ToString();
-            return name.StartsWith("Int") || name == "Short" || name == "Long" || name == "OctetStringInteger8" || name == "OctetStringInteger16" || name == "OctetStringInteger32" || name == "OctetStringInteger64";
         }
 
         private byte[] Image(OmsChannel channel)
