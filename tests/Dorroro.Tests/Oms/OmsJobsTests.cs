@@ -5,8 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Dorroro.Common.Interfaces;
 using Dorroro.Core;
-using Dorroro.Core.Gsdml;
-using Dorroro.Core.OmsScanner;
 using Dorroro.Domain;
 using Dorroro.Domain.Gsdml;
 using Dorroro.IoCheckerApplication;
@@ -14,16 +12,15 @@ using Dorroro.Tests.Core;
 using Dorroro.Tests.Scanner;
 using ModulesInterop.DataItemProcessing.Domain;
 using ModulesInterop.DataItemProcessing.Factories;
-using Velteza.Core.S7Dos;
+using Prism.Ioc;
+using Velteza.Common.Interfaces;
 using Velteza.Gsdml.Domain;
 using Velteza.Oms.Domain;
 using Velteza.Oms.Managers;
 using Velteza.Oms.Native;
 using Velteza.Oms.OmsErrorDecoders.Factories;
 using Velteza.Oms.Scanner;
-using Velteza.S7;
-using Velteza.Services.Localization;
-using Velteza.Services.Options;
+using Velteza.Scanner.Common.Interfaces;
 using Xunit;
 
 namespace Dorroro.Tests.Oms
@@ -43,21 +40,20 @@ namespace Dorroro.Tests.Oms
         {
             OnOmsNetwork(() =>
             {
-                var adapters = new NetworkAdaptersManager(new NetworkCoreManager(null, null));
+                // The core as DorroroCore joins it (without a bootstrapper, as the interop starts it).
+                new DorroroCore(null, null);
+                var container = ContainerLocator.Container;
+                var adapters = container.Resolve<INetworkAdaptersManager>();
                 adapters.SelectAdapter(adapters.AvailableAdapters.Single());
-                var topologyManager = new TopologyManager(new GsdmlManager(LanguageManager.Instance));
-                var options = new OptionsManager(Path.GetTempPath());
-                options.SetOptionValue("ReadOmsInfoFromControllers", true, false);
+                container.Resolve<IOptionsManagerV2>().SetOptionValue("ReadOmsInfoFromControllers", true, false);
+                var topologyManager = container.Resolve<ITopologyManager>();
                 var scannerManager = NetworkScannerManagerTests.CreateOnDispatcherThread(() =>
                 {
-                    var created = new NetworkScannerManager(adapters, topologyManager, options);
+                    var created = (NetworkScannerManager)container.Resolve<INetworkScannerManager>();
                     created.Init();
                     return created;
                 });
-                // As DorroroCore registers them: the OMS scanner of the auxiliary core manager with the
-                // core's utilities and the PG/PC check of the central IO read-out.
-                var utilities = new OmsScannerManagerUtilities(scannerManager, topologyManager, new PgPcChecker<ICentralIoPgPcUtilities>(new CentralIoPgPcUtilities()));
-                var omsManager = (OmsScannerManager)new AuxiliaryCoreManager(adapters, options, null, null, utilities, new S7Manager()).OmsManager;
+                var omsManager = (OmsScannerManager)((IScannerAuxiliaryCoreManager)container.Resolve<IAuxiliaryCoreManager>()).OmsManager;
                 var scanner = scannerManager.Scanner;
                 ScannerJobsTests.RunAndWait(scanner.Processors.DcpProcessor, scanner.IdentifyDevices);
                 // What the cycle's end (through the dispatcher) and the controller phase's interface
@@ -73,7 +69,7 @@ namespace Dorroro.Tests.Oms
                 Assert.Equal(modulesBefore, cpu.Modules.Count);
 
                 // What the request runs beneath the check.
-                omsManager.ReadControllers(utilities.Devices);
+                omsManager.ReadControllers(container.Resolve<IOmsScannerManagerUtilities>().Devices);
 
                 Assert.Equal(new[] { "1 CPU: 1,2", "2 DI 16: 1" }, cpu.ScannerModules.Select(m => m.SlotNumber + " " + m.Name + ": " + string.Join(",", m.Submodules.Select(s => s.SubslotNumber))));
                 var rack = cpu.ScannerModules.Single(m => m.SlotNumber == 2).ImData;
