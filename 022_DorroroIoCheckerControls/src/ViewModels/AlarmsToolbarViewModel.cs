@@ -5,7 +5,6 @@ using Prism.Events;
 using Dorroro.EventLogging;
 using Dorroro.EventLogging.Events;
 using Dorroro.Gui.Common.Events;
-using Dorroro.Gui.Common.Models;
 using Dorroro.Gui.Common.ViewModels;
 using Dorroro.IoCheckerControls.Properties;
 using Dorroro.IoCheckerControls.Views;

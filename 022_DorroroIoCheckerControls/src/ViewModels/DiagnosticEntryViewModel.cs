@@ -6,7 +6,6 @@ using Dorroro.IoCheckerApplication;
 using Velteza.Common.ViewModels;
 using System;
 using ModulesInterop;
-using Velteza.Scanner.Domain.Models;
 
 /// <summary>
 /// Class representing ViewModel for alarm entries.

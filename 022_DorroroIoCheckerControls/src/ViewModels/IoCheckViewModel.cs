@@ -15,7 +15,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using DorroRoDomain = Dorroro.Domain.Model;
 
 using System.Reflection;
 using ModulesInterop;

@@ -6,7 +6,6 @@ using Dorroro.Common.Interfaces;
 using Dorroro.Domain;
 using Dorroro.Domain.Gsdml;
 using Dorroro.Gui.Common.Events.IOCheck;
-using Dorroro.IoCheckerApplication.Controller.Checker;
 using Dorroro.IoCheckerControls.Properties;
 using Velteza.Common.ViewModels;
 using Velteza.Gsdml.Domain;

@@ -9,7 +9,6 @@ using System.Data;
 using System.Windows.Data;
 using Velteza.UI.Common.Commands;
 using Velteza.Common.Base;
-using ModulesInterop.Collections;
 
 namespace Dorroro.IoCheckerControls.ViewModels.Parameters
 {
