@@ -44,6 +44,13 @@ namespace ModulesInterop
         PowerSupplyAP,
         IoMasterSystemRedundancyS2,
         PnForSafetyModule,
-        PnForSafetyPowerModule
+        PnForSafetyPowerModule,
+
+        // Names the OMS IO check uses for the categories above.
+        Legacy = Unsupported,
+        NotSupported = Unsupported,
+        NotDefined = Unknown,
+        SafetyFModule = Failsafe,
+        SafetyModule = Power
     }
 }
