@@ -20,7 +20,7 @@ namespace ModulesInterop
         ObservableCollection<IoCheckerModule> Modules                   { get; set; }
         IoCheckerModule                       SelectedModule            { get; set; }
         System.Collections.Generic.List<IModule>  ParametersCopy                  { get; set; }
-        SerializableCollection<IModule>     ModuleParameters            { get; set; }
+        Velteza.PlatformDependent.Collections.SerializableCollections.SerializableCollection<IModule> ModuleParameters            { get; set; }
         bool                                AreModulesLoaded            { get; set; }
         bool                                IsModuleSelected            { get; set; }
     }

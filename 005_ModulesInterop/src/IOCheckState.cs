@@ -14,6 +14,21 @@ namespace ModulesInterop
         // Names the OMS IO check uses: running, off after a failed start, off after a stop.
         On = IOChecking,
         Off = Idle,
-        Off_SV = Idle
+        Off_SV = Idle,
+
+        // States that the IO check views (016, 022) set and read; Selectiolist and None are the
+        // device selection, Iotest is Init (a device loaded for the IO test).
+        Init,
+        ParameterAssignment,
+        ParameterAssigned,
+        ParameterSet,
+        ProjectLoaded,
+        IoCheckEvaluated,
+        Error,
+        Iotestmodecard,
+        BlinkCardOnNotOperational,
+        Selectiolist = DeviceSelection,
+        None = DeviceSelection,
+        Iotest = Init
     }
 }

@@ -16,7 +16,7 @@ namespace ModulesInterop
         private IDevice device;
         private ObservableCollection<IoCheckerModule> modules;
         private IoCheckerModule selectedModule;
-        private SerializableCollection<IModule> moduleParameters;
+        private Velteza.PlatformDependent.Collections.SerializableCollections.SerializableCollection<IModule> moduleParameters;
         private bool areModulesLoaded;
         private bool isModuleSelected;
         private ControllerViewModel controller;
@@ -65,7 +65,7 @@ namespace ModulesInterop
             }
         }
 
-        public SerializableCollection<IModule> ModuleParameters
+        public Velteza.PlatformDependent.Collections.SerializableCollections.SerializableCollection<IModule> ModuleParameters
         {
             get { return moduleParameters; }
             set 

@@ -596,6 +596,30 @@ namespace ModulesInterop
         /// <summary>
         /// When user toggle the mode of the module, created views in the category should be removed and rebuild - appropriate for actual mode
         /// </summary>
+        /// <summary>
+        /// Set by the parameter view while the module is selected there.
+        /// </summary>
+        public Action UpdateParameters { get; set; }
+
+        /// <summary>
+        /// The useable module chosen in the parameter view; it is the module's own choice.
+        /// </summary>
+        public Velteza.Gsdml.Domain.Interfaces.IGsdmlModule SelectedUseableModule
+        {
+            get { return Module.SelectedUseableModule; }
+            set { Module.SelectedUseableModule = value; OnPropertyChanged("SelectedUseableModule"); }
+        }
+
+        /// <summary>
+        /// The useable submodule chosen in the parameter view, or EmptySubmodule.
+        /// </summary>
+        public UseableSubmoduleItem SelectedUseableSubmodule { get; set; }
+
+        /// <summary>
+        /// The first entry of the useable submodules offered in the parameter view: no submodule.
+        /// </summary>
+        public UseableSubmoduleItem EmptySubmodule { get; } = new UseableSubmoduleItem { Submodule = new GsdmlSubmodule() };
+
         public bool ResetViewModels
         {
             get { return resetViewModels; }
@@ -697,10 +721,18 @@ namespace ModulesInterop
         /// </returns>
         public IModuleViewModel ResolveModuleViewModel()
         {
+            var isRebuilt = ResetViewModels;
             // ResetViewModels is cleared only after a fresh view model was built for the current
             // category and mode.
             var moduleViewModel = moduleViewModelCreator.Create(this);
             ResetViewModels = false;
+
+            // A rebuilt view model has new channel view models, which the parameter view links
+            // its channel parameters to again.
+            if (isRebuilt)
+            {
+                UpdateParameters?.Invoke();
+            }
 
             return moduleViewModel;
         }
