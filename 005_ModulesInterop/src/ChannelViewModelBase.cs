@@ -127,6 +127,26 @@ namespace ModulesInterop
         /// </summary>
         public virtual bool IsOutput { get; set; }
 
+        /// <summary>
+        /// Set while the protocol shows the channel as not checkable.
+        /// </summary>
+        public bool IsDisabled
+        {
+            get { return isDisabled; }
+            set
+            {
+                isDisabled = value;
+                OnPropertyChanged("IsDisabled");
+            }
+        }
+
+        private bool isDisabled;
+
+        /// <summary>
+        /// Whether the protocol shows the channel index converted; no channel of this version does.
+        /// </summary>
+        public bool ConvertChannelIndex { get; set; }
+
         public IChannelViewModel ChannelDataContext
         {
             // Returns the instance itself, so bindings to ChannelDataContext and to the channel

@@ -28,7 +28,9 @@ namespace ModulesInterop
         string Comment { get; set; }
         int DataIndex { get; set; }
         bool IsCollapsed { get; set; }
-        bool IsOutput { get; }
+        bool IsOutput { get; set; }
+        bool IsDisabled { get; set; }
+        bool ConvertChannelIndex { get; }
 
         #endregion
 

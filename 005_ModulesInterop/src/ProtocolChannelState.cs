@@ -11,6 +11,11 @@ namespace ModulesInterop
         [Velteza.Services.Localization.LocalizedDescription("Msg_ModuleInterop_Views_ProtocolControl_OK", typeof(ModulesInterop.Properties.Resources))]
         OK,
         [Velteza.Services.Localization.LocalizedDescription("Msg_ModuleInterop_Views_ProtocolControl_NOK", typeof(ModulesInterop.Properties.Resources))]
-        NOK
+        NOK,
+
+        // Not checked since the last reset (None), or a state that an imported protocol text does
+        // not name (Planned).
+        None,
+        Planned
     }
 }

@@ -472,14 +472,14 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
             if (alreadyContains == null)
             {
-                if (module.OperationState == ModuleState.NotAllowedSetting)
+                if (module.OperationState == ModuleState.ParametrizationFault)
                 {
                     DiagnosticEntries.Add(parametrizationViewModel);
                 }
             }
             else
             {
-                if (module.OperationState == ModuleState.NotAllowedSetting)
+                if (module.OperationState == ModuleState.ParametrizationFault)
                 {
                     // The existing entry is kept and re-stamped so that the selection and the list
                     // position survive each refresh.

@@ -4,6 +4,7 @@ using Prism.Regions;
 using Dorroro.Common.Interfaces;
 using Dorroro.EventLogging;
 using Dorroro.EventLogging.Events;
+using EventBase = Dorroro.EventLogging.Events.EventBase;
 using Dorroro.Gui.Common.Events.IOCheck;
 using Dorroro.IoCheckerApplication;
 using Dorroro.IoCheckerControls.Properties;
