@@ -60,6 +60,11 @@ namespace Dorroro.Domain
         /// Defines the state of a device that stands in the topology as a part of another device;
         /// the topology comparison does not match it.
         /// </summary>
-        IsSubModule = 128
+        IsSubModule = 128,
+
+        /// <summary>
+        /// The IO check's device selection refuses a device in this state (being read again).
+        /// </summary>
+        IsCurrentlyRefreshed = 256
     }
 }

@@ -26,6 +26,8 @@ namespace Dorroro.Domain {
         ReadTopologyDone = Idle,
         TopologyTimeSyncedFinished = Idle,
         LoadedOnline = Idle,
-        ScanningFinished = Idle
+        ScanningFinished = Idle,
+        DevicesDiscovered = ReadDetails,
+        DevicesFinishedRefreshing = Idle
     }
 }

@@ -15,20 +15,16 @@ using Dorroro.Common.Static;
 using Dorroro.Domain;
 using Dorroro.Domain.Interfaces;
 using Dorroro.EventLogging;
-using Dorroro.Gui.Common.Events.CommonEventArgs;
 using Dorroro.Gui.Common.Events.DeviceList;
 using Dorroro.Gui.Common.Events.Topology;
 using Dorroro.Gui.Common.Events.IOCheck;
-using Dorroro.Gui.Common.Interfaces;
 using Dorroro.Gui.Common.Regions;
 using Dorroro.Gui.Common.WpfControls.Controls;
-using Dorroro.Gui.Common.WpfControls.ToolTipServices;
 using Dorroro.Gui.Common.WpfControls.ViewModels;
 using Dorroro.Gui.Modules.IOCheckModule.Properties;
 using Velteza.Common.Base;
 using Velteza.Common.ViewModels;
 using Velteza.PlatformDependent.Collections.SerializableCollections;
-using Velteza.Scanner.Common.Events;
 using Velteza.UI.Common.Commands;
 using Velteza.UI.Common.Interfaces;
 using Velteza.UI.Common.Services;
@@ -589,6 +585,14 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
 
                 DeviceListVm.UnsubscribeEvents();
             }
+        }
+
+        /// <summary>
+        /// A device highlighted in the topology becomes the selected device of the list.
+        /// </summary>
+        private void SelectDevice(IDevice device)
+        {
+            SelectedDevice = device;
         }
 
         private void SelectDeviceInDeviceList()

@@ -7,12 +7,10 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
     using Dorroro.Common.Events;
     using Dorroro.Common.Interfaces;
     using Dorroro.Domain;
-    using Dorroro.Domain.EventLogging.Levels;
     using Dorroro.Gui.Common.Events;
     using Dorroro.Gui.Common.Events.IOCheck;
     using Dorroro.Gui.Common.Regions;
     using Dorroro.IoCheckerApplication;
-    using Velteza.Scanner.Domain.PCLogic.Logging;
     using Velteza.UI.Common.Commands;
     using Velteza.UI.Common.Services;
     using System.Windows;
@@ -183,6 +181,37 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
                 // navigation, because SettingsSectionRegion is only available after
                 // SettingsWorkspaceView has loaded.
                 this.regionManager.RequestNavigate("WorkspaceRegion", "SettingsWorkspaceView", r => this.ShowGsdmlManager());                
+            }
+        }
+
+        /// <summary>
+        /// Takes a device sent to the IO check: without its GSDML file the user is offered the GSDML
+        /// manager, without a valid IP address the configuration of the device, and a device its
+        /// checker refuses the configuration too; any other device starts the IO check.
+        /// </summary>
+        private void LoadIOCheck(object parameter)
+        {
+            var device = parameter as IDevice;
+            if (device == null)
+            {
+                return;
+            }
+
+            if (!device.IsGSDMLAvailable)
+            {
+                this.LoadGsdmlFile();
+            }
+            else if (!device.IsCommunicationPossible)
+            {
+                this.ConfigureDevice(device);
+            }
+            else if (this.ioCheckManager.CanInitializeIoCheck(device).IsFailure)
+            {
+                this.ResolveDeviceProblem(device);
+            }
+            else
+            {
+                this.StartIoCheck(device);
             }
         }
 

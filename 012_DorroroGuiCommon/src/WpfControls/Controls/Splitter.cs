@@ -20,6 +20,10 @@ namespace Dorroro.Gui.Common.WpfControls.Controls
         Close = Minimized,
         Collapsed = Minimized,
         Expanded = UserDefined,
+        // Names the IO check's device selection sets: a device selected shows its details beside
+        // the list (SplitterEnabled), none selected gives the list the whole pane (IsRightVisible).
+        SplitterEnabled = UserDefined,
+        IsRightVisible = Maximized,
     }
 
     [Serializable]
