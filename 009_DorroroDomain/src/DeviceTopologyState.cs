@@ -66,6 +66,11 @@ namespace Dorroro.Domain
         /// The device was found, but not where it sits in the topology (the configuration view
         /// offers no such device as a match).
         /// </summary>
-        RealPositionNotDetected = 256
+        RealPositionNotDetected = 256,
+
+        /// <summary>
+        /// The IO check's device selection refuses a device in this state (being read again).
+        /// </summary>
+        IsCurrentlyRefreshed = 512
     }
 }
