@@ -18,7 +18,6 @@ using Velteza.Common.DesignPatterns.Validation;
 using Velteza.Common.DesignPatterns.Validation.GenericRules;
 using Velteza.Common.Interfaces;
 using Velteza.Network.Communication.Infrastructure;
-using Velteza.Scanner.Common.Events;
 using Velteza.Scanner.Common.Interfaces;
 using Velteza.Scanner.Infrastructure;
 using Velteza.UI.Common.Localization;

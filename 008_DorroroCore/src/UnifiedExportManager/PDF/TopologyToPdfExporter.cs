@@ -17,7 +17,7 @@ internal class DeviceListColumn
     public string PropertyPath { get; set; }
 }
 
-public class TopologyToPdfExporter
+public class TopologyToPdfExporter : ITopologyToPdfExporter
 {
     private readonly IWpfPrintManager wpfPrintManager;
     private ExportSettings settings;

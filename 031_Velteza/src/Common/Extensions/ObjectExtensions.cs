@@ -30,6 +30,14 @@ namespace Velteza.Common.Extensions
         }
 
         /// <summary>
+        /// The description of an enum value in the UI culture, set flags joined by <paramref name="separator"/>.
+        /// </summary>
+        public static string GetDescription(this Enum value, string separator)
+        {
+            return value.GetDescription(CultureInfo.CurrentUICulture, separator);
+        }
+
+        /// <summary>
         /// The description of an enum value in <paramref name="culture"/>; for a combination of flags
         /// the descriptions of the set flags joined by <paramref name="separator"/>.
         /// </summary>

@@ -24,5 +24,10 @@ namespace Velteza.Common.Interfaces
         /// True when the column is shown.
         /// </summary>
         bool IsVisible { get; }
+
+        /// <summary>
+        /// The position of the column as the grid shows it.
+        /// </summary>
+        int DisplayIndex { get; }
     }
 }

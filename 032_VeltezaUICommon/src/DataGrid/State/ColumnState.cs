@@ -26,5 +26,10 @@ namespace Velteza.UI.Common.DataGrid.State
         public Visibility Visibility { get; }
 
         public bool IsVisible => Visibility == Visibility.Visible;
+
+        /// <summary>
+        /// The column's position in its grid's state, which keeps the columns in display order.
+        /// </summary>
+        public int DisplayIndex { get; set; }
     }
 }

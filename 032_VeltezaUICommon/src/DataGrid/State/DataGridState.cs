@@ -18,6 +18,8 @@ namespace Velteza.UI.Common.DataGrid.State
         {
             DataGridId = dataGridId;
             this.columns = columns?.ToList() ?? new List<ColumnState>();
+            for (var i = 0; i < this.columns.Count; i++)
+                this.columns[i].DisplayIndex = i;
         }
 
         public string DataGridId { get; }

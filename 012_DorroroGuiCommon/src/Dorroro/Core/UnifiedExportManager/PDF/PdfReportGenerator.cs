@@ -5,20 +5,22 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 	using System.IO;
 	using System.Linq;
 	using System.Threading;
-	using MigraDoc.DocumentObjectModel;
-	using MigraDoc.DocumentObjectModel.Shapes;
-	using MigraDoc.DocumentObjectModel.Tables;
-	using MigraDoc.Rendering;
-	using PdfSharp.Drawing;
-	using PdfSharp.Pdf;
+	using MigraDocCore.DocumentObjectModel;
+	using MigraDocCore.DocumentObjectModel.Shapes;
+	using MigraDocCore.DocumentObjectModel.Tables;
+	using MigraDocCore.Rendering;
+	using PdfSharpCore.Drawing;
+	using PdfSharpCore.Pdf;
+	using PdfSharpCore.Utils;
+	using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
     using Dorroro.Common.ExportManager;
     using Dorroro.Domain;
     using Velteza.Common.Extensions;
     using Velteza.Common.Interfaces;
     using Dorroro.Gui.Common.Properties;
     using Velteza.Common;
-	using Color = MigraDoc.DocumentObjectModel.Color;
-	using Image = MigraDoc.DocumentObjectModel.Shapes.Image;
+	using Color = MigraDocCore.DocumentObjectModel.Color;
+	using Image = MigraDocCore.DocumentObjectModel.Shapes.Image;
 
 	public static class PdfReportGenerator
 	{
@@ -252,12 +254,13 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 		{
 			Document document = new Document();
 			Section section = new Section();
-			PdfDocumentRenderer printer = new PdfDocumentRenderer(true, PdfFontEmbedding.Default) {
+			PdfDocumentRenderer printer = new PdfDocumentRenderer(true) {
 				Document = document
 			};
 			// Font files are registered before any measuring or rendering, since WrapText measures
 			// with the Normal style font.
 			LoadFonts();
+			ImageSource.ImageSourceImpl = ImageSource.ImageSourceImpl ?? new ImageSharpImageSource<SixLabors.ImageSharp.PixelFormats.Rgba32>();
 			SetStyles(document);
 			CreateCoverPage(document, settings);
 			// The contents section is added second so it follows the cover page, but it is filled
@@ -323,7 +326,6 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 			{
 				XGraphics xGraphics = XGraphics.FromPdfPage(pdfRenderer.PdfDocument.Pages[pageCounter]);
 				xGraphics.MUH = PdfFontEncoding.Unicode;
-				xGraphics.MFEH = PdfFontEmbedding.Default;
 				// Points on the landscape page. The band starts at 43 pt, about 1.5 cm, in line
 				// with LeftMargin. It ends at 75.5 pt, about 2.7 cm, which is above the 3.5 cm
 				// TopMargin of the content sections.
@@ -337,7 +339,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 						ColorSpace = XColorSpace.Rgb
 					}, XLinearGradientMode.Horizontal),
 					xRect);
-				XPdfFontOptions xPdfFontOptions = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
+				XPdfFontOptions xPdfFontOptions = new XPdfFontOptions(PdfFontEncoding.Unicode);
 				xGraphics.DrawString(
 					"s",
 					new XFont(SiemensLogoFont, 21.5, XFontStyle.Regular, xPdfFontOptions),
@@ -523,7 +525,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 				return text; //Can't break line, because width <= 0
 			}
 
-			TextMeasurement textMeasure = new TextMeasurement(style.Font.Clone());
+			TextMeasurement textMeasure = new TextMeasurement(XGraphics.CreateMeasureContext(new XSize(1, 1), XGraphicsUnit.Point, XPageDirection.Downwards), style.Font.Clone());
 			string[] lines = text.Split(new string[] { "\n" }, StringSplitOptions.None);
 			string result = string.Empty;
 			foreach (string line in lines)
@@ -614,7 +616,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 				Uri myFontName = new Uri(pathFontSiemensSans);
 				try
 				{
-					XPrivateFontCollection.Global.Add(myFontName, "./#Siemens Sans Global");
+					FontResolver.SetupFontsFiles(new[] { myFontName.LocalPath });
 				}
 				catch (Exception)
 				{
@@ -627,7 +629,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 				Uri myFontName = new Uri(pathFontSiemensOutdoor);
 				try
 				{
-					XPrivateFontCollection.Global.Add(myFontName, "./#Siemens Logo");
+					FontResolver.SetupFontsFiles(new[] { myFontName.LocalPath });
 				}
 				catch (Exception)
 				{
@@ -1047,7 +1049,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 				foreach (var paragraph in document.Sections[sectionIndex].Elements.OfType<Paragraph>())
 				{
 					//if there is a bookmark -> create toc
-					var bookmark = paragraph.Elements.OfType<MigraDoc.DocumentObjectModel.Fields.BookmarkField>().FirstOrDefault();
+					var bookmark = paragraph.Elements.OfType<MigraDocCore.DocumentObjectModel.Fields.BookmarkField>().FirstOrDefault();
 					if (bookmark != null)
 					{
 						string chapterTitle = string.Empty;
@@ -1133,7 +1135,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 					// convert pixels to cm
 					var width = image.Size.Width / (dpi / pointsPerCm);
 					var height = image.Size.Height / (dpi / pointsPerCm);
-					Image graphic = new Image(pathToImage) {
+					Image graphic = new Image { Source = ImageSource.FromFile(pathToImage),
 						LockAspectRatio = true,
 						RelativeVertical = RelativeVertical.Line,
 						RelativeHorizontal = RelativeHorizontal.Margin,
@@ -1296,7 +1298,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 					// The aspect lock is off, but every tile has the same pixel size, so the
 					// stretch to 27.7 x 19 cm is equal on all pages and neighbouring tiles line
 					// up.
-					Image cropedImage = new Image(croppedImagePath) {
+					Image cropedImage = new Image { Source = ImageSource.FromFile(croppedImagePath),
 						LockAspectRatio = false,
 						RelativeVertical = RelativeVertical.Line,
 						RelativeHorizontal = RelativeHorizontal.Margin,
@@ -1369,7 +1371,6 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 					mapIndex++; //better start at 1
 					XGraphics gfx = XGraphics.FromPdfPage(pdfDocument.PdfDocument.Pages[pageIndex++]);
 					gfx.MUH = PdfFontEncoding.Unicode;
-					gfx.MFEH = PdfFontEmbedding.Default;
 
 					//Up arrow
 					int hint = (mapIndex - totalCols); //mapIndex - columnInRow
