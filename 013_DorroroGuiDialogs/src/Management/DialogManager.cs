@@ -9,7 +9,7 @@ using Velteza.UI.Common.Events;
 namespace Dorroro.Gui.Dialogs.Management
 {
     /// <summary>
-    /// Shows the version window and the F-address reset dialog and sends bug reports when asked
+    /// Shows the version window, the unified export dialog and the F-address reset dialog and sends bug reports when asked
     /// through the event aggregator; the dialogs run on the UI thread and their view models come
     /// from the container.
     /// </summary>
@@ -25,6 +25,7 @@ namespace Dorroro.Gui.Dialogs.Management
             eventAggregator.GetEvent<ShowVersionEvent>().Subscribe(ShowVersion, ThreadOption.UIThread);
             eventAggregator.GetEvent<ShowBugreportWindowEvent>().Subscribe(SendBugreport, ThreadOption.UIThread);
             eventAggregator.GetEvent<ShowResetFAddressDialogEvent>().Subscribe(ShowResetFAddresses, ThreadOption.UIThread);
+            eventAggregator.GetEvent<ShowUnifiedExportDialogEvent>().Subscribe(ShowUnifiedExport, ThreadOption.UIThread);
         }
 
         private void ShowVersion(object payload)
@@ -37,6 +38,15 @@ namespace Dorroro.Gui.Dialogs.Management
         {
             var window = new ResetFAddressesWindow(container.Resolve<ResetFAddressesViewModel>(), eventAggregator);
             window.UpdateData(device);
+            window.ShowDialog();
+        }
+
+        /// <summary>
+        /// The toolbar that publishes the event has put what to export into the export data manager.
+        /// </summary>
+        private void ShowUnifiedExport(object payload)
+        {
+            var window = new UnifiedExportWindow(container.Resolve<UnifiedExportViewModel>());
             window.ShowDialog();
         }
 
