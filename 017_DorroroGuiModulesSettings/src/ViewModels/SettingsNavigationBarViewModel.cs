@@ -8,7 +8,8 @@ using Velteza.UI.Common.Commands;
 namespace Dorroro.Gui.Modules.Settings.ViewModels
 {
     /// <summary>
-    /// Backs the settings navigation bar: each button shows its section in the settings workspace.
+    /// Backs the settings navigation bar: each button shows its section in the settings workspace
+    /// and the section's toolbar (the general section's is the one that saves the options).
     /// </summary>
     public class SettingsNavigationBarViewModel : ViewModelBase
     {
@@ -25,7 +26,7 @@ namespace Dorroro.Gui.Modules.Settings.ViewModels
         {
             get
             {
-                showGeneralSectionView = showGeneralSectionView ?? new RelayCommand(p => ShowSection(nameof(SettingsGeneralSectionView)));
+                showGeneralSectionView = showGeneralSectionView ?? new RelayCommand(p => ShowSection(nameof(SettingsGeneralSectionView), nameof(SettingsNavigationToolbarView)));
                 return showGeneralSectionView;
             }
         }
@@ -34,14 +35,15 @@ namespace Dorroro.Gui.Modules.Settings.ViewModels
         {
             get
             {
-                showGsdmlManagerSectionView = showGsdmlManagerSectionView ?? new RelayCommand(p => ShowSection(nameof(SettingsGsdmlManagerSectionView)));
+                showGsdmlManagerSectionView = showGsdmlManagerSectionView ?? new RelayCommand(p => ShowSection(nameof(SettingsGsdmlManagerSectionView), nameof(SettingsGsdmlManagerToolbarView)));
                 return showGsdmlManagerSectionView;
             }
         }
 
-        private void ShowSection(string viewName)
+        private void ShowSection(string viewName, string toolbarName)
         {
             regionManager.RequestNavigate(SettingsModuleRegions.SettingsWorkspaceRegion, viewName);
+            regionManager.RequestNavigate(MainWindowRegions.TopToolbarRegion, toolbarName);
         }
     }
 }

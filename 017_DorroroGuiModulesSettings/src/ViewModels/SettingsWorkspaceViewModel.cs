@@ -7,7 +7,7 @@ namespace Dorroro.Gui.Modules.Settings.ViewModels
 {
     /// <summary>
     /// Backs the settings workspace: each time it is shown, its section region opens on the general
-    /// settings, the section that the navigation bar shows expanded.
+    /// settings, the section that the navigation bar shows expanded, with its toolbar.
     /// </summary>
     public class SettingsWorkspaceViewModel : ViewModelBase, INavigationAware
     {
@@ -30,6 +30,7 @@ namespace Dorroro.Gui.Modules.Settings.ViewModels
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
             regionManager.RequestNavigate(SettingsModuleRegions.SettingsWorkspaceRegion, nameof(SettingsGeneralSectionView));
+            regionManager.RequestNavigate(MainWindowRegions.TopToolbarRegion, nameof(SettingsNavigationToolbarView));
         }
     }
 }
