@@ -108,8 +108,7 @@ namespace Dorroro.Gui.Dialogs.ViewModels
             if (result.IsFailure)
             {
                 this.unifiedExportManager.PdfExportIsFinished -= this.PdfExportIsFinished;
-                this.messageBoxService.ShowError(Resources.Msg_DorroroGuiCommon_WpfControls_ViewModels_DeviceListExportHelper_ErrorMsgTitle,
-                    string.Format(Resources.Msg_DorroroGuiCommon_WpfControls_ViewModels_DeviceListExportHelper_ErrorMsg, result.ErrorMessage));
+                this.ShowFailure(result.ErrorMessage);
             }
         }
 
@@ -118,9 +117,14 @@ namespace Dorroro.Gui.Dialogs.ViewModels
             this.unifiedExportManager.PdfExportIsFinished -= this.PdfExportIsFinished;
             if (!string.IsNullOrEmpty(args.ErrorMessage))
             {
-                this.messageBoxService.ShowError(Resources.Msg_DorroroGuiCommon_WpfControls_ViewModels_DeviceListExportHelper_ErrorMsgTitle,
-                    string.Format(Resources.Msg_DorroroGuiCommon_WpfControls_ViewModels_DeviceListExportHelper_ErrorMsg, args.ErrorMessage));
+                this.ShowFailure(args.ErrorMessage);
             }
+        }
+
+        private void ShowFailure(string error)
+        {
+            this.messageBoxService.ShowError(Resources.Msg_DorroroGuiCommon_WpfControls_ViewModels_DeviceListExportHelper_ErrorMsgTitle,
+                string.Format(Resources.Msg_DorroroGuiCommon_WpfControls_ViewModels_DeviceListExportHelper_ErrorMsg, error));
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Dorroro.Common.Events;
@@ -9,15 +10,18 @@ using Dorroro.Common.ExportManager;
 using Dorroro.Common.Interfaces;
 using Dorroro.Core.UnifiedExportManager;
 using Dorroro.Domain;
+using Dorroro.Gui.Dialogs.ViewModels;
 using Dorroro.Print.Events;
 using Velteza.Common.Interfaces;
+using Velteza.UI.Common.Services;
+using Velteza.UI.Common.Services.Events;
 using Xunit;
 
 namespace Dorroro.Tests.Export
 {
     /// <summary>
-    /// The exports of the unified export dialog, through the export manager the bootstrapper
-    /// registers. The topology picture of a PDF report comes from the WPF print manager, which
+    /// The exports of the unified export dialog, through its view model or the export manager the
+    /// bootstrapper registers, as the dialog calls it. The topology picture of a PDF report comes from the WPF print manager, which
     /// needs WPF: here a print manager writes a plain picture in its place.
     /// </summary>
     public class UnifiedExportTests : IDisposable
@@ -118,22 +122,53 @@ namespace Dorroro.Tests.Export
             }
         }
 
-        [Fact]
-        public void TopologyToCsvAndToXmlHoldTheSameDevices()
+        /// <summary>
+        /// The file dialog: a topology file for the XML export, a text file for the CSV export.
+        /// </summary>
+        private class SaveDialog : IDialogService
         {
-            var manager = new UnifiedExportManager(new PicturePrintManager());
-            var topology = Topology("plc-1", "io-1");
-            var csv = Settings(topology, "devices.csv");
-            var xml = Settings(topology, "devices.xml");
+            private readonly string directory;
 
-            Assert.True(manager.ExportTopologyToCsv(csv).IsSuccess);
-            Assert.True(manager.ExportTopologyToXml(xml).IsSuccess);
+            public SaveDialog(string directory)
+            {
+                this.directory = directory;
+            }
 
+            public DialogResult ShowSaveFileDialog(string saveKey, DialogType type)
+            {
+                return new DialogResult(true, Path.Combine(directory, type == DialogType.TopologyDialog ? "devices.xml" : "devices.csv"), 0);
+            }
+
+            public DialogResult ShowOpenFileDialog(string saveKey, DialogType type, bool multiSelection, bool validateNames = true)
+            {
+                return new DialogResult(false, string.Empty, 0);
+            }
+        }
+
+        [Fact]
+        public void TopologyToCsvAndToXmlFromTheExportDialogHoldTheSameDevices()
+        {
+            // What the topology toolbar puts into the export data manager before it opens the dialog.
+            var dataManager = new ExportDataManager(null, null)
+            {
+                ExportedTopologies = new List<Topology> { Topology("plc-1", "io-1") },
+                ColumnStates = Settings(null, string.Empty).DeviceListColumnStates,
+                IsExportTopologyToXmlEnabled = true,
+                ExportTopologyToXml = true,
+                ExportTopologyAsCsv = true
+            };
+            var dialog = new UnifiedExportViewModel(dataManager, new UnifiedExportManager(new PicturePrintManager()), new SaveDialog(directory), null);
+            var closed = false;
+            dialog.CloseWindow += (sender, args) => closed = true;
+
+            dialog.ExportCommand.Execute(null);
+
+            Assert.True(closed);
             // The title row, the headers in display order, then a row per device.
-            var separator = csv.Culture.TextInfo.ListSeparator;
+            var separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
             Assert.Equal(new[] { "devices" + separator, "IP address" + separator + "Name", "10.0.0.1" + separator + "plc-1", "10.0.0.2" + separator + "io-1" },
-                File.ReadAllLines(csv.Path));
-            Assert.Equal(new[] { "plc-1", "io-1" }, Dorroro.Domain.Topology.Deserialize(xml.Path).DeviceCollection.Select(d => d.NameOfStation));
+                File.ReadAllLines(Path.Combine(directory, "devices.csv")));
+            Assert.Equal(new[] { "plc-1", "io-1" }, Dorroro.Domain.Topology.Deserialize(Path.Combine(directory, "devices.xml")).DeviceCollection.Select(d => d.NameOfStation));
         }
 
         [Fact]
