@@ -14,9 +14,10 @@ using Velteza.UI.Common.Events;
 namespace Dorroro.Gui.Dialogs.Management
 {
     /// <summary>
-    /// Shows the version window, the F-address reset dialog and the device dialogs (configuration,
-    /// I&amp;M records, advanced reset) and sends bug reports when asked through the event aggregator;
-    /// the dialogs run on the UI thread and their view models come from the container.
+    /// Shows the version window, the unified export dialog, the F-address reset dialog and the
+    /// device dialogs (configuration, I&amp;M records, advanced reset) and sends bug reports when asked
+    /// through the event aggregator; the dialogs run on the UI thread and their view models come
+    /// from the container.
     /// </summary>
     public class DialogManager : IDorroroDialogManager
     {
@@ -30,6 +31,7 @@ namespace Dorroro.Gui.Dialogs.Management
             eventAggregator.GetEvent<ShowVersionEvent>().Subscribe(ShowVersion, ThreadOption.UIThread);
             eventAggregator.GetEvent<ShowBugreportWindowEvent>().Subscribe(SendBugreport, ThreadOption.UIThread);
             eventAggregator.GetEvent<ShowResetFAddressDialogEvent>().Subscribe(ShowResetFAddresses, ThreadOption.UIThread);
+            eventAggregator.GetEvent<ShowUnifiedExportDialogEvent>().Subscribe(ShowUnifiedExport, ThreadOption.UIThread);
             eventAggregator.GetEvent<ConfigureDeviceEvent>().Subscribe(ConfigureDevice, ThreadOption.UIThread);
             eventAggregator.GetEvent<ShowImRecordDialogEvent>().Subscribe(ShowImRecords, ThreadOption.UIThread);
             eventAggregator.GetEvent<ShowAdvancedResetDialogEvent>().Subscribe(ShowAdvancedReset, ThreadOption.UIThread);
@@ -71,6 +73,15 @@ namespace Dorroro.Gui.Dialogs.Management
         {
             var window = new ResetFAddressesWindow(container.Resolve<ResetFAddressesViewModel>(), eventAggregator);
             window.UpdateData(device);
+            window.ShowDialog();
+        }
+
+        /// <summary>
+        /// The toolbar that publishes the event has put what to export into the export data manager.
+        /// </summary>
+        private void ShowUnifiedExport(object payload)
+        {
+            var window = new UnifiedExportWindow(container.Resolve<UnifiedExportViewModel>());
             window.ShowDialog();
         }
 
