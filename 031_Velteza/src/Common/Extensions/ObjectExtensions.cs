@@ -41,11 +41,6 @@ namespace Velteza.Common.Extensions
         /// The description of an enum value in <paramref name="culture"/>; for a combination of flags
         /// the descriptions of the set flags joined by <paramref name="separator"/>.
         /// </summary>
-        public static string GetDescription(this Enum value, string separator)
-        {
-            return value.GetDescription(CultureInfo.CurrentUICulture, separator);
-        }
-
         public static string GetDescription(this Enum value, CultureInfo culture, string separator)
         {
             if (value == null)
