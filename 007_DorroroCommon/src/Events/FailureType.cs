@@ -39,7 +39,7 @@ namespace Dorroro.Common.Events
         PackageLevel = 6,
 
         /// <summary>
-        /// The device refused the connection (PNIO error code 1 0xB0).
+        /// The device refused the access with PNIO error code 1 0xB0 (invalid index).
         /// </summary>
         ConnectionLevel = 7,
 

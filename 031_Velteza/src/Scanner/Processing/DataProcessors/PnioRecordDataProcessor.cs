@@ -16,8 +16,8 @@ namespace Velteza.Scanner.Processing.DataProcessors
     /// <summary>
     /// Fills the records a device answered into its domain objects: I&amp;M0-3 into the module at
     /// the slot read, the diagnosis into the device's entries, the ARData into its AR data, the
-    /// real identification into its modules and an IO-Link master's port configuration into its
-    /// module. An answer with an error status or without record data changes nothing.
+    /// real identification into its modules, the base unit record and an IO-Link master's port
+    /// configuration into the module read. An answer with an error status or without record data changes nothing.
     /// </summary>
     public class PnioRecordDataProcessor
     {
@@ -77,6 +77,9 @@ namespace Velteza.Scanner.Processing.DataProcessors
                     break;
                 case ReadRealIdentificationDataRequestParameters _ when answer.RealIdentificationDataRecord != null:
                     this.ProcessModules(device, answer.RealIdentificationDataRecord);
+                    break;
+                case ReadModuleBaseUnitRequestParameters _ when module != null:
+                    module.HasWhiteBaseUnit = answer.RecordData[0] == 1;
                     break;
                 case ReadIoLinkPortConfigurationRequestParameters _ when module != null && answer.IoLinkMasterPortConfigurationRecord != null:
                     this.ProcessPortConfiguration(module, answer.IoLinkMasterPortConfigurationRecord);
