@@ -104,7 +104,8 @@ namespace Velteza.Scanner.Processing.DataProcessors
 
         /// <summary>
         /// The entries replace the device's; each channel, extended or qualified diagnosis is one
-        /// entry, a manufacturer-specific structure one entry with its data.
+        /// entry, a manufacturer-specific structure one entry with its data. The diagnosis data
+        /// manager gives them their texts once they are the device's.
         /// </summary>
         private void ProcessDiagnosis(IScannerDevice device, DeviceDiagnosticRecord record)
         {
@@ -138,11 +139,12 @@ namespace Velteza.Scanner.Processing.DataProcessors
                 }
             }
 
-            this.diagnosticDataManager?.UpdateGsdmlDiagnosticData(device, entries);
             foreach (var entry in entries)
             {
                 device.AddDiagnosticEntry(entry);
             }
+
+            this.diagnosticDataManager?.UpdateGsdmlDiagnosticData(device, entries);
         }
 
         private IScannerDiagnosticEntry Entry(DiagnosisDataStructure data, DiagnosticEntryType type, ushort channel, ChannelPropertiesStructure properties, ushort errorType)
