@@ -7,7 +7,11 @@ namespace ModulesInterop
     {
         Unknown,
         Read,
-        Write
+        Write,
+
+        // Names the IO controller's IO check uses.
+        ReadRecord = Read,
+        WriteRecord = Write
     }
 
 

@@ -38,5 +38,10 @@ namespace ModulesInterop
         /// Sends the data used when checking stops.
         /// </summary>
         void SendStopData();
+
+        /// <summary>
+        /// Drops the channel data, before the module leaves the check.
+        /// </summary>
+        void Clear();
     }
 }

@@ -377,6 +377,11 @@ namespace ModulesInterop
         }
 
         /// <summary>
+        /// A module that stays disabled whenever the IO check starts, whatever the fail-safe setting.
+        /// </summary>
+        public bool IsForeverDisabled { get; set; }
+
+        /// <summary>
         /// The position of a CPU's mode switch (a <c>CpuSwitchStateEnum</c> value of the OMS stack)
         /// while the OMS IO check runs.
         /// </summary>

@@ -51,6 +51,12 @@ namespace ModulesInterop
         NotSupported = Unsupported,
         NotDefined = Unknown,
         SafetyFModule = Failsafe,
-        SafetyModule = Power
+        SafetyModule = Power,
+
+        // Names the IO controller's IO check uses: the server module that ends a station, a
+        // fail-safe module, a module without channels.
+        FailSafeServerModule = Terminator,
+        FailSafeModule = Failsafe,
+        PassiveModule = Empty
     }
 }

@@ -8,6 +8,10 @@ namespace ModulesInterop
         Online,
         Offline,
         ParametrizationFault,
-        Locked
+        Locked,
+
+        // Names the IO controller's IO check uses: exchanging data, and back in the check after a stop.
+        Ok = Online,
+        IoCheckActive = Offline
     }
 }

@@ -277,6 +277,11 @@ namespace ModulesInterop
     {
     }
 
+    public virtual void Clear()
+    {
+      ChannelData.Clear();
+    }
+
     public virtual void CreateDataRepresentation()
     {
     }

@@ -60,6 +60,9 @@ namespace Dorroro.Domain
         /// Defines the state of a device that stands in the topology as a part of another device;
         /// the topology comparison does not match it.
         /// </summary>
-        IsSubModule = 128
+        IsSubModule = 128,
+
+        // The name the IO check reads a device that left the network by.
+        Offline = Missing
     }
 }

@@ -26,6 +26,7 @@ namespace Dorroro.Domain {
         ReadTopologyDone = Idle,
         TopologyTimeSyncedFinished = Idle,
         LoadedOnline = Idle,
-        ScanningFinished = Idle
+        ScanningFinished = Idle,
+        Online = Idle
     }
 }

@@ -10,6 +10,7 @@ namespace Dorroro.IoCheckerApplication
     using Velteza.Common.Interfaces;
     using Velteza.Core.S7Dos;
     using Velteza.UI.Common.Services;
+    using Dorroro.Gui.Common.Services;
 
     /// <summary>
     /// This class use for registering and resolving internals of IoChecker.

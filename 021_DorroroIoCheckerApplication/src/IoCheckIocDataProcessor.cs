@@ -41,6 +41,7 @@ using System.Reflection;
 using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
+using IoTestLogger = Dorroro.Common.Logging.DorroroLogger;
 
 namespace Dorroro.IoCheckerApplication
 {
@@ -396,9 +397,7 @@ namespace Dorroro.IoCheckerApplication
                 if (module is not null)
                 {
                     module.ResolveModuleViewModel().ProcessRecord((int)parameters.Index,
-                        packetResponse.Responses.LastOrDefault().Packet.PnioReadResponse().RecordData,
-                        packetResponse,
-                        ModuleRecordTypeEnum.ReadRecord);
+                        packetResponse.Responses.LastOrDefault().Packet.PnioReadResponse().RecordData);
                 }
 
                 RemoveRecordFromBacklogRecordBacklog(parameters);
@@ -417,9 +416,7 @@ namespace Dorroro.IoCheckerApplication
                     if (module is not null)
                     {
                         module.ResolveModuleViewModel().ProcessRecord((int)parameters.Index,
-                            packetResponse.Responses.LastOrDefault().Packet.PnioWriteStatus().Status.ToBytes(false),
-                            packetResponse,
-                            ModuleRecordTypeEnum.WriteRecord);
+                            packetResponse.Responses.LastOrDefault().Packet.PnioWriteStatus().Status.ToBytes(false));
                     }
                 }
 

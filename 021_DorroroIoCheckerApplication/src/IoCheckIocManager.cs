@@ -1360,7 +1360,7 @@ namespace Dorroro.IoCheckerApplication
                 {
                     // View models are resolved after sorting because each one gets the complete,
                     // ordered list.
-                    module.ResolveModuleViewModel(new ModuleViewModelCreatorData(module, this.dataManager.Modules));
+                    module.ResolveModuleViewModel();
                 }
 
                 // Devices with a terminator are expected to have a fail-safe server module; when

@@ -119,7 +119,16 @@ namespace Dorroro.Common.Events
 
         // Names the OMS IO check uses for the messages above.
         DeviceInfrastructureError = MissingServerModuleError,
-        ProtectedCpuMemoryCardError = MemoryCardProtected
+        ProtectedCpuMemoryCardError = MemoryCardProtected,
+
+        // Names the IO controller's IO check uses for the messages above.
+        Disconnect = DeviceWasDisconnectedError,
+        IoTestDeviceModulesMissing = DeviceWasDisconnectedError,
+        IoTestDeviceOffline = DeviceIsOfflineError,
+        IoTestNotReady = IoTestNotReadyError,
+        IoTestArActive = ArConnectedToControllerError,
+        IoCheckMissingTerminator = MissingServerModuleError,
+        IoTestParameterization = ParametersLoadingFailedError
     }
 
     /// <summary>
@@ -141,6 +150,9 @@ namespace Dorroro.Common.Events
         /// Handled inside the IO test; not shown or forwarded.
         /// </summary>
         Hidden      = 4,
+
+        // The name the IO controller's IO check uses.
+        Info        = Information,
     }
 
     public class IoCheckEventArgs : EventArgs
