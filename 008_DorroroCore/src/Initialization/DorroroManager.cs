@@ -68,6 +68,8 @@ namespace Dorroro.Core.Initialization
             }
 
             registry.RegisterSingleton(typeof(IGsdmlManager), typeof(GsdmlManager));
+            // The measuring ranges of the GSDML parameters, which the IO check managers take.
+            registry.RegisterSingleton(typeof(IGsdmlValueItemRangeManager), typeof(GsdmlValueItemRangeManager));
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ using Dorroro.IoCheckerApplication.ControllerConfiguration;
 using ModulesInterop.DataItemProcessing.Domain;
 using ModulesInterop.DataItemProcessing.Factories;
 using PcapDotNet.StandIn;
+using Prism.Events;
 using Velteza.Gsdml.Domain;
 using Velteza.Network.Communication.PacketCommunication.Domain;
 using Velteza.Network.Controller.Builders;
@@ -20,6 +21,7 @@ using Velteza.Network.Controller.Builders.Utilities;
 using Velteza.Network.Controller.Domain;
 using Velteza.Network.Profinet.Configurations;
 using Velteza.Scanner.Common.Interfaces;
+using Velteza.Services.Localization;
 using Xunit;
 
 namespace Dorroro.Tests.IoCheck
@@ -74,10 +76,23 @@ namespace Dorroro.Tests.IoCheck
                     var standIn = StandInNetwork.Devices.Single(d => d.NameOfStation == "io-sp");
                     Assert.True(SpinWait.SpinUntil(() => standIn.Outputs(2, 1)?.SequenceEqual(new byte[] { 0x81 }) == true, 5000), "outputs " + BitConverter.ToString(standIn.Outputs(2, 1) ?? new byte[0]));
 
-                    Assert.True(SpinWait.SpinUntil(() => run.Alarms.Any(), 5000), "alarms");
-                    var alarm = run.Alarms.Single();
+                    Assert.True(SpinWait.SpinUntil(() => run.Alarms.Count == 2, 5000), "alarms");
+                    var alarm = run.Alarms.First();
                     Assert.Equal(new object[] { (ushort)1, (ushort)3, (ushort)1, 0x103u, 0x103u }, new object[] { alarm.AlarmType, alarm.Slot, alarm.Subslot, alarm.ModuleIdentNumber, alarm.SubmoduleIdentNumber });
                     Assert.Null(run.ModuleDiff);
+
+                    // The pull alarm of slot 2 as the data processor takes it (its dispatcher part
+                    // followed by reading): the alarm log's entry with its description, and the
+                    // pulled module's outputs reset, which reach the device as zero.
+                    var pull = run.Alarms.Last();
+                    var info = new AlarmInfo { AlarmType = pull.AlarmType, ModuleIdentNumber = (int)pull.ModuleIdentNumber, SlotNumber = pull.Slot, SubmoduleIdentNumber = (int)pull.SubmoduleIdentNumber, SubslotNumber = pull.Subslot };
+                    var entry = new AlarmLogEntry(new Alarm(info), new AlarmDecoder(LanguageManager.Instance).GetDescription(info));
+                    Assert.Equal(new object[] { 3, 2, "Pull." }, new object[] { entry.Type, entry.SlotNumber, entry.Description });
+                    var pulled = new Module { ModuleIndex = 2 };
+                    pulled.Submodules.Add(submodules[2]);
+                    new IoCheckIocDataProcessor(new EventAggregator(), null, null, null, null, null, null, LanguageManager.Instance).ResetOutputs(pulled);
+                    run.Controller.Devices.Single().GetOutputIoData(0, 2, 1).Value.Data = new DataItemProcessorFactory().Create().GetDataItemBytes(new DataItemBytesData(DigitalOutput));
+                    Assert.True(SpinWait.SpinUntil(() => standIn.Outputs(2, 1)?.SequenceEqual(new byte[] { 0 }) == true, 5000), "reset outputs " + BitConverter.ToString(standIn.Outputs(2, 1) ?? new byte[0]));
                 }
                 finally
                 {

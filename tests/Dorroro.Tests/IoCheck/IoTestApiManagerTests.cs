@@ -8,13 +8,17 @@ using Dorroro.IoCheckerApplication;
 using Dorroro.IoCheckerApplication.IoTestManagers;
 using ModulesInterop;
 using ModulesInterop.ModuleTemplates.DigitalModule.ViewModels;
+using Dorroro.Tests.Scanner;
 using Prism.Events;
 using Velteza.Common.Base;
+using Velteza.Scanner.Domain;
+using Velteza.Scanner.Domain.Interfaces;
 using Velteza.Scanner.Domain.Utils;
 using Xunit;
 
 namespace Dorroro.Tests.IoCheck
 {
+    [Collection("StandInNetwork")]
     public class IoTestApiManagerTests
     {
         [Fact]
@@ -54,6 +58,31 @@ namespace Dorroro.Tests.IoCheck
             device.NetworkMask = "255.255.255.0";
             device.ArData.ArConnections.Add(new ArConnection { InitiatorStationName = "plc-1" });
             Assert.Contains("plc-1", manager.IsStationIoTestReady(device).ErrorMessage);
+        }
+
+        /// <summary>
+        /// The API's stations and modules of the scanned stand-in network (Data/Scanner): the
+        /// controller is no station to test, io-1 (device 787) is supported and ready, the device
+        /// without a name of station is supported but not ready.
+        /// </summary>
+        [Fact]
+        public void StationsAndModulesOfTheScannedNetwork()
+        {
+            var scanner = ScannerJobsTests.Connect();
+            var processors = scanner.Processors;
+            ScannerJobsTests.RunAndWait(processors.DcpProcessor, scanner.IdentifyDevices);
+            CommunicationFilter ioDevices = d => !d.InterfaceRole.IsHandledLikeController();
+            ScannerJobsTests.RunAndWait(processors.EpmProcessor, () => processors.EpmProcessor.SendLookupRequests(ioDevices));
+            ScannerJobsTests.RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(ioDevices, 0xF821, true, true));
+            ScannerJobsTests.RunAndWait(processors.ReadImplicitProcessor, () => processors.ReadImplicitProcessor.SendReadImplicitRequests(ioDevices, 0xF000, true, false));
+            var devices = scanner.DataManager.Devices.Cast<IDevice>().OrderBy(d => d.IpAddress).ToList();
+            var manager = new IoTestApiManager(null, null, null, new EventAggregator(), null);
+
+            var stations = manager.GetIoTestApiStations(devices, devices);
+
+            Assert.Equal(new[] { "0 plc-1 False False", "1 io-1 True True", "2  True False" }, stations.Select(p => p.Id + " " + p.NameOfStation + " " + p.IsIoTestPossible + " " + p.IsIoTestReady));
+            Assert.Equal("192.168.0.2", stations[1].IpAddress);
+            Assert.Equal(new ushort[] { 0, 1 }, manager.GetIoTestApiModules(devices[1].Modules).Select(p => p.Slot));
         }
 
         /// <summary>
