@@ -16,6 +16,21 @@ namespace ModulesInterop
         Off = Idle,
         Off_SV = Idle,
 
+        // States that the IO check views (016, 022) set and read; Selectiolist and None are the
+        // device selection, Iotest is Init (a device loaded for the IO test).
+        Init,
+        ParameterAssignment,
+        ParameterAssigned,
+        ParameterSet,
+        ProjectLoaded,
+        IoCheckEvaluated,
+        Error,
+        Iotestmodecard,
+        BlinkCardOnNotOperational,
+        Selectiolist = DeviceSelection,
+        None = DeviceSelection,
+        Iotest = Init,
+
         // Names the IO controller's IO check uses: back to the start after a lost device, running,
         // stopped.
         Default = DeviceSelection,

@@ -63,6 +63,11 @@ namespace Dorroro.Domain
         IsSubModule = 128,
 
         // The name the IO check reads a device that left the network by.
-        Offline = Missing
+        Offline = Missing,
+
+        /// <summary>
+        /// The IO check's device selection refuses a device in this state (being read again).
+        /// </summary>
+        IsCurrentlyRefreshed = 256
     }
 }

@@ -27,6 +27,8 @@ namespace Dorroro.Domain {
         TopologyTimeSyncedFinished = Idle,
         LoadedOnline = Idle,
         ScanningFinished = Idle,
-        Online = Idle
+        Online = Idle,
+        DevicesDiscovered = ReadDetails,
+        DevicesFinishedRefreshing = Idle
     }
 }
