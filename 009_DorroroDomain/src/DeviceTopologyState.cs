@@ -68,6 +68,12 @@ namespace Dorroro.Domain
         /// <summary>
         /// The IO check's device selection refuses a device in this state (being read again).
         /// </summary>
-        IsCurrentlyRefreshed = 256
+        IsCurrentlyRefreshed = 512,
+
+        /// <summary>
+        /// The device was found, but not where it sits in the topology (the configuration view
+        /// offers no such device as a match).
+        /// </summary>
+        RealPositionNotDetected = 256
     }
 }
