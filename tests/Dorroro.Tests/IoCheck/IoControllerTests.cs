@@ -14,12 +14,15 @@ using ModulesInterop.DataItemProcessing.Factories;
 using PcapDotNet.StandIn;
 using Prism.Events;
 using Velteza.Gsdml.Domain;
+using Velteza.Common.Extensions;
 using Velteza.Network.Communication.PacketCommunication.Domain;
 using Velteza.Network.Controller.Builders;
 using Velteza.Network.Controller.Builders.Domain;
 using Velteza.Network.Controller.Builders.Utilities;
 using Velteza.Network.Controller.Domain;
 using Velteza.Network.Profinet.Configurations;
+using Velteza.Network.Profinet.Domain.Parameters.Pnio;
+using Velteza.Network.Profinet.Utilities;
 using Velteza.Scanner.Common.Interfaces;
 using Velteza.Services.Localization;
 using Xunit;
@@ -120,6 +123,38 @@ namespace Dorroro.Tests.IoCheck
                     var state = module.Submodules.Single().SubmoduleState;
                     Assert.Equal(2, state.IdentInfo);
                     Assert.True(state.ArInfo > 1);
+                }
+                finally
+                {
+                    run.Controller.Disconnect();
+                }
+            });
+        }
+
+        /// <summary>
+        /// A module's write and read records as the data processor sends them over the AR with
+        /// each sent cycle, and what its callbacks take from the answers: the write status, then
+        /// the record data that the device keeps.
+        /// </summary>
+        [Fact]
+        public void ModuleRecordsGoOverTheAr()
+        {
+            RunOnNetwork(() =>
+            {
+                var run = new Run("io-sp", "192.168.0.40", new Dictionary<ushort, Submodule> { [0] = Submodule(0x1), [1] = Submodule(0x101, inputs: new[] { new DataItem { DataType = ModuleParameterDataType.Unsigned8, Length = 1 } }) });
+                run.Connect();
+                try
+                {
+                    Assert.True(run.Connected.Wait(5000));
+                    var device = run.Controller.Devices.Single();
+                    var answers = new BlockingCollection<byte[]>();
+                    device.WriteRecord(new ArWriteRequestParameters { ResponseCallback = r => answers.Add(r.Responses.Last().Packet.PnioWriteStatus().Status.ToBytes(false)), ErrorCallback = p => answers.Add(null), TimedOutCallback = p => answers.Add(null), Api = 0, Slot = 1, Subslot = 1, Index = 2, Data = new byte[] { 0x12, 0x34 } });
+                    Assert.True(answers.TryTake(out var status, 5000));
+                    Assert.Equal(new byte[4], status);
+
+                    device.ReadRecord(new ArReadRequestParameters { ResponseCallback = r => answers.Add(r.Responses.Last().Packet.PnioReadResponse().RecordData), ErrorCallback = p => answers.Add(null), TimedOutCallback = p => answers.Add(null), Api = 0, Slot = 1, Subslot = 1, Index = 2, DataLength = 2 });
+                    Assert.True(answers.TryTake(out var data, 5000));
+                    Assert.Equal(new byte[] { 0x12, 0x34 }, data);
                 }
                 finally
                 {
