@@ -29,6 +29,12 @@ namespace ModulesInterop
         BlinkCardOnNotOperational,
         Selectiolist = DeviceSelection,
         None = DeviceSelection,
-        Iotest = Init
+        Iotest = Init,
+
+        // Names the IO controller's IO check uses: back to the start after a lost device, running,
+        // stopped.
+        Default = DeviceSelection,
+        DoingIOCheck = IOChecking,
+        Stop = Idle
     }
 }

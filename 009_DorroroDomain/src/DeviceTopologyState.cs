@@ -62,15 +62,18 @@ namespace Dorroro.Domain
         /// </summary>
         IsSubModule = 128,
 
-        /// <summary>
-        /// The device was found, but not where it sits in the topology (the configuration view
-        /// offers no such device as a match).
-        /// </summary>
-        RealPositionNotDetected = 256,
+        // The name the IO check reads a device that left the network by.
+        Offline = Missing,
 
         /// <summary>
         /// The IO check's device selection refuses a device in this state (being read again).
         /// </summary>
-        IsCurrentlyRefreshed = 512
+        IsCurrentlyRefreshed = 512,
+
+        /// <summary>
+        /// The device was found, but not where it sits in the topology (the configuration view
+        /// offers no such device as a match).
+        /// </summary>
+        RealPositionNotDetected = 256
     }
 }
