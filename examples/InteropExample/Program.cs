@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Threading.Tasks;
@@ -50,7 +51,7 @@ namespace InteropExample
             // The IO-test API that IoCheckCore registered when DorroroInterop set up the container; else one
             // built from the parts its station, module and state calls use: no IO check manager (it drives
             // the controller server), no message box service and no alarm log (both WPF).
-            IIoTestApiManager ioTestApi = ContainerLocator.Container?.Resolve<IIoTestApiManager>()
+            IIoTestApiManager ioTestApi = ResolveIoTestApi()
                 ?? new IoTestApiManager(null, new IoCheckerStateManager(null), new IoCheckDataManager(), new EventAggregator(), null);
             foreach (var station in ioTestApi.GetIoTestApiStations(devices, devices))
             {
@@ -67,11 +68,40 @@ namespace InteropExample
         }
 
         /// <summary>
+        /// Null when the container holds none, or (under Mono) cannot build it: its IO check manager
+        /// needs WPF.
+        /// </summary>
+        private static IIoTestApiManager ResolveIoTestApi()
+        {
+            try
+            {
+                return ContainerLocator.Container?.Resolve<IIoTestApiManager>();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("IO-test API of the container not available: " + ex.GetBaseException().Message);
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Scans with the IDorroroInterop that Dorroro.Interop.dll exports; null when it exports none.
         /// </summary>
         private static IList<IDevice> Scan(int seconds)
         {
-            var interop = new CompositionContainer(new AssemblyCatalog(typeof(IDorroroInterop).Assembly)).GetExportedValueOrDefault<IDorroroInterop>();
+            IDorroroInterop interop;
+            try
+            {
+                interop = new CompositionContainer(new AssemblyCatalog(typeof(IDorroroInterop).Assembly)).GetExportedValueOrDefault<IDorroroInterop>();
+            }
+            catch (CompositionException ex)
+            {
+                // Under Mono: creating it runs IoCheckCore, whose IO check parts need WPF.
+                Console.WriteLine("IDorroroInterop could not be created: no scan, the devices of the first snapshot are used");
+                Console.WriteLine(ex.Message);
+                return null;
+            }
+
             if (interop == null)
             {
                 Console.WriteLine("Dorroro.Interop.dll exports no IDorroroInterop: no scan, the devices of the first snapshot are used");
