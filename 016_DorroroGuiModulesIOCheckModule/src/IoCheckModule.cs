@@ -46,6 +46,10 @@ namespace Dorroro.Gui.Modules.IOCheckModule
             // the module loads.
             this.eventAggregator.GetEvent<SplashStatusEvent>().Publish(IOCheckModule.Properties.Resources.Msg_IOCheckModule_Initialization);
 
+            // The IO check's own parts (its managers, state and data managers, alarm log, IO-test
+            // API) go into the container that the program and its core set up, as the interop's do.
+            new IoCheckerApplication.IoCheckCore();
+
             // ----------------------------------------------
             // Register views to regions
             // ----------------------------------------------
