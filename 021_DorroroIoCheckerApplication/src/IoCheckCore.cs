@@ -55,6 +55,11 @@ namespace Dorroro.IoCheckerApplication
                 registry.RegisterSingleton<IDialogService, DialogService>();
             }
 
+            if (!registry.IsRegistered(typeof(IIoTestModuleSettings)))
+            {
+                registry.RegisterSingleton<IIoTestModuleSettings, IoTestModuleSettings>();
+            }
+
             // Registering EventAggregator
             if (!registry.IsRegistered(typeof(IEventAggregator)))
             {
