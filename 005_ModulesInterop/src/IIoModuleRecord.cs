@@ -7,11 +7,7 @@ namespace ModulesInterop
     {
         Unknown,
         Read,
-        Write,
-
-        // Names the IO controller's IO check uses.
-        ReadRecord = Read,
-        WriteRecord = Write
+        Write
     }
 
 

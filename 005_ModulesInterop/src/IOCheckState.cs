@@ -11,13 +11,7 @@ namespace ModulesInterop
         IOChecking,
         Idle,
 
-        // Names the OMS IO check uses: running, off after a failed start, off after a stop.
-        On = IOChecking,
-        Off = Idle,
-        Off_SV = Idle,
-
-        // States that the IO check views (016, 022) set and read; Selectiolist and None are the
-        // device selection, Iotest is Init (a device loaded for the IO test).
+        // States that the IO check views (016, 022) set and read.
         Init,
         ParameterAssignment,
         ParameterAssigned,
@@ -26,15 +20,6 @@ namespace ModulesInterop
         IoCheckEvaluated,
         Error,
         Iotestmodecard,
-        BlinkCardOnNotOperational,
-        Selectiolist = DeviceSelection,
-        None = DeviceSelection,
-        Iotest = Init,
-
-        // Names the IO controller's IO check uses: back to the start after a lost device, running,
-        // stopped.
-        Default = DeviceSelection,
-        DoingIOCheck = IOChecking,
-        Stop = Idle
+        BlinkCardOnNotOperational
     }
 }

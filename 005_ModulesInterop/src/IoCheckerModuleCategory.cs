@@ -44,19 +44,6 @@ namespace ModulesInterop
         PowerSupplyAP,
         IoMasterSystemRedundancyS2,
         PnForSafetyModule,
-        PnForSafetyPowerModule,
-
-        // Names the OMS IO check uses for the categories above.
-        Legacy = Unsupported,
-        NotSupported = Unsupported,
-        NotDefined = Unknown,
-        SafetyFModule = Failsafe,
-        SafetyModule = Power,
-
-        // Names the IO controller's IO check uses: the server module that ends a station, a
-        // fail-safe module, a module without channels.
-        FailSafeServerModule = Terminator,
-        FailSafeModule = Failsafe,
-        PassiveModule = Empty
+        PnForSafetyPowerModule
     }
 }

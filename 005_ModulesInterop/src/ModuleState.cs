@@ -8,10 +8,6 @@ namespace ModulesInterop
         Online,
         Offline,
         ParametrizationFault,
-        Locked,
-
-        // Names the IO controller's IO check uses: exchanging data, and back in the check after a stop.
-        Ok = Online,
-        IoCheckActive = Offline
+        Locked
     }
 }

@@ -58,24 +58,6 @@ namespace Dorroro.Domain
         /// <summary>
         /// A planned device described as a network component.
         /// </summary>
-        Switch = 32,
-
-        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Unspecified", typeof(Dorroro.Domain.Properties.Resources))]
-        None = Unspecified,
-
-        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Unspecified", typeof(Dorroro.Domain.Properties.Resources))]
-        Unknown = Unspecified,
-
-        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Device", typeof(Dorroro.Domain.Properties.Resources))]
-        IODevice = Device,
-
-        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Controller", typeof(Dorroro.Domain.Properties.Resources))]
-        IOController = Controller,
-
-        /// <summary>
-        /// A device that a controller drives, as the TIA import names it.
-        /// </summary>
-        [LocalizedDescription("Msg_DorroroDomain_DeviceRole_Device", typeof(Dorroro.Domain.Properties.Resources))]
-        Slave = Device,
+        Switch = 32
     }
 }

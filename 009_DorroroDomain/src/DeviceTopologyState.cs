@@ -62,9 +62,6 @@ namespace Dorroro.Domain
         /// </summary>
         IsSubModule = 128,
 
-        // The name the IO check reads a device that left the network by.
-        Offline = Missing,
-
         /// <summary>
         /// The IO check's device selection refuses a device in this state (being read again).
         /// </summary>

@@ -250,12 +250,12 @@ namespace Dorroro.IoCheckerApplication
                                     dispatcher.BeginInvoke(new Action(() =>
                                     {
                                         StateManager.IsAREstablished = false;
-                                        eventAggregator.GetEvent<IoCheckMessageEvent>().Publish(new IoCheckEventArgs(Properties.Resources.Msg_IoCheckerApplication_IoCheckerDataProcessor_IoTestFailedTitle, Properties.Resources.Msg_IoCheckerApplication_IoCheckerDataProcessor_IoTestFailedMessage, EventSeverity.Error, IoTestMessageType.Disconnect));
+                                        eventAggregator.GetEvent<IoCheckMessageEvent>().Publish(new IoCheckEventArgs(Properties.Resources.Msg_IoCheckerApplication_IoCheckerDataProcessor_IoTestFailedTitle, Properties.Resources.Msg_IoCheckerApplication_IoCheckerDataProcessor_IoTestFailedMessage, EventSeverity.Error, IoTestMessageType.DeviceWasDisconnectedError));
                                     }));
                                 }
                                 else if (StateManager.IsAREstablished && submodule.SubmoduleState.ArInfo == 1)
                                 {
-                                    module.OperationState = ModuleState.Ok;
+                                    module.OperationState = ModuleState.Online;
                                 }
                             }
                         }
@@ -342,7 +342,7 @@ namespace Dorroro.IoCheckerApplication
                             List<IModuleRecord> records = moduleItem.ResolveModuleViewModel().GetRecords();
                             foreach (IModuleRecord record in records)
                             {
-                                if (record.Type == ModuleRecordTypeEnum.ReadRecord)
+                                if (record.Type == ModuleRecordTypeEnum.Read)
                                 {
                                     ArReadRequestParameters parameters = new ArReadRequestParameters()
                                     {
@@ -363,7 +363,7 @@ namespace Dorroro.IoCheckerApplication
                                     AddRecordToBacklogRecordBacklog(returnParameters);
                                 }
 
-                                if (record.Type == ModuleRecordTypeEnum.WriteRecord)
+                                if (record.Type == ModuleRecordTypeEnum.Write)
                                 {
                                     ArWriteRequestParameters parameters = new ArWriteRequestParameters()
                                     {

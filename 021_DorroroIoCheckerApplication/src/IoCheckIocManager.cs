@@ -482,7 +482,7 @@ namespace Dorroro.IoCheckerApplication
                 string title = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_IoTestNotPossibleTitle;
                 string msg = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_IoTestNotPossibleMsg;
 
-                this.ShowIoCheckMessage(new IoCheckEventArgs(device, title, msg, EventSeverity.Warning, IoTestMessageType.IoTestNotReady, new ArInfo()));
+                this.ShowIoCheckMessage(new IoCheckEventArgs(device, title, msg, EventSeverity.Warning, IoTestMessageType.IoTestNotReadyError, new ArInfo()));
 
             }
         }
@@ -541,7 +541,7 @@ namespace Dorroro.IoCheckerApplication
             bool avaible = false;
 
             // Is ready for iocheck
-            if (device != null && device.IsIOCheckAvailable && !device.RunState.HasFlag(DeviceTopologyState.Offline) && !string.IsNullOrEmpty(device.NameOfStation) && device.IPAddress != "0.0.0.0" && device.NetworkMask != "0.0.0.0" && device.Modules != null && device.Modules.Count > 0 && device.IsGSDMLAvailable)
+            if (device != null && device.IsIOCheckAvailable && !device.RunState.HasFlag(DeviceTopologyState.Missing) && !string.IsNullOrEmpty(device.NameOfStation) && device.IPAddress != "0.0.0.0" && device.NetworkMask != "0.0.0.0" && device.Modules != null && device.Modules.Count > 0 && device.IsGSDMLAvailable)
             {
                 avaible = true;
             }
@@ -568,7 +568,7 @@ namespace Dorroro.IoCheckerApplication
 
                 // Offline is checked on dataManager.Device, while later steps use this.Device.
                 // InitializeModules makes them the same object.
-                if (this.dataManager.Device.RunState.HasFlag(DeviceTopologyState.Offline))
+                if (this.dataManager.Device.RunState.HasFlag(DeviceTopologyState.Missing))
                 {
                     this.ShowDisconnectedMessage();
                 }
@@ -597,7 +597,7 @@ namespace Dorroro.IoCheckerApplication
                     {
                         string title = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_IoTestNotReadyTitle;
                         string msg = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_IoTestNotReadyMsg;
-                        this.ShowIoCheckMessage(new IoCheckEventArgs(this.dataManager.Device, title, msg, EventSeverity.Warning, IoTestMessageType.IoTestNotReady, new ArInfo()));
+                        this.ShowIoCheckMessage(new IoCheckEventArgs(this.dataManager.Device, title, msg, EventSeverity.Warning, IoTestMessageType.IoTestNotReadyError, new ArInfo()));
                     }
                 }
             }
@@ -658,7 +658,7 @@ namespace Dorroro.IoCheckerApplication
                 ArConnection arconn = this.Device.ArData.ArConnections.FirstOrDefault();
                 string title = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_ArConnectedTitle;
                 string msg = string.Format(Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_ArConnectedMsg, arconn.ReadableInitiatorStationName);
-                this.ShowIoCheckMessage(new IoCheckEventArgs(this.Device, title, msg, EventSeverity.Warning, IoTestMessageType.IoTestArActive, new ArInfo()));
+                this.ShowIoCheckMessage(new IoCheckEventArgs(this.Device, title, msg, EventSeverity.Warning, IoTestMessageType.ArConnectedToControllerError, new ArInfo()));
                 this.IsCollectingData = false;
                 this.UpdateView = false;
                 this.stateManager.IsRunning = false;
@@ -726,10 +726,10 @@ namespace Dorroro.IoCheckerApplication
             string dbStation = this.Device.ReadableNameOfStation;
             string title = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_ConnectionLostTitle;
             string msg = string.Format(Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_ConnectionLostMsg, dbStation, this.Device.ChassisId);
-            this.ShowIoCheckMessage(new IoCheckEventArgs(this.Device, title, msg, EventSeverity.Error, IoTestMessageType.IoTestDeviceModulesMissing, new ArInfo()));
+            this.ShowIoCheckMessage(new IoCheckEventArgs(this.Device, title, msg, EventSeverity.Error, IoTestMessageType.DeviceWasDisconnectedError, new ArInfo()));
 
             // Going back to Default also stops StopIoCheck from switching the state to Stop later.
-            this.stateManager.State = IOCheckState.Default;
+            this.stateManager.State = IOCheckState.DeviceSelection;
         }
 
         /// <summary>
@@ -768,7 +768,7 @@ namespace Dorroro.IoCheckerApplication
             // data arrives.
             this.UpdateView = true;
             this.stateManager.IsRunning = true;
-            this.stateManager.State = IOCheckState.DoingIOCheck;
+            this.stateManager.State = IOCheckState.IOChecking;
             // In UI mode IO check controls are switched off while running; in API mode they stay
             // on.
             this.stateManager.IsIOCheckEnabled = this.IsApi;
@@ -810,11 +810,11 @@ namespace Dorroro.IoCheckerApplication
                     // LoadModules.
                     foreach (var item in this.Modules)
                     {
-                        item.OperationState = ModuleState.IoCheckActive;
+                        item.OperationState = ModuleState.Offline;
                     }
-                    if (this.stateManager.State != IOCheckState.Default)
+                    if (this.stateManager.State != IOCheckState.DeviceSelection)
                     {
-                        this.stateManager.State = IOCheckState.Stop;
+                        this.stateManager.State = IOCheckState.Idle;
                     }
                 }
             }
@@ -853,7 +853,7 @@ namespace Dorroro.IoCheckerApplication
                         string dbStation = this.Device.ReadableNameOfStation;
                         string title = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_ConnectionLostTitle;
                         string msg = string.Format(Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_DeviceIsOfflinetMsg, dbStation, this.Device.ChassisId);
-                        this.ShowIoCheckMessage(new IoCheckEventArgs(this.Device, title, msg, EventSeverity.Warning, IoTestMessageType.IoTestDeviceOffline, new ArInfo()));
+                        this.ShowIoCheckMessage(new IoCheckEventArgs(this.Device, title, msg, EventSeverity.Warning, IoTestMessageType.DeviceIsOfflineError, new ArInfo()));
                     }
                 }));
             }
@@ -945,7 +945,7 @@ namespace Dorroro.IoCheckerApplication
             {
                 this.dispatcher.Invoke(new Action(() =>
                 {
-                    if (this.Device.RunState.HasFlag(DeviceTopologyState.Offline))
+                    if (this.Device.RunState.HasFlag(DeviceTopologyState.Missing))
                     {
                         //only for first check
                         if (!this.IsApi && !this.isDeviceMissing)
@@ -1327,7 +1327,7 @@ namespace Dorroro.IoCheckerApplication
 
                         if (!serverModulesEnded)
                         {
-                            if (ioCheckerModule.Category == IoCheckerModuleCategory.FailSafeServerModule)
+                            if (ioCheckerModule.Category == IoCheckerModuleCategory.Terminator)
                             {
                                 serverModulesEnded = true;
                             }
@@ -1341,7 +1341,7 @@ namespace Dorroro.IoCheckerApplication
                             baseUnitOptionFound = false;
                         }
 
-                        if ((ioCheckerModule.Category == IoCheckerModuleCategory.FailSafeModule) && module.IsFailSafe)
+                        if ((ioCheckerModule.Category == IoCheckerModuleCategory.Failsafe) && module.IsFailSafe)
                         {
                             baseUnitOptionFound = true;
                         }
@@ -1367,13 +1367,13 @@ namespace Dorroro.IoCheckerApplication
                 // none is found the user is warned, but loading goes on.
                 if (ExtraTreatment.DevicesWithTerminator.Contains(this.Device.DeviceID))
                 {
-                    if (this.dataManager.Modules.FirstOrDefault(p => p.Category == IoCheckerModuleCategory.FailSafeServerModule) == null)
+                    if (this.dataManager.Modules.FirstOrDefault(p => p.Category == IoCheckerModuleCategory.Terminator) == null)
                     {
                         string dbStation = this.Device.ReadableNameOfStation;
 
                         string title = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_MissingServerModuleTitle;
                         string msg = string.Format(Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_MissingServerModuleMsg, dbStation);
-                        this.ShowIoCheckMessage(new IoCheckEventArgs(this.dataManager.Device, title, msg, EventSeverity.Warning, IoTestMessageType.IoCheckMissingTerminator, new ArInfo()));
+                        this.ShowIoCheckMessage(new IoCheckEventArgs(this.dataManager.Device, title, msg, EventSeverity.Warning, IoTestMessageType.MissingServerModuleError, new ArInfo()));
                     }
                 }
 
@@ -1392,7 +1392,7 @@ namespace Dorroro.IoCheckerApplication
             var ioCheckModule = this.Modules.FirstOrDefault(p => p.Module == module);
             List<IChannelViewModel> list = new List<IChannelViewModel>();
             // Passive modules never have channels.
-            if (ioCheckModule != null && ioCheckModule.Category != IoCheckerModuleCategory.PassiveModule)
+            if (ioCheckModule != null && ioCheckModule.Category != IoCheckerModuleCategory.Empty)
             {
                 var moduleViewModel = ioCheckModule.ResolveModuleViewModel();
                 if (moduleViewModel != null)
@@ -1444,7 +1444,7 @@ namespace Dorroro.IoCheckerApplication
             {
                 switch (args.Severity)
                 {
-                    case EventSeverity.Info:
+                    case EventSeverity.Information:
                         this.messageBoxService.ShowInformation(args.Title, args.Message);
                         break;
                     case EventSeverity.Warning:
@@ -1485,7 +1485,7 @@ namespace Dorroro.IoCheckerApplication
             {
                 string title = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_ParametrizationFailedTitle;
                 string msg = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_ParametrizationFailedMsg;
-                var arg = new IoCheckEventArgs(this.dataManager.Device, title, msg, EventSeverity.Error, IoTestMessageType.IoTestParameterization, new ArInfo());
+                var arg = new IoCheckEventArgs(this.dataManager.Device, title, msg, EventSeverity.Error, IoTestMessageType.ParametersLoadingFailedError, new ArInfo());
                 this.ShowIoCheckMessage(arg);
             }
         }

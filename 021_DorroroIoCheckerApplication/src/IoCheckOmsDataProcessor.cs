@@ -311,7 +311,7 @@ namespace Dorroro.IoCheckerApplication
                         // V2_Data items are also handed to the module view model as raw bytes once
                         // the units are set; Value must hold a byte array for this type or the
                         // cast throws.
-                        if (dataItem.DataType == Velteza.Gsdml.Domain.ModuleParameterDataType.V2_Data)
+                        if (dataItem.DataType == Velteza.Gsdml.Domain.ModuleParameterDataType.V2)
                         {
                             module.ResolveModuleViewModel().ProcessIoData((byte[])dataItem.Value);
                         }
@@ -345,7 +345,7 @@ namespace Dorroro.IoCheckerApplication
                     // Only enabled modules of a supported category whose ModuleIndex equals the
                     // device slot number get map entries; others are neither read nor written
                     // during the test.
-                    if (module != null && module.Category != IoCheckerModuleCategory.Legacy && module.Category != IoCheckerModuleCategory.NotSupported && module.Category != IoCheckerModuleCategory.NotDefined && !module.IsDisabled)
+                    if (module != null && module.Category != IoCheckerModuleCategory.Unsupported && module.Category != IoCheckerModuleCategory.Unknown && !module.IsDisabled)
                     {
                         foreach (OmsSubmodule omsSubmodule in omsModule.Submodules)
                         {
@@ -452,7 +452,7 @@ namespace Dorroro.IoCheckerApplication
                     {
                         // DAP data items hold a byte array, so they are reset to zeroed bytes of
                         // the item's length; other items are reset to the number 0.
-                        if (module.Category == Velteza.Gsdml.Domain.ModuleCategory.DAP)
+                        if (module.Category == Velteza.Gsdml.Domain.ModuleCategory.InterfaceModule)
                         {
                             dataItem.Value = new byte[dataItem.Length];
                         }
@@ -465,7 +465,7 @@ namespace Dorroro.IoCheckerApplication
                     // reset the outputs for safety
                     foreach (DataItem dataItem in submodule.IoDataInfo.Output)
                     {
-                        if (module.Category == Velteza.Gsdml.Domain.ModuleCategory.DAP)
+                        if (module.Category == Velteza.Gsdml.Domain.ModuleCategory.InterfaceModule)
                         {
                             dataItem.Value = new byte[dataItem.Length];
                         }

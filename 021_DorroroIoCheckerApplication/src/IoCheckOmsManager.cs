@@ -222,7 +222,7 @@ namespace Dorroro.IoCheckerApplication
             {
                 // Handlers are removed from modules that are no longer part of the device, and
                 // always from safety F-modules.
-                if (!Device.Modules.Contains(module.Module) || module.Category == IoCheckerModuleCategory.SafetyFModule)
+                if (!Device.Modules.Contains(module.Module) || module.Category == IoCheckerModuleCategory.Failsafe)
                 {
                     module.RemoveAllHandlers();
                 }
@@ -317,7 +317,7 @@ namespace Dorroro.IoCheckerApplication
                             {
                                 OmsLogger.Debug("Initialize IO Test - PGPCLicenseError Dispose.");
                                 omsDataProcessor.Dispose();
-                                stateManager.State = IOCheckState.Off;
+                                stateManager.State = IOCheckState.Idle;
                                 IsCollectingData = false;
                             }
                         }
@@ -328,7 +328,7 @@ namespace Dorroro.IoCheckerApplication
                             messageBoxService.ShowError(Resources.Msg_IoCheckerApplication_IoCheckManager_IoTestProblemTitle, message);
 
                             omsDataProcessor.Dispose();
-                            stateManager.State = IOCheckState.Off;
+                            stateManager.State = IOCheckState.Idle;
                             IsCollectingData = false;
                         }
                     });
@@ -675,7 +675,7 @@ namespace Dorroro.IoCheckerApplication
                         {
                             hasFirstFsGroup = false;
                         }
-                        if (ioModule.Category == IoCheckerModuleCategory.SafetyModule && module.IsFailSafe)
+                        if (ioModule.Category == IoCheckerModuleCategory.Power && module.IsFailSafe)
                         {
                             hasFirstFsGroup = true;
                         }
@@ -704,7 +704,7 @@ namespace Dorroro.IoCheckerApplication
                            message = string.Format(
                                Resources.Msg_IoCheckerApplication_IoCheckManager_MissingServerModuleMsg,
                                station);
-                    ShowIoCheckMessage(new IoCheckEventArgs(dataManager.Device, title, message, EventSeverity.Warning, IoTestMessageType.DeviceInfrastructureError));
+                    ShowIoCheckMessage(new IoCheckEventArgs(dataManager.Device, title, message, EventSeverity.Warning, IoTestMessageType.MissingServerModuleError));
                 }
                 dataManager.AreModulesLoaded = true;
             }
@@ -792,7 +792,7 @@ namespace Dorroro.IoCheckerApplication
                 UpdateModuleState(true);
                 omsDataProcessor.Start();
                 stateManager.IsRunning = true;
-                stateManager.State = IOCheckState.On;
+                stateManager.State = IOCheckState.IOChecking;
                 stateManager.IsAREstablished = true;
                 stateManager.IsControlEnabled = true;
                 IsCollectingData = false;
@@ -812,7 +812,7 @@ namespace Dorroro.IoCheckerApplication
                 // Fail-safe modules, unknown modules and safety F-modules are always disabled,
                 // whether the test is starting or stopping.
                 ioCheckerModule.IsDisabled = ioCheckerModule.Module.IsFailSafe || ioCheckerModule.Category == IoCheckerModuleCategory.Unknown ||
-                                             ioCheckerModule.Category == IoCheckerModuleCategory.SafetyFModule;
+                                             ioCheckerModule.Category == IoCheckerModuleCategory.Failsafe;
             }
         }
 
@@ -861,9 +861,9 @@ namespace Dorroro.IoCheckerApplication
                 UpdateModuleState(false);
                 // State Off, set after a failed initialisation, is kept. Any other state becomes
                 // Off_SV.
-                if (stateManager.State != IOCheckState.Off)
+                if (stateManager.State != IOCheckState.Idle)
                 {
-                    stateManager.State = IOCheckState.Off_SV;
+                    stateManager.State = IOCheckState.Idle;
                 }
             });
         }
@@ -883,7 +883,7 @@ namespace Dorroro.IoCheckerApplication
                 var title = Resources.Msg_IoCheckerApplication_IoCheckManager_CpuMemoryCardProtectedTitle;
                 var message = Resources.Msg_IoCheckerApplication_IoCheckManager_CpuMemoryCardProtectedMessage;
                 var args = new IoCheckEventArgs(title, message, EventSeverity.Error,
-                    IoTestMessageType.ProtectedCpuMemoryCardError);
+                    IoTestMessageType.MemoryCardProtected);
                 ShowIoCheckMessage(args);
 
                 return Result.Fail(message);

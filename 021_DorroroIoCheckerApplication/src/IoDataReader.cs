@@ -102,10 +102,10 @@ namespace Dorroro.IoCheckerApplication
 
                 foreach (var moduleRecord in ioCheckerModule.ResolveModuleViewModel().GetRecords())
                 {
-                    if (moduleRecord.Type == ModuleRecordTypeEnum.ReadRecord)            
+                    if (moduleRecord.Type == ModuleRecordTypeEnum.Read)            
                         updateData.RecordInfos.Add(new RecordInfo
                         {
-                            Type = (int)ModuleRecordTypeEnum.ReadRecord,                          
+                            Type = (int)ModuleRecordTypeEnum.Read,                          
                             ApiNr = moduleRecord.Api,
                             ModuleNr = moduleRecord.SlotNumber,
                             SubslotNr = moduleRecord.SubslotNumber,
@@ -113,10 +113,10 @@ namespace Dorroro.IoCheckerApplication
                             RecordLenght = moduleRecord.RecordLength
                         });
                     
-                    if (moduleRecord.Type == ModuleRecordTypeEnum.WriteRecord)
+                    if (moduleRecord.Type == ModuleRecordTypeEnum.Write)
                         updateData.RecordInfos.Add(new RecordInfo
                         {
-                            Type = (int)ModuleRecordTypeEnum.WriteRecord,                           
+                            Type = (int)ModuleRecordTypeEnum.Write,                           
                             ApiNr = moduleRecord.Api,
                             ModuleNr = moduleRecord.SlotNumber,
                             SubslotNr = moduleRecord.SubslotNumber,

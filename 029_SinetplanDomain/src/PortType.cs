@@ -28,16 +28,6 @@ namespace Sinetplan.Domain
     /// </summary>
     FO = 2,
 
-    UserSpecified = 4,
-
-    /// <summary>
-    /// Copper port, same value as RJ45
-    /// </summary>
-    Copper = RJ45,
-
-    /// <summary>
-    /// Fiber optic port, same value as FO
-    /// </summary>
-    Fiber = FO
+    UserSpecified = 4
   };
 }

@@ -14,16 +14,6 @@ namespace Dorroro.Common.Events
         ReadRecordNoResponse = 3,
 
         /// <summary>
-        /// No answer before the reader's or writer's timer ran out: the same as ReadRecordNoResponse.
-        /// </summary>
-        Timeout = ReadRecordNoResponse,
-
-        /// <summary>
-        /// The record was answered without data: the same as ReadRecordEmpty.
-        /// </summary>
-        NoRecordData = ReadRecordEmpty,
-
-        /// <summary>
         /// A write got no answer in time.
         /// </summary>
         InputTimeout = 4,

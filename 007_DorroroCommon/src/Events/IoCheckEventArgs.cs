@@ -115,20 +115,7 @@ namespace Dorroro.Common.Events
         /// <summary>
         ///     The file does not exist.
         /// </summary>
-        IoTest_Error_FileIoFileDoesntExist = 28,
-
-        // Names the OMS IO check uses for the messages above.
-        DeviceInfrastructureError = MissingServerModuleError,
-        ProtectedCpuMemoryCardError = MemoryCardProtected,
-
-        // Names the IO controller's IO check uses for the messages above.
-        Disconnect = DeviceWasDisconnectedError,
-        IoTestDeviceModulesMissing = DeviceWasDisconnectedError,
-        IoTestDeviceOffline = DeviceIsOfflineError,
-        IoTestNotReady = IoTestNotReadyError,
-        IoTestArActive = ArConnectedToControllerError,
-        IoCheckMissingTerminator = MissingServerModuleError,
-        IoTestParameterization = ParametersLoadingFailedError
+        IoTest_Error_FileIoFileDoesntExist = 28
     }
 
     /// <summary>
@@ -150,9 +137,6 @@ namespace Dorroro.Common.Events
         /// Handled inside the IO test; not shown or forwarded.
         /// </summary>
         Hidden      = 4,
-
-        // The name the IO controller's IO check uses.
-        Info        = Information,
     }
 
     public class IoCheckEventArgs : EventArgs

@@ -53,7 +53,7 @@ namespace Dorroro.Core.CommunicationManager
             // the timer may still yield both events.
             if (ReadFinished == false)
             {
-                NotifyCommunicationFailure(FailureType.Timeout);
+                NotifyCommunicationFailure(FailureType.ReadRecordNoResponse);
             }
             // IsFinished is set even after a successful read, marking the operation closed for the
             // owner.

@@ -49,7 +49,7 @@ namespace Dorroro.Core.CommunicationManager
             // answer came, and a timeout is reported only if ReleaseFinished is still false.
             Device.DiscardCallback(Callback);
             if (!ReleaseFinished)
-                NotifyCommunicationFailure(FailureType.Timeout);
+                NotifyCommunicationFailure(FailureType.ReadRecordNoResponse);
             IsFinished = true;
         }
 

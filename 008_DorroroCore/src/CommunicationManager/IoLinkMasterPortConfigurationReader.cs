@@ -92,7 +92,7 @@ namespace Dorroro.Core.CommunicationManager
                         }
                         else if (rpc.PnioCmImplicitRead.Status.ErrorCode1 == 0)
                         {
-                            this.NotifyCommunicationFailure(FailureType.NoRecordData);
+                            this.NotifyCommunicationFailure(FailureType.ReadRecordEmpty);
                         }
                     }
                 }

@@ -152,7 +152,7 @@ namespace Dorroro.Gui.Common.DeviceContextMenu
 
             // IO devices and IO controllers also offer their own interface station names as
             // domains. Names are not de-duplicated, so one name can appear twice.
-            if (SelectedDevice.Role == DeviceRole.IODevice || SelectedDevice.Role == DeviceRole.IOController)
+            if (SelectedDevice.Role == DeviceRole.Device || SelectedDevice.Role == DeviceRole.Controller)
             {
                 foreach (var pnInterface in SelectedDevice.Interfaces)
                 {

@@ -100,7 +100,7 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ComparisonManagement
                         var differences = PostProcessTopology(topology);
                         // The result is true only if every reported difference has state
                         // Different; an empty list also gives true.
-                        areEqual = !differences.Any(d => d.DifferenceState != DifferenceStateEnum.Different);
+                        areEqual = !differences.Any(d => d.DifferenceState != DifferenceStateEnum.DifferentDevice);
 
                         var result = differences.Select(d => $"{d.Device.NameOfStation} : {d.DifferenceType} : {d.DifferenceState}").ToList();
 
@@ -152,7 +152,7 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ComparisonManagement
         /// </summary>
         private IList<DeviceData> PostProcessTopology(TopologyViewModel topology)
         {
-            var vertices = topology.Graph.Vertices.Where(v => v.DeviceData?.DifferenceState != Dorroro.TopologyControl.Enums.DifferenceStateEnum.None).ToList();
+            var vertices = topology.Graph.Vertices.Where(v => v.DeviceData?.DifferenceState != Dorroro.TopologyControl.Enums.DifferenceStateEnum.Identical).ToList();
             var verticesPorts = topology.Graph.Vertices.Where(v => v.DeviceData.PortDataDict.Values.Any(p => p.IsDifferent)).ToList();
 
             vertices.AddRange(verticesPorts);

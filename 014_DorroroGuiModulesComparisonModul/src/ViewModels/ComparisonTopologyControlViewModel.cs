@@ -1041,7 +1041,7 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ViewModels
             {
                 foreach (var vertex in ComparisonTopology.Graph.Vertices)
                 {
-                    if (vertex.DeviceData.DifferenceState == DifferenceStateEnum.Different)
+                    if (vertex.DeviceData.DifferenceState == DifferenceStateEnum.DifferentDevice)
                     {
                         differences.Add(vertex);
                     }

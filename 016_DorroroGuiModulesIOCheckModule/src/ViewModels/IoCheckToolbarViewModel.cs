@@ -108,7 +108,7 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
 
             // State is set after the navigation requests; the workspace view model reacts to this
             // change by refreshing the help page.
-            this.stateManager.State = ModulesInterop.IOCheckState.Selectiolist;
+            this.stateManager.State = ModulesInterop.IOCheckState.DeviceSelection;
         }
 
         #endregion Methods

@@ -231,7 +231,7 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
             // a late callback would navigate back into the I/O test.
             if (this.isActiveView)
             {
-                this.stateManager.State = ModulesInterop.IOCheckState.Iotest;
+                this.stateManager.State = ModulesInterop.IOCheckState.Init;
                 this.regionManager.RequestNavigate(MainWindowRegions.NavigationToolbarRegion, "IoCheckToolbar");
                 this.regionManager.RequestNavigate(MainWindowRegions.TopToolbarRegion, "IoCheckLeftToolbar");
                 this.regionManager.RequestNavigate("IOCheckRegion", "IoCheckControl");
@@ -274,7 +274,7 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
             this.eventAggregator.GetEvent<Common.Events.IOCheck.SubscribeIoCheckEvent>().Publish(false);
             // Setting State raises PropertyChanged, which refreshes help even though the help
             // subscription is already removed.
-            this.StateManager.State = ModulesInterop.IOCheckState.Selectiolist;
+            this.StateManager.State = ModulesInterop.IOCheckState.DeviceSelection;
             this.ioCheckManager.SetDiagBufferState(false);
             this.eventLogger.ClearEvents();
         }
@@ -292,7 +292,7 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
             this.eventAggregator.GetEvent<RequestHelpEvent>().Subscribe(this.ShowHelp);
             this.regionManager.RequestNavigate(MainWindowRegions.TopToolbarRegion, "IoCheckLeftToolbar");
             this.regionManager.RequestNavigate("IOCheckRegion", "DeviceSelectionList");
-            this.StateManager.State = ModulesInterop.IOCheckState.Selectiolist;
+            this.StateManager.State = ModulesInterop.IOCheckState.DeviceSelection;
             this.ShowHelp(null);
             this.eventAggregator.GetEvent<Common.Events.IOCheck.SubscribeIoCheckEvent>().Publish(true);
             this.ioCheckManager.SetDiagBufferState(true);
@@ -321,10 +321,10 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
             // Every state other than the selection list maps to the I/O test mode help page.
             switch (this.StateManager.State)
             {
-                case ModulesInterop.IOCheckState.Selectiolist:
+                case ModulesInterop.IOCheckState.DeviceSelection:
                     nav = "CoreModules\\Help\\ohDeviceSelectionMode.html";
                     break;
-                case ModulesInterop.IOCheckState.Iotest:
+                case ModulesInterop.IOCheckState.Init:
                 case ModulesInterop.IOCheckState.Iotestmodecard:
                 case ModulesInterop.IOCheckState.BlinkCardOnNotOperational:
                     nav = "CoreModules\\Help\\ohIOTestMode.html";

@@ -372,7 +372,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
             {
                 lastState = StateManager.State;
 
-                if (lastState == IOCheckState.None)
+                if (lastState == IOCheckState.DeviceSelection)
                 {
                     // Going back to None unsubscribes the check manager's events before the device
                     // selection list and the left toolbar are shown again.

@@ -27,11 +27,6 @@ namespace Dorroro.TopologyControl.Enums
         /// <summary>
         /// Range not selected
         /// </summary>
-        NotInRange = 4,
-        /// <summary>
-        /// The names that the comparison API gives Identical and DifferentDevice
-        /// </summary>
-        None = Identical,
-        Different = DifferentDevice
+        NotInRange = 4
     }
 }

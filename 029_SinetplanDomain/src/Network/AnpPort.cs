@@ -38,14 +38,14 @@ namespace Sinetplan.Domain.Network
         }
 
         /// <summary>
-        /// Wraps a device port: fiber MAU types give PortType.Fiber, all others Copper. Port must
+        /// Wraps a device port: fiber MAU types give PortType.FO, all others RJ45. Port must
         /// not be null, since its MauType is read at once.
         /// </summary>
         public AnpPort(IPort port)
             : this()
         {
             Port = port;
-            Type = MauTypeConverter.IsMauTypeFiberOptic(Port.MauType) ? PortType.Fiber : PortType.Copper;
+            Type = MauTypeConverter.IsMauTypeFiberOptic(Port.MauType) ? PortType.FO : PortType.RJ45;
             Latency = 0.000005d;
             Rate = 1.25E+7;
             Scheduler = SchedulerStrategy.StrictPriority;

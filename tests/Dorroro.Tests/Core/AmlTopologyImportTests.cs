@@ -26,7 +26,7 @@ namespace Dorroro.Tests.Core
             Assert.Equal(new[] { "plc1", "io1" }, topology.DeviceCollection.Select(d => d.NameOfStation));
 
             var plc = topology.DeviceCollection[0];
-            Assert.Equal(Dorroro.Domain.DeviceRole.IOController, plc.Role);
+            Assert.Equal(Dorroro.Domain.DeviceRole.Controller, plc.Role);
             Assert.Equal("6ES7 511-1AK02-0AB0", plc.ImRecord.OrderID);
             Assert.Equal(new[] { "X1 P1", "X1 P2" }, plc.Interfaces.Single().PortList.Select(p => p.PortID));
 

@@ -82,7 +82,9 @@ namespace Dorroro.Tests.IoCheck
 
             Assert.Equal(new[] { "0 plc-1 False False", "1 io-1 True True", "2  True False" }, stations.Select(p => p.Id + " " + p.NameOfStation + " " + p.IsIoTestPossible + " " + p.IsIoTestReady));
             Assert.Equal("192.168.0.2", stations[1].IpAddress);
-            Assert.Equal(new ushort[] { 0, 1 }, manager.GetIoTestApiModules(devices[1].Modules).Select(p => p.Slot));
+            // The API gives each module's category by its own name (an alias on one value printed another).
+            devices[1].Modules[0].Category = Velteza.Gsdml.Domain.ModuleCategory.InterfaceModule;
+            Assert.Equal(new[] { "0 InterfaceModule", "1 NONE" }, manager.GetIoTestApiModules(devices[1].Modules).Select(p => p.Slot + " " + p.Category));
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Dorroro.Tests.Start
             // A station without a controller module keeps the device name.
             Assert.Equal(new[] { "plc1", "IO device_1" }, new[] { plc.DeviceName, station.DeviceName });
             Assert.Equal(DeviceRole.Controller, plc.Role);
-            Assert.Equal(DeviceRole.Slave, station.Role);
+            Assert.Equal(DeviceRole.Device, station.Role);
             Assert.Equal("6ES7 511-1AK02-0AB0", plc.ImRecord.OrderID);
             Assert.Equal("V2.8", plc.ImRecord.SoftwareRevision);
             Assert.Equal("192.168.0.2", station.IpAddress);

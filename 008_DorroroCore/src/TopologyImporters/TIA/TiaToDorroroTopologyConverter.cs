@@ -131,15 +131,15 @@ namespace Dorroro.Core.TopologyImporters.TIA
             // Device mode wins when both flags are set.
             if (operatingMode.HasFlag(InterfaceOperatingModeEnum.D_Device))
             {
-                return DeviceRole.IODevice;
+                return DeviceRole.Device;
             }
 
             if (operatingMode.HasFlag(InterfaceOperatingModeEnum.C_Controller))
             {
-                return DeviceRole.IOController;
+                return DeviceRole.Controller;
             }
 
-            return DeviceRole.None;
+            return DeviceRole.Unspecified;
         }
 
         /// <summary>

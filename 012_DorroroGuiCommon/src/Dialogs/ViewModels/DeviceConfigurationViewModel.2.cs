@@ -1609,11 +1609,11 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
         private bool SearchFilteredDevices(Domain.Device dev)
         {
             // This compares against the dialog's Device, so filtering expects Device to be set. In
-            // an entry, a zero DeviceID, an empty DeviceType or DeviceRole.None is a wildcard that
+            // an entry, a zero DeviceID, an empty DeviceType or DeviceRole.Unspecified is a wildcard that
             // matches any device.
             bool matchVendor = dev.DeviceID == device.DeviceID || dev.DeviceID == 0;
             bool matchDevice = dev.DeviceType == device.DeviceType || string.IsNullOrEmpty(dev.DeviceType);
-            bool matchRole = dev.Role == device.Role || dev.Role == DeviceRole.None;
+            bool matchRole = dev.Role == device.Role || dev.Role == DeviceRole.Unspecified;
             // Entries whose name already exists in the topology are dropped, so only free names
             // are offered.
             bool matchTopology = !Topology.ContainsDeviceName(dev.DeviceName);

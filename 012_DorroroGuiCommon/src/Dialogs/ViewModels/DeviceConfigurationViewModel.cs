@@ -1861,7 +1861,7 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
             // show devices with correct role and device type and that which are not already used
             var bIds = dev.DeviceID == this.device.DeviceID || dev.DeviceID == 0;
             var bType = dev.DeviceType == this.device.DeviceType || string.IsNullOrEmpty(dev.DeviceType);
-            var bRole = dev.Role == this.device.Role || dev.Role == DeviceRole.Unknown;
+            var bRole = dev.Role == this.device.Role || dev.Role == DeviceRole.Unspecified;
             var bNameOfStation = !this.Topology.ContainsDeviceName(dev.NameOfStation);
 
             // A device is offered only when all four conditions hold. An ID of 0, an empty type or

@@ -475,7 +475,7 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
             if (ipDhcpConfig && dhcpClientId)
             {
                 deviceConfiguration.DhcpIdentifier = DhcpIdentifier;
-                deviceConfiguration.DhcpIdentType = BuilderDhcpIdentType.ClientId;
+                deviceConfiguration.DhcpIdentType = BuilderDhcpIdentType.ClientIdentifier;
             }
 
             deviceConfiguration.NewConfiguration.NameOfStation = DeviceName;

@@ -147,9 +147,6 @@ namespace Velteza.Gsdml.Domain
 
         // A module whose IO data items hold byte arrays (the IO check resets them as such); no
         // classifier sets it yet.
-        BitArray,
-
-        // The device access point (head) of a station, as the OMS IO check names it.
-        DAP = InterfaceModule
+        BitArray
     }
 }

@@ -97,9 +97,6 @@ namespace Velteza.Gsdml.Domain
         UnSigned24,
         UnSigned32,
         Unsigned40,
-        UnSigned40,
-
-        // The V2 data of a submodule, as the OMS IO check names it.
-        V2_Data = V2
+        UnSigned40
     }
 }

@@ -76,7 +76,7 @@ namespace Dorroro.Core.TopologyImporters.AML.Converters
 
             var deviceName = DeviceNameConverter.GetNetworkDeviceName(amlDevice.Name);
             var typeName = string.Empty;
-            var role = DeviceRole.IODevice;
+            var role = DeviceRole.Device;
             var orderNumber = rootDeviceItem.GetAttributeOrDefault<string>("TypeIdentifier", string.Empty).ExtractMlfbFromTypeIdentifier();
             var firmwareVersion = string.Empty;
 
@@ -86,7 +86,7 @@ namespace Dorroro.Core.TopologyImporters.AML.Converters
                 typeName = cpuItem.GetAttributeOrDefault<string>("TypeName", string.Empty);
                 // Only a CPU makes the device an IOController. A HeadModule keeps the IODevice
                 // role.
-                role = cpuItem.GetAttributeOrDefault("DeviceItemType", string.Empty) == "CPU" ? DeviceRole.IOController : DeviceRole.IODevice;
+                role = cpuItem.GetAttributeOrDefault("DeviceItemType", string.Empty) == "CPU" ? DeviceRole.Controller : DeviceRole.Device;
                 orderNumber = cpuItem.GetAttributeOrDefault<string>("TypeIdentifier", string.Empty).ExtractMlfbFromTypeIdentifier();
                 firmwareVersion = cpuItem.GetAttributeOrDefault<string>("FirmwareVersion", string.Empty);
             }

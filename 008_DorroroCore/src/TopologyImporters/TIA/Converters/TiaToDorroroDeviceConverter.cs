@@ -149,7 +149,7 @@ namespace Dorroro.Core.TopologyImporters.TIA.Converters
         /// </summary>
         private DeviceRole GetRole(TiaDevice tiaDevice)
         {
-            var role = DeviceRole.Slave;
+            var role = DeviceRole.Device;
             if (tiaDevice.Racks.Any(r => r.Modules
                                           .Any(m => m.Classification ==
                                                     ModuleClassificationEnum.CPU)))

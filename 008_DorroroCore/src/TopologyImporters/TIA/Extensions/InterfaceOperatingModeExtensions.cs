@@ -13,15 +13,15 @@ namespace Dorroro.Core.TopologyImporters.TIA.Extensions
         {
             if (mode.HasFlag(InterfaceOperatingModeEnum.D_Device))
             {
-                return DeviceRole.IODevice;
+                return DeviceRole.Device;
             }
 
             if (mode.HasFlag(InterfaceOperatingModeEnum.C_Controller))
             {
-                return DeviceRole.IOController;
+                return DeviceRole.Controller;
             }
 
-            return DeviceRole.None;
+            return DeviceRole.Unspecified;
         }
     }
 }

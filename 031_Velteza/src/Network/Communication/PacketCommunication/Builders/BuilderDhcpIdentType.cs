@@ -10,7 +10,6 @@ namespace Velteza.Network.Communication.PacketCommunication.Builders
         /// The client identifier that follows is sent as it is.
         /// </summary>
         ClientIdentifier = 0,
-        ClientId = ClientIdentifier,
         MacAddress = 1,
         NameOfStation = 2,
         /// <summary>
