@@ -258,7 +258,7 @@ namespace Dorroro.Core.CommunicationManager
                 CommunicationException = this.RequestException
             };
 
-            this.AddRequest(ticket, parameters, Operation.ReadPdPortFoData);
+            this.AddRequest(ticket, parameters, Operation.PdRealData);
         }
 
         public void GetGenericImplicitRecord(CommunicationTicket ticket, IPnInterfaceBase device, int api, int slot, int subslot, int index, string tracePath, int length = 0, double timerInterval = 2000.0)
@@ -740,6 +740,7 @@ namespace Dorroro.Core.CommunicationManager
 
             if (requestTable.TryGetEntryByParameters(communicationResponse.Parameters, out entry))
             {
+                this.ReadPdRecord(communicationResponse, entry.Ticket);
                 entry.RemoveRequestParameters(communicationResponse.Parameters);
 
                 if (entry.IsProcessed == true)
@@ -760,6 +761,33 @@ namespace Dorroro.Core.CommunicationManager
                     this.RemoveRequest(entry);
                 }
             }
+        }
+
+        /// <summary>
+        /// The PD readers fill each PD real data or fibre-optic port answer (every one of a grouped
+        /// read) into the device's ports before the ticket's event is raised; an answer with an
+        /// error changes nothing.
+        /// </summary>
+        private void ReadPdRecord(ICommunicationResponse communicationResponse, CommunicationTicket ticket)
+        {
+            var parameters = communicationResponse.Parameters as PnioRecordRequestParameters;
+            var device = parameters?.ProfinetInterface as IDevice;
+            if (device == null || communicationResponse.GetFailureType() != FailureType.None)
+            {
+                return;
+            }
+
+            DeviceRecordReader reader = null;
+            if (parameters is ReadPdPortRealDataRequestParameters)
+            {
+                reader = new DevicePdRealDataReader(device, (int)parameters.Api, parameters.Slot, parameters.Subslot, parameters.Index, ticket);
+            }
+            else if (parameters is ReadPdPortFoDataRequestParameters)
+            {
+                reader = new DevicePdPortFoDataRealReader(device, (int)parameters.Api, parameters.Slot, parameters.Subslot, parameters.Index, ticket);
+            }
+
+            reader?.Callback(this.CreateScannerResponse(communicationResponse));
         }
 
         /// <summary>

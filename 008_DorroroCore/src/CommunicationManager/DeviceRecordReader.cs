@@ -30,7 +30,7 @@ namespace Dorroro.Core.CommunicationManager
         public BackgroundWorker Worker { get; set; }
         public Timer Timer { get; set; }
 
-        protected FrameCallback Callback { get; set; }
+        protected internal FrameCallback Callback { get; set; }
 
         public override event EventHandler<CommunicationFailureEventArgs> CommunicationFailure;
 

@@ -26,7 +26,7 @@ namespace Dorroro.Tests.CommunicationManager
     /// Data/CommunicationManager/standin-network.xml.
     /// </summary>
     [Collection("StandInNetwork")]
-    public class CommunicationManagerTests : IDisposable
+    public partial class CommunicationManagerTests : IDisposable
     {
         private const string CmDeviceMac = "02:1B:1B:50:00:01";
         private static readonly string NetworkFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "CommunicationManager", "standin-network.xml");
