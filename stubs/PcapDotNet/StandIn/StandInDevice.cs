@@ -63,6 +63,11 @@ namespace PcapDotNet.StandIn
         public MacAddress? PeerMac { get; internal set; }
 
         /// <summary>
+        /// The power budget in tenths of a dB of a fibre-optic port; null for a copper port.
+        /// </summary>
+        public uint? PowerBudget { get; internal set; }
+
+        /// <summary>
         /// The neighbour when it is a device of the stand-in network.
         /// </summary>
         public StandInDevice Peer { get; internal set; }

@@ -205,6 +205,9 @@ namespace PcapDotNet.StandIn
                     return Im0FilterData();
                 case 0xF841:
                     return PdRealData();
+                case 0x8060:
+                    var port = subslot > 0x8000 && subslot - 0x8001 < Ports.Count ? Ports[subslot - 0x8001] : null;
+                    return port?.PowerBudget != null ? PdPortFoDataRealStructure.Write(port.PowerBudget.Value) : Fail(ref error, InvalidIndex);
                 case 0xF820:
                     return ArDataRecordOfEntry();
                 case 0xF80C:

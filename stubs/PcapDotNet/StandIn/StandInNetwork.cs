@@ -37,7 +37,8 @@ namespace PcapDotNet.StandIn
     /// file (peerPort its port id), "pc" for the link to this computer (whose LLDP the device
     /// then reports), or any other name with peerMac. Ports without mac count up from the device
     /// MAC; modules default to slot 0 with subslot 1, the interface (0x8000) and one subslot per
-    /// port (0x8001...). function, location, date and descriptor are I&amp;M1-3. A ProfiEnergy
+    /// port (0x8001...); a port's powerBudget (tenths of a dB) makes it a fibre-optic port with a
+    /// PDPortFODataReal record (0x8060). function, location, date and descriptor are I&amp;M1-3. A ProfiEnergy
     /// element gives the device PROFIenergy (see <see cref="StandInProfiEnergy"/>).
     /// Record entries (StandInDeviceRecords.cs): &lt;Ar uuid="..." type="0x0001" initiator="plc-1"
     /// valid="true" run="true"/&gt; elements are the ARs of the ARData record (0xF820);
@@ -216,7 +217,8 @@ namespace PcapDotNet.StandIn
                     Device = device,
                     PeerChassis = Text(p, "peerChassis", string.Empty),
                     PeerPort = Text(p, "peerPort", string.Empty),
-                    PeerMac = p.Attribute("peerMac") != null ? new MacAddress(Text(p, "peerMac", null)) : (MacAddress?)null
+                    PeerMac = p.Attribute("peerMac") != null ? new MacAddress(Text(p, "peerMac", null)) : (MacAddress?)null,
+                    PowerBudget = p.Attribute("powerBudget") != null ? (uint)Number(p, "powerBudget", 0) : (uint?)null
                 });
             }
             foreach (var m in e.Elements("Module"))

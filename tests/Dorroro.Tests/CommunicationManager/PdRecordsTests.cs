@@ -6,13 +6,13 @@ using Xunit;
 namespace Dorroro.Tests.CommunicationManager
 {
     /// <summary>
-    /// The PD records read through CommunicationManager, filled into the device's ports by its PD
-    /// readers (helpers and stand-in network of CommunicationManagerTests).
+    /// The PD records (PD real data, PD port FO data) read through CommunicationManager, filled into
+    /// the device's ports by its PD readers (helpers and stand-in network of CommunicationManagerTests).
     /// </summary>
     public partial class CommunicationManagerTests
     {
         [Fact]
-        public void ReadingPdRealDataGivesThePortsWithTheirNeighbours()
+        public void ReadingPdDataGivesThePortsWithTheirNeighboursAndPowerBudget()
         {
             var device = CreateDevice(CmDeviceMac, "192.168.0.5");
 
@@ -25,6 +25,13 @@ namespace Dorroro.Tests.CommunicationManager
             Assert.Equal(PortState.Up, linked.OperStatus);
             Assert.Equal("io-plain", linked.RemoteNameOfStation);
             Assert.Equal("port-002.io-plain", linked.RemotePortID);
+
+            // The MAU type and interface index of the fibre-optic port, as the scanner's SNMP gives them.
+            linked.MauType = MauTypeState.Mau100BaseFXFD;
+            linked.PortIfIndex = 2;
+            var foData = Run(1, t => manager.GetDevicePdPortFoDataRealRecord(t, device)).Finished.Single();
+            Assert.Equal(Operation.ReadPdPortFoData, foData.OperationType);
+            Assert.Equal(12.5, linked.PowerBudget);
         }
     }
 }

@@ -695,6 +695,16 @@ namespace PcapDotNet.Packets.PnioCm
         public FiberOpticPowerBudget ManufacturerSpecific { get; }
 
         public FiberOpticPowerBudget DiagnosisInfo { get; }
+
+        /// <summary>
+        /// The block with a manufacturer-specific power budget (tenths of a dB).
+        /// </summary>
+        internal static byte[] Write(uint powerBudget)
+        {
+            var budget = new byte[6];
+            Bytes.Write(budget, 2, powerBudget, Endianity.Big);
+            return RecordBlock.Write(0x0220, 0, new byte[10].Concat(RecordBlock.Write(0x0221, 0, budget)).ToArray());
+        }
     }
 
     public sealed class PdPortFoDataRealRecord
