@@ -72,7 +72,7 @@ namespace Dorroro.Tests.Export
 
                 // One column a device, ordered by name; one row a measured value.
                 var valueRows = File.ReadAllLines(values.Path);
-                Assert.Contains(string.Join(separator, string.Empty, string.Empty, "io-1", "io-2", string.Empty), valueRows);
+                Assert.Contains(string.Join(separator, "Device name", string.Empty, "io-1", "io-2", string.Empty), valueRows);
                 Assert.Contains(valueRows, r => r.EndsWith(string.Join(separator, "V", 230.5f.ToString(), 231f.ToString(), string.Empty)));
             }
             finally
