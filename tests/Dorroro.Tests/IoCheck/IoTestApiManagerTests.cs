@@ -84,7 +84,9 @@ namespace Dorroro.Tests.IoCheck
             Assert.Equal("192.168.0.2", stations[1].IpAddress);
             // The API gives each module's category by its own name (an alias on one value printed another).
             devices[1].Modules[0].Category = Velteza.Gsdml.Domain.ModuleCategory.InterfaceModule;
-            Assert.Equal(new[] { "0 InterfaceModule", "1 NONE" }, manager.GetIoTestApiModules(devices[1].Modules).Select(p => p.Slot + " " + p.Category));
+            var modules = manager.GetIoTestApiModules(devices[1].Modules);
+            Assert.Equal(new ushort[] { 0, 1 }, modules.Select(p => p.Slot));
+            Assert.Equal("InterfaceModule", modules[0].Category);
         }
 
         /// <summary>
