@@ -17,19 +17,6 @@ namespace Dorroro.Domain {
         GSDML_DIAGNOSTICS_RUNNING,
         GSDML_CONFIGURATION_RUNNING,
         GSDML_TOPOLOGY_READY,
-        Idle,
-
-        // Names the modules and the interop read the scanner's states by.
-        Stopped = ScannerStopped,
-        NewCycle = IdentifyDevices,
-        ReadTopologyChange = ReadTopology,
-        ReadDevicesDone = ReadDetails,
-        ReadTopologyDone = Idle,
-        TopologyTimeSyncedFinished = Idle,
-        LoadedOnline = Idle,
-        ScanningFinished = Idle,
-        Online = Idle,
-        DevicesDiscovered = ReadDetails,
-        DevicesFinishedRefreshing = Idle
+        Idle
     }
 }

@@ -896,7 +896,7 @@ namespace Dorroro.IoCheckerApplication
             {
                 // A module change seen earlier is brought up only once the scanner reports Online,
                 // so the new configuration is read before the user is asked.
-                if ((e.State == DorroroState.Online) && this.modulesChanged)
+                if ((e.State == DorroroState.Idle) && this.modulesChanged)
                 {
                     this.modulesChanged = false;
                     string title = Properties.Resources.Msg_IoCheckerApplication_IoCheckManager_ModulesChangedTitle;

@@ -109,7 +109,7 @@ namespace Dorroro.Gui.Modules.ComparisonModule.DataManagement
             // publishes UI events.
             dispatcher.BeginInvoke(new Action(() =>
             {
-                if (e.State == DorroroState.ScanningFinished)
+                if (e.State == DorroroState.Idle)
                 {
                     // Must be cleared before LoadTopology, which does nothing while a refresh is
                     // marked active.

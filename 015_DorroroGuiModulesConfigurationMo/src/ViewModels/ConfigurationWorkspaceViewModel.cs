@@ -415,7 +415,7 @@ namespace Dorroro.Gui.Modules.ConfigurationModule.ViewModels
             // The status event may arrive on a scanner thread; work is queued to the UI
             // dispatcher.
             this.dispatcher.BeginInvoke(new Action(() => {
-                if (e.State == DorroroState.LoadedOnline)
+                if (e.State == DorroroState.Idle)
                 {
                     // Completes the refresh started in Refresh, allowing LoadTopology to run
                     // again.

@@ -139,7 +139,7 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
                 {
                     
                     IOCheckAvailabilityTrigger = !IOCheckAvailabilityTrigger;
-                    if (e.State == DorroroState.DevicesDiscovered || e.State == DorroroState.DevicesFinishedRefreshing )
+                    if (e.State == DorroroState.ReadDetails || e.State == DorroroState.Idle )
                     {
                         IsRefreshed = false;
                         RefreshDevices();

@@ -242,7 +242,7 @@ namespace Dorroro.Gui.Modules.TopologyModule.DataManagement
             // UI thread.
             this.dispatcher.BeginInvoke((Action)delegate
                                                 {
-                                                    if (e.State == Domain.DorroroState.TopologyTimeSyncedFinished) this.LoadTopology();
+                                                    if (e.State == Domain.DorroroState.Idle) this.LoadTopology();
                                                 });
         }
 

@@ -509,19 +509,19 @@ namespace Dorroro.Gui.Modules.TopologyModule.ViewModels {
         private void ScannerManager_StatusChanged(object sender, DorroroStatusChangeEventArgs e) {
             dispatcher.Invoke(() => {
                 if (IsInResetState) {
-                    if (e.State == DorroroState.ReadTopologyDone) {
+                    if (e.State == DorroroState.Idle) {
                         StopReset();
                     }
-                    if (e.State == DorroroState.ReadTopologyChange) {
+                    if (e.State == DorroroState.ReadTopology) {
                         IsWaitingTriggered = true;
                         resetWaitingTimer.Start();
                     }
 
                 } else {
-                    if (e.State == DorroroState.NewCycle) {
+                    if (e.State == DorroroState.IdentifyDevices) {
                         isNewCycle = true;
                     }
-                    if (e.State == DorroroState.ReadDevicesDone && isNewCycle) {
+                    if (e.State == DorroroState.ReadDetails && isNewCycle) {
                         isNewCycle = false;
                         IsWaitingTriggered = false;
                     }
@@ -529,13 +529,13 @@ namespace Dorroro.Gui.Modules.TopologyModule.ViewModels {
                 // Availability is decided after the reset and cycle handling. ReadTopologyChange
                 // always makes the topology available, and ReadTopologyDone on a topology that is
                 // not ready hides it.
-                if (e.State == DorroroState.ReadTopologyChange) {
+                if (e.State == DorroroState.ReadTopology) {
                     IsTopologyAvailable = true;
                 } else if (topologyManager.OnlineTopology.IsTopologyReady) {
-                    if (e.State == DorroroState.NewCycle) {
+                    if (e.State == DorroroState.IdentifyDevices) {
                         IsTopologyAvailable = true;
                     }
-                } else if (e.State == DorroroState.ReadTopologyDone) {
+                } else if (e.State == DorroroState.Idle) {
                     IsTopologyAvailable = false;
                 }
             });

@@ -84,7 +84,7 @@ namespace Dorroro.Interop.Concrete
 
             // Goes through the property setter, so subscribers receive a Stopped
             // ScannerStatusChange as soon as Init finishes.
-            ScannerStatus = DorroroState.Stopped;
+            ScannerStatus = DorroroState.ScannerStopped;
             IsInitialized = true;
         }
 

@@ -37,7 +37,7 @@ namespace Dorroro.Tests.Start
 
             var container = ContainerLocator.Container;
             Assert.Same(adapter, container.Resolve<INetworkAdaptersManager>().SelectedAdapter);
-            Assert.Equal(DorroroState.Stopped, interop.ScannerStatus);
+            Assert.Equal(DorroroState.ScannerStopped, interop.ScannerStatus);
             var standInDevice = StandInNetwork.Devices.Single(d => d.NameOfStation == "io-1");
             var device = new Device { ChassisId = standInDevice.MacAddress.ToString(), NameOfStation = "io-1" };
             var signals = standInDevice.SignalCount;
