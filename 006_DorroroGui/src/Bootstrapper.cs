@@ -28,7 +28,6 @@ using Dorroro.Gui.Dialogs.ViewModels;
 using Dorroro.Gui.Dialogs.Views;
 using Dorroro.Gui.Views;
 using Dorroro.Print;
-using Dorroro.TopologyControl.ArDomainManagement;
 using Dorroro.Utilities;
 using System;
 using System.Collections.Specialized;
@@ -179,10 +178,6 @@ namespace Dorroro.Gui
 
          Container.RegisterType<IDeviceIndicationManager, DeviceIndicationManager>(new ContainerControlledLifetimeManager());
 
-         // One AR domain manager for the device context menu and the topology views.
-         var arDomainManager = new ArDomainManager();
-         Container.RegisterInstance<IArDomainManager>(arDomainManager);
-         Container.RegisterInstance<ISimpleArDomainManager>(arDomainManager);
          Container.RegisterType<IMissingSnmpPgPcUtilities, MissingSnmpPgPcUtilities>(new ContainerControlledLifetimeManager());
          Container.RegisterType<Velteza.Common.Interfaces.IPgPcChecker<IMissingSnmpPgPcUtilities>, PgPcChecker<IMissingSnmpPgPcUtilities>>(new ContainerControlledLifetimeManager());
          Container.RegisterType<IMissingSnmpManager, MissingSnmpManager>(new ContainerControlledLifetimeManager());

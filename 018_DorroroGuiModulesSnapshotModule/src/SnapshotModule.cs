@@ -33,6 +33,8 @@ namespace Dorroro.Gui.Modules.SnapshotModule
 
 			containerRegistry.RegisterSingleton<IOfflineTopologyDataManager, OfflineTopologyDataManager>();
 
+			containerRegistry.Register<object, SnapshotWorkspace>(typeof(SnapshotWorkspace).Name);
+			containerRegistry.Register<object, SnapshotToolbar>(typeof(SnapshotToolbar).Name);
 			containerRegistry.Register<object, SnapshotTopologyControl>(typeof(SnapshotTopologyControl).Name);
 			containerRegistry.Register<object, SnapshotConnectionIndicatorView>(typeof(SnapshotConnectionIndicatorView).Name);
 		}
