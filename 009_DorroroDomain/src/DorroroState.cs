@@ -28,6 +28,7 @@ namespace Dorroro.Domain {
         TopologyTimeSyncedFinished = Idle,
         LoadedOnline = Idle,
         ScanningFinished = Idle,
+        Online = Idle,
         DevicesDiscovered = ReadDetails,
         DevicesFinishedRefreshing = Idle
     }
