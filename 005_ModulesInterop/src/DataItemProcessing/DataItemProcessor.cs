@@ -15,7 +15,7 @@ namespace ModulesInterop.DataItemProcessing
         public byte[] GetDataItemBytes(DataItemBytesData data)
         {
             var item = data.DataItem;
-            int length = item.Length > 0 ? item.Length : TypeSize(item.DataType);
+            int length = item.Length > 0 ? item.Length : item.DataType.DataTypeLength();
             var bytes = new byte[length];
             if (item.Value is byte[] valueBytes)
             {
@@ -121,26 +121,6 @@ namespace ModulesInterop.DataItemProcessing
                 case ModuleParameterDataType.Integer64: return typeof(long);
                 case ModuleParameterDataType.Unsigned64: return typeof(ulong);
                 default: return typeof(byte);
-            }
-        }
-
-        private static int TypeSize(ModuleParameterDataType dataType)
-        {
-            switch (dataType)
-            {
-                case ModuleParameterDataType.Integer16:
-                case ModuleParameterDataType.Unsigned16:
-                    return 2;
-                case ModuleParameterDataType.Integer32:
-                case ModuleParameterDataType.Unsigned32:
-                case ModuleParameterDataType.Float32:
-                    return 4;
-                case ModuleParameterDataType.Integer64:
-                case ModuleParameterDataType.Unsigned64:
-                case ModuleParameterDataType.Float64:
-                    return 8;
-                default:
-                    return 1;
             }
         }
     }

@@ -102,4 +102,31 @@ namespace Velteza.Gsdml.Domain
         // The V2 data of a submodule, as the OMS IO check names it.
         V2_Data = V2
     }
+
+    public static class ModuleParameterDataTypeExtensions
+    {
+        /// <summary>
+        /// The length in bytes of a value of this type; 1 for bits, bytes and the types whose
+        /// length the item itself gives.
+        /// </summary>
+        public static int DataTypeLength(this ModuleParameterDataType dataType)
+        {
+            switch (dataType)
+            {
+                case ModuleParameterDataType.Integer16:
+                case ModuleParameterDataType.Unsigned16:
+                    return 2;
+                case ModuleParameterDataType.Integer32:
+                case ModuleParameterDataType.Unsigned32:
+                case ModuleParameterDataType.Float32:
+                    return 4;
+                case ModuleParameterDataType.Integer64:
+                case ModuleParameterDataType.Unsigned64:
+                case ModuleParameterDataType.Float64:
+                    return 8;
+                default:
+                    return 1;
+            }
+        }
+    }
 }

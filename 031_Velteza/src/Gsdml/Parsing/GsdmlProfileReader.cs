@@ -258,7 +258,7 @@ namespace Velteza.Gsdml.Parsing
             {
                 var item = creator.Create<IGsdmlDataItem>();
                 item.DataType = GsdmlDataTypeAttribute.Find(element.Attr("DataType"), false);
-                item.Length = (ushort)(element.Attr("Length") != null ? (int)ProfileValueUtils.ParseNumber(element.Attr("Length")) : DataTypeLength(item.DataType));
+                item.Length = (ushort)(element.Attr("Length") != null ? (int)ProfileValueUtils.ParseNumber(element.Attr("Length")) : item.DataType.DataTypeLength());
                 item.UseAsBits = element.Attr("UseAsBits") == "true";
                 item.TextId = element.Attr("TextId");
                 item.Description = profile.Text(item.TextId);
@@ -297,26 +297,6 @@ namespace Velteza.Gsdml.Parsing
                 result.Add(channel);
             }
             return result;
-        }
-
-        private static int DataTypeLength(ModuleParameterDataType dataType)
-        {
-            switch (dataType)
-            {
-                case ModuleParameterDataType.Integer16:
-                case ModuleParameterDataType.Unsigned16:
-                    return 2;
-                case ModuleParameterDataType.Integer32:
-                case ModuleParameterDataType.Unsigned32:
-                case ModuleParameterDataType.Float32:
-                    return 4;
-                case ModuleParameterDataType.Integer64:
-                case ModuleParameterDataType.Unsigned64:
-                case ModuleParameterDataType.Float64:
-                    return 8;
-                default:
-                    return 1;
-            }
         }
 
         /// <summary>
