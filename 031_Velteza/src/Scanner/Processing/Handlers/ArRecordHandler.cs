@@ -13,6 +13,7 @@ namespace Velteza.Scanner.Processing.Handlers
 
     using Velteza.Network.Communication.PacketCommunication.Domain;
     using Velteza.Network.Profinet.Managers;
+    using static Velteza.Network.Profinet.Utilities.PnioBlocks;
     using Velteza.Scanner.Domain.Interfaces;
     using Velteza.Scanner.Processing.Domain;
     using Velteza.Scanner.Processing.Parameters.Pnio;
@@ -86,15 +87,15 @@ namespace Velteza.Scanner.Processing.Handlers
         {
             var own = profinetSetup.NetworkCommunicationUtilities.Settings.SelectedPacketDevice;
             var name = Encoding.ASCII.GetBytes("dorroro");
-            var content = new List<byte>(BigEndian(0x0006));
+            var content = new List<byte>(UShort(0x0006));
             content.AddRange(UuidBytes(arUuid));
-            content.AddRange(BigEndian((ushort)(sessionKey = (ushort)(sessionKey + 1))));
+            content.AddRange(UShort((ushort)(sessionKey = (ushort)(sessionKey + 1))));
             content.AddRange(new MacAddress(own.MacAddress).ToString().Split(':').Select(p => Convert.ToByte(p, 16)));
             content.AddRange(UuidBytes(new Uuid(Guid.Empty.ToString())));
             content.AddRange(new byte[] { 0x00, 0x00, 0x01, 0x31 });
-            content.AddRange(BigEndian(1000));
-            content.AddRange(BigEndian(ImplicitReadHandler.PnioPort));
-            content.AddRange(BigEndian((ushort)name.Length));
+            content.AddRange(UShort(1000));
+            content.AddRange(UShort(ImplicitReadHandler.PnioPort));
+            content.AddRange(UShort((ushort)name.Length));
             content.AddRange(name);
             var response = Exchange(parameters, profinetSetup, RpcOperation.Connect, Block(0x0101, content));
             if (response.Responses.Count > 0)
@@ -115,9 +116,9 @@ namespace Velteza.Scanner.Processing.Handlers
         {
             var content = new List<byte>(new byte[2]);
             content.AddRange(UuidBytes(arUuid));
-            content.AddRange(BigEndian((ushort)sessionKey));
+            content.AddRange(UShort((ushort)sessionKey));
             content.AddRange(new byte[2]);
-            content.AddRange(BigEndian(ReleaseCommand));
+            content.AddRange(UShort(ReleaseCommand));
             content.AddRange(new byte[2]);
             lock (OpenArs)
             {
@@ -132,16 +133,16 @@ namespace Velteza.Scanner.Processing.Handlers
         /// </summary>
         private static byte[] RecordHeader(ushort type, Uuid arUuid, PnioRecordRequestParameters record, uint length)
         {
-            var content = new List<byte>(BigEndian((ushort)sessionKey));
+            var content = new List<byte>(UShort((ushort)sessionKey));
             content.AddRange(UuidBytes(arUuid));
-            content.AddRange(BigEndian((ushort)(record.Api >> 16)));
-            content.AddRange(BigEndian((ushort)record.Api));
-            content.AddRange(BigEndian(record.Slot));
-            content.AddRange(BigEndian(record.Subslot));
+            content.AddRange(UShort((ushort)(record.Api >> 16)));
+            content.AddRange(UShort((ushort)record.Api));
+            content.AddRange(UShort(record.Slot));
+            content.AddRange(UShort(record.Subslot));
             content.AddRange(new byte[2]);
-            content.AddRange(BigEndian(record.Index));
-            content.AddRange(BigEndian((ushort)(length >> 16)));
-            content.AddRange(BigEndian((ushort)length));
+            content.AddRange(UShort(record.Index));
+            content.AddRange(UShort((ushort)(length >> 16)));
+            content.AddRange(UShort((ushort)length));
             content.AddRange(new byte[24]);
             return Block(type, content);
         }
@@ -154,12 +155,7 @@ namespace Velteza.Scanner.Processing.Handlers
         {
             var own = profinetSetup.NetworkCommunicationUtilities.Settings.SelectedPacketDevice ?? throw new InvalidOperationException("No network adapter is selected.");
             var deviceIp = new IpV4Address(parameters.ProfinetInterface.IpAddress);
-            var body = new byte[20 + blocks.Length];
-            BitConverter.GetBytes((uint)Math.Max(blocks.Length, 0x8000)).CopyTo(body, 0);
-            BitConverter.GetBytes((uint)blocks.Length).CopyTo(body, 4);
-            BitConverter.GetBytes((uint)Math.Max(blocks.Length, 0x8000)).CopyTo(body, 8);
-            BitConverter.GetBytes((uint)blocks.Length).CopyTo(body, 16);
-            blocks.CopyTo(body, 20);
+            var body = NdrBody(blocks, 0x8000);
             var rpc = ImplicitReadHandler.Rpc(parameters.ProfinetInterface as IScannerDevice, operation);
             var request = new PacketBuilder(
                 new EthernetLayer { Source = new MacAddress(own.MacAddress), Destination = new MacAddress(parameters.ProfinetInterface.ChassisId) },
@@ -168,22 +164,6 @@ namespace Velteza.Scanner.Processing.Handlers
                 rpc,
                 new PayloadLayer { Data = new Datagram(body) }).Build(DateTime.Now);
             return profinetSetup.NetworkCommunicationManager.Exchange(request, p => ImplicitReadHandler.IsAnswer(p, deviceIp, rpc.SequenceNum), parameters.Timeout);
-        }
-
-        /// <summary>
-        /// Block header (type, length after the length field, version 1.0) and content.
-        /// </summary>
-        private static byte[] Block(ushort type, List<byte> content)
-        {
-            return BigEndian(type).Concat(BigEndian((ushort)(content.Count + 2))).Concat(new byte[] { 1, 0 }).Concat(content).ToArray();
-        }
-
-        private static byte[] BigEndian(ushort value) => new[] { (byte)(value >> 8), (byte)value };
-
-        private static byte[] UuidBytes(Uuid uuid)
-        {
-            var hex = uuid.ToString().Replace("-", string.Empty);
-            return Enumerable.Range(0, 16).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
         }
     }
 }
