@@ -167,17 +167,17 @@ namespace PcapDotNet.StandIn
                     if (identInfo != 0)
                     {
                         submoduleCount++;
-                        submodules.AddRange(Be(item.Item3).Concat(Be(item.Item4)).Concat(Be((ushort)(0x8000 | identInfo << 11 | 2 << 7))));
+                        submodules.AddRange(UShort(item.Item3).Concat(UInt(item.Item4)).Concat(UShort((ushort)(0x8000 | identInfo << 11 | 2 << 7))));
                     }
                 }
                 if (submoduleCount > 0)
                 {
                     count++;
                     ushort state = own == null ? (ushort)0 : own.Ident != moduleIdent ? (ushort)1 : (ushort)2;
-                    modules.AddRange(Be(slot.Key).Concat(Be(moduleIdent)).Concat(Be(state)).Concat(Be((ushort)submoduleCount)).Concat(submodules));
+                    modules.AddRange(UShort(slot.Key).Concat(UInt(moduleIdent)).Concat(UShort(state)).Concat(UShort((ushort)submoduleCount)).Concat(submodules));
                 }
             }
-            return count == 0 ? null : Be((ushort)1).Concat(Be(0u)).Concat(Be((ushort)count)).Concat(modules).ToArray();
+            return count == 0 ? null : UShort((ushort)1).Concat(UInt(0u)).Concat(UShort((ushort)count)).Concat(modules).ToArray();
         }
 
         /// <summary>
@@ -239,16 +239,12 @@ namespace PcapDotNet.StandIn
         {
             var module = Modules.FirstOrDefault(m => m.Slot == alarm.Slot);
             var submodule = module?.Submodules.FirstOrDefault(s => s.Item1 == alarm.Subslot);
-            var notification = Be(alarm.Type).Concat(Be(0u)).Concat(Be(alarm.Slot)).Concat(Be(alarm.Subslot))
-                .Concat(Be(module?.Ident ?? 0)).Concat(Be(submodule?.Item2 ?? 0)).Concat(Be(alarm.Specifier)).ToArray();
+            var notification = UShort(alarm.Type).Concat(UInt(0u)).Concat(UShort(alarm.Slot)).Concat(UShort(alarm.Subslot))
+                .Concat(UInt(module?.Ident ?? 0)).Concat(UInt(submodule?.Item2 ?? 0)).Concat(UShort(alarm.Specifier)).ToArray();
             var block = RecordBlock.Write(0x0001, 0, notification);
-            var pdu = Be((ushort)1).Concat(Be((ushort)1)).Concat(new byte[] { 0x11, 0x11 }).Concat(Be(sequence)).Concat(Be((ushort)0xFFFF)).Concat(Be((ushort)block.Length)).Concat(block).ToArray();
+            var pdu = UShort((ushort)1).Concat(UShort((ushort)1)).Concat(new byte[] { 0x11, 0x11 }).Concat(UShort(sequence)).Concat(UShort((ushort)0xFFFF)).Concat(UShort((ushort)block.Length)).Concat(block).ToArray();
             return new PacketBuilder(Ethernet(controller), new PnLayer { FrameId = (PnioFrameId)AlarmHighFrameId }, new PayloadLayer { Data = new Datagram(pdu) }).Build(DateTime.Now);
         }
-
-        private static byte[] Be(ushort value) => new[] { (byte)(value >> 8), (byte)value };
-
-        private static byte[] Be(uint value) => new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
 
         private sealed class IoCr
         {
