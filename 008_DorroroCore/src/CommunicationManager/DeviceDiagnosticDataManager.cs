@@ -53,15 +53,22 @@ namespace Dorroro.Core.CommunicationManager
                 switch (entry.EntryType)
                 {
                     case DiagnosticEntryType.Normal:
+                    case DiagnosticEntryType.Channel:
+                    case DiagnosticEntryType.ChannelDiagnosis:
                         // Device and manufacturer IDs are cast to ushort, so any bits above 16 are
                         // dropped before the lookup.
                         UpdateChannelDiagnosis(entry, (ushort) device.DeviceID, (ushort)device.ManufacturerID);
                         break;
                     case DiagnosticEntryType.Extended:
                     case DiagnosticEntryType.ExtendedMultiple:
+                    case DiagnosticEntryType.ExtChannelDiagnosis:
+                    case DiagnosticEntryType.Qualified:
+                    case DiagnosticEntryType.QualifiedChannelDiagnosis:
                         UpdateExtChannelDiagnosis(entry, (ushort)device.DeviceID, (ushort)device.ManufacturerID);
                         break;
                     case DiagnosticEntryType.Auxiliary:
+                    case DiagnosticEntryType.ManSpecific:
+                    case DiagnosticEntryType.ManufacturerSpecificDiagnosis:
                         UpdateManufacturerSpecificDiagnosis(entry, (ushort)device.DeviceID, (ushort)device.ManufacturerID);
                         break;
                 }
@@ -194,13 +201,13 @@ namespace Dorroro.Core.CommunicationManager
             switch (maintenance)
             {
                 case MaintenanceType.Diagnosis:
-                    minSeverity = SeverityType.Error;
+                    minSeverity = SeverityType.IsFault;
                     break;
                 case MaintenanceType.CheckFunction:
                     minSeverity = SeverityType.Warning;
                     break;
                 case MaintenanceType.Demanded:
-                    minSeverity = SeverityType.Error01;
+                    minSeverity = SeverityType.NeedsMaintenanceDemanded;
                     break;
                 case MaintenanceType.Qualified:
                     minSeverity = ResolveSeverityAccordingToQualifier(qualifier);
@@ -250,13 +257,20 @@ namespace Dorroro.Core.CommunicationManager
                 switch (entry.EntryType)
                 {
                     case DiagnosticEntryType.Normal:
+                    case DiagnosticEntryType.Channel:
+                    case DiagnosticEntryType.ChannelDiagnosis:
                         UpdateChannelDiagnosis(entry, (ushort)device.DeviceID, (ushort)device.ManufacturerID);
                         break;
                     case DiagnosticEntryType.Extended:
                     case DiagnosticEntryType.ExtendedMultiple:
+                    case DiagnosticEntryType.ExtChannelDiagnosis:
+                    case DiagnosticEntryType.Qualified:
+                    case DiagnosticEntryType.QualifiedChannelDiagnosis:
                         UpdateExtChannelDiagnosis(entry, (ushort)device.DeviceID, (ushort)device.ManufacturerID);
                         break;
                     case DiagnosticEntryType.Auxiliary:
+                    case DiagnosticEntryType.ManSpecific:
+                    case DiagnosticEntryType.ManufacturerSpecificDiagnosis:
                         UpdateManufacturerSpecificDiagnosis(entry, (ushort)device.DeviceID, (ushort)device.ManufacturerID);
                         break;
                 }

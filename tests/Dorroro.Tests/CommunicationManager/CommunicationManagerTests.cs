@@ -67,9 +67,11 @@ namespace Dorroro.Tests.CommunicationManager
             Assert.Equal(Operation.DiagBufer, diagnosis.OperationType);
             var channel = device.DiagnosticEntries.Single(e => e.SlotNumber == 1);
             Assert.Equal(new ushort[] { 1, 2, 0x0002 }, new[] { channel.SubslotNumber, channel.ChannelNumber, channel.ErrorType });
+            Assert.Equal("Undervoltage", channel.ErrorText);
             var extended = device.DiagnosticEntries.Single(e => e.SlotNumber == 0);
-            Assert.Equal(new ushort[] { 0x8000, 0x8000, 0x8001 }, new[] { extended.SubslotNumber, extended.ErrorType, extended.ExtErrorType });
-            Assert.StartsWith("Data transmission impossible", extended.ErrorText);
+            Assert.Equal(new ushort[] { 0x8000, 0x8002, 0x8000 }, new[] { extended.SubslotNumber, extended.ErrorType, extended.ExtErrorType });
+            Assert.StartsWith("Media redundancy mismatch", extended.ErrorText);
+            Assert.EndsWith("(fault)", extended.HelpText);
 
             Assert.Single(Run(1, t => manager.GetDeviceArDataRecord(t, device)).Finished);
             Assert.Equal(new[] { "engineering", "plc-1" }, device.ArData.ArConnections.Select(c => c.InitiatorStationName).OrderBy(n => n));
