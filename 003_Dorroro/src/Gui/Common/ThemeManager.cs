@@ -55,7 +55,7 @@ namespace Dorroro.Gui.Common
             {
                 // Makes sure the assembly holding the theme XAML is loaded before its component
                 // URI is resolved.
-                Assembly.Load("Dorroro.Gui.Common.dll");
+                Assembly.Load("Dorroro.Gui.Common");
                 // For "DorroroBlue" this loads
                 // /Dorroro.Gui.Common;component/DorroroBlue/Theme.xaml.
                 rd = Application.LoadComponent(new Uri(string.Format("/Dorroro.Gui.Common;component/{0}/Theme.xaml", theme), UriKind.Relative)) as ResourceDictionary;
