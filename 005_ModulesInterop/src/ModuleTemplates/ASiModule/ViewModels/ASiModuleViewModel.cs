@@ -88,7 +88,7 @@ namespace ModulesInterop.ModuleTemplates.ASiModule.ViewModels
             new [] { IOType.In, IOType.In, IOType.Out, IOType.Out }, // 3
             new [] { IOType.In, IOType.In, IOType.InOut, IOType.InOut }, // 4
             new [] { IOType.In, IOType.Out, IOType.Out, IOType.Out }, // 5
-            new [] { IOType.InOut, IOType.InOut, IOType.InOut, IOType.InOut }, // 6
+            new [] { IOType.In, IOType.InOut, IOType.InOut, IOType.InOut }, // 6
             new [] { IOType.InOut, IOType.InOut, IOType.InOut, IOType.InOut },
             new [] { IOType.Out, IOType.Out, IOType.Out, IOType.Out },
             new [] { IOType.Out, IOType.Out, IOType.Out, IOType.In },
@@ -454,6 +454,10 @@ namespace ModulesInterop.ModuleTemplates.ASiModule.ViewModels
                         // Each slave has a 2-byte entry starting at offset 10; its first byte is
                         // the IO code. For example, DataIndex 13 reads byte 36.
                         var slaveInfoData = 10 + (singleData.DataIndex * 2);
+                        if (slaveInfoData >= slaveInfo.Length)
+                        {
+                            continue;
+                        }
 
                         var ioCode = slaveInfo[slaveInfoData];
                         // The high nibble selects the IoConfigurationTypes row; the low nibble is
@@ -483,10 +487,14 @@ namespace ModulesInterop.ModuleTemplates.ASiModule.ViewModels
                     }
 
                     // Clearing these flags makes the filters preselect the first visible item
-                    // again during the refreshes below.
-                    firstAddressItemSelected = false;
+                    // again during the refreshes below. The address flags are kept while the
+                    // address dialog is open.
+                    if (!isAddressDialogVisible)
+                    {
+                        firstAddressItemSelected = false;
+                        firstConnectedAddressItemSelected = false;
+                    }
                     firstDataItemSelected = false;
-                    firstConnectedAddressItemSelected = false;
 
                     Data.Refresh();
                     ConnectedAddresses.Refresh();
@@ -635,7 +643,7 @@ namespace ModulesInterop.ModuleTemplates.ASiModule.ViewModels
 
         /// <summary>
         /// Side effect: the first active slave, including index 0, is preselected as the source
-        /// address once per refresh cycle.
+        /// address once per refresh cycle while the address dialog is closed.
         /// </summary>
         bool ConnectedAddressesFilter(object item)
         {
