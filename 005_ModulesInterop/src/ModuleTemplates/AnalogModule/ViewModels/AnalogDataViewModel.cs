@@ -308,6 +308,8 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
                 {
                     SetBounds();
                     UnitName = "--";
+                    Range = null;
+                    IsRangeAvailable = false;
                 }
             }
         }
@@ -404,14 +406,16 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
         }
         
         /// <summary>
-        /// Integer8 is stored through Convert.ToByte, so negative raw values throw
-        /// OverflowException; Convert rounds to the nearest even integer, e.g. 2.5 becomes 2.
+        /// Integer8 is stored as sbyte, the type DataItemProcessor gives it; Convert rounds to the
+        /// nearest even integer, e.g. 2.5 becomes 2.
         /// </summary>
         private void SetDataItem(double units)
         {
             switch (DataItem.DataType)
             {
                 case ModuleParameterDataType.Integer8:
+                    DataItem.Value = Convert.ToSByte(units);
+                    break;
                 case ModuleParameterDataType.Unsigned8:
                     byte b = Convert.ToByte(units);
                     DataItem.Value = b;
@@ -463,8 +467,8 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
             else
             {
                 units = DataValue;
-                newValue = Convert.ToInt32(DataValue).ToString();
-                oldValue = DataItem.Value == null ? "0" : Convert.ToInt32(DataItem.Value).ToString();
+                newValue = Math.Round(Convert.ToDecimal(DataValue)).ToString("0");
+                oldValue = DataItem.Value == null ? "0" : Math.Round(Convert.ToDecimal(DataItem.Value)).ToString("0");
             }
 
             return units;
