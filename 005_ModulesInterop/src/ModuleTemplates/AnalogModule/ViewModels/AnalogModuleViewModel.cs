@@ -69,13 +69,15 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
             Data = new ObservableCollection<AnalogDataViewModel>();
             ChannelData.Clear();
             var index = 0;
+            var hasOutputs = false;
             foreach (Submodule submodule in Module.Module.Submodules)
             {
                 var inputIndex = 1;
                 foreach (DataItem item in submodule.IoDataInfo.Input)
                 {
                     Add(item, false, index++, inputIndex++);
-                    ModuleInOut = IoTestModuleInOut.In;
+                    if (!hasOutputs)
+                        ModuleInOut = IoTestModuleInOut.In;
                 }
 
                 var outputIndex = 1;
@@ -83,6 +85,7 @@ namespace ModulesInterop.ModuleTemplates.AnalogModule.ViewModels
                 {
                     Add(item, true, index++, outputIndex++);
                     ModuleInOut = IoTestModuleInOut.Out;
+                    hasOutputs = true;
                 }
             }
         }

@@ -103,12 +103,15 @@ namespace ModulesInterop.ModuleTemplates.CombinedModule.ViewModels
 
         public override void CreateDataRepresentation()
         {
-            // Each submodule overwrites ModuleInOut, so only the last submodule decides the
-            // direction. With no submodules it keeps its earlier value.
+            // Any submodule with outputs marks the module as output; otherwise it is input.
+            // With no submodules it keeps its earlier value.
             foreach (Submodule anySubmodule in Module.Module.Submodules)
             {
                 if (anySubmodule.IoDataInfo.Output.Count > 0)
+                {
                     this.ModuleInOut = IoTestModuleInOut.Out;
+                    break;
+                }
                 else
                     this.ModuleInOut = IoTestModuleInOut.In;
             }

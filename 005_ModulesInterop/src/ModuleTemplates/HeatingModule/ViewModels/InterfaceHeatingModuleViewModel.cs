@@ -103,7 +103,8 @@ namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
                     Data.Add(bitViewModel);
                 }
 
-                ModuleInOut = isOutput ? IoTestModuleInOut.Out : IoTestModuleInOut.In;
+                if (isOutput || ModuleInOut != IoTestModuleInOut.Out)
+                    ModuleInOut = isOutput ? IoTestModuleInOut.Out : IoTestModuleInOut.In;
             }
         }
     }

@@ -14,14 +14,14 @@ namespace ModulesInterop.ModuleTemplates.TerminatorModule.ViewModels
         }
 
         /// <summary>
-        /// When a submodule has both inputs and outputs, or later submodules differ, the last one
-        /// checked wins, with Out over In.
+        /// Any submodule with outputs marks the module as output; otherwise a submodule with
+        /// inputs marks it as input.
         /// </summary>
         public override void CreateDataRepresentation()
         {
             foreach (var submodule in Module.Module.Submodules)
             {
-                if (submodule.IoDataInfo.Input.Count > 0)
+                if (submodule.IoDataInfo.Input.Count > 0 && ModuleInOut != IoTestModuleInOut.Out)
                     ModuleInOut = IoTestModuleInOut.In;
 
                 if (submodule.IoDataInfo.Output.Count > 0)

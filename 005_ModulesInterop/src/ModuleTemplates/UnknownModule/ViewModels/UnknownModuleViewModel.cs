@@ -21,11 +21,11 @@ namespace ModulesInterop.ModuleTemplates.UnknownModule.ViewModels
 
     public override void CreateDataRepresentation()
     {
-      // Every submodule is checked and the last assignment wins, so output overrides input and the
-      // Power category always gives PWR. With no submodules, ModuleInOut stays None.
+      // Any submodule with outputs marks the module as output, and the Power category always
+      // gives PWR. With no submodules, ModuleInOut stays None.
       foreach (Submodule submodule in Module.Module.Submodules)
       {
-        if (submodule.IoDataInfo.Input.Count > 0)
+        if (submodule.IoDataInfo.Input.Count > 0 && ModuleInOut != IoTestModuleInOut.Out)
         {
           ModuleInOut = IoTestModuleInOut.In;
         }
