@@ -717,7 +717,10 @@ namespace ModulesInterop.ModuleTemplates.DigitalModule.ViewModels
             {
                 if (!digitalDataSetContainer.IsEmpty)
                 {
-                    Data.Add(digitalDataSetContainer);
+                    if (!Data.Contains(digitalDataSetContainer))
+                    {
+                        Data.Add(digitalDataSetContainer);
+                    }
                     digitalDataSetContainer = new DigitalDataSetContainer(Data.Count + 1);
                 }
 
