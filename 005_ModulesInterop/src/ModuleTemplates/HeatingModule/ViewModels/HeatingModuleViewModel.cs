@@ -88,16 +88,19 @@ namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
 			// unknown modules.
 			Data = new AnalogDataCustomContainers(GetAnalogSize(), true);
 			int index = 0;
+			var submoduleStartOfViewModel = new List<int>();
 
 			// The absolute index runs on across all submodules and both directions, while
 			// DataIndex starts again at 1 for the inputs and again for the outputs of each
 			// submodule.
 			foreach (Submodule submodule in Module.Module.Submodules)
 			{
+				var submoduleStart = index;
 				var inputDataIndex = 1;
 				for (int i = 0; i < submodule.IoDataInfo.InputDataSize; i++)
 				{
 					AddDataViewModels(submodule.IoDataInfo.Input[i], false, index, inputDataIndex);
+					submoduleStartOfViewModel.Add(submoduleStart);
 					index++;
 					inputDataIndex++;
 				}
@@ -106,18 +109,20 @@ namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
 				for (int i = 0; i < submodule.IoDataInfo.OutputDataSize; i++)
 				{
 					AddDataViewModels(submodule.IoDataInfo.Output[i], true, index, outputDataIndex);
+					submoduleStartOfViewModel.Add(submoduleStart);
 					index++;
 					outputDataIndex++;
 				}
 			}
 
 			// Outputs without a matching input, and unmatched inputs, are never added to Data. If
-			// several submodules share a DataIndex, each output pairs with the first such input.
+			// several submodules share a DataIndex, each output pairs with the input of its own submodule.
 			foreach (var dataViewModel in dataViewModels)
 			{
 				if (dataViewModel.IsOutput)
 				{
-					var inputViewModel = dataViewModels.FirstOrDefault(p => !p.IsOutput && p.DataIndex == dataViewModel.DataIndex);
+					var inputViewModel = dataViewModels.FirstOrDefault(p => !p.IsOutput && p.DataIndex == dataViewModel.DataIndex
+						&& submoduleStartOfViewModel[p.AbsoluteDataIndex] == submoduleStartOfViewModel[dataViewModel.AbsoluteDataIndex]);
 					if (inputViewModel != null)
 					{
 						Data.Add(inputViewModel, dataViewModel);
