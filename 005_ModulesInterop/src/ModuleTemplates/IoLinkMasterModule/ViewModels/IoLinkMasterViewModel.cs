@@ -236,9 +236,9 @@ namespace ModulesInterop.ModuleTemplates.IoLinkMasterModule.ViewModels
 				index = 0;
 				foreach (DataItem dataItem in submodule.IoDataInfo.Output)
 				{
-					// The output step is also taken from the input count, so the outputs are
-					// grouped the same way as the inputs.
-					int inputByteSize = submodule.IoDataInfo.Input.Count / 4;
+					// The output step is taken from the output count, so the outputs are
+					// grouped by their own size.
+					int inputByteSize = submodule.IoDataInfo.Output.Count / 4;
 					if ((index % inputByteSize) == 0)
 					{
 						var data = new BitDataItem { ShortDescription = "Q" };
@@ -363,7 +363,7 @@ namespace ModulesInterop.ModuleTemplates.IoLinkMasterModule.ViewModels
 					index = 0;
 					foreach (DataItem dataItem in submodule.IoDataInfo.Output)
 					{
-						int inputByteSize = submodule.IoDataInfo.Input.Count / 4;
+						int inputByteSize = submodule.IoDataInfo.Output.Count / 4;
 						if ((index % inputByteSize) == 0)
 						{
 							var data = new BitDataItem { ShortDescription = "Q" };
