@@ -330,9 +330,8 @@ namespace ModulesInterop.ModuleTemplates.MotorStarterModule.ViewModels
             var before = DataValue ? "1" : "0";
             var after = DataValue ? "0" : "1";
 
-            // ByteIndex is the property, not the byteIndex computed from BitOffset, so it is the
-            // logged value only if something else sets it.
-            var @event = new BitChangedEvent(Module.Device, Module.Module, IsOutput, ByteIndex, BitOffset%8, after, before);
+            // The byte index is computed from BitOffset, the same way as the bit index.
+            var @event = new BitChangedEvent(Module.Device, Module.Module, IsOutput, BitOffset/8, BitOffset%8, after, before);
             Module.EventLogger.LogEvent(@event);
         }
     }
