@@ -165,6 +165,7 @@ namespace ModulesInterop.ModuleTemplates.PneumaticModule.ViewModels
         {
             foreach (BitDataItem bitDataItem in dataItem.BitDataItems)
             {
+                if (isOutput && Data.OutputCount >= outputCount) break;
 
                 var digitalDataViewModel = new DigitalDataViewModel(dataItem, bitDataItem, isOutput, Module);
                 // DataIndex is 1-based within the submodule, for example bit 3 of the item at
@@ -181,6 +182,7 @@ namespace ModulesInterop.ModuleTemplates.PneumaticModule.ViewModels
 
             for (int i = 0; i < length; i++)
             {
+                if (isOutput && Data.OutputCount >= outputCount) break;
                 BitDataItem bitItem = new BitDataItem{BitOffset = i};
                 var digitalDataViewModel = new DigitalDataViewModel(dataItem, bitItem, isOutput, Module);
                 // The remainder keeps the index inside one byte, for example i = 10 at offset 1
