@@ -67,7 +67,7 @@ namespace ModulesInterop.ModuleTemplates.PneumaticModule.ViewModels
             {
                 foreach (BitDataItem bitDataItem in dataItem.BitDataItems)
                 {
-                    if (Data == null && dataItem.TextId.Contains("QI"))
+                    if (Data == null && bitDataItem.TextId != null && bitDataItem.TextId.Contains("QI"))
                     {
                         var powerDataViewModel = new ModuleTemplates.PowerModule.ViewModels.PowerDataViewModel(dataItem, bitDataItem.BitOffset, Module);
                         Data = powerDataViewModel;
