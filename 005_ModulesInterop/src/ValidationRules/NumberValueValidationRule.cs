@@ -49,7 +49,7 @@ namespace ModulesInterop.ValidationRules
         var xValue = value.ToString().Replace(',', '.');
         var yValue = value.ToString().Replace('.', ',');
         double intValue;
-        if (double.TryParse(xValue, out intValue) || double.TryParse(yValue, out intValue))
+        if (double.TryParse(xValue, NumberStyles.Float, CultureInfo.CurrentCulture, out intValue) || double.TryParse(yValue, NumberStyles.Float, CultureInfo.CurrentCulture, out intValue))
         {
           if (intValue < Min || intValue > Max)
           {
