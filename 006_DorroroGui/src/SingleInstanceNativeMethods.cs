@@ -134,9 +134,9 @@ namespace Dorroro.Gui
                 cds.dwData = new IntPtr(2);
                 // Counts the terminating null that StringToHGlobalAnsi appends, e.g. "abc" gives
                 // 4.
-                cds.cbData = data.Length + 1;
-                // ANSI conversion gives one byte per character on single-byte code pages, which is
-                // what the count above assumes.
+                cds.cbData = Encoding.Default.GetByteCount(data) + 1;
+                // ANSI conversion may give more than one byte per character on double-byte code
+                // pages, so the count above uses the ANSI byte count.
                 dataPtr = Marshal.StringToHGlobalAnsi(data);
                 cds.lpData = dataPtr;
                 // WM_COPYDATA takes a pointer in lParam, so the struct is copied into unmanaged
