@@ -203,6 +203,7 @@ namespace Dorroro.Gui.ViewModels
                     // SetNetworkAdapterEvent is raised for them.
                     if (adapter.IsNetworkAvailable)
                     {
+                        IsNoAdapterSelected = false;
                         // Picking the already selected adapter skips the clear, save and rescan
                         // but still raises SetNetworkAdapterEvent below.
                         if (AdaptersManager.SelectedAdapter != adapter)
