@@ -614,7 +614,7 @@ namespace Dorroro.Common.Step7Import
 
         private IPort GetRemotePort(IDevice device, IRemotePoint remotePoint)
         {
-            var port = device.PortList.FirstOrDefault(p => p.RemotePoints.Any(s => s.Value.ConnectionId.Equals(remotePoint.ConnectionId)));
+            var port = device.PortList.FirstOrDefault(p => p.RemotePoints.Any(s => s.Value.ConnectionId.Equals(remotePoint.ConnectionId)) && !p.RemotePoints.Any(s => ReferenceEquals(s.Value, remotePoint)));
             return port;
         }
 
