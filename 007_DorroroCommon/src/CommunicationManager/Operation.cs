@@ -48,6 +48,10 @@ namespace Dorroro.Common.CommunicationManager
 
         ReadModuleIm1Record,
 
+        ReadModuleIm2Record,
+
+        ReadModuleIm3Record,
+
         ReadModuleImRecord,
 
         ReadPdPortFoData,
