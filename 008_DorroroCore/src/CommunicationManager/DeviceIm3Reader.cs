@@ -71,7 +71,7 @@ namespace Dorroro.Core.CommunicationManager
                 args.TypeOfFailure = type;
                 args.Device = Device;
                 args.Module = module;
-                args.OperationType = Operation.ReadModuleIm1Record;
+                args.OperationType = Operation.ReadModuleIm3Record;
                 args.Ticket = Ticket;
                 OnCommunicationFailure(args);
             }
@@ -90,7 +90,7 @@ namespace Dorroro.Core.CommunicationManager
                 var args = new CommunicationFinishedEventArgs();
                 args.Device = Device;
                 args.Module = module;
-                args.OperationType = Operation.ReadModuleIm1Record;
+                args.OperationType = Operation.ReadModuleIm3Record;
                 args.Response = scannerResponse;
                 args.Ticket = Ticket;
                 OnCommunicationFinished(args);
