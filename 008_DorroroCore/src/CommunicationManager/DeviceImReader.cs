@@ -138,9 +138,12 @@ namespace Dorroro.Core.CommunicationManager
                 IModule iModule = iDevice.Modules.FirstOrDefault(m => m.ModuleIndex == Slot);
                 if (iModule != null)
                 {
-                    // Every finished notification sets this flag to false on the module, including
-                    // after a record was stored by the callback.
-                    iModule.IsImRecordSupported = false;
+                    // A finished notification sets this flag to false on the module only when no
+                    // record is stored on it.
+                    if (iModule.IMRecord == null)
+                    {
+                        iModule.IsImRecordSupported = false;
+                    }
                 }
                 CommunicationFinishedEventArgs finishedEventArgs = new CommunicationFinishedEventArgs
                                                                    {
