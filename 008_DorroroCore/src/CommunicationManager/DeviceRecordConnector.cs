@@ -55,13 +55,19 @@ namespace Dorroro.Core.CommunicationManager
 
         private void Worker_DoWork(object sender, DoWorkEventArgs e)
         {
-            // An exception here is caught by BackgroundWorker, and since the timer never starts,
-            // no failure event follows.
+            // A missing callback is caught by BackgroundWorker, and since the timer never starts,
+            // no failure event follows. If the send throws, the timer still starts and reports the failure.
             if (Callback == null)
                 throw new InvalidOperationException("Callback method not specified");
 
-            Device.SendConnect(TracePath, Callback, ArUuid);
-            Timer.Start();
+            try
+            {
+                Device.SendConnect(TracePath, Callback, ArUuid);
+            }
+            finally
+            {
+                Timer.Start();
+            }
         }
         /// <summary>
         /// Enables to know if the connect request has been answered.

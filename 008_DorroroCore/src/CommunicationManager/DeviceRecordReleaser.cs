@@ -55,13 +55,20 @@ namespace Dorroro.Core.CommunicationManager
 
         private void Worker_DoWork(object sender, DoWorkEventArgs e)
         {
-            // An exception here is caught by BackgroundWorker, and because the timer never starts,
-            // no failure event is raised.
+            // A missing callback is caught by BackgroundWorker, and because the timer never starts,
+            // no failure event is raised. If the send throws, the timer still starts and reports
+            // the failure.
             if (Callback == null)
                 throw new InvalidOperationException("Callback method not specified");
 
-            Device.SendRelease(TracePath, Callback, KeepTrace, ArUuid);
-            Timer.Start();
+            try
+            {
+                Device.SendRelease(TracePath, Callback, KeepTrace, ArUuid);
+            }
+            finally
+            {
+                Timer.Start();
+            }
         }
         public bool ReleaseFinished { get; protected set; }
         public bool KeepTrace { get; protected set; }

@@ -69,18 +69,25 @@ namespace Dorroro.Core.CommunicationManager
             {
                 throw new InvalidOperationException("Callback method not specified");
             }
-            if (this.Parameters != null)
+            try
             {
-                this.Parameters.FrameCallback = this.Callback;
-                this.Device.WriteRecord(Parameters);
+                if (this.Parameters != null)
+                {
+                    this.Parameters.FrameCallback = this.Callback;
+                    this.Device.WriteRecord(Parameters);
+                }
+                else
+                {
+                    this.Device.WriteRecord(this.Api, this.Slot, this.Subslot, this.Index, this.TracePath, this.Callback, this.RecordData, this.KeepConnection, this.WaitForFack, this.ArUuid);
+                }
             }
-            else
+            finally
             {
-                this.Device.WriteRecord(this.Api, this.Slot, this.Subslot, this.Index, this.TracePath, this.Callback, this.RecordData, this.KeepConnection, this.WaitForFack, this.ArUuid);
+                // The timer starts only after the write has been handed to the device, so the
+                // timeout counts from sending; it starts also when the write throws, so that
+                // failure is reported.
+                this.Timer.Start();
             }
-            // The timer starts only after the write has been handed to the device, so the timeout
-            // counts from sending.
-            this.Timer.Start();
         }
 
         public bool WriteFinished { get; protected set; }
