@@ -461,9 +461,8 @@ namespace Dorroro.Core.Gsdml
                                 module.ID = gsdmlModule.Id;
                                 module.ModuleDesc = gsdmlModule.InfoText;
                                 // The image path is cut by the length of the executable folder
-                                // without checking that it starts with it. This differs from the
-                                // device image code, which checks the prefix before cutting.
-                                module.ModuleImage = string.IsNullOrEmpty(gsdmlModule.ModuleImage) ? gsdmlModule.ModuleImage : gsdmlModule.ModuleImage.Substring(ApplicationPaths.ExeFolderPath.Length);
+                                // only when it starts with it, as in the device image code.
+                                module.ModuleImage = string.IsNullOrEmpty(gsdmlModule.ModuleImage) || !gsdmlModule.ModuleImage.StartsWith(ApplicationPaths.ExeFolderPath) ? gsdmlModule.ModuleImage : gsdmlModule.ModuleImage.Substring(ApplicationPaths.ExeFolderPath.Length);
                                 module.IsFailSafe = gsdmlModule.IsFailSafe;
                                 // This fills an empty order number first. The block below may
                                 // still replace it with the description's value.
