@@ -31,9 +31,9 @@ namespace Dorroro.Core.ProfiEnergy.DataProcessors
                     return;
                 }
 
-                // When the device has no profile data yet, the ids go into a new object that is
-                // never assigned back to the device, so they are lost.
-                var piEnergyData = device.ProfiEnergyData ?? new ProfiEnergyData();
+                // When the device has no profile data yet, a new object is created and assigned
+                // to the device so the ids are kept.
+                var piEnergyData = device.ProfiEnergyData ?? (device.ProfiEnergyData = new ProfiEnergyData());
                 DorroroLogger.Debug("Data received: " + string.Join(" ", data));
 
                 if (packet.ServiceDataResponse.MeasurementIdObjects == null || packet.ServiceDataResponse.MeasurementIdObjects.Count == 0)

@@ -27,9 +27,8 @@ namespace Dorroro.Core.ProfiEnergy.DataProcessors
                     return;
                 }
 
-                // A new ProfiEnergyData here is never attached to the device, so values read for a
-                // device without profile data are dropped.
-                ProfiEnergyData peData = device.ProfiEnergyData ?? new ProfiEnergyData();
+                // A device without profile data gets a new ProfiEnergyData, so the values are kept.
+                ProfiEnergyData peData = device.ProfiEnergyData ??= new ProfiEnergyData();
                 foreach (var measurementValue in packet.ServiceDataResponse.MeasurementValues)
                 {
                     PeMeasurementValue value =

@@ -25,7 +25,7 @@ namespace Dorroro.Core.ProfiEnergy.DataProcessors
                     return;
                 }
 
-                ProfiEnergyData piEnergyData = device.ProfiEnergyData ?? new ProfiEnergyData();
+                ProfiEnergyData piEnergyData = device.ProfiEnergyData ??= new ProfiEnergyData();
 
                 var sleepModeInformation = packet.ServiceDataResponse;
                 var peSleepMode = new PeSleepMode

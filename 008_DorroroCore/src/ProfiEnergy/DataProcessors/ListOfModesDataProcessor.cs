@@ -26,7 +26,7 @@ namespace Dorroro.Core.ProfiEnergy.DataProcessors
                     return;
                 }
 
-                ProfiEnergyData peData = device.ProfiEnergyData ?? new ProfiEnergyData();
+                ProfiEnergyData peData = device.ProfiEnergyData ??= new ProfiEnergyData();
                 var modes = new PeModes();
                 foreach (var pemId in modeResponse.ServiceDataResponse.SupportedPeModes)
                 {
@@ -39,8 +39,6 @@ namespace Dorroro.Core.ProfiEnergy.DataProcessors
                     modes.Add(new PeMode(255));
                 }
 
-                // The list is attached only to an existing ProfiEnergyData; a new object created
-                // above is never assigned to the device.
                 peData.SupportedModes = modes;
             }
             catch (Exception ex)
