@@ -18,10 +18,10 @@ internal class VersionDataProcessor : IPeDataProcessor
         try
         {
             PcapDotNet.Packets.PnioCm.ProfiEnergy.QueryVersion response = new PcapDotNet.Packets.PnioCm.ProfiEnergy.QueryVersion(data, 0, data.Length);
-            // When the device has no energy data yet, a new object is filled in here but never
-            // attached to the device, so that result is not kept.
+            // When the device has no energy data yet, a new object is created and
+            // attached to the device, so that result is kept.
             ProfiEnergyData profiEnergyData = device
-                .ProfiEnergyData ?? new ProfiEnergyData();
+                .ProfiEnergyData ??= new ProfiEnergyData();
 
             if (response.ServiceHeaderResponse.Status.IsReadWithError)
             {
