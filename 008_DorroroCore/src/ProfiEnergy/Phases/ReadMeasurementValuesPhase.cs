@@ -53,10 +53,13 @@ namespace Dorroro.Core.ProfiEnergy.Phases
             if (e.Response.ResponsePacket.Ethernet.IpV4.Udp.Rpc.PnioRead.Status.Status == 0U)
             {
                 var responseData = e.Response.ResponsePacket.Ethernet.IpV4.Udp.Rpc.PnioRead.PnioReadRes.Values.FirstOrDefault();
-                // Only logged; the null data is still passed on and parsed below.
+                // Missing data ends the read with a failure result so the chain moves on.
                 if (responseData == null)
                 {
                     DorroroLogger.Debug("ReadMeasurementValuesPhase - CommunicationFinished - Data null!");
+                    counter = 0;
+                    NextPhase.Progress(Result.Fail("Read DR Fail!"), Device);
+                    return;
                 }
                 DataProcessor.Process(responseData, Device);
                 DorroroLogger.Debug("ReadMeasurementValuesPhase - CommunicationFinished - Data received: " + String.Join(" ", responseData));
