@@ -31,6 +31,9 @@ namespace Dorroro.Core.ProfiEnergy.States.Concrete
                 if (data == null)
                 {
                     DorroroLogger.Debug("ReadMeasurementValuesState - CommunicationFinished - Data null!");
+                    counter = 0;
+                    this.TransitionToState<EndState>();
+                    return;
                 }
                 DataProcessor.Process(data, Context.Device);
 
