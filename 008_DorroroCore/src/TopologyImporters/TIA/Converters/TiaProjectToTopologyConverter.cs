@@ -36,7 +36,8 @@ namespace Dorroro.Core.TopologyImporters.TIA.Converters
             var devices = tiaProject.Devices.Convert<TiaDevice, Device>(converters, setMessage, cancelConversion)
                 .Cast<IDevice>().ToList();
             topology.AddDevices(devices);
-            var connections = tiaProject.Connections.Convert<TiaConnection, Connection>(converters, setMessage, cancelConversion);
+            var connections = tiaProject.Connections.Convert<TiaConnection, Connection>(converters, setMessage, cancelConversion)
+                .Where(connection => connection != null);
             topology.Connections.AddRange(connections);
             return topology;
         }
