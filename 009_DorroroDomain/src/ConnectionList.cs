@@ -258,7 +258,7 @@ namespace Dorroro.Domain
                     {
                         // Only links to a device other than the new neighbor are replaced; links
                         // already leading to that device are kept.
-                        if (source.ContainsPort(srcPort) && source.DeviceB.DeviceID != newNeighborDevice.DeviceID )
+                        if (source.ContainsPort(srcPort) && source.DeviceB.DeviceID != newNeighborDevice.DeviceID && source.DeviceA.DeviceID != newNeighborDevice.DeviceID)
                         {
                             allOldConnections.Add(source);
                         }

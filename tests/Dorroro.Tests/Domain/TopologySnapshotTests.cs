@@ -41,6 +41,23 @@ namespace Dorroro.Tests.Domain
         }
 
         [Fact]
+        public void ALinkStoredFromTheNewNeighboursSideSurvivesTheReplacement()
+        {
+            var device = new Device { NameOfStation = "et200sp-1", DeviceID = 0x0313 };
+            var unmanagedSwitch = new Device { NameOfStation = "Unmanaged switch_1", DeviceID = 2147483646 };
+            var port = new Port { PortID = "port-001" };
+            var switchPort = new Port { PortID = "port-001" };
+            device.AddPort(port);
+            unmanagedSwitch.AddPort(switchPort);
+            var connections = new ConnectionList();
+            connections.Add(new Connection(unmanagedSwitch, device, switchPort, port));
+
+            connections.ReplaceConnections(device, port, unmanagedSwitch, switchPort);
+
+            Assert.Single(connections.Connections, c => c.ContainsPort(port) && c.ContainsPort(switchPort));
+        }
+
+        [Fact]
         public void PortsGoIntoTheFirstInterface()
         {
             var topology = Topology.Deserialize(Path.Combine(DataFolder, "line-topology.xml"));
