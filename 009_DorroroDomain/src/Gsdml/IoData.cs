@@ -115,12 +115,17 @@ namespace Dorroro.Domain.Gsdml
         }
 
         /// <summary>
-        /// Uses the list references' hash codes, so two IoData that are Equal can still hash
-        /// differently.
+        /// Combines the hash codes of the Input and Output items in order, so two IoData that are
+        /// Equal hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return 33*Input.GetHashCode() + Output.GetHashCode();
+            return unchecked(33*SequenceHash(Input) + SequenceHash(Output));
+        }
+
+        private static int SequenceHash(IEnumerable<DataItem> items)
+        {
+            return items.Aggregate(17, (h, i) => unchecked(33*h + (i == null ? 0 : i.GetHashCode())));
         }
         #endregion // System.Object
     }
