@@ -29,7 +29,7 @@ namespace Dorroro.Domain.Gsdml {
             get { return fRecord; }
             set {
                 fRecord = value;
-                OnPropertyChanged("fRecord");
+                OnPropertyChanged("FRecord");
             }
         }
 
