@@ -476,6 +476,11 @@ namespace Dorroro.Domain
             }
             else
             {
+                if (this.DorroroPC == null)
+                {
+                    this.DorroroPC = (Device)device;
+                }
+
                 this.DorroroPC.ChassisId = dorroroPc.ChassisId;
                 this.DorroroPC.IPAddress = dorroroPc.IpAddress;
             }
@@ -853,7 +858,7 @@ namespace Dorroro.Domain
                 }
 
                 // The scanner PC is only checked after every device in the collection.
-                if (this.DorroroPC.ContainsPort(port))
+                if (this.DorroroPC != null && this.DorroroPC.ContainsPort(port))
                 {
                     return this.DorroroPC;
                 }
