@@ -113,6 +113,10 @@ namespace Dorroro.Domain.TopologyUtils
                     // Id contains it.
                     var parentModuleItem = modules.FirstOrDefault(p => !string.IsNullOrEmpty(p.ModuleImage) && p.NameId.Contains(version));
                     var childModuleItem = modules.FirstOrDefault(p => p.Subslots.Any() && p.VirtualSubmoduleItems.Any() && p.VirtualSubmoduleItems.First().Id.Contains(version));
+                    if (parentModuleItem == null || childModuleItem == null)
+                    {
+                        return;
+                    }
 
                     // The module count of two checked above guarantees both indexes exist.
                     var parentModule = device.Modules[0];
