@@ -147,7 +147,7 @@ namespace Dorroro.Domain.TopologyUtils.UnmanagedSwitchDetection
 
                 if (switchPort == null && createdSwitches.Any(d => d.DeviceName == tempSw.DeviceName))
                 {
-                    usedSwitch = createdSwitches.FirstOrDefault(d => d.DeviceName == tempSw.DeviceName);
+                    usedSwitch = (Device)createdSwitches.FirstOrDefault(d => d.DeviceName == tempSw.DeviceName);
                     switchPort = this.GetSwitchPort(usedSwitch, usedPortCnt);
                 }
 
