@@ -81,6 +81,7 @@ namespace Dorroro.Domain.UnmanagedSwitchDetection
         private void ResolveSwitch(IDevice tempSw, KeyValuePair<int, List<IPort>> switchPort)
         {
             var usedPortCnt = 0;
+            var usedSwitches = new List<IDevice>();
             foreach (var port in switchPort.Value)
             {
                 var connectedDevice = topology.GetDevice(port);
@@ -88,13 +89,20 @@ namespace Dorroro.Domain.UnmanagedSwitchDetection
                 port.NameOfConnectedSwitch = tempSw.NameOfStation;
                 usedPortCnt++;
                 AddSwitchConnection(port, connectedDevice, tempSw, usedPortCnt);
+                if (!usedSwitches.Contains(usedSwitch))
+                {
+                    usedSwitches.Add(usedSwitch);
+                }
             }
             // Ports left without neighbours are removed so the switch keeps only ports that are in
             // use.
-            RemoveSwitchPorts(usedSwitch);
-            if (!createdSwitches.Contains(usedSwitch))
+            foreach (var sw in usedSwitches)
             {
-                createdSwitches.Add(usedSwitch);
+                RemoveSwitchPorts(sw);
+                if (!createdSwitches.Contains(sw))
+                {
+                    createdSwitches.Add(sw);
+                }
             }
         }
         private void AddSwitchConnection(IPort port, IDevice srcDevice, IDevice tempSw, int usedPortCnt)

@@ -103,6 +103,7 @@ namespace Dorroro.Domain.TopologyUtils.UnmanagedSwitchDetection
         void ResolveSwitch(Device tempSw, KeyValuePair<int, List<IPort>> switchPort)
         {
             var usedPortCnt = 0;
+            var usedSwitches = new List<Device>();
 
             foreach (var port in switchPort.Value)
             {
@@ -115,15 +116,23 @@ namespace Dorroro.Domain.TopologyUtils.UnmanagedSwitchDetection
                 usedPortCnt++;
 
                 AddSwitchConnection(port, srcDevice, tempSw, usedPortCnt);
+
+                if (!usedSwitches.Contains(usedSwitch))
+                {
+                    usedSwitches.Add(usedSwitch);
+                }
             }
 
-            // usedSwitch may have been changed by AddSwitchConnection to an existing switch; its
-            // ports that ended up without neighbours are removed.
-            this.RemoveSwitchPorts(usedSwitch);
-
-            if (!this.createdSwitches.Contains(usedSwitch))
+            // AddSwitchConnection may have chosen an existing switch instead of tempSw for some
+            // ports; the ports of every switch used that ended up without neighbours are removed.
+            foreach (var sw in usedSwitches)
             {
-                this.createdSwitches.Add(usedSwitch);
+                this.RemoveSwitchPorts(sw);
+
+                if (!this.createdSwitches.Contains(sw))
+                {
+                    this.createdSwitches.Add(sw);
+                }
             }
         }
 
