@@ -24,7 +24,7 @@ namespace Dorroro.EventLogging.Events
 		/// <param name="newValue"> The new value. </param>
 		/// <param name="unit"> The unit. </param>
 		public ValueChangedEvent(IDevice device, IModule module, bool isOutput, string symbolicName, int byteOffset, string oldValue, string newValue, string unit)
-			: base(device, module, module.ModuleIndex.ToString(), string.Format(isOutput ? Resources.Msg_EventLogging_Events_ValueChangedEvent_AnalogOutputWasChanged : Resources.Msg_EventLogging_Events_ValueChangedEvent_AnalogInputWasChanged, ProcessSymbolicName(symbolicName, byteOffset.ToString()), oldValue, unit, newValue), EventType.ValueChangedEvent)
+			: base(device, module, module.ModuleIndex.ToString(), string.Format(isOutput ? Resources.Msg_EventLogging_Events_ValueChangedEvent_AnalogOutputWasChanged : Resources.Msg_EventLogging_Events_ValueChangedEvent_AnalogInputWasChanged, oldValue, newValue, unit, ProcessSymbolicName(symbolicName, byteOffset.ToString())), EventType.ValueChangedEvent)
 		{
 		}
 	}

@@ -268,7 +268,7 @@ namespace Dorroro.EventLogging.Properties
 		}
 		
 		/// <summary>
-		///   Looks up a localized string similar to Analog input  was changed from value &quot;{0}&quot; to value &quot;{1} {2}&quot;..
+		///   Looks up a localized string similar to Analog input {3} was changed from value &quot;{0}&quot; to value &quot;{1} {2}&quot;..
 		/// </summary>
 		public static string Msg_EventLogging_Events_ValueChangedEvent_AnalogInputWasChanged {
 			get {
@@ -277,7 +277,7 @@ namespace Dorroro.EventLogging.Properties
 		}
 		
 		/// <summary>
-		///   Looks up a localized string similar to Analog output  was changed from value &quot;{0}&quot; to value &quot;{1} {2}&quot;..
+		///   Looks up a localized string similar to Analog output {3} was changed from value &quot;{0}&quot; to value &quot;{1} {2}&quot;..
 		/// </summary>
 		public static string Msg_EventLogging_Events_ValueChangedEvent_AnalogOutputWasChanged {
 			get {

@@ -83,6 +83,16 @@ namespace Dorroro.Tests.EventLogging
         }
 
         [Fact]
+        public void AnalogValueEventsShowTheOldAndTheNewValueWithUnit()
+        {
+            var device = new Device { NameOfStation = "plc-1" };
+            var module = new Module { ModuleIndex = 2, ModuleName = "AI 2xU" };
+
+            Assert.Equal("Analog input Speed (4) was changed from value \"10\" to value \"20 rpm\".", new ValueChangedEvent(device, module, false, "Speed", 4, "10", "20", "rpm").Description);
+            Assert.Equal("Analog output 6 was changed from value \"1.5\" to value \"2 V\".", new ValueChangedEvent(device, module, true, 6, "1.5", "2", "V").Description);
+        }
+
+        [Fact]
         public void ExportToAPathThatCannotBeWrittenFails()
         {
             var logger = new EventLogger();
