@@ -7,10 +7,11 @@ namespace Dorroro.EventLogging.Exceptions
     public class LoggingException : DorroroException
     {
         /// <summary>
-        /// The path fills the localized message's placeholder; a null path formats as empty text.
+        /// The path fills the localized message's first placeholder and the system message is left
+        /// empty; a null path formats as empty text.
         /// </summary>
         public LoggingException(string path)
-            : base(String.Format(Resources.Msg_EventLogging_Exceptions_LoggingException_Message, path))
+            : base(String.Format(Resources.Msg_EventLogging_Exceptions_LoggingException_Message, path, string.Empty))
         {
         }
     }

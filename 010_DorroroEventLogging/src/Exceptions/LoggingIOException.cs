@@ -6,11 +6,11 @@ namespace Dorroro.EventLogging.Exceptions
     public class LoggingIOException : DorroroException
     {
         /// <summary>
-        /// Formatted with no arguments, so the resource text must hold no placeholders or single
-        /// braces.
+        /// Uses the resource text as is, without formatting, so any placeholders or braces in it
+        /// are kept literally.
         /// </summary>
         public LoggingIOException()
-            : base(string.Format(Resources.Msg_EventLogging_Exceptions_LoggingIOException_Message))
+            : base(Resources.Msg_EventLogging_Exceptions_LoggingIOException_Message)
         {
         }
     }
