@@ -41,6 +41,7 @@ namespace Dorroro.Gsdml {
             result.OlderFiles.AddRange(OlderFiles.Union(otherResult.OlderFiles));
             result.OtherFiles.AddRange(OtherFiles.Union(otherResult.OtherFiles));
             result.FailedFiles.AddRange(FailedFiles.Union(otherResult.FailedFiles));
+            result.ValidationResults.AddRange(ValidationResults.Concat(otherResult.ValidationResults));
             return result;
         }
     }
