@@ -60,6 +60,8 @@ namespace Dorroro.Gsdml {
                         data[parameter.ByteOffset] = SetBitArea(data[parameter.ByteOffset], parameter.BitOffset, parameter.BitLength, Convert.ToByte(parameter.Value));
                         break;
                     case ModuleParameterDataType.Integer8:
+                        data[parameter.ByteOffset] = unchecked((byte)Convert.ToSByte(parameter.Value));
+                        break;
                     case ModuleParameterDataType.Unsigned8:
                         data[parameter.ByteOffset] = Convert.ToByte(parameter.Value);
                         break;

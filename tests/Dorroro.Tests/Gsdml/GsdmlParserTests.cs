@@ -38,6 +38,21 @@ namespace Dorroro.Tests.Gsdml
             return new GsdmlParser(file, rangeParser, parseResult.Value, new CachingManager()).Device;
         }
 
+        /// <summary>
+        /// Writes the test device file with one piece of text replaced into a folder of its own,
+        /// under the same file name, and returns the new path.
+        /// </summary>
+        private static string ChangedDeviceFile(string oldText, string newText)
+        {
+            var text = File.ReadAllText(DataFile(DeviceFile));
+            Assert.Contains(oldText, text);
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var file = Path.Combine(folder, DeviceFile);
+            File.WriteAllText(file, text.Replace(oldText, newText));
+            return file;
+        }
+
         [Fact]
         public void ParserReadsDeviceModulesParametersIoDataAndDiagnosisOfAGsdmlFile()
         {
@@ -85,6 +100,15 @@ namespace Dorroro.Tests.Gsdml
             var extError = device.GetExtChannelError(16, 1, 0);
             Assert.Equal("Wrong input delay", extError.ErrorText);
             Assert.Null(device.GetChannelError(99, 0));
+        }
+
+        [Fact]
+        public void NegativeInteger8ParameterIsWrittenAsItsTwosComplementByte()
+        {
+            var device = LoadDevice(ChangedDeviceFile("DataType=\"Unsigned8\" DefaultValue=\"10\" AllowedValues=\"0..100\"", "DataType=\"Integer8\" DefaultValue=\"-2\" AllowedValues=\"-10..10\""));
+
+            var record = device.GetConfigurationRecords(0x10, 0x11, "1TST 100-0AA00-0AA0", string.Empty).Records.Single();
+            Assert.Equal(new byte[] { 0x01, 0x00, 0x01, 0xFE }, record.Data);
         }
 
         [Fact]
