@@ -258,7 +258,10 @@ namespace Dorroro.Gsdml
         }
 
         public override int GetHashCode() {
-            return 33 * BitDataItems.GetHashCode() + DataType.GetHashCode() + TextId.GetHashCode() + UseAsBits.GetHashCode();
+            unchecked {
+                int bitsHash = BitDataItems.Aggregate(0, (h, b) => 31 * h + (b == null ? 0 : b.GetHashCode()));
+                return 33 * bitsHash + DataType.GetHashCode() + (TextId == null ? 0 : TextId.GetHashCode()) + UseAsBits.GetHashCode();
+            }
         }
 
         /// <summary>
