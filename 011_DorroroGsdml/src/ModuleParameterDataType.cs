@@ -22,7 +22,7 @@ namespace Dorroro.Gsdml
         F_MessageTrailer4Byte = 14,
         F_MessageTrailer5Byte = 15,
         /// <summary>
-        /// Parse failures in ParseGsdmlDataType yield Bit, not this value.
+        /// Parse failures in ParseGsdmlDataType yield this value.
         /// </summary>
         Unknown = 16,
     }

@@ -84,10 +84,13 @@ namespace Dorroro.Gsdml.Extensions
         public static ModuleParameterDataType ParseGsdmlDataType(this string input)
         {
             ModuleParameterDataType dataType = ModuleParameterDataType.Unknown;
-            // On failure TryParse sets dataType to the default enum value, Bit (0), and not
-            // Unknown. Numeric strings such as "5" also parse, even when they are not defined
+            // On failure TryParse sets dataType to the default enum value, Bit (0), so Unknown is
+            // assigned again. Numeric strings such as "5" also parse, even when they are not defined
             // names.
-            Enum.TryParse(input, out dataType);
+            if (!Enum.TryParse(input, out dataType))
+            {
+                dataType = ModuleParameterDataType.Unknown;
+            }
 
             return dataType;
         }
