@@ -273,9 +273,8 @@ namespace Dorroro.Gsdml.Extensions
             var moduleParameter = new ModuleParameter();
             moduleParameter.DefaultValue = passivation.DefaultValue;
             moduleParameter.Value = moduleParameter.DefaultValue;
-            // The allowed values are replaced below, but unlike the other Bit parameters,
-            // LimitedAllowedValues is not reassigned and keeps whatever ParseAllowedValues
-            // produced.
+            // The allowed values are replaced below, and as for the other Bit parameters,
+            // LimitedAllowedValues is reassigned to the same fixed list.
             moduleParameter.ParseAllowedValues(parserData, string.Empty, passivation.AllowedValues);
             moduleParameter.Changeable = passivation.Changeable;
 
@@ -290,6 +289,7 @@ namespace Dorroro.Gsdml.Extensions
                 { "DeviceModule", "DeviceModule" },
                 { "Channel", "Channel" }
             };
+            moduleParameter.LimitedAllowedValues = moduleParameter.AllowedValues;
             moduleParameter.DataType = ModuleParameterDataType.Bit;
             // Byte 1, bit 0, below the block id bits that start at bit 3.
             moduleParameter.ByteOffset = 1;
