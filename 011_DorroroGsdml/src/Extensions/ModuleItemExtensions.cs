@@ -354,7 +354,7 @@ namespace Dorroro.Gsdml.Extensions
         /// <param name="searchedOrderNumber">Serached order number</param>
         /// <param name="compareOlderVersion">Without this option the firmware digit must match exact. The 0 in the 14th position matches all firmware version.</param>
         /// <param name="compareEmpty">If true empty strings always match.</param>
-        public static bool CompareOrderNumbers(string gsdmlOrderNumber, string searchedOrderNumber, bool compareOlderVersion = false, bool compareEmpty = true)
+        public static bool CompareOrderNumbers(this string gsdmlOrderNumber, string searchedOrderNumber, bool compareOlderVersion = false, bool compareEmpty = true)
         {
             if (compareEmpty)
             {
