@@ -303,25 +303,28 @@ namespace Dorroro.Gsdml.Extensions
             if (string.IsNullOrEmpty(value))
                 return concreteValues;
 
-            var numbers = value
-               .Split(new[] { ".." }, StringSplitOptions.RemoveEmptyEntries)
-               .Select(int.Parse)
-               .ToArray();
-
-            var first = numbers.FirstOrDefault();
-            if (first <= 0)
-                return concreteValues;
-
-            if (numbers.Length == 2)
+            foreach (var part in value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                var last = numbers.LastOrDefault();
-                var range = last - first + 1;
-                if (range > 0)
-                    concreteValues = new System.Collections.Generic.HashSet<int>(System.Linq.Enumerable.Range(first, range));
-            }
-            else if (numbers.Length == 1)
-            {
-                concreteValues = new System.Collections.Generic.HashSet<int>(System.Linq.Enumerable.Range(first, 1));
+                var numbers = part
+                   .Split(new[] { ".." }, StringSplitOptions.RemoveEmptyEntries)
+                   .Select(int.Parse)
+                   .ToArray();
+
+                var first = numbers.FirstOrDefault();
+                if (first <= 0)
+                    continue;
+
+                if (numbers.Length == 2)
+                {
+                    var last = numbers.LastOrDefault();
+                    var range = last - first + 1;
+                    if (range > 0)
+                        concreteValues.UnionWith(System.Linq.Enumerable.Range(first, range));
+                }
+                else if (numbers.Length == 1)
+                {
+                    concreteValues.UnionWith(System.Linq.Enumerable.Range(first, 1));
+                }
             }
 
             return concreteValues;

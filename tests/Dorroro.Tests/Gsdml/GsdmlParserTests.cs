@@ -112,6 +112,15 @@ namespace Dorroro.Tests.Gsdml
         }
 
         [Fact]
+        public void AllowedSlotsTakeAListOfSlotsAndRanges()
+        {
+            var device = LoadDevice(ChangedDeviceFile("AllowedInSlots=\"1..2\"", "AllowedInSlots=\"1 3..4\""));
+
+            var module = Assert.Single(device.GetModules("0x00000001"));
+            Assert.Equal(new[] { 1, 3, 4 }, module.AllowedInSlots.OrderBy(slot => slot).ToArray());
+        }
+
+        [Fact]
         public void RefusesAFileThatIsNoGsdmlFileWithItsFailureMessages()
         {
             var parsed = GsdmlParser.TryToGetGsdmlFile(DataFile("NotGsdml.xml"));
