@@ -118,6 +118,8 @@ namespace Dorroro.Gsdml.Extensions
         public static ChannelDiagItemT[] GetChannelDiagItems(this ISO15745Profile profile)
         {
             var results = new List<ChannelDiagItemT>();
+            if (profile.ProfileBody.ApplicationProcess.ChannelDiagList == null)
+                return results.ToArray();
 
             foreach (object item in profile.ProfileBody.ApplicationProcess.ChannelDiagList)
             {
@@ -132,6 +134,8 @@ namespace Dorroro.Gsdml.Extensions
         public static ProfileChannelDiagItemT[] GetProfileChannelDiagItems(this ISO15745Profile profile)
         {
             var results = new List<ProfileChannelDiagItemT>();
+            if (profile.ProfileBody.ApplicationProcess.ChannelDiagList == null)
+                return results.ToArray();
 
             foreach (object item in profile.ProfileBody.ApplicationProcess.ChannelDiagList)
             {
@@ -146,6 +150,8 @@ namespace Dorroro.Gsdml.Extensions
         public static SystemDefinedChannelDiagItemT[] GetSystemDefinedChannelDiagItems(this ISO15745Profile profile)
         {
             var results = new List<SystemDefinedChannelDiagItemT>();
+            if (profile.ProfileBody.ApplicationProcess.ChannelDiagList == null)
+                return results.ToArray();
 
             foreach (object item in profile.ProfileBody.ApplicationProcess.ChannelDiagList)
             {
