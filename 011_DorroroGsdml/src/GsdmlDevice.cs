@@ -369,7 +369,7 @@ namespace Dorroro.Gsdml
         /// <returns></returns>
         public bool Equals(GsdmlDevice other)
         {
-            return GsdmlDevice.PublicInstancePropertiesEqual(this, other);
+            return GsdmlDevice.PublicInstancePropertiesEqual(this, other, nameof(Parser));
         }
         public override bool Equals(object obj)
         {
@@ -404,9 +404,16 @@ namespace Dorroro.Gsdml
                         if (selfValue != toValue)
                         {
                             // Both null counts as equal through the reference check above; null on
-                            // one side only is unequal. Lists and dictionaries without their own
-                            // Equals match only when they are the same instance.
-                            if (selfValue==null || selfValue.Equals(toValue)==false)
+                            // one side only is unequal. Lists and dictionaries are compared item by
+                            // item in enumeration order.
+                            if (selfValue is IEnumerable selfItems && !(selfValue is string) && toValue is IEnumerable toItems)
+                            {
+                                if (!selfItems.Cast<object>().SequenceEqual(toItems.Cast<object>()))
+                                {
+                                    return false;
+                                }
+                            }
+                            else if (selfValue==null || selfValue.Equals(toValue)==false)
                             {                               
                                 return false;
                             }
