@@ -554,7 +554,7 @@ namespace Dorroro.Gsdml
         {
             // Returns every entry for the ids, including add-on files, in the order they were
             // added.
-            return this.devices.Where(p => p.VendorId.Equals(vendorId, StringComparison.InvariantCultureIgnoreCase) && p.DeviceId.Equals(deviceId, StringComparison.InvariantCultureIgnoreCase)).ToList();
+            return this.devices.ToList().Where(p => p.VendorId.Equals(vendorId, StringComparison.InvariantCultureIgnoreCase) && p.DeviceId.Equals(deviceId, StringComparison.InvariantCultureIgnoreCase)).ToList();
         }
 
         public string GetImage(string vendorId, string deviceId, string orderNumber)
