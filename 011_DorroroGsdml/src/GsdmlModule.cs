@@ -8,7 +8,8 @@ namespace Dorroro.Gsdml
 {
     /// <summary>
     /// Module description read from a device description file. Equality compares every public
-    /// property by reflection, while the hash uses only five string properties.
+    /// property but MfDeviceAdonData by reflection, while the hash uses only five string
+    /// properties.
     /// </summary>
     public class GsdmlModule : IGsdmlModule, IEquatable<GsdmlModule>
     {
@@ -101,7 +102,8 @@ namespace Dorroro.Gsdml
 
         public bool Equals(GsdmlModule other)
         {
-            return PublicInstancePropertiesEqual(this, other);
+            // Each module holds its own default MfDeviceAdonData, which nothing sets for a module.
+            return PublicInstancePropertiesEqual(this, other, nameof(MfDeviceAdonData));
         }
 
         /// <summary>
@@ -152,7 +154,7 @@ namespace Dorroro.Gsdml
                         {
                             // A null value on the first object against a non-null value on the
                             // second counts as a mismatch.
-                            if ((selfValue == null) || (!selfValue.Equals(toValue)))
+                            if ((selfValue == null) || (!selfValue.Equals(toValue) && !Dorroro.Utilities.Extensions.CollectionExtensions.CollectionsEqual(selfValue, toValue)))
                             {
                                 return false;
                             }

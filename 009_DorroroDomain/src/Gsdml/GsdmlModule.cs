@@ -186,8 +186,7 @@ namespace Dorroro.Domain.Gsdml
 
         /// <summary>
         /// Compares property values by reference or by Equals. Collection properties, such as the
-        /// slot sets and lists, are only equal when they are the same instance or their own Equals
-        /// says so.
+        /// slot sets and lists, are compared by their contents.
         /// </summary>
         public bool Equals(GsdmlModule other)
         {
@@ -231,7 +230,7 @@ namespace Dorroro.Domain.Gsdml
 
                         // The reference check catches the same instance and both null. Otherwise
                         // Equals decides, which also compares boxed value types correctly.
-                        if (selfValue != toValue && (selfValue == null || !selfValue.Equals(toValue)))
+                        if (selfValue != toValue && (selfValue == null || (!selfValue.Equals(toValue) && !Dorroro.Utilities.Extensions.CollectionExtensions.CollectionsEqual(selfValue, toValue))))
                         {
                             return false;
                         }

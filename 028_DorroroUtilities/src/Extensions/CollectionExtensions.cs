@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Velteza.PlatformDependent.Collections.SerializableCollections;
 
 namespace Dorroro.Utilities.Extensions
@@ -11,6 +13,28 @@ namespace Dorroro.Utilities.Extensions
         public static SerializableCollection<T> ToSerializableCollection<T>(this IEnumerable<T> items)
         {
             return Velteza.PlatformDependent.Extensions.CollectionExtensions.ToSerializableCollection(items);
+        }
+
+        /// <summary>
+        /// Compares two collection values by their contents; sets ignore element order.
+        /// </summary>
+        public static bool CollectionsEqual(object self, object to)
+        {
+            var selfSet = self as HashSet<int>;
+            var toSet = to as HashSet<int>;
+            if (selfSet != null && toSet != null)
+            {
+                return selfSet.SetEquals(toSet);
+            }
+
+            var selfItems = self as IEnumerable;
+            var toItems = to as IEnumerable;
+            if (selfItems == null || toItems == null)
+            {
+                return false;
+            }
+
+            return selfItems.Cast<object>().SequenceEqual(toItems.Cast<object>());
         }
     }
 }
