@@ -69,7 +69,7 @@ namespace Dorroro.Gsdml
             }
             
             // Without a given profile the file is deserialized as plain XML. If that fails, the
-            // profile stays null.
+            // constructor throws.
             if (profile == null)
             {
             
@@ -80,10 +80,13 @@ namespace Dorroro.Gsdml
                 { 
                     profile = result.Value;
                 }
+                else
+                {
+                    throw new InvalidOperationException("The file '" + filename + "' could not be deserialized. " + result.ErrorMessage);
+                }
             }
 
-            // After a failed deserialization no parser is created. The constructor still returns,
-            // and the first query on this instance fails instead.
+            // The parsers are created only when a profile is available.
             if (profile != null)
             {
                 Initialize(filename, profile);
