@@ -121,6 +121,16 @@ namespace Dorroro.Tests.Gsdml
         }
 
         [Fact]
+        public void HeadModuleWithoutGraphicsKeepsItsSubmodules()
+        {
+            var file = ChangedDeviceFile("<Graphics>\n            <GraphicItemRef Type=\"DeviceSymbol\" GraphicItemTarget=\"Pic1\"/>\n          </Graphics>", string.Empty);
+            var device = LoadDevice(file);
+
+            var dap = device.GetModule(0x1, 0x1, "1TST 000-0AA00-0AA0", string.Empty, string.Empty);
+            Assert.Equal("Test head", Assert.Single(dap.Submodules).Name);
+        }
+
+        [Fact]
         public void RefusesAFileThatIsNoGsdmlFileWithItsFailureMessages()
         {
             var parsed = GsdmlParser.TryToGetGsdmlFile(DataFile("NotGsdml.xml"));

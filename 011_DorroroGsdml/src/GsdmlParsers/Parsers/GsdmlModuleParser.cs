@@ -34,7 +34,7 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
 
                 var moduleInfo = moduleItem.ModuleInfo;
                 if (moduleInfo == null)
-                    return modules;
+                    continue;
                 var gsdmlModule = new GsdmlModule();
                 // The ident number is stored as text and parsed to uint for the virtual submodule
                 // lookup.
@@ -97,7 +97,7 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
                 gsdmlModule.IsInterfaceModule = true;
                 // Only the first graphic is used for the image. With no graphics, ModuleImage
                 // stays unset.
-                var grapic = dap.Graphics.FirstOrDefault();
+                var grapic = dap.Graphics?.FirstOrDefault();
                 if (grapic != null)
                 {
                     gsdmlModule.ModuleImage = Data.Graphics.GetGraphicPath(grapic.GraphicItemTarget);
@@ -239,7 +239,7 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
                 gsdmlModule.OrderNumber = moduleInfo.GetOrderNumber();
                 gsdmlModule.SoftwareRelease = moduleInfo.SoftwareRelease.Value;
 
-                var grapic = dap.Graphics.FirstOrDefault();
+                var grapic = dap.Graphics?.FirstOrDefault();
                 if (grapic != null)
                 {
                     gsdmlModule.ModuleImage = Data.Graphics.GetGraphicPath(grapic.GraphicItemTarget);
@@ -390,7 +390,7 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
 
             var moduleInfo = dap.ModuleInfo;
             var gsdmlModule = new GsdmlModule();
-            // Added first, so the entry is returned even if a later step returns early.
+            // Added first. Because the list holds the reference, the later assignments still show.
             modules.Add(gsdmlModule);
 
             gsdmlModule.InfoText = Data.LanguageDictionary.GetLanguageString(moduleInfo.InfoText.TextId);
@@ -402,13 +402,11 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
             gsdmlModule.CategoryId = Data.Categories.GetCategory(moduleInfo.CategoryRef);
             gsdmlModule.IsInterfaceModule = true;
             gsdmlModule.SubCategoryId = Data.Categories.GetCategory(moduleInfo.SubCategory1Ref);
-            var graphic = dap.Graphics.FirstOrDefault();
-            if (graphic == null)
+            var graphic = dap.Graphics?.FirstOrDefault();
+            if (graphic != null)
             {
-                return modules;
+                gsdmlModule.ModuleImage = Data.Graphics.GetGraphicPath(graphic.GraphicItemTarget);
             }
-
-            gsdmlModule.ModuleImage = Data.Graphics.GetGraphicPath(graphic.GraphicItemTarget);
 
             foreach (var module in dap.VirtualSubmoduleList)
             {
