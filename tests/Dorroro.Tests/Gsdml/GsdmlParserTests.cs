@@ -131,6 +131,28 @@ namespace Dorroro.Tests.Gsdml
         }
 
         [Fact]
+        public void RecordsWithTheSameIndexAreMergedOnceWithTheirParametersBehindTheFirst()
+        {
+            var records = "</ParameterRecordDataItem>\n"
+                + "            <ParameterRecordDataItem Index=\"129\" Length=\"6\" TransferSequence=\"2\">\n"
+                + "              <Name TextId=\"T_Limit\"/>\n"
+                + "              <Const ByteOffset=\"0\" Data=\"0x02,0x00,0x00,0x00,0x00,0x00\"/>\n"
+                + "            </ParameterRecordDataItem>\n"
+                + "            <ParameterRecordDataItem Index=\"128\" Length=\"3\" TransferSequence=\"3\">\n"
+                + "              <Name TextId=\"T_Menu\"/>\n"
+                + "              <Const ByteOffset=\"0\" Data=\"0x03,0x00\"/>\n"
+                + "              <Ref ByteOffset=\"2\" DataType=\"Unsigned8\" DefaultValue=\"7\" AllowedValues=\"0..100\" TextId=\"T_Limit\" ID=\"P_Extra\"/>\n"
+                + "            </ParameterRecordDataItem>";
+            var device = LoadDevice(ChangedDeviceFile("</ParameterRecordDataItem>", records));
+
+            var result = device.GetConfigurationRecords(0x10, 0x11, "1TST 100-0AA00-0AA0", string.Empty);
+            Assert.Equal(new[] { 128, 129 }, result.Records.Select(r => r.Index).ToArray());
+            var merged = result.Records[0];
+            Assert.Equal(new byte[] { 0x01, 0x00, 0x01, 0x0A, 0x07 }, merged.Data);
+            Assert.Equal(4, merged.Parameters.Single(p => p.Id == "P_Extra").ByteOffset);
+        }
+
+        [Fact]
         public void RefusesAFileThatIsNoGsdmlFileWithItsFailureMessages()
         {
             var parsed = GsdmlParser.TryToGetGsdmlFile(DataFile("NotGsdml.xml"));

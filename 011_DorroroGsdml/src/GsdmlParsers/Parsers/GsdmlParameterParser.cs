@@ -46,9 +46,6 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
                 submoduleIdentNumber,
                 orderNumber, virtualSubmoduleItemId);
 
-            var recordDataCount = 0; 
-            int recordByteOffset = 0;
-            
             foreach (var parameterRecord in parameterRecords)
             {
                 var record = new ConfigurationRecord();
@@ -70,14 +67,13 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
              
                 if (existingRecord != null)
                 {
-                    recordDataCount += 1;
-
                     var recordDataToAdd = record.Data.ToList();
                     // The first two bytes of each appended record are dropped, so every merged
                     // record must be at least two bytes long or RemoveRange throws. Example: a
                     // 6-byte record adds 4 bytes.
                     recordDataToAdd.RemoveRange(0, 2);
                   
+                    var byteShift = existingRecord.Data.Length - 2;
                     existingRecord.Data = existingRecord.Data.Concat(recordDataToAdd.ToArray()).ToArray();
 
                     // Length follows the merged data rather than the declared length.
@@ -86,10 +82,9 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
                     var parameters = GetModuleParameters(parameterRecord).ToList();
                     foreach (var parameter in parameters)
                     {
-                        // Offsets move by recordDataCount times the previous record's length minus
-                        // 2. Example: previous length 10 gives a shift of 8 for the first merge
-                        // and 16 for the second.
-                        parameter.ByteOffset += recordDataCount * recordByteOffset;
+                        // Offsets move by the merged record's length before appending, minus 2.
+                        // Example: merged length 10 gives a shift of 8.
+                        parameter.ByteOffset += byteShift;
                     }
 
                     existingRecord.Parameters.AddRange(parameters);
@@ -100,12 +95,9 @@ namespace Dorroro.Gsdml.GsdmlParsers.Parsers
                     record.Parameters.AddRange(parameters);
                 }
                 
-                // This uses the declared length of the record just read, not the merged length,
-                // and it feeds the shift applied to the next record.
-                recordByteOffset = record.Length - 2; 
-                // A merged record already has an entry with the same name and index, so it is not
+                // A merged record already has an entry with the same index and submodule, so it is not
                 // listed twice.
-                if (result.Records.Any(r => r.Name == record.Name && r.Index == record.Index) == false)
+                if (existingRecord == null)
                 {
                     result.Records.Add(record);
                 }
