@@ -72,7 +72,7 @@ namespace Dorroro.Gsdml
             set
             {
                 this.fRecord = value;
-                this.OnPropertyChanged("fRecord");
+                this.OnPropertyChanged("FRecord");
             }
         }
 
