@@ -37,6 +37,11 @@ namespace Dorroro.Gui.Common.Controls
                                                                                               typeof(DescriptionButton),
                                                                                               new FrameworkPropertyMetadata(new ObservableCollection<TranslationData>()));
 
+        public DescriptionButton()
+        {
+            SetCurrentValue(ItemsProperty, new ObservableCollection<TranslationData>());
+        }
+
         public TranslationData Title
         {
             get { return (TranslationData)GetValue(TitleProperty); }
