@@ -28,8 +28,8 @@ namespace Dorroro.Gui.Common.DeviceContextMenu
         private readonly IOptionsManagerV2 optionsManager;
         private readonly IStatisticsManager statisticsManager;
 
-        public static readonly DependencyProperty IsSubmenuArrowVisibleProperty = DependencyProperty.Register("IsSubmenuArrowVisible", typeof(bool), typeof(DeviceContextMenu), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IsStopShowingItemEnabledProperty = DependencyProperty.Register("IsStopShowingItemEnabled", typeof(bool), typeof(DeviceContextMenu), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty IsSubmenuArrowVisibleProperty = DependencyProperty.Register("IsSubmenuArrowVisible", typeof(bool), typeof(DeviceContextMenu), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsStopShowingItemEnabledProperty = DependencyProperty.Register("IsStopShowingItemEnabled", typeof(bool), typeof(DeviceContextMenu), new FrameworkPropertyMetadata(false));
         public static readonly DependencyProperty IsDeviceListOnlyProperty = DependencyProperty.Register("IsDeviceListOnly", typeof(bool), typeof(DeviceContextMenu), new FrameworkPropertyMetadata(false));
         public static readonly DependencyProperty SelectedDeviceProperty = DependencyProperty.Register("SelectedDevice", typeof(IDevice), typeof(DeviceContextMenu), new FrameworkPropertyMetadata(null));
         public static readonly DependencyProperty SelectedInterfaceProperty = DependencyProperty.Register("SelectedInterface", typeof(IPnInterface), typeof(DeviceContextMenu), new FrameworkPropertyMetadata(null));
