@@ -38,10 +38,9 @@ namespace Dorroro.Gui.Common.DeviceImageResolver.Resolvers
         /// <returns>True if applicable else false.</returns>
         public override bool IsValid(IDevice device)
         {
-            // Equals is called on the device's own type, so a device with a null DeviceType throws
-            // here rather than failing the match. These resolvers sit near the head of the chain
+            // A device with a null DeviceType does not match. These resolvers sit near the head of the chain
             // and see nearly every device. Case is ignored under invariant culture.
-            return device.DeviceType.Equals(this.deviceType, StringComparison.InvariantCultureIgnoreCase);
+            return device.DeviceType != null && device.DeviceType.Equals(this.deviceType, StringComparison.InvariantCultureIgnoreCase);
         }
 
         /// <summary>
