@@ -719,7 +719,8 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
         private void ShowParametrizationFailedErrorMessage()
         {
             string caption = Properties.Resources.Msg_DorroroGuiCommon_DeviceConfigurationViewModel_ErrorMsgTitle;
-            string text = string.Format(Properties.Resources.Msg_DorroroGuiCommon_DeviceConfigurationViewModel_ErrorMessage, Device.ChassisId);
+            IPnInterfaceBase failedDevice = Device ?? (IPnInterfaceBase) SelectedInterface;
+            string text = string.Format(Properties.Resources.Msg_DorroroGuiCommon_DeviceConfigurationViewModel_ErrorMessage, failedDevice != null ? failedDevice.ChassisId : string.Empty);
 
             messageBoxService.ShowError(caption, text);
         }
@@ -1019,7 +1020,10 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
                     device.ParametrizationFailed = true;
                 }
 
-                device.ParametrizationFailed = !ParametrizationFailed;
+                if (device.IsConfigurationPossible)
+                {
+                    device.ParametrizationFailed = ParametrizationFailed;
+                }
             }
 
             // publish event, so that list will be updated
@@ -1235,7 +1239,6 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
   
                         if (proceed && communicationManager != null)
                         {
-                            setDeviceNames = devices;
                             setApprovel = true;
 
                             // start communication
@@ -1338,6 +1341,10 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
 
                             setApprovel = !result.IsChecked;
                             selectedDevice.ConfigureIPAddress(IpAddress, NetworkMask, Gateway, this.Permanent, UseDhcpSettings, dhcpMode, dhcpClientIdName, IpConfigFailedCallback);
+                        }
+                        else
+                        {
+                            ParametrizationFailed = true;
                         }
                     }
                     else
