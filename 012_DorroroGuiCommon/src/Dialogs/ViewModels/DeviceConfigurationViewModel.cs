@@ -864,7 +864,8 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
         private void ShowParametrizationFailedErrorMessage()
         {
             string title = Resources.Msg_DorroroGuiCommon_DeviceConfigurationViewModel_ErrorMsgTitle;
-            string msg = string.Format(Resources.Msg_DorroroGuiCommon_DeviceConfigurationViewModel_ErrorMessage, this.Device.ChassisId);
+            string id = this.Device != null ? this.Device.ChassisId : (this.SelectedInterface != null ? this.SelectedInterface.ChassisId : string.Empty);
+            string msg = string.Format(Resources.Msg_DorroroGuiCommon_DeviceConfigurationViewModel_ErrorMessage, id);
             this.messageBoxService.ShowError(title, msg);
         }
 
@@ -1167,9 +1168,10 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
                 else
                 {
                     config.ParametrizationFailed = true;
+                    continue;
                 }
                 
-                config.ParametrizationFailed = !ParametrizationFailed;
+                config.ParametrizationFailed = ParametrizationFailed;
             }
 
             // complete or clear the string used in the view to show the complete configuration steps.
@@ -1491,9 +1493,9 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
 
                         if (this.proceed && this.communicationManager != null)
                         {
-                            // The IP step assigns the same fields as the name step. Both AR
-                            // queries read them when their handlers run.
-                            this.setDeviceNames = this.devices;
+                            // The name step's list is kept, because its AR query may finish
+                            // after this one has started.
+                            this.setDeviceNames = this.setDeviceNames ?? this.devices;
                             this.setApprovel = true;
 
                             // (2.1) set the event handler
@@ -1608,6 +1610,10 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
                             // issue mahis 13995 - The Question dialog shows up every time for each controller networks, when they are connected to DORRORO and selected multiple
                             this.setApprovel = !res.IsChecked;
                             this.SetIpAddressToInterface(this.selectedDevice, this.IpAddress, this.NetworkMask, this.Gateway, this.Permanent, this.UseDhcpSettings, mode, this.DhcpClientIdName);
+                        }
+                        else
+                        {
+                            this.ParametrizationFailed = true;
                         }
                     }
 
