@@ -156,6 +156,11 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
 
         public void SetIm1Record()
         {
+            if(Data.Device == null)
+            {
+                return;
+            }
+
             imCount++;
             oldDevice = Data.Device;
 
@@ -189,6 +194,11 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
 
         public void SetIm2Record()
         {
+            if(Data.Device == null)
+            {
+                return;
+            }
+
             imCount++;
             oldDevice = Data.Device;
 
@@ -214,6 +224,11 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
 
         public void SetIm3Record()
         {
+            if(Data.Device == null)
+            {
+                return;
+            }
+
             imCount++;
             oldDevice = Data.Device;
 
