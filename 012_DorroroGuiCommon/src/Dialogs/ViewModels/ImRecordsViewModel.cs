@@ -149,6 +149,11 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
         /// </summary>
         public void SetIm1Record(bool resetCount = false)
         {
+            if (Data.Device == null)
+            {
+                return;
+            }
+
             if (resetCount)
             {
                 imCount = 0;
@@ -186,6 +191,11 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
 
         public void SetIm2Record(bool resetCount = false)
         {
+            if (Data.Device == null)
+            {
+                return;
+            }
+
             if (resetCount)
             {
                 imCount = 0;
@@ -211,6 +221,11 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
 
         public void SetIm3Record(bool resetCount = false)
         {
+            if (Data.Device == null)
+            {
+                return;
+            }
+
             if (resetCount)
             {
                 imCount = 0;
