@@ -461,8 +461,8 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
             // Initialize.
             if (ipDhcpConfig && dhcpMacAddress)
             {
-                // Needs a non-null device when the MAC identity is chosen.
-                deviceConfiguration.DhcpIdentifier = device.MAC;
+                // Without a device, the dialog was opened for an interface, whose MAC is taken.
+                deviceConfiguration.DhcpIdentifier = (device ?? selectedInterface)?.MAC;
                 deviceConfiguration.DhcpIdentType = BuilderDhcpIdentType.MacAddress;
             }
 
