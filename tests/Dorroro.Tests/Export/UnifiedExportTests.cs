@@ -185,5 +185,19 @@ namespace Dorroro.Tests.Export
             Assert.True(manager.ExportTopologyToPdf(Settings(Topology("io-1"), Path.Combine("blocked", "report.pdf"))).IsSuccess);
             Assert.NotEmpty(finished.ErrorMessage);
         }
+
+        [Fact]
+        public void PdfReportOverAFolderOfTheSameNameReportsTheFailure()
+        {
+            var manager = new UnifiedExportManager(new PicturePrintManager());
+            PdfReportArgs finished = null;
+            manager.PdfExportIsFinished += (sender, args) => finished = args;
+            // Access to the path is denied: a folder has the report's name.
+            var settings = Settings(Topology("io-1"), "report.pdf");
+            Directory.CreateDirectory(settings.Path);
+
+            Assert.True(manager.ExportTopologyToPdf(settings).IsSuccess);
+            Assert.NotEmpty(finished.ErrorMessage);
+        }
     }
 }

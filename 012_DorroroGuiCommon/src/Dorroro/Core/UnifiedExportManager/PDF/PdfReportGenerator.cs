@@ -297,8 +297,8 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 			CreateHeaders(printer, lastPages);
 			CreateTopologyMapNavigation(printer, topologyMapSettings);
             
-			// An IOException message is returned to the caller. Any other exception while saving
-			// is swallowed, and both that case and success return an empty string.
+			// The message of any exception while saving is returned to the caller, and success
+			// returns an empty string.
 			try
 			{
 				printer.PdfDocument.Save(path);
@@ -307,8 +307,9 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 			{
 				return ex.Message;
 			}
-			catch
+			catch (Exception ex)
 			{
+				return ex.Message;
 			}
 			return string.Empty;
 		}
@@ -1154,7 +1155,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 						string cmWidth = "26cm";
 						if (width < 26)
 						{
-							cmWidth = width + "cm";
+							cmWidth = width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "cm";
 						}
 						graphic.Width = cmWidth;
 					}
@@ -1163,7 +1164,7 @@ namespace Dorroro.Core.UnifiedExportManager.PDF {
 						string cmHeight = "14cm";
 						if (height < 14)
 						{
-							cmHeight = height + "cm";
+							cmHeight = height.ToString(System.Globalization.CultureInfo.InvariantCulture) + "cm";
 						}
 
 						graphic.Height = cmHeight;
