@@ -62,7 +62,7 @@ namespace Dorroro.Gui.Common.Services.Events
                         directory = Path.GetDirectoryName(this.FullPath);
                     }
                 }
-                else if (this.FullPaths.Any())
+                else if (this.FullPaths.Any() && !string.IsNullOrEmpty(this.FullPaths.First()))
                 {
                     directory = Path.GetDirectoryName(this.FullPaths.First());
                 }
