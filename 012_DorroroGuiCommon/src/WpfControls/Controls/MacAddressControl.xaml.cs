@@ -152,8 +152,8 @@ namespace Dorroro.Gui.Common.WpfControls.Controls
 
         public string IsDefaultStyle
         {
-            get => (string)GetValue(IsDefaultStyleProperty);
-            set => SetValue(IsDefaultStyleProperty, value);
+            get => GetValue(IsDefaultStyleProperty).ToString();
+            set => SetValue(IsDefaultStyleProperty, bool.Parse(value));
         }
 
         public static readonly DependencyProperty IsNotValidProperty =
