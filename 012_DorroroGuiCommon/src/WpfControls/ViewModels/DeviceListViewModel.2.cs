@@ -814,7 +814,17 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
             try
             {
                 this.refreshTimer.Stop();
-                this.Devices.Refresh();
+                this.dispatcher.BeginInvoke(new Action(() =>
+                {
+                    try
+                    {
+                        this.Devices.Refresh();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // $IGNORED
+                    }
+                }));
             }
             catch (InvalidOperationException)
             {
