@@ -57,6 +57,7 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
             // Files is a view over the live collection, so adds and removals in the topology
             // manager appear without reassigning it.
             Files = filesViewSource.View;
+            Files.Filter = FileFilter;
         }
 
         public bool IsOnlineVisible
