@@ -79,6 +79,7 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
         private bool showInfoText;
         private string infoText;
         private string lastFile;
+        private int searchVersion;
 
         private DirectoryInfo tempPath = new DirectoryInfo(Path.Combine(DorroroPath.AppDataSubDirectory, @"HelpTemp"));
         /// <summary>
@@ -228,7 +229,7 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
                         // name is taken, e.g. "C:\help\de\scan.htm" gives "scan.htm".
                         this.lastFile = address.Contains('#') ? lastFile : new FileInfo(address).Name;
                         // Prefers a hit in that file, else the hit with the lowest HeaderNumber.
-                        var result = this.SearchResults.FirstOrDefault(sr => sr.File.Contains(lastFile)) ?? this.SearchResults.OrderBy(s => s.HeaderNumber).FirstOrDefault();
+                        var result = this.SearchResults.FirstOrDefault(sr => lastFile != null && sr.File.Contains(lastFile)) ?? this.SearchResults.OrderBy(s => s.HeaderNumber).FirstOrDefault();
 
                         if (result != null)
                         {
@@ -263,6 +264,8 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
         /// </summary>
         private async void Search()
         {
+            var version = ++this.searchVersion;
+
             // With an empty term, highlighting is removed and the selected page is reloaded before
             // the results are cleared.
             if (string.IsNullOrEmpty(this.Expression))
@@ -288,6 +291,11 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
                 var expressions = this.expressionBuilder.Build(this.Expression).ToList();
 
                 var searchResultList = await Task.Run(() => this.searchHelpManager.SearchInHelp(expressions).ToObservableCollection());
+
+                if (version != this.searchVersion)
+                {
+                    return;
+                }
                 
                 this.SearchResults = searchResultList;
                 this.SetFlags();
