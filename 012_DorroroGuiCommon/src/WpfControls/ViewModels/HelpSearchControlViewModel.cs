@@ -32,6 +32,7 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
         private bool showInfoText;
         private string infoText;
         private string lastFile;
+        private int searchVersion;
         private readonly Action<string> navigateToAction;
         private readonly Func<string> getCurrentPath;
         private DirectoryInfo tempPath = new DirectoryInfo(Path.Combine(DorroroPath.AppDataSubDirectory, "HelpTemp"));
@@ -94,8 +95,8 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
 
         /// <summary>
         /// Every assignment starts a search. ClearSearch sets this to empty, which re-enters Search
-        /// through the empty branch. The IsNullOrEmpty check in ClearSearch then stops the
-        /// recursion.
+        /// through the empty branch. That branch clears the results without calling ClearSearch
+        /// again.
         /// </summary>
         public string Expression
         {
@@ -181,7 +182,7 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
                         // the lowest HeaderNumber. Assigning SelectedResult navigates to it.
                         var result =
                          SearchResults.FirstOrDefault(
-                             sr => sr.File.Contains(lastFile)) ?? SearchResults.OrderBy(s => s.HeaderNumber)
+                             sr => lastFile != null && sr.File.Contains(lastFile)) ?? SearchResults.OrderBy(s => s.HeaderNumber)
                              .FirstOrDefault();
                         if (result != null)
                         {
@@ -220,12 +221,15 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
         {
             if (string.IsNullOrEmpty(Expression))
             {
+                searchVersion++;
                 searchHelpManager.DeleteCss();
                 if (SelectedResult != null)
                 {
                     searchHelpManager.DeleteCss();
                 }
-                ClearSearch();
+                SearchResults?.Clear();
+                ClearFlags();
+                refresh.Invoke();
             }
             else
             {
@@ -233,9 +237,14 @@ namespace Dorroro.Gui.Common.WpfControls.ViewModels
                 // search runs.
                 ClearFlags();
 
+                var version = ++searchVersion;
                 var expressions = expressionBuilder.Build(Expression).ToList();
                 var results = await Task.Run(() => searchHelpManager.SearchInHelp(expressions).ToObservableCollection())
                                         .ConfigureAwait(true);
+                if (version != searchVersion)
+                {
+                    return;
+                }
                 SearchResults = results;
                 SetFlags();
             }
