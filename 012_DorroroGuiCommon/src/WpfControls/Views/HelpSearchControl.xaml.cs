@@ -63,7 +63,7 @@ namespace Dorroro.Gui.Common.WpfControls.Views
                 selectedIndex--;
                 handled = true;
             }
-            ListView.SelectedIndex = GetIndex(ListView.Items.Count, selectedIndex);
+            if (handled) { ListView.SelectedIndex = GetIndex(ListView.Items.Count, selectedIndex); }
 
             // Only Up and Down are marked handled; other keys still reach the text box.
             e.Handled = handled;
