@@ -86,13 +86,14 @@ namespace Dorroro.Gui.Common.WpfControls.Views
         private void BrowserNavigating(object sender, NavigatingCancelEventArgs e)
         {
             // Addresses containing "http" open in the system browser, and this viewer returns to
-            // its last page. With a Child set, addresses without "docContent" are cancelled,
+            // its last page. With a Child set, other addresses without "docContent" are cancelled,
             // marked and shown in the Child.
             if (e.Uri.AbsoluteUri.Contains("http"))
             {
                 Process.Start(e.Uri.AbsoluteUri);
                 e.Cancel = true;
                 this.Browser.Navigate(this.Uri);
+                return;
             }
             if (this.Child != null && e.Uri.AbsoluteUri.Contains("docContent"))
             {
