@@ -75,7 +75,7 @@ namespace Dorroro.Gui.Common.WpfControls.Views
 
             // Re-marks the topic that the Child pane shows. With no Child attached, nothing is
             // marked.
-            this.MarkContentElement(this.Child?.Uri.AbsoluteUri);
+            this.MarkContentElement(this.Child?.Uri?.AbsoluteUri);
         }
 
         private void BrowserNavigating(object sender, NavigatingCancelEventArgs e)
@@ -88,13 +88,14 @@ namespace Dorroro.Gui.Common.WpfControls.Views
                 Process.Start(e.Uri.AbsoluteUri);
                 e.Cancel = true;
                 this.Browser.Navigate(this.Uri);
+                return;
             }
 
             // In a pane with a Child, "docContent" addresses load here. Every other address is
             // cancelled here, marked, and opened in the Child instead.
             if (this.Child != null && e.Uri.AbsoluteUri.Contains("docContent"))
             {
-                this.MarkContentElement(this.Child.Uri.AbsoluteUri);
+                this.MarkContentElement(this.Child.Uri?.AbsoluteUri);
             }
 
             if (this.Child != null && !e.Uri.AbsoluteUri.Contains("docContent"))

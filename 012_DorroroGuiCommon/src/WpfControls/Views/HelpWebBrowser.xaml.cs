@@ -65,7 +65,7 @@ namespace Dorroro.Gui.Common.WpfControls.Views
             this.Uri = e.Uri;
             // Re-marks the linked content viewer's topic, because a newly loaded contents page
             // starts unmarked.
-            this.MarkContentElement(this.Child?.Uri.AbsoluteUri);
+            this.MarkContentElement(this.Child?.Uri?.AbsoluteUri);
         }
 
         /// <summary>
@@ -80,10 +80,11 @@ namespace Dorroro.Gui.Common.WpfControls.Views
                 Process.Start(e.Uri.AbsoluteUri);
                 e.Cancel = true;
                 this.Browser.Navigate(this.Uri);
+                return;
             }
             if (this.Child != null && e.Uri.AbsoluteUri.Contains("docContent"))
             {
-                this.MarkContentElement(this.Child.Uri.AbsoluteUri);
+                this.MarkContentElement(this.Child.Uri?.AbsoluteUri);
             }
             if (this.Child != null && !(e.Uri.AbsoluteUri.Contains("docContent")))
             {

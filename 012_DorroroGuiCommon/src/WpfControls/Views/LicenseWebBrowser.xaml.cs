@@ -80,7 +80,7 @@ namespace Dorroro.Gui.Common.WpfControls.Views
             this.Uri = e.Uri;
             // Re-marks the linked content viewer's topic, because a newly loaded page starts
             // unmarked.
-            this.MarkContentElement(this.Child?.Uri.AbsoluteUri);
+            this.MarkContentElement(this.Child?.Uri?.AbsoluteUri);
         }
 
         private void BrowserNavigating(object sender, NavigatingCancelEventArgs e)
@@ -97,7 +97,7 @@ namespace Dorroro.Gui.Common.WpfControls.Views
             }
             if (this.Child != null && e.Uri.AbsoluteUri.Contains("docContent"))
             {
-                this.MarkContentElement(this.Child.Uri.AbsoluteUri);
+                this.MarkContentElement(this.Child.Uri?.AbsoluteUri);
             }
             if (this.Child != null && !(e.Uri.AbsoluteUri.Contains("docContent")))
             {
