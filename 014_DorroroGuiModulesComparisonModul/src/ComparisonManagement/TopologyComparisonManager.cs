@@ -82,6 +82,7 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ComparisonManagement
 
             try
             {
+                comparisonInProgress = true;
                 // The full comparison needs devices and at least one scanner port on both sides;
                 // otherwise the result depends only on whether each side has devices.
                 if (topoA.Devices.Any() && topoB.Devices.Any() && topoA.Devices.Sum(d => d.ScannerPorts.Count()) > 0 && topoB.Devices.Sum(d => d.ScannerPorts.Count()) > 0)
