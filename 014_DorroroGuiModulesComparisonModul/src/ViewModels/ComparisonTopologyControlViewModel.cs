@@ -1260,11 +1260,12 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ViewModels
                     {
                         int index = this.differences.IndexOf(this.differentVertex);
                         DorroroVertex newVertex = null;
-                        // The loop stops because the current vertex is itself in the list. If it
-                        // qualifies, the search goes once round the list and comes back to it. For
+                        // The loop stops after at most one pass round the list. If the current
+                        // vertex qualifies, the search goes once round the list and comes back to it. For
                         // example, with 3 entries and the cursor at index 2, the candidates are 0,
                         // 1, then 2.
-                        while (newVertex == null)
+                        int steps = 0;
+                        while (newVertex == null && steps++ < this.differences.Count)
                         {
                             index++;
                             if (index == differences.Count)
@@ -1326,7 +1327,8 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ViewModels
                     {
                         int index = this.differences.IndexOf(this.differentVertex);
                         DorroroVertex newVertex = null;
-                        while (newVertex == null)
+                        int steps = 0;
+                        while (newVertex == null && steps++ < this.differences.Count)
                         {
                             index--;
                             if (index < 0)
