@@ -205,9 +205,9 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ViewModels
         {
             var modules = device.Modules.OrderBy(p => p.ModuleIndex);
 
-            // Slot numbering starts at 2 for VPhone devices and at 1 for all others; index 0 is
+            // Slot numbering starts at 1 for all devices so both sides line up; index 0 is
             // always skipped.
-            int index = device.DeviceID == (int)DeviceID.VPhone ? 2 : 1;
+            int index = 1;
             
             foreach (IModule module in modules)
             {
@@ -215,7 +215,7 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ViewModels
                 {
                     // Inserts an empty slot for each missing index before the module. Example:
                     // modules at 1 and 4 give 1, empty 2, empty 3, 4.
-                    while (index != module.ModuleIndex && module.ModuleIndex < MaxModuleIndex)
+                    while (index < module.ModuleIndex && module.ModuleIndex < MaxModuleIndex)
                     {
                         IModule currentModule = CreateEmptySlot(index);
                         currentModules.Add(currentModule);
