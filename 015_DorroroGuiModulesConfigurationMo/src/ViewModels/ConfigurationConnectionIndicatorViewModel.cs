@@ -86,6 +86,7 @@ namespace Dorroro.Gui.Modules.ConfigurationModule.ViewModels
             regionManager.RequestNavigate("SettingsSectionRegion", "NetworkAdapterSelector");
             // This is a one-shot subscription: NetworkAdapterSet removes itself on the first
             // event, whether or not an adapter was chosen.
+            eventAggregator.GetEvent<SetNetworkAdapterEvent>().Unsubscribe(NetworkAdapterSet);
             eventAggregator.GetEvent<SetNetworkAdapterEvent>().Subscribe(NetworkAdapterSet);
         }
 

@@ -97,6 +97,7 @@ namespace Dorroro.Gui.Modules.TopologyModule.ViewModels {
         private void ShowNetworkAdaptersSelectorView() {
             regionManager.RequestNavigate("WorkspaceRegion", "NetworkAdapterSelector");
             // A one-shot subscription. NetworkAdapterSet unsubscribes itself on its first call.
+            eventAggregator.GetEvent<SetNetworkAdapterEvent>().Unsubscribe(NetworkAdapterSet);
             eventAggregator.GetEvent<SetNetworkAdapterEvent>().Subscribe(NetworkAdapterSet);
         }
 
