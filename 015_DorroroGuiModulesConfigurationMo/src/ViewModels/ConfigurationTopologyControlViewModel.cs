@@ -1124,15 +1124,18 @@ public class ConfigurationTopologyControlViewModel : TopologyControlViewModel
     {
         if (ConfigurationTopology != null)
         {
-            // Both topologies are searched in turn. The result from the online topology is also
-            // highlighted through the configuration-side HighlightVertex.
+            // Both topologies are searched in turn. The result from the online topology goes
+            // through the configuration-side HighlightVertex only when the configuration gave none.
             var device = HighlightSearchResults(args.SearchResults, ConfigurationTopology.CreatedDevices);
             HighlightVertex(device, true);
         }
         if (OnlineTopology != null)
         {
             var device = HighlightSearchResults(args.SearchResults, OnlineTopology.CreatedDevices);
-            HighlightVertex(device, true);
+            if (ConfiguredHighlightedVertex == null)
+            {
+                HighlightVertex(device, true);
+            }
         }
     }
 
@@ -1186,6 +1189,7 @@ public class ConfigurationTopologyControlViewModel : TopologyControlViewModel
                 foreach (var pnInterface in device.Interfaces)
                 {
                     var pnConfig = dd.ConfiguredDevice.Interfaces.FirstOrDefault(p => p.Identifier == pnInterface.Identifier);
+                    if (pnConfig == null) continue;
                     var parameters = CreateRequestParameters(device, pnInterface, pnConfig);
                     dcpSetManager.SetNetworkParameters(parameters);
                 }
@@ -1206,6 +1210,7 @@ public class ConfigurationTopologyControlViewModel : TopologyControlViewModel
             foreach (var pnInterface in device.Interfaces)
             {
                 var pnConfig = configuredDevice.Interfaces.FirstOrDefault(p => p.Identifier == pnInterface.Identifier);
+                if (pnConfig == null) continue;
                 var parameters = CreateRequestParameters(device, pnInterface, pnConfig);
                 dcpSetManager.SetNetworkParameters(parameters);
             }
