@@ -549,8 +549,12 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
                 LoadIOCheckCommand = new RelayCommand(LoadIOCheck);
            
                 eventAggregator.GetEvent<SelectDeviceEvent>()
+                    .Unsubscribe(LoadIOCheck);
+                eventAggregator.GetEvent<SelectDeviceEvent>()
                     .Subscribe(LoadIOCheck);
 
+                eventAggregator.GetEvent<SubscribeIoCheckEvent>()
+                    .Unsubscribe(SubscribeEvents);
                 eventAggregator.GetEvent<SubscribeIoCheckEvent>()
                     .Subscribe(SubscribeEvents);
             }
@@ -702,7 +706,7 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
                 IsRightSideVisible = false;
             }
 
-            AreIoCheckDevicesAvailable = IsIoCheckAvailableForAnyDevice();
+            AreIoCheckDevicesAvailable = topologyManager.OnlineTopology != null && IsIoCheckAvailableForAnyDevice();
 
             // The selection is dropped if its device is no longer in the online topology.
             if (topologyManager.OnlineTopology != null && SelectedDevice != null && 
@@ -724,7 +728,10 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
             }
 
             eventAggregator.GetEvent<RefreshEvent>().Subscribe(Refresh);
-            RefreshDevices();
+            if (Devices != null)
+            {
+                RefreshDevices();
+            }
         }
 
         #endregion
