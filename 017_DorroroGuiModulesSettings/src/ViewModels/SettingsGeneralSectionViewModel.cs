@@ -300,7 +300,7 @@ namespace Dorroro.Gui.Modules.Settings.ViewModels
             manualNetworkScanner = value;
             // A rescan starts only when a switch to manual scanning finds no scan running and an
             // adapter selected; the option is still saved when the rescan is skipped.
-            if (ManualNetworkScanner && !scannerManager.IsScanning && adaptersManager.IsAdapterSelected)
+            if (!isLoading && ManualNetworkScanner && !scannerManager.IsScanning && adaptersManager.IsAdapterSelected)
             {
                eventAggregator.GetEvent<RefreshEvent>().Publish(null);
                eventAggregator.GetEvent<ClearOnlineTopologyEvent>().Publish();
