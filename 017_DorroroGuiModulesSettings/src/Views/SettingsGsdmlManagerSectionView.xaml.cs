@@ -25,7 +25,7 @@ namespace Dorroro.Gui.Modules.Settings.Views
         /// </summary>
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            Process.Start(e.Uri.ToString());
+            Process.Start(new ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
             e.Handled = true;
         }
     }
