@@ -544,6 +544,10 @@ namespace Dorroro.Gui.Modules.IOCheckModule.ViewModels
 
                 AreIoCheckDevicesAvailable = IsIoCheckAvailableForAnyDevice();
             
+                WeakEventManager<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>.RemoveHandler(
+                    (INotifyCollectionChanged)topologyManager.OnlineTopology.DeviceCollection, "CollectionChanged", DeviceCollection_CollectionChanged);
+                WeakEventManager<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>.AddHandler(
+                    (INotifyCollectionChanged)topologyManager.OnlineTopology.DeviceCollection, "CollectionChanged", DeviceCollection_CollectionChanged);
                 DeviceListVm.SetDeviceList(topologyManager.OnlineTopology.DeviceCollection);
                 CreateOnlineTopologyCollectionView();
                 LoadIOCheckCommand = new RelayCommand(LoadIOCheck);

@@ -224,10 +224,12 @@ namespace Dorroro.Gui.Modules.TopologyModule.DataManagement
 
         private void TopologyManagerPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Replacing the topology object rebinds the list but does not move the
+            // Replacing the topology object rebinds the list and attaches the
             // CollectionChanged handler to the new collection.
             if (e.PropertyName == "OnlineTopology" && this.topologyManager.OnlineTopology != null)
             {
+                WeakEventManager<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>.RemoveHandler(this.topologyManager.OnlineTopology.DeviceCollection, "CollectionChanged", this.DeviceCollectionCollectionChanged);
+                WeakEventManager<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>.AddHandler(this.topologyManager.OnlineTopology.DeviceCollection, "CollectionChanged", this.DeviceCollectionCollectionChanged);
                 this.DeviceListVm.SetDeviceList(this.topologyManager.OnlineTopology.DeviceCollection);
                 this.DeviceListVm.Topology = this.topologyManager.OnlineTopology;
                 this.eventAggregator.GetEvent<UpdateDevicesEvent>().Publish(this.topologyManager.OnlineTopology.DeviceCollection);
