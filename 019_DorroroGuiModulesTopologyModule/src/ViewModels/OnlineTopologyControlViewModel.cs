@@ -361,7 +361,7 @@ namespace Dorroro.Gui.Modules.TopologyModule.ViewModels {
         private void ChangeState() {
             if (IsOnline) {
                 ActiveTopology = OnlineTopology;
-            } else {
+            } else if (OnlineTopology != null) {
                 AssignDeviceHandlers(false);
                 // Device property handlers are removed during the deep clone and attached again
                 // afterwards. Going offline requires OnlineTopology to be non-null.
@@ -568,9 +568,8 @@ namespace Dorroro.Gui.Modules.TopologyModule.ViewModels {
             DorroroVertex vertex = HighlightedVertex;
             if (vertex != null) {
                 IDevice device = vertex.DeviceData.Device;
-                // One fixed DeviceID is excluded from configuration. vertex.DeviceData.Device is
-                // read here before the null check on device.
-                if (vertex.DeviceData.Device.DeviceID != 2147483646 && vertex.DeviceData.IsConfigurable && device != null && device.IsDcpEditable) {
+                // One fixed DeviceID is excluded from configuration.
+                if (device != null && device.DeviceID != 2147483646 && vertex.DeviceData.IsConfigurable && device.IsDcpEditable) {
                     EventAggregator.GetEvent<ConfigureDeviceEvent>().Publish(device);
                 }
             }
