@@ -67,6 +67,7 @@ namespace Dorroro.IoCheckerApplication.ControllerConfiguration
             this.CmInitiatorObjectUuid = cmInitiatorObjectUuid;
             this.CmInitiatorActivityTimeoutFactor = 200;
             this.CapturePath = ioCheckerProcessingData.CapturePath;
+            this.ConfigureRedundancyAr(modules);
 
             // Modules are created last because the filtering reads UseFailSafe, which must already
             // be set.
