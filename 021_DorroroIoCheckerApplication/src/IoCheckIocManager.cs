@@ -271,7 +271,7 @@ namespace Dorroro.IoCheckerApplication
 
             this.dataProcessor.InitializeNetwork();
             this.SetControllerSettings();
-            this.LoadModules(device);
+            this.LoadModules(this.Device);
         }
 
         /// <summary>
