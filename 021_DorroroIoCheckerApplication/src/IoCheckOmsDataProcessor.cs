@@ -71,6 +71,11 @@ namespace Dorroro.IoCheckerApplication
         private Dictionary<DataItem, List<OmsChannel>> ChannelMap;
 
         /// <summary>
+        /// Guards the channel map between the timer thread and the UI thread.
+        /// </summary>
+        private readonly object channelMapLock = new object();
+
+        /// <summary>
         /// Timer to check Io values.
         /// </summary>
         private Timer timer;
@@ -292,9 +297,15 @@ namespace Dorroro.IoCheckerApplication
         private void UpdateInput(IoCheckerModule module, DataItem dataItem)
         {
             List<OmsChannel> omsChannels;
+            bool isMapped;
+            lock (this.channelMapLock)
+            {
+                isMapped = this.ChannelMap.TryGetValue(dataItem, out omsChannels);
+            }
+
             // Data items without an entry, such as those of disabled or unsupported modules, keep
             // their current value.
-            if (this.ChannelMap.TryGetValue(dataItem, out omsChannels))
+            if (isMapped)
             {
                 foreach (var omsChannel in omsChannels)
                 {
@@ -506,7 +517,10 @@ namespace Dorroro.IoCheckerApplication
                 // The indexer overwrites an existing entry, so a data item met twice keeps only
                 // its last channel list. An empty list is stored when no channel falls in the
                 // range.
-                this.ChannelMap[dataItem] = channelList;
+                lock (this.channelMapLock)
+                {
+                    this.ChannelMap[dataItem] = channelList;
+                }
 
                 byteOffset += dataItemBytes.Count;
             }
@@ -588,12 +602,12 @@ namespace Dorroro.IoCheckerApplication
             OmsLogger.Info("Starts CPU state checking.");
             this.alarmLogger?.Clear();
             // The alarm log is cleared so it holds only alarms from this test.
-            this.isIoTestStarted = true;
 
             // The channel map is built before the output handlers are registered, so an output
             // change can find its channels.
             this.UpdateIoData();
             this.RegisterCallbacks();
+            this.isIoTestStarted = true;
         }
 
         /// <summary>
@@ -655,12 +669,15 @@ namespace Dorroro.IoCheckerApplication
         private void ClearChannelMap()
         {
             // The map is created lazily, so it stays null until the first Start or Stop.
-            if (this.ChannelMap == null)
+            lock (this.channelMapLock)
             {
-                this.ChannelMap = new Dictionary<DataItem, List<OmsChannel>>();
-            }
+                if (this.ChannelMap == null)
+                {
+                    this.ChannelMap = new Dictionary<DataItem, List<OmsChannel>>();
+                }
 
-            this.ChannelMap.Clear();
+                this.ChannelMap.Clear();
+            }
         }
     }
 }
