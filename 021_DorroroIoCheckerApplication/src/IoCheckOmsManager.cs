@@ -393,7 +393,7 @@ namespace Dorroro.IoCheckerApplication
                         // A slot becomes a module only if it is slot 1, has no submodules, or its
                         // first submodule reports an order number. Other slots are skipped.
                         if (module == null && (omsModule.SlotNumber == 1 || !omsModule.Submodules.Any() ||
-                                               !string.IsNullOrEmpty(omsModule.Submodules.FirstOrDefault()?.ImData.OrderNumber)))
+                                               !string.IsNullOrEmpty(omsModule.Submodules.FirstOrDefault()?.ImData?.OrderNumber)))
                         {
                             module = new Module
                             {
