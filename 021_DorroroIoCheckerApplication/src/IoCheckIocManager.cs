@@ -431,7 +431,7 @@ namespace Dorroro.IoCheckerApplication
                     var isSaveXm8 = device.DeviceID == 787;
                     // This has to stay in line with the two Add branches below. If the flag is set
                     // but no request is sent, InitializeModules is never reached.
-                    if (((module.IMRecord == null) && module.IsImRecordSupported) || isSaveXm4 || isSaveXm8)
+                    if (((module.IMRecord == null) && module.IsImRecordSupported) || ((isSaveXm4 || isSaveXm8) && (baseUnit != module)))
                     {
                         this.isCollectingData = true;
                     }

@@ -286,7 +286,7 @@ namespace Dorroro.IoCheckerApplication
                     // A property-changed handler is attached once for each module that waits on
                     // either an IM record or a base unit record. Module_PropertyChanged removes it
                     // only after the module has left both waiting lists.
-                    if (module.IMRecord == null && module.IsImRecordSupported || isAdapterModuleOnPN_IO_S)
+                    if (module.IMRecord == null && module.IsImRecordSupported || isAdapterModuleOnPN_IO_S && dAMo != module)
                     {
                         WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler(module, nameof(Module.PropertyChanged), Module_PropertyChanged);
                         isCollectingData = true;
