@@ -67,13 +67,11 @@ namespace Dorroro.IoCheckerApplication
                             convertedData = BitConverter.ToUInt32(sourceData, 0);
                             break; 
                         case ModuleParameterDataType.TimeSpanMilli:
-                            // Three zero bytes are placed ahead of the reversed data to fill the
-                            // eight bytes ToUInt64 needs, so sourceData must be exactly five
-                            // bytes. On a little-endian host the zeros are the low-order bytes,
-                            // which shifts the value left by 24 bits. For example, reversed data
-                            // 01 00 00 00 00 gives 16777216.
-                            var bitData = new List<byte>() { 0x00, 0x00, 0x00 };
-                            bitData.AddRange(sourceData);
+                            // Three high-order zero bytes are placed after the reversed data to
+                            // fill the eight bytes ToUInt64 needs, so sourceData must be exactly
+                            // five bytes.
+                            var bitData = new List<byte>(sourceData);
+                            bitData.AddRange(new byte[] { 0x00, 0x00, 0x00 });
                             convertedData = BitConverter.ToUInt64(bitData.ToArray(), 0);
                             break;
                         case ModuleParameterDataType.Int:

@@ -88,8 +88,7 @@ namespace Dorroro.IoCheckerApplication
                     if (submodule.IoDataInfo.Input.Count <= 0)
                         continue;
 
-                    // These are left pointing at the last polled module and submodule, and the
-                    // octet-string branch of ProcessIoData reads CurrentModule.
+                    // These are left pointing at the last polled module and submodule.
                     this.CurrentModule = ioCheckerModule;
                     this.CurrentSubmodule = submodule;
                     updateData.ReadIoInfos.Add(new ReadIoInfo
@@ -152,7 +151,8 @@ namespace Dorroro.IoCheckerApplication
             // callback.
             byteOffset = 0;
             dataLength = 0;
-            var submodule = this.Modules.FirstOrDefault(x => x.Module.ModuleIndex.Equals(moduleNr))?.Module.Submodules.FirstOrDefault(x => x.SubslotNumber.Equals(submoduleNr));
+            var ioCheckerModule = this.Modules.FirstOrDefault(x => x.Module.ModuleIndex.Equals(moduleNr));
+            var submodule = ioCheckerModule?.Module.Submodules.FirstOrDefault(x => x.SubslotNumber.Equals(submoduleNr));
             if (submodule is null)
                 return;
 
@@ -192,10 +192,10 @@ namespace Dorroro.IoCheckerApplication
                         value = BitConverter.ToUInt32(reversedData, 0);                      
                         break;
                     case ModuleParameterDataType.TimeDifference:
-                        // Three leading zero bytes are added before conversion, so a five-byte
+                        // Three high-order zero bytes are added before conversion, so a five-byte
                         // value fills the eight bytes ToUInt64 reads.
-                        var reversedData2 = new List<byte>() { 0x00, 0x00, 0x00 };
-                        reversedData2.AddRange(reversedData); 
+                        var reversedData2 = new List<byte>(reversedData);
+                        reversedData2.AddRange(new byte[] { 0x00, 0x00, 0x00 });
                         value = BitConverter.ToUInt64(reversedData2.ToArray(), 0); 
                         break;
                     case ModuleParameterDataType.Int32:
@@ -221,7 +221,7 @@ namespace Dorroro.IoCheckerApplication
                         reversedData = bytes.GetReversed();
                         var reversedBytes = reversedData.ToArray();
                         value = reversedBytes;
-                        this.CurrentModule.ResolveModuleViewModel().ProcessIoData(reversedBytes);
+                        ioCheckerModule.ResolveModuleViewModel().ProcessIoData(reversedBytes);
                         break;
                     default:
                         // An unknown type throws out of the wrapper callback, and the remaining
