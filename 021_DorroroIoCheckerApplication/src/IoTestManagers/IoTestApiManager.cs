@@ -195,6 +195,11 @@ namespace Dorroro.IoCheckerApplication.IoTestManagers
         /// </summary>
         public Result SetParameters(string xmlParameters)
         {
+            if (dataManager.Device == null)
+            {
+                return Result.Fail(Resources.Error_IoCheckerApplication_IoTestApiManager_SetParameters_Failed);
+            }
+
             SerializableCollection<IModule> parameterModules = dataManager.Device.ParseModuleParameters(xmlParameters);
 
             if (dataManager.Modules != null)

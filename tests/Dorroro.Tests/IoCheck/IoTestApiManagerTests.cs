@@ -60,6 +60,14 @@ namespace Dorroro.Tests.IoCheck
             Assert.Contains("plc-1", manager.IsStationIoTestReady(device).ErrorMessage);
         }
 
+        [Fact]
+        public void ParametersAreRefusedWhileNoDeviceIsSelected()
+        {
+            var manager = new IoTestApiManager(null, null, new IoCheckDataManager(), new EventAggregator(), null);
+
+            Assert.False(manager.SetParameters("<Modules />").IsSuccess);
+        }
+
         /// <summary>
         /// The API's stations and modules of the scanned stand-in network (Data/Scanner): the
         /// controller is no station to test, io-1 (device 787) is supported and ready, the device
