@@ -89,8 +89,8 @@ namespace Dorroro.IoCheckerApplication
                     {
                         if (IsInputIOData(type,sm))
                         {
-                            l = l + GetDataLength(sm.IoDataInfo.Input) + l3;
-                            if (sm.IoDataInfo.Input.Count !=0 && sm.IoDataInfo.Output.Count !=0)
+                            l = l + (sm.IoDataInfo != null ? GetDataLength(sm.IoDataInfo.Input) : 0) + l3;
+                            if (sm.IoDataInfo != null && sm.IoDataInfo.Input.Count !=0 && sm.IoDataInfo.Output.Count !=0)
                             {
                                 l += l2;
                             }
@@ -127,8 +127,8 @@ namespace Dorroro.IoCheckerApplication
                 {
                     if (IsInputIOData(type, sm))
                     {
-                        l = l + GetDataLength(sm.IoDataInfo.Input) + l3;
-                        if (sm.IoDataInfo.Input.Count != 0 && sm.IoDataInfo.Output.Count != 0)
+                        l = l + (sm.IoDataInfo != null ? GetDataLength(sm.IoDataInfo.Input) : 0) + l3;
+                        if (sm.IoDataInfo != null && sm.IoDataInfo.Input.Count != 0 && sm.IoDataInfo.Output.Count != 0)
                         {
                             l += l2;
                         }
