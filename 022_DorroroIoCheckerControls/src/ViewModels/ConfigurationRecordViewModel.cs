@@ -276,9 +276,12 @@ namespace Dorroro.IoCheckerControls.ViewModels
             if (Parameter.HasAllowedValuesSet)
             {
                 // Matches by the string form of the current value. If nothing matches,
-                // FirstOrDefault yields a pair with null key and value.
-                var values = Parameter.AllowedValues.Where(p => p.Value == Parameter.Value.ToString());
-                SelectedValue = values.FirstOrDefault();
+                // the selection and the parameter's value are left as they are.
+                var values = Parameter.AllowedValues.Where(p => p.Value == Parameter.Value.ToString()).ToList();
+                if (values.Any())
+                {
+                    SelectedValue = values.First();
+                }
             }
         }
 
