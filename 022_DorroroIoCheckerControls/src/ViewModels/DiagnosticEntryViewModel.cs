@@ -375,12 +375,12 @@ public class DiagnosticEntryViewModel : ViewModelBase
 
             if (moduleView != null)
             {
-                // For special modules the channel is matched as text: an index containing the
-                // number and no "Q". Because of that, channel 1 also matches "I11".
+                // For special modules the channel is matched as text: an index with no "Q" whose
+                // digits equal the number.
                 if (currentModule.Category == IoCheckerModuleCategory.IOLinkMaster)
                 {
                     //// Get the correct view model of the managed module
-                    this.ChannelDataContext = moduleView.GetChannelData().Where(p => p.Module == currentModule).FirstOrDefault(p => !p.ChannelIndex.Contains("Q") && p.ChannelIndex.Contains(this.AbsoluteChannelNumber.ToString()));
+                    this.ChannelDataContext = moduleView.GetChannelData().Where(p => p.Module == currentModule).FirstOrDefault(p => !p.ChannelIndex.Contains("Q") && new string(p.ChannelIndex.Where(char.IsDigit).ToArray()) == this.AbsoluteChannelNumber.ToString());
                 }
                 else
                 {
