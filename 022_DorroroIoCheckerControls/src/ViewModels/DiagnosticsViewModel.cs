@@ -82,10 +82,18 @@ namespace Dorroro.IoCheckerControls.ViewModels
                 // detaching after the assignment would leave the old modules subscribed.
                 RemoveEventHandlers();
                 Modules = dataManager.Modules;
-                // The list is cleared and rebuilt from scratch, so alarm entries are dropped here
-                // as well and only module diagnostics come back.
-                DiagnosticEntries.Clear();
+                // Module diagnostics and conflict entries are rebuilt from scratch; alarm entries are
+                // kept and relinked to the new modules.
+                foreach (var entry in DiagnosticEntries.Where(p => p.AlarmLogEntry == null).ToList())
+                {
+                    DiagnosticEntries.Remove(entry);
+                }
                 RefreshDiagnosticEntries();
+                UpdateModules();
+                if (SelectedEntry == null || !DiagnosticEntries.Contains(SelectedEntry))
+                {
+                    SelectedEntry = DiagnosticEntries.FirstOrDefault(p => p.Module == dataManager.SelectedModule);
+                }
                 AddEventHandlers();
             }
             if (e.PropertyName == "SelectedModule")
@@ -286,15 +294,18 @@ namespace Dorroro.IoCheckerControls.ViewModels
                 }));
             }
 
-            // Reset removes every entry, including alarms and parameter-conflict entries, not only
-            // those of the sending module; UpdateModules adds the conflict entries back.
+            // Reset removes only the sending module's diagnostic entries; alarms, parameter-conflict
+            // entries and other modules' entries stay.
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
             {
                 dispatcher.Invoke((Action)(() =>
                 {
                     foreach (var diagnosticEntry in DiagnosticEntries.ToList())
                     {
-                        DiagnosticEntries.Remove(diagnosticEntry);
+                        if (diagnosticEntry.DiagnosticEntry != null && diagnosticEntry.Module?.Module == currentModule)
+                        {
+                            DiagnosticEntries.Remove(diagnosticEntry);
+                        }
                     }
                     UpdateModules();
                 }));
