@@ -102,9 +102,9 @@ namespace Dorroro.IoCheckerControls.ViewModels
                     // The parameter list must leave room for the 5 pixel margins on each side. For
                     // example, with MainGridWidth 800, a request for 900 is clamped to 790. If
                     // MainGridWidth is still 0 before the first layout pass, the limit becomes
-                    // -10.
+                    // -10 and the width is held at 0.
                     var maxWidthWithoutSplitter = MainGridWidth - 10; //5 left & 5 right
-                    parameterListWidth = new GridLength(Math.Min(value.Value, maxWidthWithoutSplitter), GridUnitType.Pixel);
+                    parameterListWidth = new GridLength(Math.Max(0, Math.Min(value.Value, maxWidthWithoutSplitter)), GridUnitType.Pixel);
                 }
                 else
                 {
