@@ -292,7 +292,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
 						if (parametersModule != null)
 						{
-							var module = DataManager.Modules.FirstOrDefault(p => p.ParametersModule == oldParameters);
+							var module = DataManager.Modules.FirstOrDefault(p => p != SelectedModule && p.ParametersModule == oldParameters);
 
 							if (module == null)
 							{
