@@ -26,6 +26,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
     using System.Windows.Controls;
     using System.Windows.Data;
     using System.Windows.Threading;
+    using System.Threading;
     using System.Threading.Tasks;
     using Velteza.Common.Extensions;
     using System.Collections.Generic;
@@ -52,6 +53,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
         private readonly ParameterViewModelBuilder parameterBuilder;
         private readonly object locker01 = new object();
         private readonly object locker02 = new object();
+        private readonly object locker03 = new object();
 
         private readonly ParameterUpdater parameterUpdater;
 
@@ -66,6 +68,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
         private DataGridLength channelParameterValueWidth;
         private Task previousRefreshTask;
         private bool isParameterUpdate;
+        private int refreshGeneration;
         private ObservableCollection<IGsdmlModule> useableModules;
         private ObservableCollection<UseableSubmoduleItem> useableSubmodules;
         private IGsdmlModule selectedUseableModule;
@@ -101,8 +104,8 @@ namespace Dorroro.IoCheckerControls.ViewModels
             // Parameters is filled from a background task, so WPF bindings must take locker01
             // while reading or changing it. Without this, adding rows off the UI thread throws.
             BindingOperations.EnableCollectionSynchronization(this.Parameters, this.locker01);
-            // Starts out as an already finished task, so the first StopRefreshTask can check
-            // IsCompleted and Wait without a null check.
+            // Starts out as an already finished task, so the first build can be chained onto it
+            // without a null check.
             previousRefreshTask = Task.Run(() =>
             {
                 return;
@@ -259,13 +262,16 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void ClearSelectedCells()
         {
-            foreach (var parameter in this.Parameters)
+            lock (this.locker01)
             {
-                var channelViewModel = parameter as ParameterChannelDataGridViewModel;
-
-                if (channelViewModel != null)
+                foreach (var parameter in this.Parameters)
                 {
-                    channelViewModel.SelectedCells.Clear();
+                    var channelViewModel = parameter as ParameterChannelDataGridViewModel;
+
+                    if (channelViewModel != null)
+                    {
+                        channelViewModel.SelectedCells.Clear();
+                    }
                 }
             }
         }
@@ -407,17 +413,23 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void OnCollapseAll(object obj)
         {
-            foreach (var parameter in Parameters)
+            lock (this.locker01)
             {
-                parameter.IsExpanded = false;
+                foreach (var parameter in Parameters)
+                {
+                    parameter.IsExpanded = false;
+                }
             }
         }
 
         private void OnExpandAll(object obj)
         {
-            foreach (var parameter in Parameters)
+            lock (this.locker01)
             {
-                parameter.IsExpanded = true;
+                foreach (var parameter in Parameters)
+                {
+                    parameter.IsExpanded = true;
+                }
             }
         }
 
@@ -536,8 +548,16 @@ namespace Dorroro.IoCheckerControls.ViewModels
                 // Runs off the UI thread. BuildParameterStructure checks IsCancellatioRequested so
                 // StopRefreshTask can end it early. Rows are added to Parameters one at a time,
                 // which relies on the collection synchronization set up in the constructor.
-                this.previousRefreshTask = Task.Run(() =>
+                var previousTask = this.previousRefreshTask;
+                var generation = Volatile.Read(ref this.refreshGeneration);
+                this.previousRefreshTask = previousTask.ContinueWith(_ =>
                 {
+                    if (generation != Volatile.Read(ref this.refreshGeneration))
+                    {
+                        return;
+                    }
+
+                    this.parameterBuilder.IsCancellatioRequested = false;
                     var parameters = new ObservableCollection<IParameterDataGridViewModel>();
                     // For these device IDs the grid holds the parameters of every module in
                     // DataManager, not just the selected one.
@@ -560,36 +580,47 @@ namespace Dorroro.IoCheckerControls.ViewModels
                         }
                     }
 
-                    this.UpdateParameterChannels(parameters);
-                    foreach (var p in parameters)
+                    if (generation != Volatile.Read(ref this.refreshGeneration))
                     {
-                        Parameters.Add(p);
+                        return;
                     }
-                });
+
+                    this.UpdateParameterChannels(parameters);
+                    lock (this.locker01)
+                    {
+                        if (generation != Volatile.Read(ref this.refreshGeneration))
+                        {
+                            return;
+                        }
+
+                        foreach (var p in parameters)
+                        {
+                            Parameters.Add(p);
+                        }
+                    }
+                }, TaskScheduler.Default);
             }
         }
 
         /// <summary>
-        /// Asks the builder to cancel and waits at most 2000 ms for the running build. The cancel
-        /// flag is then reset, so the next build starts clean even if the wait timed out. The grid
-        /// is cleared in either case.
+        /// Asks the builder to cancel and marks the running build as outdated, so it adds no rows.
+        /// The next build runs after the previous one has ended and resets the cancel flag itself.
+        /// The grid is cleared.
         /// </summary>
         private void StopRefreshTask()
         {
+            Interlocked.Increment(ref this.refreshGeneration);
             this.parameterBuilder.IsCancellatioRequested = true;
-            if (!this.previousRefreshTask.IsCompleted)
-            {
-                this.previousRefreshTask.Wait(2000);
-            }
-
-            this.parameterBuilder.IsCancellatioRequested = false;
             this.ClearParameters(false);
         }
 
         public void ClearParameterSelection(DataGridCellInfo? dataGridCellInfo)
         {
             this.SelectedParameter = null;
-            this.parameterBuilder.ClearSelection(Parameters, dataGridCellInfo);
+            lock (this.locker01)
+            {
+                this.parameterBuilder.ClearSelection(Parameters, dataGridCellInfo);
+            }
         }
 
         /// <summary>
@@ -599,7 +630,11 @@ namespace Dorroro.IoCheckerControls.ViewModels
         /// </summary>
         private void ClearParameters(bool forceGc = false)
         {
-            this.parameterBuilder.Clear(Parameters);
+            lock (this.locker01)
+            {
+                this.parameterBuilder.Clear(Parameters);
+            }
+
             this.reselectionCounter++;
 
             if (this.reselectionCounter > 10 | forceGc)
@@ -684,7 +719,13 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void UpdateParameterChannels()
         {
-            this.UpdateParameterChannels(Parameters);
+            ObservableCollection<IParameterDataGridViewModel> parameters;
+            lock (this.locker01)
+            {
+                parameters = new ObservableCollection<IParameterDataGridViewModel>(Parameters);
+            }
+
+            this.UpdateParameterChannels(parameters);
         }
 
         /// <summary>
@@ -694,112 +735,124 @@ namespace Dorroro.IoCheckerControls.ViewModels
         /// </summary>
         private void UpdateParameterChannels(ObservableCollection<IParameterDataGridViewModel> parameters)
         {
-            if (this.SelectedModule == default(IoCheckerModule) || this.isParameterUpdate)
+            lock (this.locker03)
             {
-                return;
-            }
-
-            this.isParameterUpdate = true;
-            // Invoke returns a deferred Where query, so it is evaluated again each time it is
-            // enumerated below, on the calling thread.
-            var channelViewModels = this.dispatcher.Invoke(() => { return this.SelectedModule.ResolveModuleViewModel().GetChannelData().Where(p => p.Module == this.SelectedModule); });
-            var isFirstChannel = true;
-            var channelOffset = 0;
-            foreach (var parameter in parameters)
-            {
-                var channelViewModel = parameter as ParameterChannelDataGridViewModel;
-
-                if (channelViewModel == null)
+                if (this.SelectedModule == default(IoCheckerModule) || this.isParameterUpdate)
                 {
-                    continue;
+                    return;
                 }
 
-                foreach (var group in channelViewModel.Parameters)
+                this.isParameterUpdate = true;
+            }
+
+            try
+            {
+                // Invoke returns a deferred Where query, so it is evaluated again each time it is
+                // enumerated below, on the calling thread.
+                var channelViewModels = this.dispatcher.Invoke(() => { return this.SelectedModule.ResolveModuleViewModel().GetChannelData().Where(p => p.Module == this.SelectedModule); });
+                var isFirstChannel = true;
+                var channelOffset = 0;
+                foreach (var parameter in parameters)
                 {
-                    foreach (var parameterViewModel in group.Parameters)
+                    var channelViewModel = parameter as ParameterChannelDataGridViewModel;
+
+                    if (channelViewModel == null)
                     {
-                        foreach (var identifier in parameterViewModel.Channel.Identifiers)
+                        continue;
+                    }
+
+                    foreach (var group in channelViewModel.Parameters)
+                    {
+                        foreach (var parameterViewModel in group.Parameters)
                         {
-                            // Port channels, and subslot channels on device 794, are linked to
-                            // IO-Link channel view models. Channels whose index contains "Q" are
-                            // skipped.
-                            if (channelViewModel.ChannelName.ToLower().Contains("port")
-                                || (channelViewModel.ChannelName.ToLower().Contains("subslot") && this.dataManager.Device.DeviceID == 794))
+                            foreach (var identifier in parameterViewModel.Channel.Identifiers)
                             {
-                                var channelViewModelsList = channelViewModels.ToList();
-
-                                if (this.dataManager.Device.DeviceID == 774 || this.dataManager.Device.DeviceID == 794)
+                                // Port channels, and subslot channels on device 794, are linked to
+                                // IO-Link channel view models. Channels whose index contains "Q" are
+                                // skipped.
+                                if (channelViewModel.ChannelName.ToLower().Contains("port")
+                                    || (channelViewModel.ChannelName.ToLower().Contains("subslot") && this.dataManager.Device.DeviceID == 794))
                                 {
-                                    if (isFirstChannel)
+                                    var channelViewModelsList = channelViewModels.ToList();
+
+                                    if (this.dataManager.Device.DeviceID == 774 || this.dataManager.Device.DeviceID == 794)
                                     {
-                                        // The offset comes from the first port identifier only. If
-                                        // that first index is 2, numbering is treated as starting
-                                        // one higher, so index 2 matches channel "1".
-                                        channelOffset = (identifier.ChannelIndex == 2) ? 1 : 0;
-                                        isFirstChannel = false;
+                                        if (isFirstChannel)
+                                        {
+                                            // The offset comes from the first port identifier only. If
+                                            // that first index is 2, numbering is treated as starting
+                                            // one higher, so index 2 matches channel "1".
+                                            channelOffset = (identifier.ChannelIndex == 2) ? 1 : 0;
+                                            isFirstChannel = false;
+                                        }
+                    
+                                        var iolinkModule = this.dataManager.Modules.FirstOrDefault(p => p.Category == IoCheckerModuleCategory.IOLinkMaster);
+
+                                        channelViewModelsList = this.dispatcher.Invoke(() =>
+                                        {
+                                            return iolinkModule.ResolveModuleViewModel().GetChannelData().Where(p => p.Module.Category == IoCheckerModuleCategory.IOLinkMaster);
+                                        }).ToList();
+
+                                        // Matching uses Contains on the index text, so index 1 also
+                                        // matches a channel index like "11". The first match in list
+                                        // order wins.
+                                        var iolinkChannelViewModel = channelViewModelsList.FirstOrDefault(p => !p.ChannelIndex.Contains("Q") &&
+                                                                               p.ChannelIndex.Contains((identifier.ChannelIndex - channelOffset).ToString()));
+                                        identifier.ChannelViewModel = iolinkChannelViewModel;
                                     }
-                
-                                    var iolinkModule = this.dataManager.Modules.FirstOrDefault(p => p.Category == IoCheckerModuleCategory.IOLinkMaster);
 
-                                    channelViewModelsList = this.dispatcher.Invoke(() =>
+                                    // When the selected module is IO-Link, the port is matched without
+                                    // an offset. This overwrites any link set just above.
+                                    if (this.SelectedModule.Category == IoCheckerModuleCategory.IOLinkMaster)
                                     {
-                                        return iolinkModule.ResolveModuleViewModel().GetChannelData().Where(p => p.Module.Category == IoCheckerModuleCategory.IOLinkMaster);
-                                    }).ToList();
-
-                                    // Matching uses Contains on the index text, so index 1 also
-                                    // matches a channel index like "11". The first match in list
-                                    // order wins.
-                                    var iolinkChannelViewModel = channelViewModelsList.FirstOrDefault(p => !p.ChannelIndex.Contains("Q") &&
-                                                                           p.ChannelIndex.Contains((identifier.ChannelIndex - channelOffset).ToString()));
-                                    identifier.ChannelViewModel = iolinkChannelViewModel;
+                                        var iolinkChannelViewModel = channelViewModelsList.FirstOrDefault(p => !p.ChannelIndex.Contains("Q") && p.ChannelIndex.Contains(identifier.ChannelIndex.ToString()));
+                                        identifier.ChannelViewModel = iolinkChannelViewModel;
+                                     
+                                    }
                                 }
-
-                                // When the selected module is IO-Link, the port is matched without
-                                // an offset. This overwrites any link set just above.
-                                if (this.SelectedModule.Category == IoCheckerModuleCategory.IOLinkMaster)
+                                else if (channelViewModel.ChannelName.ToLower().Contains("subslot") && this.SelectedModule.Category == IoCheckerModuleCategory.IOLinkMaster)
                                 {
-                                    var iolinkChannelViewModel = channelViewModelsList.FirstOrDefault(p => !p.ChannelIndex.Contains("Q") && p.ChannelIndex.Contains(identifier.ChannelIndex.ToString()));
+                                    // IO-Link subslot identifiers are one higher than the channel
+                                    // index; for example, identifier 3 matches a channel index
+                                    // containing "2".
+                                    var iolinkChannelViewModel = channelViewModels.FirstOrDefault(p => !p.ChannelIndex.Contains("Q") && p.ChannelIndex.Contains((identifier.ChannelIndex - 1).ToString()));
                                     identifier.ChannelViewModel = iolinkChannelViewModel;
-                                 
+
                                 }
-                            }
-                            else if (channelViewModel.ChannelName.ToLower().Contains("subslot") && this.SelectedModule.Category == IoCheckerModuleCategory.IOLinkMaster)
-                            {
-                                // IO-Link subslot identifiers are one higher than the channel
-                                // index; for example, identifier 3 matches a channel index
-                                // containing "2".
-                                var iolinkChannelViewModel = channelViewModels.FirstOrDefault(p => !p.ChannelIndex.Contains("Q") && p.ChannelIndex.Contains((identifier.ChannelIndex - 1).ToString()));
-                                identifier.ChannelViewModel = iolinkChannelViewModel;
-
-                            }
-                            else
-                            {
-                                // The absolute channel number is tried first. Only if nothing
-                                // matches is the channel index compared as text.
-                                var potentialChannelViewModels = channelViewModels.FirstOrDefault(p => p.AbsoluteChannelNumber == identifier.ChannelIndex);
-
-                                identifier.ChannelViewModel = potentialChannelViewModels;
-
-                                if (identifier.ChannelViewModel is null)
+                                else
                                 {
-                                    potentialChannelViewModels = channelViewModels.FirstOrDefault(p => p.ChannelIndex == identifier.ChannelIndex.ToString());
+                                    // The absolute channel number is tried first. Only if nothing
+                                    // matches is the channel index compared as text.
+                                    var potentialChannelViewModels = channelViewModels.FirstOrDefault(p => p.AbsoluteChannelNumber == identifier.ChannelIndex);
 
                                     identifier.ChannelViewModel = potentialChannelViewModels;
+
+                                    if (identifier.ChannelViewModel is null)
+                                    {
+                                        potentialChannelViewModels = channelViewModels.FirstOrDefault(p => p.ChannelIndex == identifier.ChannelIndex.ToString());
+
+                                        identifier.ChannelViewModel = potentialChannelViewModels;
+                                    }
+                                      
                                 }
-                                  
                             }
                         }
                     }
                 }
+
+                // Published after all links are set, so the module protocol sees the updated channels.
+                this.dispatcher.Invoke(() =>
+                {
+                    this.eventAggregator.GetEvent<UpdateModuleProtocolEvent>().Publish(this.SelectedModule);
+                });
             }
-
-            // Published after all links are set, so the module protocol sees the updated channels.
-            this.dispatcher.Invoke(() =>
+            finally
             {
-                this.eventAggregator.GetEvent<UpdateModuleProtocolEvent>().Publish(this.SelectedModule);
-            });
-
-            this.isParameterUpdate = false;
+                lock (this.locker03)
+                {
+                    this.isParameterUpdate = false;
+                }
+            }
         }
 
         /// <summary>
