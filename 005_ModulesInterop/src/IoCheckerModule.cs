@@ -967,9 +967,9 @@ namespace ModulesInterop
                 }
             }
 
-            // A single remaining unit turns the limit off, so the full list is shown. Zero or two
-            // or more matches apply the limit, even an empty one.
-            if (limitedValues.Count != 1)
+            // No remaining unit turns the limit off, so the full list is shown. One or more
+            // matches apply the limit.
+            if (limitedValues.Count != 0)
             {
                 temperatureParameter.LimitedAllowedValues = limitedValues;
                 temperatureParameter.HasLimitedAllowedValues = true;

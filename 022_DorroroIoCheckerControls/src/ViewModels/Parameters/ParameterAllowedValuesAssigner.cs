@@ -65,7 +65,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
         }
 
         /// <summary>
-        /// Keeps only the allowed values whose integer form is a key of the range. With exactly one
+        /// Keeps only the allowed values whose integer form is a key of the range. With no
         /// match the restriction is switched off and the full list is shown again.
         /// </summary>
         private void SetAllowedTemperatureValues(ModuleParameter temperatureParameter, IValueItemRange range)
@@ -80,7 +80,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
                     localValues.Add(item.Key, item.Value);
                 }
             }
-            if(localValues.Count == 1)
+            if(localValues.Count == 0)
             {
                 temperatureParameter.HasLimitedAllowedValues = false;
             }
@@ -89,8 +89,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
                 temperatureParameter.LimitedAllowedValues = localValues;
                 temperatureParameter.HasLimitedAllowedValues = true;
                 // When the current value is no longer allowed, it moves to the first permitted
-                // value. On an empty result, FirstOrDefault gives a default pair whose Value is
-                // null.
+                // value.
                 if (temperatureParameter.LimitedAllowedValues.Where(p => p.Value == temperatureParameter.Value.ToString()).Any() == false)
                 {
                     temperatureParameter.Value = temperatureParameter.LimitedAllowedValues.FirstOrDefault().Value;
