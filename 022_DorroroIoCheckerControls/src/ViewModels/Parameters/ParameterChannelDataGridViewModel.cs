@@ -224,7 +224,13 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
         {
             // Reads the parameter from the realized cell's DataRowView, so it needs a cell content
             // that is generated and bound to a row.
-            var rowData = (selectedCell.Column.GetCellContent(selectedCell.Item).DataContext as DataRowView).Row.ItemArray;
+            var rowView = selectedCell.Column.GetCellContent(selectedCell.Item)?.DataContext as DataRowView;
+            if (rowView == null)
+            {
+                return null;
+            }
+
+            var rowData = rowView.Row.ItemArray;
 
             if(selectedCell.Column.DisplayIndex >= rowData.Count())
             {
@@ -253,6 +259,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
         private ObservableCollection<DataView> CreateDataView()
         {
             lock (this.createLock)
+            lock (this.locker01)
             {
                 var maxParameterGroup = this.Parameters.FirstOrDefault(x => x.Parameters.Count == this.Parameters.Select(y => y.Parameters.Count).Max());
                 if (maxParameterGroup == null)
