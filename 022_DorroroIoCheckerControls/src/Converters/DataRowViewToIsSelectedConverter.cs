@@ -2,8 +2,10 @@ using Dorroro.IoCheckerControls.ViewModels.Parameters;
 using System;
 using System.Data;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Media;
 
 namespace Dorroro.IoCheckerControls.Converters
 {
@@ -56,14 +58,26 @@ namespace Dorroro.IoCheckerControls.Converters
                 return null;
             }
 
-            // The column's display position is used as the row index, so a reordered column or an
+            // The column's position in the grid's column collection is used as the row index, so an
             // extra grid column with no table counterpart would otherwise index past the table.
-            if (cell.Column.DisplayIndex >= row.Row.Table.Columns.Count)
+            DependencyObject? parent = cell;
+            while (parent != null && parent is not DataGrid)
+            {
+                parent = VisualTreeHelper.GetParent(parent);
+            }
+
+            if (parent is not DataGrid grid)
             {
                 return null;
             }
 
-            var value = row.Row[cell.Column.DisplayIndex];
+            var columnIndex = grid.Columns.IndexOf(cell.Column);
+            if (columnIndex < 0 || columnIndex >= row.Row.Table.Columns.Count)
+            {
+                return null;
+            }
+
+            var value = row.Row[columnIndex];
             return value;
         }
     }

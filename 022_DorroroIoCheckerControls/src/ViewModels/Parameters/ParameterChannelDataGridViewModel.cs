@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Data;
 using System.Windows.Data;
+using System.Windows.Media;
 using Velteza.UI.Common.Commands;
 using Velteza.Common.Base;
 
@@ -224,7 +225,8 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
         {
             // Reads the parameter from the realized cell's DataRowView, so it needs a cell content
             // that is generated and bound to a row.
-            var rowView = selectedCell.Column.GetCellContent(selectedCell.Item)?.DataContext as DataRowView;
+            var cellContent = selectedCell.Column.GetCellContent(selectedCell.Item);
+            var rowView = cellContent?.DataContext as DataRowView;
             if (rowView == null)
             {
                 return null;
@@ -232,12 +234,21 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
 
             var rowData = rowView.Row.ItemArray;
 
-            if(selectedCell.Column.DisplayIndex >= rowData.Count())
+            // The column's position in the grid's column collection is its table index; the
+            // display position changes when the user reorders columns.
+            DependencyObject parent = cellContent;
+            while (parent != null && !(parent is DataGrid))
+            {
+                parent = VisualTreeHelper.GetParent(parent);
+            }
+
+            var columnIndex = (parent as DataGrid)?.Columns.IndexOf(selectedCell.Column) ?? -1;
+            if(columnIndex < 0 || columnIndex >= rowData.Count())
             {
                 return null;
             }
 
-            var cellData = rowData[selectedCell.Column.DisplayIndex];
+            var cellData = rowData[columnIndex];
 
             // Empty table slots hold DBNull, and those map to null.
             ParameterViewModel parameterViewModel = (cellData.GetType() == typeof(DBNull) ? null : cellData) as ParameterViewModel;
