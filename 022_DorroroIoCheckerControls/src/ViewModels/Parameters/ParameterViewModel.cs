@@ -39,6 +39,10 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
             }
             set
             {
+                if (parameter != null)
+                {
+                    UnsubscribeEvents();
+                }
                 parameter = value;
                 InitializeParameter();
                 OnPropertyChanged("Parameter");
@@ -427,7 +431,10 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
             if (Parameter.HasAllowedValuesSet)
             {
                 var selectedValue = Parameter.AllowedValues.Where<KeyValuePair<string, string>>(p => p.Value == Parameter.Value.ToString());
-                SelectedValue = selectedValue.FirstOrDefault<KeyValuePair<string, string>>();
+                if (selectedValue.Any())
+                {
+                    SelectedValue = selectedValue.FirstOrDefault<KeyValuePair<string, string>>();
+                }
             }
         }
 
