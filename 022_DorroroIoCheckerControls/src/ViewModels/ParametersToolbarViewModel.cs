@@ -118,7 +118,9 @@ namespace Dorroro.IoCheckerControls.ViewModels
                 {
                     if (module != dataManager.SelectedModule)
                     {
+                        module.Module.SerializeParameters = true;
                         list.Add(module.Module.Clone());
+                        module.Module.SerializeParameters = false;
                     }
                 }
             }
@@ -211,7 +213,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
                             {
                                 if (configurationRecord.Parameters.FirstOrDefault((Domain.Gsdml.ModuleParameter p) => p.TextId == parameter.TextId) == null)
                                 {
-                                    result = false;
+                                    return false;
                                 }
                             }
                             continue;
@@ -222,14 +224,14 @@ namespace Dorroro.IoCheckerControls.ViewModels
                 {
                     // Any exception, including one from Single, marks the paste as not allowed
                     // instead of reaching the command.
-                    result = false;
+                    return false;
                 }
             }
             return result;
         }
 
         /// <summary>
-        /// Paste repeats the positional walk of CanPasteParameters without the ident check. Values
+        /// Paste repeats the positional walk of CanPasteParameters with the same ident check. Values
         /// are copied only to parameters whose TextId matches, and target parameters that are not
         /// matched stay unchanged.
         /// </summary>
@@ -248,6 +250,10 @@ namespace Dorroro.IoCheckerControls.ViewModels
                 {
                     Domain.IModule module = list[num].Module;
                     num++;
+                    if (module.ModuleIdentNumber != item.ModuleIdentNumber)
+                    {
+                        continue;
+                    }
                     {
                         foreach (Domain.Gsdml.ConfigurationRecord record in item.ConfigurationRecords.Records)
                         {
