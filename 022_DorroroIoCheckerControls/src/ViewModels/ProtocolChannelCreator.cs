@@ -63,11 +63,12 @@ namespace Dorroro.IoCheckerControls.ViewModels
         //     All channels of the module in a observable collection.
         public ObservableCollection<IChannelViewModel> CreateChannels(IoCheckerModule module)
         {
-            // Per-module state is reset here, except limitAllOutputs, which is only ever set to
-            // true and so carries over to later modules on the same creator instance.
+            // Per-module state is reset here.
+            Channels.Clear();
             channelNumber = 0;
             limitOutputs = false;
             limitInputs = false;
+            limitAllOutputs = false;
             if (ExtraTreatment.DioModuleIdentNumbers.Contains(module.ModuleIdentNumber))
             {
                 limitAllOutputs = true;
