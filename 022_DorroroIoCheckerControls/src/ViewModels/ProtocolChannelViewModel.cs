@@ -70,6 +70,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
             IsCreatedFromChannel = true;
             ChannelDataContext = channel;
             AbsoluteChannelNumber = absoluteChannelNumber;
+            IsCollapsed = isCollapsed;
             Subscribe(channel);
         }
 
