@@ -86,11 +86,16 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         /// <summary>
         /// Strips at most one leading '=', one leading quote and one trailing quote, so plain
-        /// values also pass through; a null field throws.
+        /// values also pass through; a null field is returned as null.
         /// </summary>
         private string RemoveEqualQuotes(string originalString)
         {
             string returnString = originalString;
+
+            if (originalString == null)
+            {
+                return null;
+            }
 
             if (originalString.StartsWith("="))
             {
