@@ -95,7 +95,7 @@ namespace Dorroro.IoModuleRanges
             dic.Add(34, GetRange("0..20 mA"));
             dic.Add(35, GetRange("4..20 mA"));
             dic.Add(36, GetRange("± 20 mA"));
-            dic.Add(51, GetRange("0..20 mA"));
+            dic.Add(51, GetRange("4..20 mA"));
             dic.Add(66, GetRange("150 Ω"));
             dic.Add(68, GetRange("300 Ω"));
             dic.Add(70, GetRange("600 Ω"));
