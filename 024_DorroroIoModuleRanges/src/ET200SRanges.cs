@@ -142,7 +142,7 @@ namespace Dorroro.IoModuleRanges
 
             range = new Range("Type K");
             range.AddRange(0, "°C", -270, 0, 1372, -2700, 13720, -273.15, 1000000, true);
-            range.AddRange(1, "°F", -454, 0, 2501.6, -4540, 25061, -459.67, 1000000, true);
+            range.AddRange(1, "°F", -454, 0, 2501.6, -4540, 25016, -459.67, 1000000, true);
             Ranges.Add(range.RangeID, range);
 
             range = new Range("Type L");
