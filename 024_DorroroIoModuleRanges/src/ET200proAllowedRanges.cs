@@ -177,6 +177,8 @@ namespace Dorroro.IoModuleRanges
                 { 14600, GetRange("Pt x00 Cl") },
                 { 14596, GetRange("Pt x00 St") },
 
+                { 2313, GetRange("Pt x00 Cl") },
+                { 2309, GetRange("Pt x00 St") },
                 { 18697, GetRange("Pt x00 Cl") },
                 { 18693, GetRange("Pt x00 St") },
                 { 10505, GetRange("Pt x00 Cl") },
