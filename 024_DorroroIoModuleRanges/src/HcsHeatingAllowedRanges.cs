@@ -30,8 +30,8 @@ namespace Dorroro.IoModuleRanges
             Ranges.Add(range.RangeID, range);
 
             range = new Range("Pt x00 Cl 1/10");
-            range.AddRange(0, "°C", -1200, 0, 1300, -12000, 13000, -273.15, 1e+06, true);
-            range.AddRange(1, "°F", -1840, 0, 2660, -18400, 26600, -459.67, 1e+06, true);
+            range.AddRange(0, "°C", -120, 0, 130, -1200, 1300, -273.15, 1e+06, true);
+            range.AddRange(1, "°F", -184, 0, 266, -1840, 2660, -459.67, 1e+06, true);
             Ranges.Add(range.RangeID, range);
 
             range = new Range("0..20 mA 1/100");
