@@ -144,8 +144,11 @@ namespace Dorroro.Print
                         viewModel.SnapshotTopology.ClearGraph();
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Common.Logging.DorroroLogger.LogException(ex);
+                    pngPath = string.Empty;
+                    xpsPath = string.Empty;
                 }
                 finally
                 {
