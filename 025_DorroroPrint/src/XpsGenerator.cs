@@ -13,6 +13,7 @@ namespace Dorroro.Print
         public string SaveToXps(string path, string name, FixedDocument doc)
         {
             var filePath = Path.Combine(path, name + ".xps");
+            File.Delete(filePath);
             using (XpsDocument xpsDocument = new XpsDocument(filePath, FileAccess.Write))
             {
                 XpsDocument.CreateXpsDocumentWriter(xpsDocument).Write(doc);
