@@ -125,8 +125,9 @@ namespace Dorroro.Scanner
             ScannerIpRangeConfiguration adapterIpAddress = null;
             foreach (var ipRange in DataManager.AdapterIpRanges)
             {
-                var ipAddress = IPAddress.Parse(ipRange.IpAddress);
-                var ipMask = IPAddress.Parse(ipRange.SubnetMask);
+                if (!IPAddress.TryParse(ipRange.IpAddress, out var ipAddress) ||
+                    !IPAddress.TryParse(ipRange.SubnetMask, out var ipMask))
+                    continue;
                 var broadcastAddress = broadcastIpAddress.Broadcast;
                 var subnetAddress = broadcastIpAddress.Broadcast.GetNetworkAddress(broadcastIpAddress.SubnetMask);
                 if (ipAddress.IsInRange(subnetAddress, broadcastAddress))
