@@ -7,6 +7,8 @@ using System.Windows.Threading;
 using Dorroro.Domain;
 using Dorroro.Domain.Factories;
 using Dorroro.Scanner;
+using Dorroro.Scanner.Communication;
+using Dorroro.Scanner.Communication.PacketCapture;
 using Dorroro.Scanner.Infrastructure;
 using PcapDotNet.Core;
 using Velteza.Scanner.Domain;
@@ -173,6 +175,32 @@ namespace Dorroro.Tests.Scanner
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void PacketsAfterTheCaptureStoppedAreDropped()
+        {
+            // A controller of its own, so that no idle scanner joins the stand-in network.
+            var file = Path.Combine(Path.GetTempPath(), "scanner-capture-" + Guid.NewGuid() + ".pcap");
+            using (var communicator = LivePacketDevice.AllLocalMachine.First().Open(65536, PacketDeviceOpenAttributes.Promiscuous, 10))
+            {
+                try
+                {
+                    var controller = new PacketCaptureController(new PacketCommunicatorState { ConsumerCommunicator = communicator }, null);
+                    var frame = new PcapDotNet.Packets.PacketBuilder(LayerBuilder.BuildEthernetLayer("02:00:00:00:00:01", "02:1b:1b:30:00:01"),
+                        LayerBuilder.BuildPnLayer(PcapDotNet.Packets.Pn.PnioFrameId.Alarm), LayerBuilder.BuildDcpSignalLayer()).Build(DateTime.Now);
+
+                    controller.StartCapture(file);
+                    controller.StopCapture();
+                    controller.CapturePacket(frame);
+
+                    Assert.Empty(NetworkScanner.ReadDumpFile(file));
+                }
+                finally
+                {
+                    File.Delete(file);
+                }
             }
         }
 

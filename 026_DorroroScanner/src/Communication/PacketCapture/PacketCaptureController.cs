@@ -58,6 +58,7 @@ namespace Dorroro.Scanner.Communication.PacketCapture
                 IsCapturing = false;
                 dumpFile.Flush();
                 dumpFile.Dispose();
+                dumpFile = null;
             }
         }
 
