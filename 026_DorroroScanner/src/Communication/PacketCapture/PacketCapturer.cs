@@ -19,6 +19,7 @@ namespace Dorroro.Scanner.Communication.PacketCapture
         private PacketCommunicator packetCommunicator;
         private string dumpFilePath;
         private PacketDumpFile dumpFile;
+        private readonly object dumpFileLock = new object();
         private ulong pcapSizeInB = 0;
         /// <summary>
         /// 52428800 bytes = 50 × 1024 × 1024 (50 MiB). StartCapture replaces it with
@@ -148,8 +149,16 @@ namespace Dorroro.Scanner.Communication.PacketCapture
 
         private void SaveDumpFile()
         {
-            try { dumpFile.Flush(); } catch { } // Make sure all buffered data is writen to file
-            try { dumpFile.Dispose(); } catch { } // Dispose will call flush again and at the same time close all netcap file streams
+            lock (dumpFileLock)
+            {
+                if (dumpFile == null)
+                {
+                    return;
+                }
+                try { dumpFile.Flush(); } catch { } // Make sure all buffered data is writen to file
+                try { dumpFile.Dispose(); } catch { } // Dispose will call flush again and at the same time close all netcap file streams
+                dumpFile = null;
+            }
         }
 
         private void PacketConsumerWorkerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -208,6 +217,7 @@ namespace Dorroro.Scanner.Communication.PacketCapture
                             if (this.pcapSizeInB >= this.pcapSizeThreshold)
                             {
                                 this.SaveDumpFile();
+                                this.IsCapturing = false;
                                 // This leaves the do-while, not the switch, so the using disposes
                                 // the communicator. The dump file was already flushed and closed.
                                 break;
@@ -244,14 +254,20 @@ namespace Dorroro.Scanner.Communication.PacketCapture
 
         private void CapturePacket(Packet packet)
         {
-            this.dumpFile?.Dump(packet);
+            lock (dumpFileLock)
+            {
+                this.dumpFile?.Dump(packet);
+            }
             this.pcapSizeInB += (ulong)packet.Buffer.Length;
         }
 
         private void Dispose(bool disposing)
         {
             if (disposing)
+            {
+                StopCapture();
                 packetConsumerWorker?.Dispose();
+            }
         }
 
         public void Dispose()
