@@ -80,7 +80,7 @@ namespace Dorroro.Scanner.Converters
                     }
                 }
             }
-            else if ((0x29 < value) && (0x40 > value))
+            else if ((0x2F < value) && (0x3A > value))
             {
                 // Numbers: 0-9
                 value = (byte)((value - 0x30) << shift);
