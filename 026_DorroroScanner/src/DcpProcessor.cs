@@ -265,18 +265,17 @@ namespace Dorroro.Scanner
                     this.identifyTimer.Reset();
                     ProcessDcpIdentResponseData(packet, this.identifyAllrequest);
                 }
-            }
+                else if(Settings.IsCapture)
+                {
+                    DcpRequestTableEntry entry = new DcpRequestTableEntry(packet);
 
-            if(Settings.IsCapture)
-            {
-                DcpRequestTableEntry entry = new DcpRequestTableEntry(packet);
-
-                // In capture mode the packet is also processed under a throwaway entry set as
-                // identifyAllrequest, so ResolveDeviceState takes the identify-all branch. The
-                // field is left null afterwards.
-                this.identifyAllrequest = entry;
-                ProcessDcpIdentResponseData(packet, entry);
-                this.identifyAllrequest = null;
+                    // In capture mode an unmatched packet is processed under a throwaway entry set as
+                    // identifyAllrequest, so ResolveDeviceState takes the identify-all branch. The
+                    // field is left null afterwards.
+                    this.identifyAllrequest = entry;
+                    ProcessDcpIdentResponseData(packet, entry);
+                    this.identifyAllrequest = null;
+                }
             }
         }
 
@@ -589,7 +588,7 @@ namespace Dorroro.Scanner
 
             // The primary interface is found by the old name, so this lookup must stay before
             // NameOfStation is overwritten below.
-            IScannerInterface primaryInterface = device.ScannerInterfaces.FirstOrDefault(p => device.NameOfStation.Equals(p.NameOfStation));
+            IScannerInterface primaryInterface = device.ScannerInterfaces.FirstOrDefault(p => string.Equals(device.NameOfStation, p.NameOfStation));
 
             //Update local device params
             device.NameOfStation = parameters.Name;
