@@ -625,6 +625,8 @@ namespace Dorroro.Scanner
       {
         this.orderNumber = values[1].Trim(); // OrderId
         var versions = values[2].Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries); // HardwareVersion & SoftwareVersion
+        this.hardwareVersion = string.Empty;
+        this.softwareVersion = string.Empty;
 
         // ParseVersionsFromAnnotation reads indexes 0 to 2, so at least three version fields are
         // required.
@@ -672,7 +674,7 @@ namespace Dorroro.Scanner
         }
 
         // Example: "V4","01","03" give software "V401.03".
-        this.softwareVersion = versions[0] + versions[1];
+        this.softwareVersion = versions[0] + versions[1] + "." + versions[2];
       }
 
       // Fields from index 3 on are appended with a dot.
