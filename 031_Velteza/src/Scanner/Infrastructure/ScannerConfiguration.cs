@@ -63,9 +63,8 @@ namespace Velteza.Scanner.Infrastructure
 
         public override int GetHashCode()
         {
-            // This uses the object's reference hash, so two configurations that are Equals usually
-            // hash differently. Hash-based collections won't find them by value.
-            return base.GetHashCode() + 1;
+            // This uses the same fields as Equals, so configurations that are Equals hash alike.
+            return Tuple.Create(this.OutputBufferSize, this.OutputSleepTime).GetHashCode();
         }
     }
 }
