@@ -109,6 +109,7 @@ namespace Dorroro.Scanner.Pnio.ReadImplicit.Processors
                 // repeats.
                 if (!parentBlock.AmBlocks.Contains(dataBlock))
                 {
+                    this.DetachBlock(deviceAmInfo, dataBlock);
                     parentBlock.AddAmBlock(dataBlock);
                 }
             }
@@ -116,11 +117,34 @@ namespace Dorroro.Scanner.Pnio.ReadImplicit.Processors
             {
                 if (!deviceAmInfo.AmBlocks.Contains(dataBlock))
                 {
+                    this.DetachBlock(deviceAmInfo, dataBlock);
                     deviceAmInfo.AddAmBlock(dataBlock);
                 }
             }
 
             this.addedBlocks.Add(dataBlock);
+        }
+
+        private void DetachBlock(IScannerAmInfo deviceAmInfo, IScannerAmBlock block)
+        {
+            if (deviceAmInfo.AmBlocks.Contains(block))
+            {
+                deviceAmInfo.RemoveAmBlock(block);
+                return;
+            }
+            var referenceList = new List<IScannerAmBlock>();
+            referenceList.AddRange(deviceAmInfo.AmBlocks);
+            while (referenceList.Any())
+            {
+                var currentBlock = referenceList.FirstOrDefault();
+                referenceList.Remove(currentBlock);
+                if (currentBlock.AmBlocks.Contains(block))
+                {
+                    currentBlock.RemoveAmBlock(block);
+                    return;
+                }
+                referenceList.AddRange(currentBlock.AmBlocks);
+            }
         }
 
         /// <summary>
