@@ -130,7 +130,8 @@ namespace Dorroro.Scanner.Pnio.ReadImplicit.Processors
 
         /// <summary>
         /// Used for both extended and qualified diagnosis; the entry type comes from the caller,
-        /// while the items are always read from the extended list.
+        /// while the items are read from the extended list, or from the qualified list when the
+        /// extended list is absent.
         /// </summary>
         private IList<IScannerDiagnosticEntry> ProcessExtChannelDiagnosis(
             DiagnosisDataStructure data,
@@ -138,7 +139,7 @@ namespace Dorroro.Scanner.Pnio.ReadImplicit.Processors
         {
             var entries = new List<IScannerDiagnosticEntry>();
 
-            foreach (var extChannelDiagnosis in data.ExtChannelDiagnosisList.OrderBy(p => p.ChannelNumber).ToList())
+            foreach (var extChannelDiagnosis in (data.ExtChannelDiagnosisList ?? data.QualifiedChannelDiagnosisList).OrderBy(p => p.ChannelNumber).ToList())
             {
                 var entry = this.dataManager.DomainFactory.CreateDiagnosticEntry();
                 entry.EntryType = entryType;
