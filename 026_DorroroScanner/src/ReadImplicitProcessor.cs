@@ -147,7 +147,7 @@ namespace Dorroro.Scanner
 			// A fragment that asks for an acknowledgement is stored and acknowledged only when its
 			// number differs from the last stored one, so a repeated fragment is neither stored
 			// twice nor acknowledged again.
-			if (rpc.Flags1.Fragment && !rpc.Flags1.NoFack && (rpcDatagram == null || rpcDatagram.FragmentNum != rpc.FragmentNum))
+			if (rpc.Flags1.Fragment && !rpc.Flags1.LastFragment && !rpc.Flags1.NoFack && (rpcDatagram == null || rpcDatagram.FragmentNum != rpc.FragmentNum))
 			{
 				currentEntry.AddResponsePacket(packet);
 				SendNextFragmentRequest(currentEntry);
