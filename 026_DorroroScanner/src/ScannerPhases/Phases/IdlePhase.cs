@@ -41,7 +41,7 @@ namespace Dorroro.Scanner.ScannerPhases.Phases
 
         protected override void Process()
         {
-            this.idleAction.Invoke();
+            this.idleAction?.Invoke();
             this.ScannerProcessors.SetScannerStatus(Velteza.Scanner.Domain.ScannerState.Idle);
             // In manual mode no timer is armed, so the cycle only continues if restarted from
             // outside.
@@ -51,7 +51,7 @@ namespace Dorroro.Scanner.ScannerPhases.Phases
                 this.idleTimer.Start();
             }
             else
-                this.stopAction.Invoke();
+                this.stopAction?.Invoke();
         }
 
         public override void Stop()
