@@ -270,9 +270,8 @@ namespace Dorroro.Scanner.Snmp
             {
                 devices.Remove(device);
 
-                // Two devices count as duplicates when they share a non-empty interface ChassisId;
-                // a null ChassisId on the visiting device would throw in Equals.
-                foreach (var deviceToRemove in devices.Where(p => p.ScannerInterfaces.Any(s => !string.IsNullOrEmpty(s.ChassisId) && device.ScannerInterfaces.Any(k => k.ChassisId.Equals(s.ChassisId)))).ToList())
+                // Two devices count as duplicates when they share a non-empty interface ChassisId.
+                foreach (var deviceToRemove in devices.Where(p => p.ScannerInterfaces.Any(s => !string.IsNullOrEmpty(s.ChassisId) && device.ScannerInterfaces.Any(k => s.ChassisId.Equals(k.ChassisId)))).ToList())
                 {
                     foreach (var pnInterface in device.ScannerInterfaces)
                     {
@@ -389,15 +388,15 @@ namespace Dorroro.Scanner.Snmp
 
         private void UpdateDuplicatedInterfaces()
         {
-            // ghostPorts and removePorts are not cleared between entries, so each ChangePorts call
-            // also gets the ports gathered for earlier entries.
+            // ghostPorts and removePorts are built anew for each entry, so each ChangePorts call
+            // gets only the ports gathered for that entry.
             List<Dorroro.Scanner.DataStructures.ItfTableEntry> entries = this.DataManager.ItfTable.Entries.ToList();
-
-            var ghostPorts = new List<Velteza.Scanner.Domain.Interfaces.IScannerPort>();
-            var removePorts = new List<Velteza.Scanner.Domain.Interfaces.IScannerPort>();
 
             foreach (var entry in entries)
             {
+                var ghostPorts = new List<Velteza.Scanner.Domain.Interfaces.IScannerPort>();
+                var removePorts = new List<Velteza.Scanner.Domain.Interfaces.IScannerPort>();
+
                 foreach (var port in entry.Device.ScannerPorts)
                 {
                     Velteza.Scanner.Domain.Interfaces.IScannerPort mergedPort = entry.MergedDevice.GetPort(port);
