@@ -268,7 +268,10 @@ namespace Dorroro.Scanner.Snmp
 
             foreach (var device in devices.ToList())
             {
-                devices.Remove(device);
+                if (!devices.Remove(device))
+                {
+                    continue;
+                }
 
                 // Two devices count as duplicates when they share a non-empty interface ChassisId.
                 foreach (var deviceToRemove in devices.Where(p => p.ScannerInterfaces.Any(s => !string.IsNullOrEmpty(s.ChassisId) && device.ScannerInterfaces.Any(k => s.ChassisId.Equals(k.ChassisId)))).ToList())

@@ -328,7 +328,10 @@ namespace Dorroro.Scanner.Pnio.ReadImplicit.Processors
             {
                 // The device is removed from the working list first so that it is never matched
                 // against itself.
-                deviceList.Remove(device);
+                if (!deviceList.Remove(device))
+                {
+                    continue;
+                }
                 foreach (IScannerDevice deviceOld in deviceList.Where(p => p.ScannerInterfaces.Any(s => device.ScannerInterfaces.Any(k => k.ChassisId.Equals(s.ChassisId)))).ToList())
                 {
                     foreach (IScannerInterface pnInterface in device.ScannerInterfaces)
