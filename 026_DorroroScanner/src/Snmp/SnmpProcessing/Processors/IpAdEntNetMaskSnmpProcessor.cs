@@ -33,7 +33,7 @@ namespace Dorroro.Scanner.Snmp.SnmpProcessing.Processors
                 var ipAddress = v.GetIpAddressFromOid();
                 if (!ipAddress.Equals("0.0.0.0", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    var scannerInterface = device.ScannerInterfaces.FirstOrDefault(p => p.IpAddress.Equals(ipAddress, StringComparison.InvariantCultureIgnoreCase));
+                    var scannerInterface = device.ScannerInterfaces.FirstOrDefault(p => string.Equals(p.IpAddress, ipAddress, StringComparison.InvariantCultureIgnoreCase));
                     // A mask already present is never overwritten.
                     if (scannerInterface != null && string.IsNullOrEmpty(scannerInterface.NetworkMask))
                     {
