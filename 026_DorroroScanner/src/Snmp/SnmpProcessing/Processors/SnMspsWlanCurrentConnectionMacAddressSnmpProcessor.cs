@@ -100,9 +100,11 @@ namespace Dorroro.Scanner.Snmp.SnmpProcessing.Processors
                         port.AddRemotePoint(remotepoint);
                         port.UpdateRemoteData();
 
-                        // Ports are added to the lists even when they were reused.
-                        accessPointPortList.Add(accessPointWifiport);
-                        clientPortList.Add(port);
+                        // Ports are added to the lists only when they are not already there.
+                        if (!accessPointPortList.Contains(accessPointWifiport))
+                            accessPointPortList.Add(accessPointWifiport);
+                        if (!clientPortList.Contains(port))
+                            clientPortList.Add(port);
                     }
                 }
             }
