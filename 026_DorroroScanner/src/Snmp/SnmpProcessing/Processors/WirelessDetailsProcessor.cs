@@ -48,14 +48,14 @@ namespace Dorroro.Scanner.Snmp.SnmpProcessing.Processors
             var data = v.Data == null ? string.Empty : v.Data.ToString();
 
 
-            // The entry is looked up by the configured OID but created with the received OID; for
-            // a table row these differ, so later rows may not find it.
+            // The entry is looked up and created by the configured OID, so all rows of a table
+            // share one entry.
             var wirelessEntry = device.ScannerWirelessData.ScannerWirelessEntries.FirstOrDefault(p => p.Oid == currentOid.Oid);
             if (wirelessEntry == null)
             {
                 wirelessEntry = snmpScanData.DataManager.DomainFactory.CreateWirelessDataEntry();
                 wirelessEntry.Name = currentOid.Name;
-                wirelessEntry.Oid = message.Oid;
+                wirelessEntry.Oid = currentOid.Oid;
                 device.ScannerWirelessData.AddWirelessData(wirelessEntry);
             }
 
