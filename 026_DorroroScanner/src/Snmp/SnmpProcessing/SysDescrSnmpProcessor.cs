@@ -65,7 +65,7 @@ namespace Dorroro.Scanner.Snmp.SnmpProcessing
                     var hasImRecord = device.ScannerModules.Any(p => p.IsImRecordAvailable);
                     if (!hasImRecord)
                     {
-                        device.ImData.OrderID = indexOfHw < list.Count ? list[indexOfHw].Replace("OrderId:", "").Trim() : device.ImData.OrderID;
+                        device.ImData.OrderID = indexOfHw < list.Count && indexOfHw >= 0 ? list[indexOfHw].Replace("OrderId:", "").Trim() : device.ImData.OrderID;
                         device.ImData.HardwareRevision = indexOfModel < list.Count ? ParseHardwareVersion(list[indexOfModel]) : device.ImData.HardwareRevision;
                         device.ImData.SoftwareRevision = indexOfFw < list.Count ? ParseSoftwareVersion(list[indexOfFw]) : device.ImData.SoftwareRevision;
                         // Any exception while reading the fields is swallowed, so the fields
@@ -116,7 +116,9 @@ namespace Dorroro.Scanner.Snmp.SnmpProcessing
             result = result.Replace("R.", "R");
             // An empty result makes Substring throw; that exception is caught in ProcessMessage.
             var startLetter = result.Substring(0, 1);
-            var numbers = result.Substring(1, result.Length - 1).Split('.');
+            if (!char.IsLetter(startLetter[0]))
+                startLetter = "";
+            var numbers = result.Substring(startLetter.Length).Split('.');
             if (numbers.Length > 1)
             {
                 var intList = new List<int>();
