@@ -659,7 +659,11 @@ namespace Dorroro.Scanner
       List<SnmpResponseTableEntry> entries;
       if (this.onDemandSnmpResponses.TryGetEntriesByOidAndMac(mac, onDemandRequest.OidPrefix, out entries))
       {
-        _ = onDemandRequest.Callback;
+        string ipAddress = onDemandRequest.RequestPacket.Ethernet.IpV4.Destination.ToString();
+        foreach (Variable variable in entries.SelectMany(p => p.ResponseMessage.Scope.Pdu.Variables))
+        {
+          onDemandRequest.Callback(ipAddress, variable.Id.ToString(), variable.Data.ToString());
+        }
       }
     }
 
@@ -765,7 +769,7 @@ namespace Dorroro.Scanner
       // callback follows.
       if (!string.IsNullOrEmpty(sourceMac))
       {
-        Packet packet = this.BuildSnmpPacket(sourceMac, ipAddress, device.GatewayIp, device.IpAddress, message);
+        Packet packet = this.BuildSnmpPacket(sourceMac, ipAddress, device.RoutingGatewayMac, device.IpAddress, message);
 
         SnmpRequestTableEntry entry = new SnmpRequestTableEntry(packet, message, callback, oidPrefix, isSubTree, this.Utilities.HandleException);
         entry.TimerElapsed += this.Entry_TimerElapsed;
