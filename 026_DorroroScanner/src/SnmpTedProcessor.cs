@@ -400,17 +400,17 @@ namespace Dorroro.Scanner
 
                     if (deviceData.LocalSystemData.LocManAddrTable != null)
                     {
-                        // The index is the port's position in LocalPorts, which is walk order.
-                        // shift = 8 - index, so index 1 tests mask 128, index 2 tests 64 and index
-                        // 8 tests 1. A parsed mask of "C0" (192) therefore enables indexes 1 and
-                        // 2.
+                        // The index is the port's zero-based position in LocalPorts, which is walk
+                        // order. The mask holds its first four bytes left-aligned, so shift = 31 -
+                        // index: index 0 tests the top bit and index 31 the lowest. A mask byte of
+                        // "C0" first therefore enables indexes 0 and 1.
                         var index = deviceData.LocalSystemData.LocalPorts.IndexOf(portData);
-                        var shift = 8 - index;
+                        var shift = 31 - index;
                         var compareValue = 1 << shift;
 
                         foreach (var address in deviceData.LocalSystemData.LocManAddrTable)
                         {
-                            if ((address.LldpConfigManAddrPortsTxEnable & compareValue) >> shift == 1)
+                            if (index < 32 && (address.LldpConfigManAddrPortsTxEnable & compareValue) != 0)
                             {
                                 // The address is assigned to the interface whose port list
                                 // contains this port.
@@ -736,9 +736,10 @@ namespace Dorroro.Scanner
                 entry = localSystemData.LocManAddrTable.FirstOrDefault();
             }
             if (entry != null) { 
-            // Drops the tag and length bytes, then parses the remaining hex text as one number.
-            // For example, a content byte of 0xC0 gives "C0", which is 192.
-            var value = ReplaceNonPrintableCharacters(result.Data.ToBytes()).Substring(6).Trim();
+            // Drops the tag and length bytes, joins the remaining hex text and left-aligns its
+            // first four bytes in one number, so the first port is the top bit. For example, a
+            // single content byte of 0xC0 gives "C0000000".
+            var value = ReplaceNonPrintableCharacters(result.Data.ToBytes()).Substring(6).Replace(" ", string.Empty).PadRight(8, '0').Substring(0, 8);
             entry.LldpConfigManAddrPortsTxEnable = int.Parse(value, NumberStyles.HexNumber);
             }
             }
