@@ -264,8 +264,16 @@ namespace Dorroro.Scanner.Utilities.Extensions
 			registry.Add(new User(new OctetString("public"), DefaultPrivacyProvider.DefaultPair));
 			// Only the first parsed message is used, and any further messages in the same payload
 			// are ignored.
-			var message = MessageFactory.ParseMessages(buffer, 0, buffer.Length, registry)[0];
-			return message;
+			try
+			{
+				var messages = MessageFactory.ParseMessages(buffer, 0, buffer.Length, registry);
+				var message = messages.Count > 0 ? messages[0] : null;
+				return message;
+			}
+			catch (Exception)
+			{
+				return null;
+			}
 		}
 
 		/// <summary>
@@ -273,7 +281,7 @@ namespace Dorroro.Scanner.Utilities.Extensions
 		/// </summary>
 		/// <param name="packet">The packet.</param>
 		/// <returns></returns>
-		public static string SnmpOid(this Packet packet) => packet.SnmpMessage()?.Scope?.Pdu?.Variables?.First()?.Id.ToString() ?? string.Empty;
+		public static string SnmpOid(this Packet packet) => packet.SnmpMessage()?.Scope?.Pdu?.Variables?.FirstOrDefault()?.Id.ToString() ?? string.Empty;
 
 		/// <summary>
 		/// Validates, that the packet is a profinet connection management implicit read.
