@@ -31,7 +31,8 @@ namespace Dorroro.Domain.Extensions
                 currentIPAddress = currentIPAddress.Increment();
 
                 // check if the address is free
-                if (!topology.ContainsIP(currentIPAddress.ToString()) && baseAddress.IsInSameSubnet(currentIPAddress, IPAddress.Parse(device.NetworkMask)))
+                if (!topology.ContainsIP(currentIPAddress.ToString()) && baseAddress.IsInSameSubnet(currentIPAddress, IPAddress.Parse(device.NetworkMask))
+                    && baseAddress.IsInSameSubnet(currentIPAddress.Increment(), IPAddress.Parse(device.NetworkMask)))
                 {
                     // found a free address that is in the valid address range
                     freeIPAddress = currentIPAddress.ToString();

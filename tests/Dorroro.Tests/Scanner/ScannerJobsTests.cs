@@ -10,6 +10,7 @@ using Dorroro.Scanner;
 using Dorroro.Scanner.Communication;
 using Dorroro.Scanner.Communication.PacketCapture;
 using Dorroro.Scanner.Infrastructure;
+using Dorroro.Scanner.Utilities.Extensions;
 using PcapDotNet.Core;
 using Velteza.Scanner.Domain;
 using Velteza.Scanner.Domain.Configuration;
@@ -202,6 +203,14 @@ namespace Dorroro.Tests.Scanner
                     File.Delete(file);
                 }
             }
+        }
+
+        [Fact]
+        public void UnusedIpAddressIsNeverTheBroadcastAddress()
+        {
+            var free = new List<IScannerDevice>().FindUnusedIpAddress("192.168.0.254", "255.255.255.0", new List<string>());
+
+            Assert.Null(free);
         }
 
         internal static NetworkScanner Connect()

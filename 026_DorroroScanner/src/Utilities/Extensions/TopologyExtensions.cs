@@ -108,7 +108,8 @@ namespace Dorroro.Scanner.Utilities.Extensions
 			while (newIpAddress.IsInSameSubnet(ipAddress, subnetMask) && string.IsNullOrEmpty(freeIpAddress))
 			{
 				if (!devices.ContainsIp(newIpAddress.ToString())
-					&& !usedIpAddresses.Contains(newIpAddress.ToString()))
+					&& !usedIpAddresses.Contains(newIpAddress.ToString())
+					&& newIpAddress.Increment().IsInSameSubnet(ipAddress, subnetMask))
 				{
 					freeIpAddress = newIpAddress.ToString();
 				}
