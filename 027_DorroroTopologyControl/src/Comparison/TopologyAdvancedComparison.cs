@@ -21,6 +21,7 @@ namespace Dorroro.TopologyControl.Comparison
    using System.ComponentModel;
    using System.Linq;
    using System.Net;
+   using System.Runtime.ExceptionServices;
 
    public class TopologyAdvancedComparison : IDisposable
    {
@@ -446,6 +447,11 @@ namespace Dorroro.TopologyControl.Comparison
       {
          // Raised after DoWork on the thread that called RunWorkerAsync when it has a
          // synchronization context, such as the WPF dispatcher.
+         if(e.Error != null)
+         {
+            ExceptionDispatchInfo.Capture(e.Error).Throw();
+         }
+
          Callback?.Invoke(this.comparisonTopology);
       }
 
@@ -975,6 +981,7 @@ namespace Dorroro.TopologyControl.Comparison
 
          foreach(var match in matches)
          {
+            portCountCost = 0;
             if(match.DeviceData.Device.PortList.Count() == model.DeviceData.Device.PortList.Count())
             {
                var differenceInNeighbors = match.NeighborsCount - model.NeighborsCount;
@@ -1982,8 +1989,8 @@ namespace Dorroro.TopologyControl.Comparison
       /// </summary>
       private bool CompareOrderNumbers(string orderNumber1, string orderNumber2)
       {
-         var orderNo1 = orderNumber1.ToLowerInvariant();
-         var orderNo2 = orderNumber2.ToLowerInvariant();
+         var orderNo1 = (orderNumber1 ?? string.Empty).ToLowerInvariant();
+         var orderNo2 = (orderNumber2 ?? string.Empty).ToLowerInvariant();
 
          if(orderNo1.Length != orderNo2.Length)
          {

@@ -65,6 +65,22 @@ namespace Dorroro.Tests.Comparison
         }
 
         /// <summary>
+        /// A device whose I&amp;M data holds no order ID, compared at the default criteria (order
+        /// number among them), counts as having an empty one.
+        /// </summary>
+        [Fact]
+        public void DeviceWithoutOrderIdIsComparedAtTheDefaultCriteria()
+        {
+            var second = Topology.Deserialize(Snapshot);
+            second.DeviceCollection.Single(d => d.NameOfStation == "et200sp-2").IMRecord.OrderID = null;
+
+            var result = Compare(Topology.Deserialize(Snapshot), second, new ComparisonConfiguration());
+
+            Assert.NotNull(result);
+            Assert.All(result.Graph.Vertices, v => Assert.Equal(DifferenceTypeEnum.None, v.DeviceData.DifferenceType));
+        }
+
+        /// <summary>
         /// The commissioning view's job (ConfigurationTopologyControlViewModel, which needs WPF):
         /// its comparison of the online topology (model) with the planned one, at the comparison's
         /// own criteria, pairs each device found in both; the pairs give the devices to name and
