@@ -1252,8 +1252,11 @@ namespace Dorroro.TopologyControl.Comparison
                         if(source.Parent != null)
                         {
                            // Füge key:source value:target der Nachbarliste hinzu.
-                           root.Neighbors[source].Add(target);
-                           root.NeighborsCount++;
+                           if(root.Neighbors.TryGetValue(source, out var sourceNeighbors))
+                           {
+                              sourceNeighbors.Add(target);
+                              root.NeighborsCount++;
+                           }
                         }
                         else
                         {

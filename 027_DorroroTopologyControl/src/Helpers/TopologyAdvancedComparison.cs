@@ -343,6 +343,12 @@ namespace Dorroro.TopologyControl.Helpers
 
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                this.comparisonTopology = null;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.Error).Throw();
+            }
+
             this.Callback?.Invoke(this.comparisonTopology);
         }
 
@@ -1073,10 +1079,13 @@ namespace Dorroro.TopologyControl.Helpers
                                 {
                                     if (source.Parent != null)
                                     {
-                                        // A non-root source is a first-level neighbour, so its key
-                                        // already exists from the pass over the root.
-                                        root.Neighbors[source].Add(target);
-                                        root.NeighborsCount++;
+                                        // A non-root source is a first-level neighbour; its key
+                                        // exists unless the root itself was not recorded.
+                                        if (root.Neighbors.TryGetValue(source, out var sourceNeighbors))
+                                        {
+                                            sourceNeighbors.Add(target);
+                                            root.NeighborsCount++;
+                                        }
                                     }
                                     else
                                     {
@@ -1684,6 +1693,10 @@ namespace Dorroro.TopologyControl.Helpers
 
         private bool CompareOrderNumbers(string orderNumber1, string orderNumber2)
         {
+            if (orderNumber1 == null || orderNumber2 == null)
+            {
+                return false;
+            }
             var firstLowerCase = orderNumber1.ToLowerInvariant();
             var secondLowerCase = orderNumber2.ToLowerInvariant();
 
