@@ -847,7 +847,18 @@ namespace Dorroro.TopologyControl.ViewModels
         {
             if (e.PropertyName == "DorroroPC")
             {
+                DorroroVertex oldVertex = CreatedDevices.FirstOrDefault(p => p.Key.DeviceID == DorroroPcDeviceId).Value;
                 this.CreateDorroroPCVertex();
+                if (oldVertex != null && !CreatedDevices.Values.Contains(oldVertex) && Graph.ContainsVertex(oldVertex))
+                {
+                    Graph.RemoveVertex(oldVertex);
+                }
+
+                DorroroVertex newVertex;
+                if (this.Topology.DorroroPC != null && CreatedDevices.TryGetValue(this.Topology.DorroroPC, out newVertex) && !Graph.ContainsVertex(newVertex))
+                {
+                    Graph.AddVertex(newVertex);
+                }
             }
         }
 
@@ -1146,6 +1157,16 @@ namespace Dorroro.TopologyControl.ViewModels
                 {
                     graph.RemoveVertex(edge.Target);
                 }
+
+                this.unknownDevices.Remove(edge.Target);
+                this.unknownEdges.Remove(edge);
+                ObservableCollection<DorroroVertex> list;
+                if (this.PossibleMatches.TryGetValueBasedOnLabel(new DeviceLabel(edge.Target.DeviceData.Device), out list))
+                {
+                    list.Remove(edge.Target);
+                }
+
+                this.CreatedConnections.Remove(edge);
             }
         }
 
@@ -1427,25 +1448,28 @@ namespace Dorroro.TopologyControl.ViewModels
         {
             // Notifications only fill the pending tables here. The graph changes later, on
             // TopologyUpdated, so one scan's changes are applied together.
-            if (IsOnline && e.NewItems != null)
+            lock (this.addConnectionsLock)
             {
-                this.RegisterAddedConnections(e.NewItems);
-            }
-
-            if (IsOnline && e.OldItems != null)
-            {
-                this.RegisterRemovedConnections(e.OldItems);
-            }
-
-            // On reset, pending placeholder-switch connections are dropped; any still valid will
-            // be registered again by the following add notifications.
-            if (IsOnline && e.Action == NotifyCollectionChangedAction.Reset)
-            {
-                foreach (Connection connection in this.addedConnections.ToList())
+                if (IsOnline && e.NewItems != null)
                 {
-                    if (connection.DeviceB.DeviceID == SwitchDummyDeviceId)
+                    this.RegisterAddedConnections(e.NewItems);
+                }
+
+                if (IsOnline && e.OldItems != null)
+                {
+                    this.RegisterRemovedConnections(e.OldItems);
+                }
+
+                // On reset, pending placeholder-switch connections are dropped; any still valid will
+                // be registered again by the following add notifications.
+                if (IsOnline && e.Action == NotifyCollectionChangedAction.Reset)
+                {
+                    foreach (Connection connection in this.addedConnections.ToList())
                     {
-                        this.addedConnections.Remove(connection);
+                        if (connection.DeviceB.DeviceID == SwitchDummyDeviceId)
+                        {
+                            this.addedConnections.Remove(connection);
+                        }
                     }
                 }
             }
@@ -1534,14 +1558,17 @@ namespace Dorroro.TopologyControl.ViewModels
             this.dispatcher.BeginInvoke(DispatcherPriority.Normal,
                 new Action(() =>
                     {
-                        if (this.IsOnline && this.addedConnections.Count() != 0)
-                        {                            
-                            AddDetectedConnections(this.addedConnections);
+                        lock (this.addConnectionsLock)
+                        {
+                            if (this.IsOnline && this.addedConnections.Count() != 0)
+                            {                            
+                                AddDetectedConnections(this.addedConnections);
 
-                            // Cleared after processing, so each registered connection is applied
-                            // once. The full table is compared each time, so any live connection
-                            // missing from it is treated as stale.
-                            this.addedConnections.Clear();
+                                // Cleared after processing, so each registered connection is applied
+                                // once. The full table is compared each time, so any live connection
+                                // missing from it is treated as stale.
+                                this.addedConnections.Clear();
+                            }
                         }
                     }));
         }
@@ -2003,9 +2030,9 @@ namespace Dorroro.TopologyControl.ViewModels
                 next = frontier.FirstOrDefault();
             }
 
-            foreach (var vertex1 in CreatedDevices)
+            foreach (var vertex1 in vertices)
             {
-                vertex1.Value.IsChecked = false;
+                vertex1.IsChecked = false;
             }
 
             newGraph.AddVertexRange(vertices);
