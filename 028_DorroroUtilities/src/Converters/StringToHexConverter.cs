@@ -73,7 +73,7 @@ namespace Dorroro.Utilities.Converters
 			}
 			else
 			{
-				bool flag4 = 41 < b && 64 > b;
+				bool flag4 = 47 < b && 58 > b;
 				if (flag4)
 				{
 					b = (byte)((int)(b - 48) << shift);
