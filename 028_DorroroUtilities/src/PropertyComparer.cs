@@ -20,6 +20,7 @@ namespace Dorroro.Utilities
 			// The property must exist on T; an unknown name gives a null PropertyInfo here.
 			object value = this.property.GetValue(x, null);
 			object value2 = this.property.GetValue(y, null);
+			this.isIPAddress = false;
 			bool flag = value is string && value2 is string;
 			if (flag)
 			{
