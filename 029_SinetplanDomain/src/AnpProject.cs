@@ -232,7 +232,7 @@ namespace Sinetplan.Domain
                 // The logo is stored relative to an "Images" folder under its bare file name. For
                 // example, "C:\logos\logo.png" becomes "Images\logo.png". Assigning CompanyLogo
                 // also runs UpdateGroup.
-                if (!string.IsNullOrEmpty(PathToCompanyLogo))
+                if (!string.IsNullOrEmpty(pathToCompanyLogo))
                 {
                     string file = System.IO.Path.GetFileName(PathToCompanyLogo);
 
