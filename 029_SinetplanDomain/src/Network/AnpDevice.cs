@@ -457,9 +457,8 @@ namespace Sinetplan.Domain.Network
 
                 if (this.Device != null)
                 {
-                    // IsGroup is set to true even when the group is cleared to null. Setting
-                    // Device recomputes it from Group.
-                    this.Device.IsGroup = true;
+                    // IsGroup follows whether a group is set, as in the Device setter.
+                    this.Device.IsGroup = this.group != null;
                 }
 
                 this.OnPropertyChanged("Group");
@@ -704,8 +703,8 @@ namespace Sinetplan.Domain.Network
                 // "0x002A" gives 42, while "0X002A", "2A" or null give 0, and no exception is
                 // thrown.
                 Regex isHexRegex = new Regex(@"^([0][x]([0-9a-fA-F]){4})$");
-                this.VendorId = isHexRegex.IsMatch(this.SwitchDescription.VendorId) ? Convert.ToInt32(this.SwitchDescription.VendorId.Replace("0x", string.Empty), 16) : 0;
-                this.DeviceId = isHexRegex.IsMatch(this.SwitchDescription.DeviceId) ? Convert.ToInt32(this.SwitchDescription.DeviceId.Replace("0x", string.Empty), 16) : 0;
+                this.VendorId = this.SwitchDescription.VendorId != null && isHexRegex.IsMatch(this.SwitchDescription.VendorId) ? Convert.ToInt32(this.SwitchDescription.VendorId.Replace("0x", string.Empty), 16) : 0;
+                this.DeviceId = this.SwitchDescription.DeviceId != null && isHexRegex.IsMatch(this.SwitchDescription.DeviceId) ? Convert.ToInt32(this.SwitchDescription.DeviceId.Replace("0x", string.Empty), 16) : 0;
 
                 this.VendorName = this.SwitchDescription.Vendor;
                 this.Vendor = this.SwitchDescription.Vendor;
@@ -714,8 +713,8 @@ namespace Sinetplan.Domain.Network
                 this.IsHsync = this.SwitchDescription.IsHsync;
 
                 // Queue priorities 8, 9 and 10 on any port of any interface mark RT classes 1, 2
-                // and 3. The flags are only OR-ed in, never cleared, so classes set by an earlier
-                // switch description remain after it is replaced.
+                // and 3. These three flags are cleared first, so classes set by an earlier
+                // switch description do not remain after it is replaced.
                 bool supportsClass1 = false, supportsClass2 = false, supportsClass3 = false;
                 foreach (var queue in this.SwitchDescription.InterfaceList.SelectMany(interf => interf.PortList, (interf, port) => new { interf, port }).SelectMany(e => e.port.QueueList, (e, qu) => qu))
                 {
@@ -735,6 +734,7 @@ namespace Sinetplan.Domain.Network
                     }
                 }
 
+                this.SupportedRtClasses &= ~(SupportedRtClasses.RT_CLASS_1 | SupportedRtClasses.RT_CLASS_2 | SupportedRtClasses.RT_CLASS_3);
                 if (supportsClass1)
                 {
                     this.SupportedRtClasses |= SupportedRtClasses.RT_CLASS_1;
