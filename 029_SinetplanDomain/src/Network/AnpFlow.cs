@@ -464,6 +464,7 @@ namespace Sinetplan.Domain.Network {
 			set {
 				updateTimeInMiliseconds = value;
 				OnPropertyChanged("UpdateTimeInMiliseconds");
+				OnPropertyChanged("JitterAsPercentage");
 			}
 		}
 
