@@ -110,10 +110,13 @@ namespace Sinetplan.Domain.Network
         /// </summary>
         public void AddDevice(IAnpDevice anpDevice)
         {
-            if (Devices.Contains(anpDevice))
-                return;
+            lock (syncLock)
+            {
+                if (Devices.Contains(anpDevice))
+                    return;
 
-            Devices.Add(anpDevice);
+                Devices.Add(anpDevice);
+            }
             if (anpDevice.Device != null)
             {
                 Topology.AddDevice(anpDevice.Device);
@@ -125,10 +128,13 @@ namespace Sinetplan.Domain.Network
         /// </summary>
         public void RemoveDevice(IAnpDevice anpDevice)
         {
-            if (!Devices.Contains(anpDevice))
-                return;
+            lock (syncLock)
+            {
+                if (!Devices.Contains(anpDevice))
+                    return;
 
-            Devices.Remove(anpDevice);
+                Devices.Remove(anpDevice);
+            }
             if (anpDevice.Device != null)
             {
                 Topology.RemoveDevice(anpDevice.Device);
