@@ -9,8 +9,7 @@ namespace Sinetplan.Domain
   public enum PortType
   {
     /// <summary>
-    /// POF and FO share the value 2, so they cannot be told apart after conversion. The value 3 is
-    /// unused.
+    /// POF has the value 2 and FO the value 3, so they can be told apart after conversion.
     /// </summary>
     Unknown = 0,
     /// <summary>
@@ -26,7 +25,7 @@ namespace Sinetplan.Domain
     /// <summary>
     /// Optical Fiber
     /// </summary>
-    FO = 2,
+    FO = 3,
 
     UserSpecified = 4
   };

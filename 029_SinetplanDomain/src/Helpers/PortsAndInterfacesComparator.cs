@@ -157,8 +157,8 @@ namespace Sinetplan.Domain.Helpers
       }
 
       /// <summary>
-      /// Only RJ45 and POF are restricted: RJ45 needs copper and POF needs fibre optic. Every other
-      /// device port type matches anything.
+      /// Only RJ45, POF and FO are restricted: RJ45 needs copper, POF and FO need fibre optic.
+      /// Every other device port type matches anything.
       /// </summary>
       private static bool ComparePorts(SnpPortType sdPort, PortType devPort)
       {
@@ -169,6 +169,7 @@ namespace Sinetplan.Domain.Helpers
                res = sdPort == SnpPortType.Copper;
                break;
             case PortType.POF:
+            case PortType.FO:
                res = sdPort == SnpPortType.FO;
                break;
             default:

@@ -150,8 +150,8 @@ namespace Sinetplan.Domain.TopologyConverters
         }
 
         /// <summary>
-        /// RJ45 maps to 100BASE-TX full duplex and POF to 100BASE-FX full duplex. Every other type
-        /// maps to unknown.
+        /// RJ45 maps to 100BASE-TX full duplex, POF and FO to 100BASE-FX full duplex. Every other
+        /// type maps to unknown.
         /// </summary>
         private static MauTypeState ResolveMauType(PortType portType)
         {
@@ -163,6 +163,7 @@ namespace Sinetplan.Domain.TopologyConverters
                     mauType = MauTypeState.Mau100BaseTXFD;
                     break;
                 case PortType.POF:
+                case PortType.FO:
                     mauType = MauTypeState.Mau100BaseFXFD;
                     break;
                 case PortType.UserSpecified:
