@@ -707,7 +707,12 @@ namespace Sinetplan.Domain.SwitchDescriptions
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            if (string.IsNullOrEmpty(Hash))
+            {
+                Hash = AnpSwitchDescriptionHash.GetHash(this);
+            }
+
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(Hash);
         }
     }
 }
