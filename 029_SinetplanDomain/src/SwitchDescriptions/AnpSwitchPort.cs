@@ -255,13 +255,12 @@ namespace Sinetplan.Domain.SwitchDescriptions {
                     var otherQueue = this.QueueList.FirstOrDefault(q => q.Priorities.Split(',').Contains(prio) && !q.Equals(queue));
 
                     if (otherQueue != null) {
-                        var prioComma = otherQueue.Priorities.Contains($"{prio},") ? $"{prio}," : $"{prio}";
                         WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.RemoveHandler(
                             otherQueue,
                             nameof(INotifyPropertyChanged.PropertyChanged),
                             this.QueueOnPropertyChanged);
 
-                        otherQueue.Priorities = otherQueue.Priorities.Replace(prioComma, "");
+                        otherQueue.Priorities = string.Join(",", otherQueue.Priorities.Split(',').Where(p => p != prio));
 
                         WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler(
                             otherQueue,
@@ -315,8 +314,7 @@ namespace Sinetplan.Domain.SwitchDescriptions {
                 for (var i = 0; i < priorities.Length; i++) {
 
                     if (this.QueueList.Any(q => q.Priorities.Contains(priorities[i]) && !q.Equals(newQueue))) {
-                        var prio = priorities[i] == "10" ? priorities[i] : $"{priorities[i]},";
-                        newQueue.Priorities = newQueue.Priorities.Replace(prio, "");
+                        newQueue.Priorities = string.Join(",", newQueue.Priorities.Split(',').Where(p => p != priorities[i]));
                     }
                 }
 
