@@ -59,7 +59,7 @@ namespace Dorroro.Gui.Common.WpfControls.Controls
 
         public static readonly DependencyProperty ActualRightWidthProperty =
            DependencyProperty.Register("ActualRightWidth", typeof(double), typeof(SplitterButton),
-                                       new PropertyMetadata(0.0, PropertyMvvinRightWidthChangedCallback));
+                                       new PropertyMetadata(0.0, PropertyActualWidthChangedCallback));
 
         public double ActualRightWidth
         {
@@ -73,7 +73,7 @@ namespace Dorroro.Gui.Common.WpfControls.Controls
 
         public static readonly DependencyProperty ActualLeftWidthProperty =
             DependencyProperty.Register("ActualLeftWidth", typeof(double), typeof(SplitterButton),
-                                        new PropertyMetadata(0.0, PropertyMvvinRightWidthChangedCallback));
+                                        new PropertyMetadata(0.0, PropertyActualWidthChangedCallback));
 
         public double ActualLeftWidth
         {
@@ -81,8 +81,8 @@ namespace Dorroro.Gui.Common.WpfControls.Controls
             set { SetValue(ActualLeftWidthProperty, value); }
         }
 
-        private static void PropertyMvvinRightWidthChangedCallback(DependencyObject dependencyObject,
-                                                                   DependencyPropertyChangedEventArgs args)
+        private static void PropertyActualWidthChangedCallback(DependencyObject dependencyObject,
+                                                               DependencyPropertyChangedEventArgs args)
         {
         }
         #endregion
