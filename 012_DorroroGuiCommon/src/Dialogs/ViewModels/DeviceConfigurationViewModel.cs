@@ -1863,7 +1863,7 @@ namespace Dorroro.Gui.Common.Dialogs.ViewModels
         /// <returns>True, if in configuration mode and false if filter is aplied</returns>
         private bool SearchFilteredDevices(Device dev)
         {
-            // Make Correct Filtering (see Issue #15111). Configuration dialog may only
+            // Make Correct Filtering. Configuration dialog may only
             // show devices with correct role and device type and that which are not already used
             var bIds = dev.DeviceID == this.device.DeviceID || dev.DeviceID == 0;
             var bType = dev.DeviceType == this.device.DeviceType || string.IsNullOrEmpty(dev.DeviceType);
