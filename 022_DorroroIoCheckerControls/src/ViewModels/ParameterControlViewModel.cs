@@ -51,9 +51,9 @@ namespace Dorroro.IoCheckerControls.ViewModels
         private readonly IGsdmlManager gsdmlManager;
         private readonly ParameterAllowedValuesAssigner parameterAssigner;
         private readonly ParameterViewModelBuilder parameterBuilder;
-        private readonly object locker01 = new object();
-        private readonly object locker02 = new object();
-        private readonly object locker03 = new object();
+        private readonly object parametersLock = new object();
+        private readonly object refreshLock = new object();
+        private readonly object parameterUpdateLock = new object();
 
         private readonly ParameterUpdater parameterUpdater;
 
@@ -101,9 +101,9 @@ namespace Dorroro.IoCheckerControls.ViewModels
             this.VirtualSubmoduleItems = new ObservableCollection<VirtualSubmoduleItems>();
             this.UseableModules = new ObservableCollection<IGsdmlModule>();
             this.Parameters = new ObservableCollection<IParameterDataGridViewModel>();
-            // Parameters is filled from a background task, so WPF bindings must take locker01
+            // Parameters is filled from a background task, so WPF bindings must take parametersLock
             // while reading or changing it. Without this, adding rows off the UI thread throws.
-            BindingOperations.EnableCollectionSynchronization(this.Parameters, this.locker01);
+            BindingOperations.EnableCollectionSynchronization(this.Parameters, this.parametersLock);
             // Starts out as an already finished task, so the first build can be chained onto it
             // without a null check.
             previousRefreshTask = Task.Run(() =>
@@ -262,7 +262,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void ClearSelectedCells()
         {
-            lock (this.locker01)
+            lock (this.parametersLock)
             {
                 foreach (var parameter in this.Parameters)
                 {
@@ -413,7 +413,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void OnCollapseAll(object obj)
         {
-            lock (this.locker01)
+            lock (this.parametersLock)
             {
                 foreach (var parameter in Parameters)
                 {
@@ -424,7 +424,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void OnExpandAll(object obj)
         {
-            lock (this.locker01)
+            lock (this.parametersLock)
             {
                 foreach (var parameter in Parameters)
                 {
@@ -451,7 +451,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
                 || module.Category == IoCheckerModuleCategory.PnForSafetyPowerModule)
             {
                 this.SelectedModule = default(IoCheckerModule);
-                lock (this.locker02)
+                lock (this.refreshLock)
                 {
                     this.StopRefreshTask();
                 }
@@ -473,13 +473,13 @@ namespace Dorroro.IoCheckerControls.ViewModels
         }
 
         /// <summary>
-        /// Rebuilds the selection lists on the calling thread under locker02, then builds the
+        /// Rebuilds the selection lists on the calling thread under refreshLock, then builds the
         /// parameter rows on a new background task. Any previous build is stopped first, so only
         /// one build fills Parameters at a time.
         /// </summary>
         private void RefreshParameters(IoCheckerModule module)
         {
-            lock (this.locker02)
+            lock (this.refreshLock)
             {
                 this.StopRefreshTask();
                 this.isInternalUpdate = true;
@@ -586,7 +586,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
                     }
 
                     this.UpdateParameterChannels(parameters);
-                    lock (this.locker01)
+                    lock (this.parametersLock)
                     {
                         if (generation != Volatile.Read(ref this.refreshGeneration))
                         {
@@ -617,7 +617,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
         public void ClearParameterSelection(DataGridCellInfo? dataGridCellInfo)
         {
             this.SelectedParameter = null;
-            lock (this.locker01)
+            lock (this.parametersLock)
             {
                 this.parameterBuilder.ClearSelection(Parameters, dataGridCellInfo);
             }
@@ -630,7 +630,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
         /// </summary>
         private void ClearParameters(bool forceGc = false)
         {
-            lock (this.locker01)
+            lock (this.parametersLock)
             {
                 this.parameterBuilder.Clear(Parameters);
             }
@@ -720,7 +720,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
         private void UpdateParameterChannels()
         {
             ObservableCollection<IParameterDataGridViewModel> parameters;
-            lock (this.locker01)
+            lock (this.parametersLock)
             {
                 parameters = new ObservableCollection<IParameterDataGridViewModel>(Parameters);
             }
@@ -735,7 +735,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
         /// </summary>
         private void UpdateParameterChannels(ObservableCollection<IParameterDataGridViewModel> parameters)
         {
-            lock (this.locker03)
+            lock (this.parameterUpdateLock)
             {
                 if (this.SelectedModule == default(IoCheckerModule) || this.isParameterUpdate)
                 {
@@ -848,7 +848,7 @@ namespace Dorroro.IoCheckerControls.ViewModels
             }
             finally
             {
-                lock (this.locker03)
+                lock (this.parameterUpdateLock)
                 {
                     this.isParameterUpdate = false;
                 }

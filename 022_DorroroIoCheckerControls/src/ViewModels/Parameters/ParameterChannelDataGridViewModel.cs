@@ -24,7 +24,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
         /// Shared with WPF through EnableCollectionSynchronization, so the bound collections can be
         /// changed from worker threads.
         /// </summary>
-        private readonly object locker01 = new object();
+        private readonly object parametersLock = new object();
         /// <summary>
         /// Serializes table building separately from collection synchronization.
         /// </summary>
@@ -35,7 +35,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
         public ParameterChannelDataGridViewModel(Func<bool> allowChanges, int numberOfColumnsInTable = 4)
         {
             this.Parameters = new ObservableCollection<ParameterGroupViewModel>();
-            BindingOperations.EnableCollectionSynchronization(this.Parameters, this.locker01);
+            BindingOperations.EnableCollectionSynchronization(this.Parameters, this.parametersLock);
             this.NumberOfColumnsInTable = numberOfColumnsInTable;
             AllowChanges = allowChanges;
         }
@@ -270,7 +270,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
         private ObservableCollection<DataView> CreateDataView()
         {
             lock (this.createLock)
-            lock (this.locker01)
+            lock (this.parametersLock)
             {
                 var maxParameterGroup = this.Parameters.FirstOrDefault(x => x.Parameters.Count == this.Parameters.Select(y => y.Parameters.Count).Max());
                 if (maxParameterGroup == null)
@@ -281,7 +281,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
                 // A NumberOfColumnsInTable of zero would throw here through division by zero.
                 var tableAmount = maxParameterGroup.Parameters.Count / NumberOfColumnsInTable + ((maxParameterGroup.Parameters.Count % NumberOfColumnsInTable) > 0 ? 1 : 0);
                 var dataViews = new ObservableCollection<DataView>();
-                BindingOperations.EnableCollectionSynchronization(dataViews, this.locker01);
+                BindingOperations.EnableCollectionSynchronization(dataViews, this.parametersLock);
 
                 for (int tableIndex = 0; tableIndex < tableAmount; tableIndex++)
                 {

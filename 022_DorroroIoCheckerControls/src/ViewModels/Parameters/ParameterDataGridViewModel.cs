@@ -84,9 +84,9 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
         public IModule Module { get; internal set; }
 
         /// <summary>
-        /// The locker01
+        /// The parametersLock
         /// </summary>
-        private readonly object locker01 = new object();
+        private readonly object parametersLock = new object();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ParameterDataGridViewModel"/> class.
@@ -98,8 +98,8 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
             // attached for the lifetime of this instance.
             Parameters = new ObservableCollection<ParameterViewModel>();
             // Lets the collection be changed from a non-UI thread while WPF views are bound to it;
-            // every access is synchronized on locker01.
-            BindingOperations.EnableCollectionSynchronization(Parameters, locker01);
+            // every access is synchronized on parametersLock.
+            BindingOperations.EnableCollectionSynchronization(Parameters, parametersLock);
         }
 
         /// <summary>

@@ -44,13 +44,13 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
             Module = module;
             // The lock field is initialized before the constructor body runs, so it is never null
             // here.
-            BindingOperations.EnableCollectionSynchronization(Parameters, locker01);
+            BindingOperations.EnableCollectionSynchronization(Parameters, parametersLock);
         }
 
         /// <summary>
-        /// The locker01
+        /// The parametersLock
         /// </summary>
-        private object locker01 = new object();
+        private object parametersLock = new object();
 
         /// <summary>
         /// Clears this instance.
