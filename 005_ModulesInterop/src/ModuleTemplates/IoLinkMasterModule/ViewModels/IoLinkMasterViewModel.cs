@@ -238,8 +238,8 @@ namespace ModulesInterop.ModuleTemplates.IoLinkMasterModule.ViewModels
 				{
 					// The output step is taken from the output count, so the outputs are
 					// grouped by their own size.
-					int inputByteSize = submodule.IoDataInfo.Output.Count / 4;
-					if ((index % inputByteSize) == 0)
+					int outputByteSize = submodule.IoDataInfo.Output.Count / 4;
+					if ((index % outputByteSize) == 0)
 					{
 						var data = new BitDataItem { ShortDescription = "Q" };
 						var dataVM = new DigitalDataViewModel(dataItem, data, true, Module);
@@ -363,8 +363,8 @@ namespace ModulesInterop.ModuleTemplates.IoLinkMasterModule.ViewModels
 					index = 0;
 					foreach (DataItem dataItem in submodule.IoDataInfo.Output)
 					{
-						int inputByteSize = submodule.IoDataInfo.Output.Count / 4;
-						if ((index % inputByteSize) == 0)
+						int outputByteSize = submodule.IoDataInfo.Output.Count / 4;
+						if ((index % outputByteSize) == 0)
 						{
 							var data = new BitDataItem { ShortDescription = "Q" };
 							var dataVM = new DigitalDataViewModel(dataItem, data, true, Module);
