@@ -548,9 +548,8 @@ namespace Dorroro.IoCheckerControls.ViewModels
                 // Runs off the UI thread. BuildParameterStructure checks IsCancellatioRequested so
                 // StopRefreshTask can end it early. Rows are added to Parameters one at a time,
                 // which relies on the collection synchronization set up in the constructor.
-                var previousTask = this.previousRefreshTask;
                 var generation = Volatile.Read(ref this.refreshGeneration);
-                this.previousRefreshTask = previousTask.ContinueWith(_ =>
+                this.previousRefreshTask = this.previousRefreshTask.ContinueWith(_ =>
                 {
                     if (generation != Volatile.Read(ref this.refreshGeneration))
                     {

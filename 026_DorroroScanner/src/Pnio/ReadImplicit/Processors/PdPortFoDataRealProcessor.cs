@@ -53,8 +53,7 @@ namespace Dorroro.Scanner.Pnio.ReadImplicit.Processors
                     {
                         // send read implicit for the fiber optic port only
                         onePortWasUpdated = false;
-                        ushort slotIndex = portSlotIndex;
-                        RecordParameters parameters = new RecordParameters(device, 0, slotIndex, portSubslotIndex, requestIndex, string.Empty, null, 0x8000, false, true, false, string.Empty);
+                        RecordParameters parameters = new RecordParameters(device, 0, portSlotIndex, portSubslotIndex, requestIndex, string.Empty, null, 0x8000, false, true, false, string.Empty);
                         Actions.SendReadImplicitRequest(parameters);
                     }
 
