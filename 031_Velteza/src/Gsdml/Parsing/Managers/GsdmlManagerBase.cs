@@ -328,7 +328,6 @@ namespace Velteza.Gsdml.Parsing.Managers
                 return new List<XElement>();
             }
 
-            var found = profile;
             module = profile.Modules.Where(p => p.ModuleIdentNumber == moduleIdentNumber)
                 .OrderByDescending(p => SameOrderNumber(p.OrderNumber, orderNumber)).FirstOrDefault();
             if (module == null)
