@@ -243,8 +243,8 @@ namespace Velteza.Gsdml.Parsing
                 var output = ReadDataItems(profile, ioElement.Child("Output"));
                 ioData.AddInputRange(input);
                 ioData.AddOutputRange(output);
-                ioData.InputDataSize += input.Sum(p => (int)p.Length);
-                ioData.OutputDataSize += output.Sum(p => (int)p.Length);
+                ioData.InputDataSize += input.Sum(p => p.Length);
+                ioData.OutputDataSize += output.Sum(p => p.Length);
                 ioData.AddInputChannelsRange(ReadChannels(ioElement.Child("Input")));
                 ioData.AddOutputChannelsRange(ReadChannels(ioElement.Child("Output")));
             }
