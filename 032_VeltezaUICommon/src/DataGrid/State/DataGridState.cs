@@ -51,7 +51,7 @@ namespace Velteza.UI.Common.DataGrid.State
                 if (fields.Length != 4 || !Enum.TryParse(fields[3], out Visibility visibility))
                     continue;
 
-                states.Add(new ColumnState(Empty(fields[0]), Empty(fields[1]), Empty(fields[2]), visibility));
+                states.Add(new ColumnState(NullIfEmpty(fields[0]), NullIfEmpty(fields[1]), NullIfEmpty(fields[2]), visibility));
             }
 
             return new DataGridState(dataGridId, states);
@@ -62,7 +62,7 @@ namespace Velteza.UI.Common.DataGrid.State
             return (value ?? string.Empty).Replace('\t', ' ').Replace('\n', ' ');
         }
 
-        private static string Empty(string value)
+        private static string NullIfEmpty(string value)
         {
             return value.Length == 0 ? null : value;
         }
