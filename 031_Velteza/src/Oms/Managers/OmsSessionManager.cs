@@ -232,8 +232,8 @@ namespace Velteza.Oms.Managers
                     return bytes;
                 default:
                     var number = bytes.Aggregate(0L, (n, b) => (n << 8) | b);
-                    var unused = 64 - (8 * bytes.Length);
-                    return KindOf(channel) == 's' ? (number << unused) >> unused : number;
+                    var unusedBits = 64 - (8 * bytes.Length);
+                    return KindOf(channel) == 's' ? (number << unusedBits) >> unusedBits : number;
             }
         }
 
