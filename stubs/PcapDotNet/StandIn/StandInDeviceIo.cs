@@ -177,7 +177,7 @@ namespace PcapDotNet.StandIn
                     modules.AddRange(UShort(slot.Key).Concat(UInt(moduleIdent)).Concat(UShort(state)).Concat(UShort((ushort)submoduleCount)).Concat(submodules));
                 }
             }
-            return count == 0 ? null : UShort((ushort)1).Concat(UInt(0u)).Concat(UShort((ushort)count)).Concat(modules).ToArray();
+            return count == 0 ? null : UShort(1).Concat(UInt(0u)).Concat(UShort((ushort)count)).Concat(modules).ToArray();
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace PcapDotNet.StandIn
             var notification = UShort(alarm.Type).Concat(UInt(0u)).Concat(UShort(alarm.Slot)).Concat(UShort(alarm.Subslot))
                 .Concat(UInt(module?.Ident ?? 0)).Concat(UInt(submodule?.Item2 ?? 0)).Concat(UShort(alarm.Specifier)).ToArray();
             var block = RecordBlock.Write(0x0001, 0, notification);
-            var pdu = UShort((ushort)1).Concat(UShort((ushort)1)).Concat(new byte[] { 0x11, 0x11 }).Concat(UShort(sequence)).Concat(UShort((ushort)0xFFFF)).Concat(UShort((ushort)block.Length)).Concat(block).ToArray();
+            var pdu = UShort(1).Concat(UShort(1)).Concat(new byte[] { 0x11, 0x11 }).Concat(UShort(sequence)).Concat(UShort(0xFFFF)).Concat(UShort((ushort)block.Length)).Concat(block).ToArray();
             return new PacketBuilder(Ethernet(controller), new PnLayer { FrameId = (PnioFrameId)AlarmHighFrameId }, new PayloadLayer { Data = new Datagram(pdu) }).Build(DateTime.Now);
         }
 
