@@ -64,13 +64,11 @@ namespace Lextm.SharpSnmpLib.Messaging
             int errorStatus = Expect<Integer32>(buffer, ref position, pduEnd).ToInt32();
             int errorIndex = Expect<Integer32>(buffer, ref position, pduEnd).ToInt32();
 
-            byte listTag;
-            int listEnd = Ber.ReadHeader(buffer, ref position, pduEnd, out listTag);
+            int listEnd = Ber.ReadHeader(buffer, ref position, pduEnd, out _);
             var variables = new List<Variable>();
             while (position < listEnd)
             {
-                byte bindingTag;
-                int bindingEnd = Ber.ReadHeader(buffer, ref position, listEnd, out bindingTag);
+                int bindingEnd = Ber.ReadHeader(buffer, ref position, listEnd, out _);
                 ObjectIdentifier id = Expect<ObjectIdentifier>(buffer, ref position, bindingEnd);
                 ISnmpData data = Ber.ReadData(buffer, ref position, bindingEnd);
                 variables.Add(new Variable(id, data));

@@ -74,7 +74,7 @@ namespace Dorroro.Tests.Start
             var networkCore = container.Resolve<INetworkCoreManager>();
             var adapters = container.Resolve<INetworkAdaptersManager>();
             Assert.EndsWith(StandInNetwork.AdapterId, adapters.AvailableAdapters.Single().UniqueName);
-            var topologyManager = container.Resolve<ITopologyManager>();
+            container.Resolve<ITopologyManager>();
             var scannerManager = container.Resolve<INetworkScannerManager>();
             Assert.Same(scannerManager, container.Resolve<INetworkScannerManager>());
             Assert.Same(networkCore, container.Resolve<INetworkCoreManager>());
