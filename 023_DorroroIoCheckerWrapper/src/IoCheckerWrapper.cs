@@ -358,18 +358,18 @@ namespace Dorroro.IoCheckerWrapper
             // The logs are archived in the background so that the exit handling and the error
             // reporting below are not delayed by file I/O.
             Task.Factory.StartNew(ArchivePCIOXLoggs);
-            PCIOXServerExitCodes e1 = (PCIOXServerExitCodes)exitCode;
+            PCIOXServerExitCodes serverExitCode = (PCIOXServerExitCodes)exitCode;
             // Normal and Unknown exits are the ones this wrapper requests itself through
             // GraceFullExit, so only the other codes are reported as errors.
-            if (e1 != PCIOXServerExitCodes.Normal && e1 != PCIOXServerExitCodes.Unknown)
+            if (serverExitCode != PCIOXServerExitCodes.Normal && serverExitCode != PCIOXServerExitCodes.Unknown)
             {
                 // Codes that sort below NullArgs are collapsed into one generic core-error code
                 // before being reported.
-                if(e1 < PCIOXServerExitCodes.NullArgs)
+                if(serverExitCode < PCIOXServerExitCodes.NullArgs)
                 {
-                    e1 = PCIOXServerExitCodes.UnknwonApplicationCoreError;
+                    serverExitCode = PCIOXServerExitCodes.UnknwonApplicationCoreError;
                 }
-                ErrorCallback(e1);
+                ErrorCallback(serverExitCode);
             }
         }
 
