@@ -76,21 +76,21 @@ namespace Dorroro.Core.TopologyImporters.AML.Converters
             {
                 // Side B of the link names the tag table by ID and the tag by name, compared
                 // case-sensitively.
-                var ch = tagTableList.FirstOrDefault(tt => tt.ID == tagLink.RefPartnerSideBId())
+                var tag = tagTableList.FirstOrDefault(tt => tt.ID == tagLink.RefPartnerSideBId())
                     ?.GetExternalInterfacesOfRole(AmlRoles.Tag).FirstOrDefault(t => string.Equals(t.Name, tagLink.RefPartnerSideBType(), StringComparison.InvariantCulture));
 
                 // Side A names the owning device item ID and the channel name. The first match
                 // wins if several bags share both.
-                var ch2 = channelBags.FirstOrDefault(c => string.Equals(c.ModuleId, tagLink.RefPartnerSideAId(), StringComparison.InvariantCulture)
+                var channel = channelBags.FirstOrDefault(c => string.Equals(c.ModuleId, tagLink.RefPartnerSideAId(), StringComparison.InvariantCulture)
                             && string.Equals(c.Channel.Name, tagLink.RefPartnerSideAType(), StringComparison.InvariantCulture))?.Channel;
 
                 // A link whose tag or channel is not found is skipped without any message.
-                if (ch != null && ch2 != null)
+                if (tag != null && channel != null)
                 {
-                    ch2.TagName = ch.Name;
-                    ch2.DataType = ch.GetAttributeOrDefault("DataType", string.Empty);
-                    ch2.LogicalAddress = ch.GetAttributeOrDefault("LogicalAddress", string.Empty);
-                    ch2.Comment = ch.GetAttributeOrDefault("Comment", string.Empty);
+                    channel.TagName = tag.Name;
+                    channel.DataType = tag.GetAttributeOrDefault("DataType", string.Empty);
+                    channel.LogicalAddress = tag.GetAttributeOrDefault("LogicalAddress", string.Empty);
+                    channel.Comment = tag.GetAttributeOrDefault("Comment", string.Empty);
                 }
             }
         }
