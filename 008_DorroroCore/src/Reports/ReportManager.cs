@@ -92,8 +92,8 @@ namespace Dorroro.Core.Reports
                     Directory.CreateDirectory(DorroroPath.DorroroTracePath);
                 }
 
-                var path1 = Path.Combine(DorroroPath.DorroroTracePath, "diag_topo.xml");
-                topologyManager.OnlineTopology.Serialize(path1);
+                var topologyPath = Path.Combine(DorroroPath.DorroroTracePath, "diag_topo.xml");
+                topologyManager.OnlineTopology.Serialize(topologyPath);
             }
 
             var files = GetFiles();
@@ -116,16 +116,16 @@ namespace Dorroro.Core.Reports
             {
                 files.Add(path);
             }
-            var path3 = Path.Combine(DorroroPath.AppDataSubDirectory, "OptionsV2.backup");
-            if (File.Exists(path3))
+            var optionsBackupPath = Path.Combine(DorroroPath.AppDataSubDirectory, "OptionsV2.backup");
+            if (File.Exists(optionsBackupPath))
             {
-                files.Add(path3);
+                files.Add(optionsBackupPath);
             }
 
-            var path2 = Path.Combine(DorroroPath.AppDataSubDirectory, "OptionsV2.xm");
-            if (File.Exists(path2))
+            var optionsPath = Path.Combine(DorroroPath.AppDataSubDirectory, "OptionsV2.xm");
+            if (File.Exists(optionsPath))
             {
-                files.Add(path2);
+                files.Add(optionsPath);
             }
 
             return files;
