@@ -16,24 +16,24 @@ namespace ModulesInterop.ModuleTemplates.Converters
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            var step1 = values[0].HasSetValue() ? values[0] as string : string.Empty;
-            var step2 = values[1].HasSetValue() ? values[1] as string : string.Empty;
+            var firstText = values[0].HasSetValue() ? values[0] as string : string.Empty;
+            var secondText = values[1].HasSetValue() ? values[1] as string : string.Empty;
 
             string returnValue = null;
 
-            if (!string.IsNullOrEmpty(step1))
+            if (!string.IsNullOrEmpty(firstText))
             {
-                returnValue = step1;
+                returnValue = firstText;
             }
 
-            if (!string.IsNullOrEmpty(step2))
+            if (!string.IsNullOrEmpty(secondText))
             {
-                returnValue = step2;
+                returnValue = secondText;
             }
 
-            if (!string.IsNullOrEmpty(step1) && !string.IsNullOrEmpty(step2))
+            if (!string.IsNullOrEmpty(firstText) && !string.IsNullOrEmpty(secondText))
             {
-                returnValue = step1 + "; " + step2;
+                returnValue = firstText + "; " + secondText;
             }
 
             return returnValue;
