@@ -272,11 +272,11 @@ namespace Dorroro.Gsdml
             var useableSubmodules = new List<UseableSubmoduleItem>();
 
             var moduleItem = data.Profile.GetModuleItemT().Where(m => m.ID == module.Id).FirstOrDefault();
-            var useableSubmoduleItem1 = moduleItem.GetUseableSubmodules();
+            var useableSubmoduleItemRefs = moduleItem.GetUseableSubmodules();
 
             var allSubmodules = data.Profile.GetSubmodulesT();
 
-            foreach (var useableSubmoduleItemRef in useableSubmoduleItem1)
+            foreach (var useableSubmoduleItemRef in useableSubmoduleItemRefs)
             {
                 var submodule = allSubmodules.FirstOrDefault(p => p.ID.Equals(useableSubmoduleItemRef.SubmoduleItemTarget));
                 if (submodule != null)

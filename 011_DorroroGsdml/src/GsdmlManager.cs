@@ -730,9 +730,9 @@ namespace Dorroro.Gsdml
             // A module is fail-safe only when its name id contains "F-" and its ident number has a
             // bit set in the upper 16 bits, e.g. 0x00010000 or above; an ident number of
             // 0x0000FFFF does not count.
-            var orderdr = module.ModuleIdentNumber.ParseHexToIntNumber();
+            var moduleIdentNumber = module.ModuleIdentNumber.ParseHexToIntNumber();
 
-            var f = (module.NameId.Contains("F-") && (orderdr & 0xFFFF0000) > 0);
+            var f = (module.NameId.Contains("F-") && (moduleIdentNumber & 0xFFFF0000) > 0);
             return f;
         }
 
@@ -889,22 +889,22 @@ namespace Dorroro.Gsdml
                     // subslot 1 also matches "10".
                     foreach (var item in virtualSubmoduleItems.Items.Where(p => { return ((subslotNumber == 0) || string.IsNullOrEmpty(p.FixedInSubslots) || p.FixedInSubslots.Contains(subslotNumber.ToString())); }).ToList())
                     {
-                        var ioData2 = device.GetModuleIOData(moduleIdentNumber, submoduleIdentNumber, orderNumber, item.Id);
+                        var itemIoData = device.GetModuleIOData(moduleIdentNumber, submoduleIdentNumber, orderNumber, item.Id);
                         // Sizes add up across items, e.g. inputs of 2 and 4 bytes give 6; IOCS and
                         // IOPS lengths are overwritten, so the last item's values win.
-                        if (ioData2.InputDataSize > 0)
+                        if (itemIoData.InputDataSize > 0)
                         {
-                            ioData.Input.AddRange(ioData2.Input);
-                            ioData.InputDataSize = ioData.InputDataSize + ioData2.InputDataSize;
+                            ioData.Input.AddRange(itemIoData.Input);
+                            ioData.InputDataSize = ioData.InputDataSize + itemIoData.InputDataSize;
                         }
-                        if (ioData2.OutputDataSize > 0)
+                        if (itemIoData.OutputDataSize > 0)
                         {
-                            ioData.Output.AddRange(ioData2.Output);
-                            ioData.OutputDataSize = ioData.OutputDataSize + ioData2.OutputDataSize;
+                            ioData.Output.AddRange(itemIoData.Output);
+                            ioData.OutputDataSize = ioData.OutputDataSize + itemIoData.OutputDataSize;
                         }
 
-                        ioData.IOCS_Length = ioData2.IOCS_Length;
-                        ioData.IOPS_Length = ioData2.IOPS_Length;
+                        ioData.IOCS_Length = itemIoData.IOCS_Length;
+                        ioData.IOPS_Length = itemIoData.IOPS_Length;
                     }
                 }
                 else
