@@ -1032,8 +1032,8 @@ namespace Dorroro.IoCheckerApplication
                     {
                         // When no virtual submodule is selected, an empty item is passed instead
                         // of null.
-                        var vst1 = module.SelectedVirtualSubmoduleItem != null ? module.SelectedVirtualSubmoduleItem : new VirtualSubmoduleItems();
-                        var d = this.gsdmlManager.GetModuleIOData(manufacturerId, deviceId, module.ModuleIdentNumber.ConvertHexToUInt(), (uint)submodule.SubmoduleIdentNumber, module.OrderNumber, submodule.SubslotNumber, vst1) as IoData;
+                        var virtualSubmoduleItem = module.SelectedVirtualSubmoduleItem != null ? module.SelectedVirtualSubmoduleItem : new VirtualSubmoduleItems();
+                        var d = this.gsdmlManager.GetModuleIOData(manufacturerId, deviceId, module.ModuleIdentNumber.ConvertHexToUInt(), (uint)submodule.SubmoduleIdentNumber, module.OrderNumber, submodule.SubslotNumber, virtualSubmoduleItem) as IoData;
                         // Results that are not IoData are ignored, and the submodule keeps its
                         // earlier IoDataInfo.
                         if (d != null)
