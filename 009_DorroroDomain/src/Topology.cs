@@ -900,11 +900,11 @@ namespace Dorroro.Domain
                             {
                                 // An external port only takes part if its device is a group
                                 // device. Both ends must pass for a connection to be created.
-                                bool isExternal = !port.IsExternalPort || (port.IsExternalPort && device.IsGroup); // exposed port of PN Group device
-                                bool checkExternal = !remotePort.IsExternalPort || (remotePort.IsExternalPort && remoteDevice.IsGroup); // exposed port of PN Group device
+                                bool portTakesPart = !port.IsExternalPort || (port.IsExternalPort && device.IsGroup); // exposed port of PN Group device
+                                bool remotePortTakesPart = !remotePort.IsExternalPort || (remotePort.IsExternalPort && remoteDevice.IsGroup); // exposed port of PN Group device
 
                                 // Ignore connection if the port is local and connected externally
-                                if (isExternal && checkExternal)
+                                if (portTakesPart && remotePortTakesPart)
                                 {
                                     try
                                     {
