@@ -60,20 +60,20 @@ namespace Dorroro.Core.Gsdml
         public void AddImage(string directory,IGsdmlImage newImage)
         {
             var filteredList = Images.ImageList.Where(p => p.DeviceId == newImage.DeviceId && p.VendorId == newImage.VendorId).ToList();
-            var temp = filteredList.FirstOrDefault();
+            var matchingImage = filteredList.FirstOrDefault();
 
             // Once vendor and device match anything, an update needs the same order number too;
             // otherwise the entry is added.
             if (filteredList.Any())
             {
-                temp = filteredList.FirstOrDefault(p => p.OrderNumber == newImage.OrderNumber);      
+                matchingImage = filteredList.FirstOrDefault(p => p.OrderNumber == newImage.OrderNumber);      
             }
 
-            if (temp == null)
+            if (matchingImage == null)
                 Images.ImageList.Add(newImage);
             else
             {
-                temp.FileName = newImage.FileName;
+                matchingImage.FileName = newImage.FileName;
             }
             SaveImages(directory);
         }
@@ -83,18 +83,18 @@ namespace Dorroro.Core.Gsdml
             // Finds by vendor and device. With one match, that entry is returned whatever its
             // order number.
             var filteredList = Images.ImageList.Where(p => p.DeviceId == deviceId && p.VendorId == vendorId).ToList();
-            var temp = filteredList.FirstOrDefault();
+            var matchingImage = filteredList.FirstOrDefault();
 
             // Only with several matches does the order number decide; if none matches, the result
             // is empty.
             if (filteredList.Count > 1)
             { 
-                temp = filteredList.FirstOrDefault(p => p.OrderNumber == orderNumber);            
+                matchingImage = filteredList.FirstOrDefault(p => p.OrderNumber == orderNumber);            
             }
             // Returns an empty string, never null, when no entry applies.
             var fineName = string.Empty;
-            if (temp != null)
-                fineName = temp.FileName;
+            if (matchingImage != null)
+                fineName = matchingImage.FileName;
 
             return fineName;
         }

@@ -198,9 +198,9 @@ namespace Dorroro.Core.Gsdml
                 {
                     var module1 = device.Modules[1];
 
-                    var tempSearch = gsdmlManager.GetModules((ushort)device.ManufacturerID, ExtraTreatment.GetDeviceId((ushort)device.DeviceID), module1.ModuleIdentNumber.ConvertHexToUInt());
+                    var gsdmlModules = gsdmlManager.GetModules((ushort)device.ManufacturerID, ExtraTreatment.GetDeviceId((ushort)device.DeviceID), module1.ModuleIdentNumber.ConvertHexToUInt());
 
-                    if (tempSearch.Any())
+                    if (gsdmlModules.Any())
                     {
                         string deviceSoftVersion;
                         if (device.ImRecord.SoftwareRevision.Length >= 4)
@@ -215,7 +215,7 @@ namespace Dorroro.Core.Gsdml
                             deviceSoftVersion = device.ImRecord.SoftwareRevision;
                         }
 
-                        var gsdmlIfModule = tempSearch.LastOrDefault(p => p.VirtualSubmoduleItems.Any());
+                        var gsdmlIfModule = gsdmlModules.LastOrDefault(p => p.VirtualSubmoduleItems.Any());
 
                         if (gsdmlIfModule != null)
                         {
