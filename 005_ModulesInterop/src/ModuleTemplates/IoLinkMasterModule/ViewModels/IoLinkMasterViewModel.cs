@@ -480,8 +480,8 @@ namespace ModulesInterop.ModuleTemplates.IoLinkMasterModule.ViewModels
 				foreach (DataItem dataItem in submodule.IoDataInfo.Output)
 				{
 					// Here the output step is taken from the output count.
-					int inputByteSize = submodule.IoDataInfo.Output.Count / 4;
-					if ((index % inputByteSize) == 0)
+					int outputByteSize = submodule.IoDataInfo.Output.Count / 4;
+					if ((index % outputByteSize) == 0)
 					{
 						var data = new BitDataItem { ShortDescription = "Q" };
 						var dataVM = new DigitalDataViewModel(dataItem, data, true, Module);
