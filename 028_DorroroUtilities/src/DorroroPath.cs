@@ -18,21 +18,18 @@ namespace Dorroro.Utilities
 			get
 			{
 				// The application folder is resolved once and cached for the rest of the process.
-				bool flag = string.IsNullOrEmpty(storedDorroroPath);
-				if (flag)
+				if (string.IsNullOrEmpty(storedDorroroPath))
 				{
 					// A null entry assembly, as when the code is called from unmanaged code, falls
 					// back to a relative test data folder.
 					Assembly entryAssembly = Assembly.GetEntryAssembly();
-					bool flag2 = entryAssembly != null;
-					if (flag2)
+					if (entryAssembly != null)
 					{
 						AssemblyName name = entryAssembly.GetName();
-						object stringValueOrDefault = GlobalPropertiesService.Instance.GetStringValueOrDefault("Assembly");
+						object assemblyProperty = GlobalPropertiesService.Instance.GetStringValueOrDefault("Assembly");
 						// When the running executable is the one named by the global "Assembly"
 						// property, the application folder is the executable's own folder.
-						bool flag3 = stringValueOrDefault != null && name.Name.Equals(stringValueOrDefault.ToString(), StringComparison.OrdinalIgnoreCase);
-						if (flag3)
+						if (assemblyProperty != null && name.Name.Equals(assemblyProperty.ToString(), StringComparison.OrdinalIgnoreCase))
 						{
 							storedDorroroPath = Path.GetDirectoryName(entryAssembly.Location);
 						}
@@ -41,21 +38,19 @@ namespace Dorroro.Utilities
 							// Otherwise this is the assembly that called this getter, and its
 							// parent folder is used.
 							Assembly callingAssembly = Assembly.GetCallingAssembly();
-							string text = Path.GetDirectoryName(callingAssembly.Location);
-							string text2 = text;
-							bool flag4 = !string.IsNullOrEmpty(text);
-							if (flag4)
+							string callingFolder = Path.GetDirectoryName(callingAssembly.Location);
+							string appFolder = callingFolder;
+							if (!string.IsNullOrEmpty(callingFolder))
 							{
-								text2 = Directory.GetParent(text).FullName;
+								appFolder = Directory.GetParent(callingFolder).FullName;
 								// Steps up one more level when the parent ends with "Libs", so
 								// C:\App\Libs\net48 resolves to C:\App.
-								bool flag5 = text2.EndsWith("Libs");
-								if (flag5)
+								if (appFolder.EndsWith("Libs"))
 								{
-									text2 = Directory.GetParent(text2).FullName;
+									appFolder = Directory.GetParent(appFolder).FullName;
 								}
 							}
-							storedDorroroPath = text2;
+							storedDorroroPath = appFolder;
 						}
 					}
 					else
@@ -99,13 +94,12 @@ namespace Dorroro.Utilities
 		{
 			get
 			{
-				string text = Path.Combine(DorroroPath.AppDataSubDirectory, "Captures");
-				bool flag = !Directory.Exists(text);
-				if (flag)
+				string path = Path.Combine(DorroroPath.AppDataSubDirectory, "Captures");
+				if (!Directory.Exists(path))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(path);
 				}
-				return text;
+				return path;
 			}
 		}
 
@@ -113,13 +107,12 @@ namespace Dorroro.Utilities
 		{
 			get
 			{
-				string text = Path.Combine(DorroroCapturePath, "Scanner");
-				bool flag = !Directory.Exists(text);
-				if (flag)
+				string path = Path.Combine(DorroroCapturePath, "Scanner");
+				if (!Directory.Exists(path))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(path);
 				}
-				return text;
+				return path;
 			}
 		}
 
@@ -127,13 +120,12 @@ namespace Dorroro.Utilities
 		{
 			get
 			{
-				string text = Path.Combine(DorroroCapturePath, "IoTest");
-				bool flag = !Directory.Exists(text);
-				if (flag)
+				string path = Path.Combine(DorroroCapturePath, "IoTest");
+				if (!Directory.Exists(path))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(path);
 				}
-				return text;
+				return path;
 			}
 		}
 
@@ -149,9 +141,8 @@ namespace Dorroro.Utilities
 		{
 			get
 			{
-				bool flag = RuntimeInformation.IsOSPlatform(OSPlatform.Windows);
 				string result;
-				if (flag)
+				if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
 				{
 					// On Windows this is %AppData%\DORRORO. Elsewhere it is <app>\Logs, so
 					// DorroroLogsPath there becomes <app>\Logs\Logs.
@@ -171,20 +162,19 @@ namespace Dorroro.Utilities
 		///<returns>The path to record file.</returns>
 		public static string GetNextRecordPath()
 		{
-			bool flag = !Directory.Exists(DorroroRecordsPath);
-			if (flag)
+			if (!Directory.Exists(DorroroRecordsPath))
 			{
 				Directory.CreateDirectory(DorroroRecordsPath);
 			}
-			string text;
+			string recordPath;
 			int i = 0;
 			do
 			{
-				text = Path.Combine(DorroroRecordsPath, "record_" + i.ToString() + ".pcap");
+				recordPath = Path.Combine(DorroroRecordsPath, "record_" + i.ToString() + ".pcap");
 				i++;
 			}
-			while (File.Exists(text));
-			return text;
+			while (File.Exists(recordPath));
+			return recordPath;
 		}
 
 		private static string storedDorroroPath = string.Empty;
