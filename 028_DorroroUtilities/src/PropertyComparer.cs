@@ -18,45 +18,40 @@ namespace Dorroro.Utilities
 		public int Compare(T x, T y)
 		{
 			// The property must exist on T; an unknown name gives a null PropertyInfo here.
-			object value = this.property.GetValue(x, null);
-			object value2 = this.property.GetValue(y, null);
+			object xValue = this.property.GetValue(x, null);
+			object yValue = this.property.GetValue(y, null);
 			this.isIPAddress = false;
-			bool flag = value is string && value2 is string;
-			if (flag)
+			if (xValue is string && yValue is string)
 			{
-				bool flag2 = this.ipRegex.IsMatch((string)value) && this.ipRegex.IsMatch((string)value2);
-				if (flag2)
+				if (this.ipRegex.IsMatch((string)xValue) && this.ipRegex.IsMatch((string)yValue))
 				{
 					this.isIPAddress = true;
 				}
 			}
-			bool flag3 = this.sortDirection == ListSortDirection.Ascending;
 			int result;
-			if (flag3)
+			if (this.sortDirection == ListSortDirection.Ascending)
 			{
-				bool flag4 = this.isIPAddress;
-				if (flag4)
+				if (this.isIPAddress)
 				{
-					result = this.CompareIPAddresses((string)value, (string)value2);
+					result = this.CompareIPAddresses((string)xValue, (string)yValue);
 				}
 				else
 				{
 					// Comparer.Default puts null before any value and needs the values to be
 					// IComparable.
-					result = Comparer.Default.Compare(value, value2);
+					result = Comparer.Default.Compare(xValue, yValue);
 				}
 			}
 			else
 			{
-				bool flag5 = this.isIPAddress;
-				if (flag5)
+				if (this.isIPAddress)
 				{
 					// Descending order swaps the operands instead of negating the result.
-					result = this.CompareIPAddresses((string)value2, (string)value);
+					result = this.CompareIPAddresses((string)yValue, (string)xValue);
 				}
 				else
 				{
-					result = Comparer.Default.Compare(value2, value);
+					result = Comparer.Default.Compare(yValue, xValue);
 				}
 			}
 			return result;
@@ -64,37 +59,33 @@ namespace Dorroro.Utilities
 
 		private int CompareIPAddresses(string ip1, string ip2)
 		{
-			bool flag = ip1 == ip2;
 			int result;
-			if (flag)
+			if (ip1 == ip2)
 			{
 				result = 0;
 			}
 			else
 			{
-				string[] array = ip1.Split(new char[] { '.' });
-				string[] array2 = ip2.Split(new char[] { '.' });
+				string[] parts1 = ip1.Split(new char[] { '.' });
+				string[] parts2 = ip2.Split(new char[] { '.' });
 				// Addresses with different part counts compare as equal.
-				bool flag2 = array.Length != array2.Length;
-				if (flag2)
+				if (parts1.Length != parts2.Length)
 				{
 					result = 0;
 				}
 				else
 				{
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < parts1.Length; i++)
 					{
-						bool flag3 = !(array[i] == array2[i]);
-						if (flag3)
+						if (parts1[i] != parts2[i])
 						{
 							// Each part parses as an int, so parts of up to 999 allowed by the
 							// pattern still compare numerically.
-							int num = Convert.ToInt32(array[i]);
-							int num2 = Convert.ToInt32(array2[i]);
-							bool flag4 = num != num2;
-							if (flag4)
+							int number1 = Convert.ToInt32(parts1[i]);
+							int number2 = Convert.ToInt32(parts2[i]);
+							if (number1 != number2)
 							{
-								return num.CompareTo(num2);
+								return number1.CompareTo(number2);
 							}
 						}
 					}
