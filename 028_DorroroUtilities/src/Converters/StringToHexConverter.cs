@@ -10,80 +10,74 @@ namespace Dorroro.Utilities.Converters
 		/// </summary>
 		public static byte[] ConvertToByteArray(string value)
 		{
-			byte[] array = null;
-			bool flag = string.IsNullOrEmpty(value);
-			if (flag)
+			byte[] bytes = null;
+			if (string.IsNullOrEmpty(value))
 			{
-				array = new byte[0];
+				bytes = new byte[0];
 			}
 			else
 			{
-				int num = value.Length;
-				int num2 = value.StartsWith("0x", StringComparison.Ordinal) ? 2 : 0;
-				int num3 = num - num2;
-				bool flag2 = false;
+				int stringLength = value.Length;
+				int characterIndex = value.StartsWith("0x", StringComparison.Ordinal) ? 2 : 0;
+				int digitCount = stringLength - characterIndex;
+				bool addLeadingZero = false;
 				// An odd digit count adds an implied leading zero, so "ABC" gives {0x0A, 0xBC} and
 				// "0x1F" gives {0x1F}.
-				bool flag3 = num3 % 2 != 0;
-				if (flag3)
+				if (digitCount % 2 != 0)
 				{
-					flag2 = true;
-					num3++;
+					addLeadingZero = true;
+					digitCount++;
 				}
-				array = new byte[num3 / 2];
-				int num4 = 0;
-				if (flag2)
+				bytes = new byte[digitCount / 2];
+				int bytesIndex = 0;
+				if (addLeadingZero)
 				{
-					byte b = StringToHexConverter.FromCharacterToByte(value[num2], num2, 0);
-					num2++;
-					array[num4++] = b;
+					byte leadingByte = StringToHexConverter.FromCharacterToByte(value[characterIndex], characterIndex, 0);
+					characterIndex++;
+					bytes[bytesIndex++] = leadingByte;
 				}
-				for (int i = num2; i < value.Length; i += 2)
+				for (int i = characterIndex; i < value.Length; i += 2)
 				{
 					// The first digit of a pair is shifted into the high nibble and ORed with the
 					// low nibble.
-					byte b2 = StringToHexConverter.FromCharacterToByte(value[i], i, 4);
-					byte b3 = StringToHexConverter.FromCharacterToByte(value[i + 1], i + 1, 0);
-					array[num4++] = (byte)((int)b2 | (int)b3);
+					byte highNibble = StringToHexConverter.FromCharacterToByte(value[i], i, 4);
+					byte lowNibble = StringToHexConverter.FromCharacterToByte(value[i + 1], i + 1, 0);
+					bytes[bytesIndex++] = (byte)(highNibble | lowNibble);
 				}
 			}
-			return array;
+			return bytes;
 		}
 
 		private static byte FromCharacterToByte(char character, int index, int shift = 0)
 		{
-			byte b = (byte)character;
+			byte value = (byte)character;
 			// Letters A-F and a-f map to 10-15.
-			bool flag = (64 < b && 71 > b) || (96 < b && 103 > b);
-			if (flag)
+			if ((64 < value && 71 > value) || (96 < value && 103 > value))
 			{
-				bool flag2 = 64 == (64 & b);
-				if (flag2)
+				if (64 == (64 & value))
 				{
-					bool flag3 = 32 == (32 & b);
-					if (flag3)
+					if (32 == (32 & value))
 					{
-						b = (byte)((int)(b + 10 - 97) << shift);
+						value = (byte)((value + 10 - 97) << shift);
 					}
 					else
 					{
-						b = (byte)((int)(b + 10 - 65) << shift);
+						value = (byte)((value + 10 - 65) << shift);
 					}
 				}
 			}
 			else
 			{
-				bool flag4 = 47 < b && 58 > b;
-				if (flag4)
+				if (47 < value && 58 > value)
 				{
-					b = (byte)((int)(b - 48) << shift);
+					value = (byte)((value - 48) << shift);
 				}
 				else
 				{
 					throw new ArgumentException(string.Format("Character '{0}' at index '{1}' is not valid alphanumeric character.", character, index), "character");
 				}
 			}
-			return b;
+			return value;
 		}
 	}
 }
