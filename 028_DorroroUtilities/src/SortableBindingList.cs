@@ -42,8 +42,7 @@ namespace Dorroro.Utilities
 
 		private void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
 		{
-			bool flag = this.CollectionChanged != null;
-			if (flag)
+			if (this.CollectionChanged != null)
 			{
 				this.CollectionChanged(this, e);
 			}
@@ -99,8 +98,7 @@ namespace Dorroro.Utilities
 			// wrapped, not copied, so sorting reorders the caller's list. Any other IList leaves
 			// the order unchanged and IsSorted false.
 			List<T> list = this.Items as List<T>;
-			bool flag = list != null;
-			if (flag)
+			if (list != null)
 			{
 				PropertyComparer<T> comparer = new PropertyComparer<T>(property.Name, direction);
 				list.Sort(comparer);
