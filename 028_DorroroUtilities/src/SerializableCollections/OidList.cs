@@ -36,14 +36,13 @@ namespace Dorroro.Utilities.SerializableCollections
 
 		public static OidList Load()
 		{
-			string text = Path.Combine(DorroroPath.DorroroAppPath, "oid.xml");
+			string path = Path.Combine(DorroroPath.DorroroAppPath, "oid.xml");
 			// A missing file gives an empty list instead of an error.
-			bool flag = File.Exists(text);
 			OidList result;
-			if (flag)
+			if (File.Exists(path))
 			{
 				XmlSerializer xmlSerializer = Velteza.Services.Xml.XmlService.CreateInstanceOfXmlSerializer(typeof(OidList));
-				StreamReader streamReader = new StreamReader(text);
+				StreamReader streamReader = new StreamReader(path);
 				result = (OidList)xmlSerializer.Deserialize(streamReader);
 				streamReader.Close();
 			}
@@ -56,10 +55,10 @@ namespace Dorroro.Utilities.SerializableCollections
 
 		public static void Save(OidList instance)
 		{
-			string text = Path.Combine(DorroroPath.DorroroAppPath, "oid.xml");
+			string path = Path.Combine(DorroroPath.DorroroAppPath, "oid.xml");
 			XmlSerializer xmlSerializer = Velteza.Services.Xml.XmlService.CreateInstanceOfXmlSerializer(typeof(OidList));
 			// Overwrites any existing oid.xml.
-			StreamWriter streamWriter = new StreamWriter(text);
+			StreamWriter streamWriter = new StreamWriter(path);
 			xmlSerializer.Serialize(streamWriter, 
 			instance);
 			streamWriter.Close();
