@@ -66,8 +66,7 @@ namespace Dorroro.Utilities.SerializableCollections
 		private void OnPropertyChanged(string propertyName)
 		{
 			PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-			bool flag = propertyChanged != null;
-			if (flag)
+			if (propertyChanged != null)
 			{
 				propertyChanged(this, new PropertyChangedEventArgs(propertyName));
 			}
