@@ -66,32 +66,32 @@ namespace Dorroro.Gui.Common.HelpSearch
 					// Matching runs on the inner HTML, so tags and attributes are searched too.
 					// The decoded text is written back, so these entities stay decoded in the
 					// copy.
-					string text = documentNode.InnerHtml.Replace("&nbsp;", "").Replace("&quot;", "\"").Replace("&amp;", "&");
-					string text2 = string.Empty;
-					int num = text.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
-					while (num != -1)
+					string remainingHtml = documentNode.InnerHtml.Replace("&nbsp;", "").Replace("&quot;", "\"").Replace("&amp;", "&");
+					string markedHtml = string.Empty;
+					int hitIndex = remainingHtml.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
+					while (hitIndex != -1)
 					{
-						string text3 = text.Substring(0, num);
-						text2 += text3;
-						string text4 = text.Substring(num, expression.Value.Length);
+						string startText = remainingHtml.Substring(0, hitIndex);
+						markedHtml += startText;
+						string hitText = remainingHtml.Substring(hitIndex, expression.Value.Length);
 						// An id is consumed even for rejected hits, so ids can have gaps.
 						string nextAnchor = anchorFactory.GetNextAnchor();
-						text = text.Substring(num + expression.Value.Length);
+						remainingHtml = remainingHtml.Substring(hitIndex + expression.Value.Length);
 						// Judged on the text after the hit, to reject hits inside a tag.
-						if (IsResultValid(text))
+						if (IsResultValid(remainingHtml))
 						{
-							text2 = text2 + "<span id=" + nextAnchor + ">" + text4 + "</span>";
+							markedHtml = markedHtml + "<span id=" + nextAnchor + ">" + hitText + "</span>";
 							HtmlSearchResultBuilder htmlSearchResultBuilder = new HtmlSearchResultBuilder();
-							list.Add(htmlSearchResultBuilder.Build(expression, item, nextAnchor, text3, text, text4));
+							list.Add(htmlSearchResultBuilder.Build(expression, item, nextAnchor, startText, remainingHtml, hitText));
 						}
 						else
 						{
-							text2 += text4;
+							markedHtml += hitText;
 						}
-						num = text.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
+						hitIndex = remainingHtml.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
 					}
-					text2 += text;
-					documentNode.InnerHtml = text2;
+					markedHtml += remainingHtml;
+					documentNode.InnerHtml = markedHtml;
 				}
 				item.Save();
 			}
@@ -128,27 +128,26 @@ namespace Dorroro.Gui.Common.HelpSearch
 		/// </summary>
 		public void HighlightSelectedResult(HtmlSearchResult result)
 		{
-			string text = Path.Combine(pathToTemp.FullName, cssStyleName);
-			if (File.Exists(text))
+			string cssPath = Path.Combine(pathToTemp.FullName, cssStyleName);
+			if (File.Exists(cssPath))
 			{
-				string text2 = File.ReadAllText(text);
+				string cssText = File.ReadAllText(cssPath);
 				StringBuilder stringBuilder = new StringBuilder();
-				string[] array = text2.Split('\n');
-				foreach (string text3 in array)
+				foreach (string line in cssText.Split('\n'))
 				{
-					string text4 = text3;
-					string anchor = GetAnchor(text4);
-					if (text4.Contains(selectedColor))
+					string rule = line;
+					string anchor = GetAnchor(rule);
+					if (rule.Contains(selectedColor))
 					{
-						text4 = "span#" + anchor + " { background-color: " + highlightedColor + "; color: " + foregroundColor + "; }";
+						rule = "span#" + anchor + " { background-color: " + highlightedColor + "; color: " + foregroundColor + "; }";
 					}
 					if (string.Equals(anchor, result.Anchor, StringComparison.InvariantCulture))
 					{
-						text4 = "span#" + result.Anchor + " { background-color: " + selectedColor + "; }";
+						rule = "span#" + result.Anchor + " { background-color: " + selectedColor + "; }";
 					}
-					stringBuilder.AppendLine(text4);
+					stringBuilder.AppendLine(rule);
 				}
-				File.WriteAllText(text, stringBuilder.ToString());
+				File.WriteAllText(cssPath, stringBuilder.ToString());
 			}
 			else
 			{
@@ -178,9 +177,9 @@ namespace Dorroro.Gui.Common.HelpSearch
 			{
 				return false;
 			}
-			int num = nextString.IndexOf("<", StringComparison.InvariantCultureIgnoreCase);
-			int num2 = nextString.IndexOf(">", StringComparison.InvariantCultureIgnoreCase);
-			return num <= num2;
+			int nextOpening = nextString.IndexOf("<", StringComparison.InvariantCultureIgnoreCase);
+			int nextClosing = nextString.IndexOf(">", StringComparison.InvariantCultureIgnoreCase);
+			return nextOpening <= nextClosing;
 		}
 	}
 }
