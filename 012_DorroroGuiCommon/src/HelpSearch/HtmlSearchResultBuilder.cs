@@ -28,34 +28,34 @@ namespace Dorroro.Gui.Common.HelpSearch
 		/// </summary>
 		private string ExtractStartSnippet(string start, int length = 50)
 		{
-			string[] array = start.Split(new string[1]
+			string[] words = start.Split(new string[1]
 			{
 				" "
 			}, StringSplitOptions.RemoveEmptyEntries);
-			string text = string.Empty;
+			string snippet = string.Empty;
 			List<string> list = new List<string>();
 			// The counter adds a space per word, so "a b" counts as 4 characters.
-			for (int num = array.Length - 1; num >= 0; num--)
+			for (int i = words.Length - 1; i >= 0; i--)
 			{
-				if (text.Length >= length)
+				if (snippet.Length >= length)
 				{
 					break;
 				}
-				string text2 = array[num].Trim();
-				text = text + " " + text2;
-				list.Insert(0, text2);
+				string word = words[i].Trim();
+				snippet = snippet + " " + word;
+				list.Insert(0, word);
 			}
-			text = string.Join(" ", list);
-			if (text.Contains(">"))
+			snippet = string.Join(" ", list);
+			if (snippet.Contains(">"))
 			{
-				int num2 = text.LastIndexOf(">", StringComparison.Ordinal) + 1;
-				text = text.Substring(num2, text.Length - num2);
+				int snippetStart = snippet.LastIndexOf(">", StringComparison.Ordinal) + 1;
+				snippet = snippet.Substring(snippetStart, snippet.Length - snippetStart);
 			}
 			if (start.EndsWith(" "))
 			{
-				text += " ";
+				snippet += " ";
 			}
-			return text;
+			return snippet;
 		}
 
 		/// <summary>
@@ -64,32 +64,32 @@ namespace Dorroro.Gui.Common.HelpSearch
 		/// </summary>
 		private string ExtractEndSnippet(string end, int length = 50)
 		{
-			string[] array = end.Split(new string[1]
+			string[] words = end.Split(new string[1]
 			{
 				" "
 			}, StringSplitOptions.RemoveEmptyEntries);
 			List<string> list = new List<string>();
-			string text = string.Empty;
-			for (int i = 0; i < array.Length; i++)
+			string snippet = string.Empty;
+			for (int i = 0; i < words.Length; i++)
 			{
-				if (text.Length >= length)
+				if (snippet.Length >= length)
 				{
 					break;
 				}
-				string text2 = array[i].Trim();
-				text = text + " " + text2;
-				list.Add(text2);
+				string word = words[i].Trim();
+				snippet = snippet + " " + word;
+				list.Add(word);
 			}
-			text = string.Join(" ", list);
-			if (text.Contains("<"))
+			snippet = string.Join(" ", list);
+			if (snippet.Contains("<"))
 			{
-				text = text.Substring(0, text.IndexOf("<", StringComparison.Ordinal));
+				snippet = snippet.Substring(0, snippet.IndexOf("<", StringComparison.Ordinal));
 			}
 			if (end.StartsWith(" "))
 			{
-				text = " " + text;
+				snippet = " " + snippet;
 			}
-			return text;
+			return snippet;
 		}
 	}
 }
