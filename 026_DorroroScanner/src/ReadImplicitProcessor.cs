@@ -56,13 +56,13 @@ namespace Dorroro.Scanner
 			RpcDatagram rpcDatagram = packet.RpcDatagram();
 			if (rpcDatagram != null)
 			{
-				RequestTableEntry value;
-				if (cyclicRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out value))
+				RequestTableEntry cyclicEntry;
+				if (cyclicRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out cyclicEntry))
 				{
 					return true;
 				}
-				RequestTableEntry value2;
-				if (onDemandRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out value2))
+				RequestTableEntry onDemandEntry;
+				if (onDemandRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out onDemandEntry))
 				{
 					return true;
 				}
@@ -98,7 +98,7 @@ namespace Dorroro.Scanner
 			{
 				return;
 			}
-			Packet packet2 = ProcessFragments(packet);
+			Packet responsePacket = ProcessFragments(packet);
 			// Intermediate fragments stop here after being stored and acknowledged; only a last
 			// fragment or an unfragmented reply reaches the record processor.
 			if (rpcDatagram.Flags1.LastFragment || !rpcDatagram.Flags1.Fragment)
@@ -106,12 +106,12 @@ namespace Dorroro.Scanner
 				RequestTableEntry value;
 				// In capture mode a reply is processed even with no matching entry, so value may
 				// be null here; CheckCyclicState ignores a null entry.
-				if (packet2.Ethernet.IpV4.Udp.Rpc.PnioCmImplicitRead != null && (cyclicRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out value) || Settings.IsCapture))
+				if (responsePacket.Ethernet.IpV4.Udp.Rpc.PnioCmImplicitRead != null && (cyclicRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out value) || Settings.IsCapture))
 				{
-					ProcessCyclicRequest(packet2, value, isOnDemand: false);
+					ProcessCyclicRequest(responsePacket, value, isOnDemand: false);
 					CheckCyclicState(value);
 				}
-				CheckOnDemandState(packet2, scannerDevice);
+				CheckOnDemandState(responsePacket, scannerDevice);
 			}
 		}
 
@@ -119,17 +119,17 @@ namespace Dorroro.Scanner
 		{
 			RpcDatagram rpcDatagram = packet.RpcDatagram();
 			Packet result = packet;
-			RequestTableEntry value;
-			if (cyclicRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out value))
+			RequestTableEntry cyclicEntry;
+			if (cyclicRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out cyclicEntry))
 			{
-				result = ProcessEntry(packet, rpcDatagram, value);
+				result = ProcessEntry(packet, rpcDatagram, cyclicEntry);
 			}
 			else
 			{
-				RequestTableEntry value2;
-				if (onDemandRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out value2))
+				RequestTableEntry onDemandEntry;
+				if (onDemandRequests.TryGetRpcEntry(rpcDatagram.SequenceNum, out onDemandEntry))
 				{
-					result = ProcessEntry(packet, rpcDatagram, value2);
+					result = ProcessEntry(packet, rpcDatagram, onDemandEntry);
 				}
 			}
 			return result;
@@ -139,10 +139,10 @@ namespace Dorroro.Scanner
 		{
 			Packet result = packet;
 			RpcDatagram rpcDatagram = null;
-			Packet packet2 = currentEntry.ResponsePackets.LastOrDefault();
-			if (packet2 != null)
+			Packet lastResponsePacket = currentEntry.ResponsePackets.LastOrDefault();
+			if (lastResponsePacket != null)
 			{
-				rpcDatagram = packet2.RpcDatagram();
+				rpcDatagram = lastResponsePacket.RpcDatagram();
 			}
 			// A fragment that asks for an acknowledgement is stored and acknowledged only when its
 			// number differs from the last stored one, so a repeated fragment is neither stored
@@ -233,9 +233,9 @@ namespace Dorroro.Scanner
 					if (DataManager.EpmTable.TryGetEntry(device, out value))
 					{
 						PnioReadImplicitLayer readImplicitLayer = LayerBuilder.BuildReadImplicitLayer(parameters.Api, parameters.Slot, parameters.Subslot, parameters.Index, parameters.DataLength, null);
-						if (DataManager.DeviceInstanceTable.TryGetEntry(device, out var value2))
+						if (DataManager.DeviceInstanceTable.TryGetEntry(device, out var deviceInstance))
 						{
-							value.ObjectUuid.SetInstanceId(value2.InstanceIdHigh, value2.InstanceIdLow);
+							value.ObjectUuid.SetInstanceId(deviceInstance.InstanceIdHigh, deviceInstance.InstanceIdLow);
 						}
 						Packet packet = BuildReadImplicitPacket(macAddress, dscIpAddress, device.RoutingGatewayMac, device.IpAddress, value.ObjectUuid, value.InterfaceUuid, value.TargetPort, readImplicitLayer, value.Endianity);
 						RequestTableEntry requestTableEntry = new RequestTableEntry(packet, parameters);
@@ -252,20 +252,20 @@ namespace Dorroro.Scanner
 		{
 			// The acknowledgement reuses the addressing of the latest request, but takes the
 			// fragment number, sequence number and serial from the latest received fragment.
-			Packet packet = entry.RequestPackets.Last();
-			Packet packet2 = entry.ResponsePackets.Last();
-			PcapDotNet.Packets.Ethernet.EthernetDatagram ethernet = packet.Ethernet;
-			IpV4Datagram ipV4Datagram = packet.IpV4Datagram();
+			Packet lastRequestPacket = entry.RequestPackets.Last();
+			Packet lastResponsePacket = entry.ResponsePackets.Last();
+			PcapDotNet.Packets.Ethernet.EthernetDatagram ethernet = lastRequestPacket.Ethernet;
+			IpV4Datagram ipV4Datagram = lastRequestPacket.IpV4Datagram();
 			UdpDatagram udp = ipV4Datagram.Udp;
 			RpcDatagram rpc = udp.Rpc;
-			RpcDatagram rpcDatagram = packet2.RpcDatagram();
+			RpcDatagram rpcDatagram = lastResponsePacket.RpcDatagram();
 			ushort serialLow = rpcDatagram.SerialLow;
 			ushort fragmentNum = rpcDatagram.FragmentNum;
 			uint sequenceNum = rpcDatagram.SequenceNum;
 			Endianity endianity = (rpc.DataRepresentation.IntegerRepresentation == RpcByteOrder.BigEndian) ? Endianity.Big : Endianity.Small;
-			Packet packet3 = BuildReadImplicitPacketAck(ethernet.Source.ToString(), ipV4Datagram.Source.ToString(), ethernet.Destination.ToString(), ipV4Datagram.Destination.ToString(), rpc.ObjectUuid, rpc.Interface, udp.DestinationPort, endianity, fragmentNum, sequenceNum, serialLow);
-			entry.AddRequestPacket(packet3);
-			Utilities.Communication.NormalBuffer.Enqueue(packet3);
+			Packet ackPacket = BuildReadImplicitPacketAck(ethernet.Source.ToString(), ipV4Datagram.Source.ToString(), ethernet.Destination.ToString(), ipV4Datagram.Destination.ToString(), rpc.ObjectUuid, rpc.Interface, udp.DestinationPort, endianity, fragmentNum, sequenceNum, serialLow);
+			entry.AddRequestPacket(ackPacket);
+			Utilities.Communication.NormalBuffer.Enqueue(ackPacket);
 			// Each acknowledgement restarts the 3000 ms timeout, so a long fragmented reply is not
 			// cut off while fragments keep arriving.
 			readImplTimer.Reset();
@@ -295,8 +295,8 @@ namespace Dorroro.Scanner
 					}
 					foreach (IScannerApiEntry scannerApiEntry in item.ScannerApiEntries)
 					{
-						RecordParameters parameters2 = new RecordParameters(item, scannerApiEntry.Api, slotIndex, subslotIndex, recordIndex);
-						SendReadImplicitRequest(parameters2);
+						RecordParameters apiParameters = new RecordParameters(item, scannerApiEntry.Api, slotIndex, subslotIndex, recordIndex);
+						SendReadImplicitRequest(apiParameters);
 					}
 				}
 			}
@@ -316,7 +316,7 @@ namespace Dorroro.Scanner
 			IsActive = true;
 			cyclicRequests.Clear();
 			string macAddress = DataManager.MacAddress;
-			bool flag = true;
+			bool noPortRequestYet = true;
 			if (!string.IsNullOrEmpty(macAddress))
 			{
 				foreach (IScannerDevice item in DataManager.Devices.ToList())
@@ -329,12 +329,12 @@ namespace Dorroro.Scanner
 					}
 					// Re-armed per device, so only the first port passing isValidForPort gets a
 					// request; later matching ports are skipped.
-					flag = true;
+					noPortRequestYet = true;
 					foreach (IScannerPort scannerPort in item.ScannerPorts)
 					{
-						if (flag && isValidForPort(scannerPort))
+						if (noPortRequestYet && isValidForPort(scannerPort))
 						{
-							flag = false;
+							noPortRequestYet = false;
 							// Use the port's own subslot if set, otherwise PortIfIndex + 32768;
 							// for example PortIfIndex 2 gives subslot 32770.
 							ushort subslot = (ushort)((scannerPort.SubslotNumber != 0) ? scannerPort.SubslotNumber : (scannerPort.PortIfIndex + 32768));
@@ -367,8 +367,7 @@ namespace Dorroro.Scanner
 			{
 				// Parked until the lookup reply arrives in StartReadImplicit.
 				implicitReadRequests.Add(parameters);
-				FrameCallback callback = StartReadImplicit;
-				epmProcessor.SendOnDemandLookupRequest(parameters.Device, callback);
+				epmProcessor.SendOnDemandLookupRequest(parameters.Device, StartReadImplicit);
 			}
 			else
 			{
@@ -403,9 +402,9 @@ namespace Dorroro.Scanner
 			if (DataManager.EpmTable.TryGetEntry(parameters.Device, out value))
 			{
 				PnioReadImplicitLayer readImplicitLayer = LayerBuilder.BuildReadImplicitLayer(parameters.Api, parameters.Slot, parameters.Subslot, parameters.Index, parameters.DataLength, null);
-				if (DataManager.DeviceInstanceTable.TryGetEntry(parameters.Device, out var value2))
+				if (DataManager.DeviceInstanceTable.TryGetEntry(parameters.Device, out var deviceInstance))
 				{
-					value.ObjectUuid.SetInstanceId(value2.InstanceIdHigh, value2.InstanceIdLow);
+					value.ObjectUuid.SetInstanceId(deviceInstance.InstanceIdHigh, deviceInstance.InstanceIdLow);
 				}
 				Packet packet = BuildReadImplicitPacket(DataManager.MacAddress, dscIpAddress, parameters.Device.RoutingGatewayMac, parameters.Device.IpAddress, value.ObjectUuid, value.InterfaceUuid, value.TargetPort, readImplicitLayer, value.Endianity);
 				RequestTableEntry requestTableEntry = new RequestTableEntry(packet, parameters);
@@ -427,33 +426,33 @@ namespace Dorroro.Scanner
 
 		private Packet BuildReadImplicitPacket(string sourceMacAddress, string sourceIpAddress, string targetMacAddress, string targetIpAddress, RpcObjectUuid objectUuid, RpcObjectUuid interfaceUuid, ushort targetPort, PnioReadImplicitLayer readImplicitLayer, Endianity endianity)
 		{
-			EthernetLayer layer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, targetMacAddress);
-			IpV4Layer layer2 = LayerBuilder.BuildIpV4Layer(sourceIpAddress, targetIpAddress);
-			UdpLayer layer3 = LayerBuilder.BuildUdpLayer(34964, targetPort);
+			EthernetLayer ethernetLayer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, targetMacAddress);
+			IpV4Layer ipV4Layer = LayerBuilder.BuildIpV4Layer(sourceIpAddress, targetIpAddress);
+			UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(34964, targetPort);
 			// Keep these header values in step with BuildReadImplicitPacketAck.
-			RpcLayer layer4 = LayerBuilder.BuildRpcLayer(RpcPacketType.Request, objectUuid.Uuid, interfaceUuid.Uuid, "b62ed280-1e55-11b2-0100-080006736828", RpcOperation.DceCOpReadImplicit, 1u, 84, 32, endianity);
-			return new PacketBuilder(layer, layer2, layer3, layer4, readImplicitLayer).Build(DateTime.Now);
+			RpcLayer rpcLayer = LayerBuilder.BuildRpcLayer(RpcPacketType.Request, objectUuid.Uuid, interfaceUuid.Uuid, "b62ed280-1e55-11b2-0100-080006736828", RpcOperation.DceCOpReadImplicit, 1u, 84, 32, endianity);
+			return new PacketBuilder(ethernetLayer, ipV4Layer, udpLayer, rpcLayer, readImplicitLayer).Build(DateTime.Now);
 		}
 
 		private Packet BuildReadImplicitPacketAck(string sourceMacAddress, string sourceIpAddress, string targetMacAddress, string targetIpAddress, RpcObjectUuid objectUuid, RpcObjectUuid interfaceUuid, ushort targetPort, Endianity endianity, ushort fragmentNum, uint sequenceNum, ushort serial)
 		{
-			EthernetLayer layer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, targetMacAddress);
-			IpV4Layer layer2 = LayerBuilder.BuildIpV4Layer(sourceIpAddress, targetIpAddress);
-			UdpLayer layer3 = LayerBuilder.BuildUdpLayer(34964, targetPort);
-			RpcAckLayer layer4 = LayerBuilder.BuildRpcAckLayer(RpcPacketType.Fack, objectUuid.Uuid, interfaceUuid.Uuid, "b62ed280-1e55-11b2-0100-080006736828", RpcOperation.DceCOpReadImplicit, 1u, 84, 0, endianity, fragmentNum, sequenceNum, serial);
-			return new PacketBuilder(layer, layer2, layer3, layer4).Build(DateTime.Now);
+			EthernetLayer ethernetLayer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, targetMacAddress);
+			IpV4Layer ipV4Layer = LayerBuilder.BuildIpV4Layer(sourceIpAddress, targetIpAddress);
+			UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(34964, targetPort);
+			RpcAckLayer rpcAckLayer = LayerBuilder.BuildRpcAckLayer(RpcPacketType.Fack, objectUuid.Uuid, interfaceUuid.Uuid, "b62ed280-1e55-11b2-0100-080006736828", RpcOperation.DceCOpReadImplicit, 1u, 84, 0, endianity, fragmentNum, sequenceNum, serial);
+			return new PacketBuilder(ethernetLayer, ipV4Layer, udpLayer, rpcAckLayer).Build(DateTime.Now);
 		}
 
 		private ushort GetSlotIndex(IScannerDevice device)
 		{
 			// The default slot is 0, or 1 for DeviceID 786; an I&M record configuration overrides
 			// both.
-			ushort num = (ushort)((device.DeviceID != 786) ? ((ushort)0) : ((ushort)1));
+			ushort result = (ushort)((device.DeviceID != 786) ? 0 : 1);
 			if (device.ScannerImRecordConfiguration != null)
 			{
-				num = device.ScannerImRecordConfiguration.SlotNumber;
+				result = device.ScannerImRecordConfiguration.SlotNumber;
 			}
-			return num;
+			return result;
 		}
 
 		private ushort GetSubslotIndex(IScannerDevice device)
