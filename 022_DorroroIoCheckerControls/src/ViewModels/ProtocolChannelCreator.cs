@@ -123,9 +123,9 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void AddDataViewModelFromChannel(IoCheckerModule module, List<IChannelViewModel> allChannels)
         {
-            foreach (IChannelViewModel allChannel in allChannels)
+            foreach (IChannelViewModel channel in allChannels)
             {
-                ProtocolChannelViewModel item = new ProtocolChannelViewModel(module, allChannel, true, absoluteChannelNumber);
+                ProtocolChannelViewModel item = new ProtocolChannelViewModel(module, channel, true, absoluteChannelNumber);
                 Channels.Add(item);
                 absoluteChannelNumber++;
             }
@@ -169,14 +169,14 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void CreateDigitalInputs(IoCheckerModule module)
         {
-            bool flag = module.Device.DeviceID == 788;
+            bool reverseOrder = module.Device.DeviceID == 788;
             foreach (Domain.Submodule submodule in module.Module.Submodules)
             {
                 IList<Domain.Gsdml.DataItem> digitalInputsWithoutQI = submodule.GetDigitalInputsWithoutQI();
                 for (int i = 0; i < digitalInputsWithoutQI.Count; i++)
                 {
                     Domain.Gsdml.DataItem dataItem = digitalInputsWithoutQI[i];
-                    if (flag)
+                    if (reverseOrder)
                     {
                         // On device 788 items are taken in reverse order, while i still counts up,
                         // so the limits apply to positions counted from the end.
@@ -201,13 +201,13 @@ namespace Dorroro.IoCheckerControls.ViewModels
 
         private void CreateDigitalOutputs(IoCheckerModule module)
         {
-            bool flag = module.Device.DeviceID == 788;
+            bool reverseOrder = module.Device.DeviceID == 788;
             foreach (Domain.Submodule submodule in module.Module.Submodules)
             {
                 for (int i = 0; i < submodule.IoDataInfo.OutputDataSize; i++)
                 {
                     Domain.Gsdml.DataItem dataItem = submodule.IoDataInfo.Output[i];
-                    if (flag)
+                    if (reverseOrder)
                     {
                         dataItem = submodule.IoDataInfo.Output[submodule.IoDataInfo.OutputDataSize - i - 1];
                     }
@@ -254,12 +254,12 @@ namespace Dorroro.IoCheckerControls.ViewModels
                     // Bit offsets are folded into a bit within its byte, so offset 13 gives bit 5.
                     // A new byte (bit 0) moves to the next channel number, except for the very
                     // first bit of the module.
-                    int num = bitDataItem.BitOffset % 8;
-                    if (!isFirst && num == 0)
+                    int bitOffset = bitDataItem.BitOffset % 8;
+                    if (!isFirst && bitOffset == 0)
                     {
                         channelNumber++;
                     }
-                    ProtocolChannelViewModel item = new ProtocolChannelViewModel(module, channelNumber, num, absoluteChannelNumber);
+                    ProtocolChannelViewModel item = new ProtocolChannelViewModel(module, channelNumber, bitOffset, absoluteChannelNumber);
                     Channels.Add(item);
                     isFirst = false;
                     absoluteChannelNumber++;
@@ -274,19 +274,19 @@ namespace Dorroro.IoCheckerControls.ViewModels
             int dataTypeLength = InitConvertor.GetDataTypeLength(dataItem.DataType, dataItem.Length, false);
             for (int i = 0; i < dataTypeLength; i++)
             {
-                int num = i % 8;
-                if (i != 0 && num == 0)
+                int bitOffset = i % 8;
+                if (i != 0 && bitOffset == 0)
                 {
                     channelNumber++;
                 }
                 // An output bit is kept only when limitAllOutputs is false and, if outputs are
                 // limited, only for the first four bits. An input bit is kept only if it is among
                 // the first four bits when inputs are limited.
-                bool flag = (!limitOutputs || i < 4) & isOutput && !limitAllOutputs;
-                bool flag2 = (!limitInputs || i < 4) && !isOutput;
-                if (flag || flag2)
+                bool keepOutputBit = (!limitOutputs || i < 4) & isOutput && !limitAllOutputs;
+                bool keepInputBit = (!limitInputs || i < 4) && !isOutput;
+                if (keepOutputBit || keepInputBit)
                 {
-                    ProtocolChannelViewModel item = new ProtocolChannelViewModel(module, channelNumber, num, absoluteChannelNumber);
+                    ProtocolChannelViewModel item = new ProtocolChannelViewModel(module, channelNumber, bitOffset, absoluteChannelNumber);
                     Channels.Add(item);
                     absoluteChannelNumber++;
                 }
