@@ -160,14 +160,14 @@ namespace Dorroro.TopologyControl.Helpers
 
         private bool IsDifferentInterface(IDevice targetDevice, IPort oldPort, IPort newPort)
         {
-            bool flag = true;
+            bool isDifferent = true;
             IPnInterface oldInterface = targetDevice.Interfaces.FirstOrDefault(p => p.PortList.Contains(oldPort));
             IPnInterface newInterface = targetDevice.Interfaces.FirstOrDefault(p => p.PortList.Contains(newPort));
             if (oldInterface != null && newInterface != null && oldInterface == newInterface)
             {
-                flag = false; //In the case of swapping, we need not mark the edge as loop edge although LLDP Data is not same between topology and graph.
+                isDifferent = false; //In the case of swapping, we need not mark the edge as loop edge although LLDP Data is not same between topology and graph.
             }
-            return flag;
+            return isDifferent;
         }
 
         private void MarkLoopEdges(DorroroEdge edge)
