@@ -459,7 +459,7 @@ namespace Dorroro.Scanner
       // Use default profinet port 34964 if there is no response in the epm response
       if (epmTableEntry.TargetPort == 0)
       {
-        epmTableEntry.TargetPort = 34964;
+        epmTableEntry.TargetPort = ScannerSettings.DefaultRpcPort;
       }
     }
 
@@ -525,7 +525,7 @@ namespace Dorroro.Scanner
 
         var epmTableEntry = new EpmTableEntry(device, this.emptyHandle, objectUuid, interfaceUuid, lookupResponse.Endianity)
         {
-          TargetPort = 34964,
+          TargetPort = ScannerSettings.DefaultRpcPort,
           IsTemporary = true,
         };
 
@@ -601,7 +601,7 @@ namespace Dorroro.Scanner
       var ethernetLayer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, destinationMacAddress);
       var ipV4Layer = LayerBuilder.BuildIpV4Layer(sourceIpAddress, destinationIpAddress);
       // Source and destination UDP port both match the default TargetPort used elsewhere.
-      var udpLayer = LayerBuilder.BuildUdpLayer(34964, 34964);
+      var udpLayer = LayerBuilder.BuildUdpLayer(ScannerSettings.DefaultRpcPort, ScannerSettings.DefaultRpcPort);
       var rpcLayer = LayerBuilder.BuildRpcLayer(RpcPacketType.Request, "00000000-0000-0000-0000-000000000000", "e1af8308-5d1f-11c9-91a4-08002b14a0fa", "00000001-0001-0001-0100-000100010001", RpcOperation.LookUp, 3, 76, 32, endianity);
       var epmLayer = LayerBuilder.BuildEpmLayer("00000000-0000-0000-0000-000000000000", "dea00001-6c97-11d1-8271-00a02442df7d", handle);
 

@@ -428,7 +428,7 @@ namespace Dorroro.Scanner
 		{
 			EthernetLayer ethernetLayer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, targetMacAddress);
 			IpV4Layer ipV4Layer = LayerBuilder.BuildIpV4Layer(sourceIpAddress, targetIpAddress);
-			UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(34964, targetPort);
+			UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(ScannerSettings.DefaultRpcPort, targetPort);
 			// Keep these header values in step with BuildReadImplicitPacketAck.
 			RpcLayer rpcLayer = LayerBuilder.BuildRpcLayer(RpcPacketType.Request, objectUuid.Uuid, interfaceUuid.Uuid, "b62ed280-1e55-11b2-0100-080006736828", RpcOperation.DceCOpReadImplicit, 1u, 84, 32, endianity);
 			return new PacketBuilder(ethernetLayer, ipV4Layer, udpLayer, rpcLayer, readImplicitLayer).Build(DateTime.Now);
@@ -438,7 +438,7 @@ namespace Dorroro.Scanner
 		{
 			EthernetLayer ethernetLayer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, targetMacAddress);
 			IpV4Layer ipV4Layer = LayerBuilder.BuildIpV4Layer(sourceIpAddress, targetIpAddress);
-			UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(34964, targetPort);
+			UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(ScannerSettings.DefaultRpcPort, targetPort);
 			RpcAckLayer rpcAckLayer = LayerBuilder.BuildRpcAckLayer(RpcPacketType.Fack, objectUuid.Uuid, interfaceUuid.Uuid, "b62ed280-1e55-11b2-0100-080006736828", RpcOperation.DceCOpReadImplicit, 1u, 84, 0, endianity, fragmentNum, sequenceNum, serial);
 			return new PacketBuilder(ethernetLayer, ipV4Layer, udpLayer, rpcAckLayer).Build(DateTime.Now);
 		}

@@ -236,7 +236,7 @@ namespace Dorroro.Scanner.DataStructures
 		{
 			EthernetLayer ethernetLayer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, targetMacAddress);
 			IpV4Layer ipV4Layer = LayerBuilder.BuildIpV4Layer(sourceIpAddress, targetIpAddress);
-			UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(sourcePort, 34964);
+			UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(sourcePort, ScannerSettings.DefaultRpcPort);
 			RpcLayer rpcLayer = LayerBuilder.BuildRpcLayer(RpcPacketType.Response,
 															objectUuid.Uuid,
 															interfaceUuid.Uuid,

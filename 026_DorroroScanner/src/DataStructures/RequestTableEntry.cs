@@ -153,7 +153,7 @@ namespace Dorroro.Scanner.DataStructures
         {
             EthernetLayer ethernetLayer = LayerBuilder.BuildEthernetLayer(sourceMacAddress, targetMacAddress);
             IpV4Layer ipLayer = LayerBuilder.BuildIpV4Layer(sourceIpAddress, targetIpAddress);
-            UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(sourcePort, 34964);
+            UdpLayer udpLayer = LayerBuilder.BuildUdpLayer(sourcePort, ScannerSettings.DefaultRpcPort);
             RpcLayer rpcLayer = LayerBuilder.BuildRpcLayer(RpcPacketType.Response, objectUuid.Uuid, interfaceUuid.Uuid, "b62ed280-1e55-11b2-0100-080006736828", RpcOperation.ReadImplicit, 1, dataLength, 32, endianity);
             rpcLayer.SequenceNum = sequenceNum;
             // The timestamp is the build time, not the capture time of any fragment.

@@ -1,6 +1,7 @@
 using Lextm.SharpSnmpLib;
 using Lextm.SharpSnmpLib.Messaging;
 using Lextm.SharpSnmpLib.Security;
+using Dorroro.Scanner.Infrastructure;
 using PcapDotNet.Packets;
 using PcapDotNet.Packets.Arp;
 using PcapDotNet.Packets.Ethernet;
@@ -310,7 +311,7 @@ namespace Dorroro.Scanner.Utilities.Extensions
 			return udp?.Rpc != null && (udp.Rpc.PacketType == RpcPacketType.PingRequest
 							   || udp.Rpc.PacketType == RpcPacketType.Request
 							   || udp.Rpc.Flags1.Fragment == true
-							   || udp.DestinationPort == 34964 && CheckPnioResponse(udp));
+							   || udp.DestinationPort == ScannerSettings.DefaultRpcPort && CheckPnioResponse(udp));
 		}
 
 
