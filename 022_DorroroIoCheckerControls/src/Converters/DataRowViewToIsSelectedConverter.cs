@@ -2,10 +2,8 @@ using Dorroro.IoCheckerControls.ViewModels.Parameters;
 using System;
 using System.Data;
 using System.Globalization;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Media;
 
 namespace Dorroro.IoCheckerControls.Converters
 {
@@ -60,18 +58,7 @@ namespace Dorroro.IoCheckerControls.Converters
 
             // The column's position in the grid's column collection is used as the row index, so an
             // extra grid column with no table counterpart would otherwise index past the table.
-            DependencyObject? parent = cell;
-            while (parent != null && parent is not DataGrid)
-            {
-                parent = VisualTreeHelper.GetParent(parent);
-            }
-
-            if (parent is not DataGrid grid)
-            {
-                return null;
-            }
-
-            var columnIndex = grid.Columns.IndexOf(cell.Column);
+            var columnIndex = ParameterChannelDataGridViewModel.GetColumnIndex(cell, cell.Column);
             if (columnIndex < 0 || columnIndex >= row.Row.Table.Columns.Count)
             {
                 return null;

@@ -221,6 +221,22 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
             return AllowChanges.Invoke() && copiedCells.Any() && SelectedCells.Any(p => GetParameterFromCell(p) != null && GetParameterFromCell(p).Parameter != null && GetParameterFromCell(p).Parameter.Changeable == true);
         }
 
+        /// <summary>
+        /// The column's position in the collection of the grid that holds the element, which is its
+        /// table index; the display position changes when the user reorders columns. Gives -1
+        /// outside a grid.
+        /// </summary>
+        internal static int GetColumnIndex(DependencyObject element, DataGridColumn column)
+        {
+            DependencyObject parent = element;
+            while (parent != null && !(parent is DataGrid))
+            {
+                parent = VisualTreeHelper.GetParent(parent);
+            }
+
+            return (parent as DataGrid)?.Columns.IndexOf(column) ?? -1;
+        }
+
         private ParameterViewModel GetParameterFromCell(DataGridCellInfo selectedCell)
         {
             // Reads the parameter from the realized cell's DataRowView, so it needs a cell content
@@ -234,15 +250,7 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
 
             var rowData = rowView.Row.ItemArray;
 
-            // The column's position in the grid's column collection is its table index; the
-            // display position changes when the user reorders columns.
-            DependencyObject parent = cellContent;
-            while (parent != null && !(parent is DataGrid))
-            {
-                parent = VisualTreeHelper.GetParent(parent);
-            }
-
-            var columnIndex = (parent as DataGrid)?.Columns.IndexOf(selectedCell.Column) ?? -1;
+            var columnIndex = GetColumnIndex(cellContent, selectedCell.Column);
             if(columnIndex < 0 || columnIndex >= rowData.Count())
             {
                 return null;
