@@ -406,14 +406,7 @@ namespace Dorroro.Gsdml
                             // Both null counts as equal through the reference check above; null on
                             // one side only is unequal. Lists and dictionaries are compared item by
                             // item in enumeration order.
-                            if (selfValue is IEnumerable selfItems && !(selfValue is string) && toValue is IEnumerable toItems)
-                            {
-                                if (!selfItems.Cast<object>().SequenceEqual(toItems.Cast<object>()))
-                                {
-                                    return false;
-                                }
-                            }
-                            else if (selfValue==null || selfValue.Equals(toValue)==false)
+                            if (selfValue==null || (selfValue.Equals(toValue)==false && !Dorroro.Utilities.Extensions.CollectionExtensions.CollectionsEqual(selfValue, toValue)))
                             {                               
                                 return false;
                             }

@@ -181,7 +181,7 @@ namespace Dorroro.Domain.Gsdml
                         // and a null here with a non-null other counts as unequal.
                         if (selfValue != toValue)
                         {
-                            if (selfValue == null || !(selfValue.Equals(toValue) || (selfValue is IList<string> && toValue is IList<string> && ((IList<string>)selfValue).SequenceEqual((IList<string>)toValue)))) 
+                            if (selfValue == null || !(selfValue.Equals(toValue) || Dorroro.Utilities.Extensions.CollectionExtensions.CollectionsEqual(selfValue, toValue))) 
                             {
                                 return false;
                             }                            
