@@ -259,8 +259,7 @@ namespace Dorroro.Gsdml
 
         public override int GetHashCode() {
             unchecked {
-                int bitsHash = BitDataItems.Aggregate(0, (h, b) => 31 * h + (b == null ? 0 : b.GetHashCode()));
-                return 33 * bitsHash + DataType.GetHashCode() + (TextId == null ? 0 : TextId.GetHashCode()) + UseAsBits.GetHashCode();
+                return 33 * Dorroro.Utilities.Extensions.CollectionExtensions.SequenceHashCode(BitDataItems) + DataType.GetHashCode() + (TextId == null ? 0 : TextId.GetHashCode()) + UseAsBits.GetHashCode();
             }
         }
 

@@ -269,7 +269,7 @@ namespace Dorroro.Domain.Gsdml
 
         public override int GetHashCode()
         {
-            return 33 * BitDataItems.Aggregate(0, (h, b) => 31 * h + (b != null ? b.GetHashCode() : 0)) + DataType.GetHashCode() + (textId != null ? textId.GetHashCode() : 0) + UseAsBits.GetHashCode();
+            return 33 * Dorroro.Utilities.Extensions.CollectionExtensions.SequenceHashCode(BitDataItems) + DataType.GetHashCode() + (textId != null ? textId.GetHashCode() : 0) + UseAsBits.GetHashCode();
         }
 
         #endregion

@@ -120,12 +120,7 @@ namespace Dorroro.Domain.Gsdml
         /// </summary>
         public override int GetHashCode()
         {
-            return unchecked(33*SequenceHash(Input) + SequenceHash(Output));
-        }
-
-        private static int SequenceHash(IEnumerable<DataItem> items)
-        {
-            return items.Aggregate(17, (h, i) => unchecked(33*h + (i == null ? 0 : i.GetHashCode())));
+            return unchecked(33*Dorroro.Utilities.Extensions.CollectionExtensions.SequenceHashCode(Input) + Dorroro.Utilities.Extensions.CollectionExtensions.SequenceHashCode(Output));
         }
         #endregion // System.Object
     }

@@ -36,5 +36,14 @@ namespace Dorroro.Utilities.Extensions
 
             return selfItems.Cast<object>().SequenceEqual(toItems.Cast<object>());
         }
+
+        /// <summary>
+        /// Combines the hash codes of the items in order, so collections that are equal item by
+        /// item hash alike.
+        /// </summary>
+        public static int SequenceHashCode(IEnumerable items)
+        {
+            return items.Cast<object>().Aggregate(0, (hash, item) => unchecked(31 * hash + (item == null ? 0 : item.GetHashCode())));
+        }
     }
 }
