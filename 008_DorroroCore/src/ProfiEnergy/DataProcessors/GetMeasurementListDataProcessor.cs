@@ -33,7 +33,7 @@ namespace Dorroro.Core.ProfiEnergy.DataProcessors
 
                 // When the device has no profile data yet, a new object is created and assigned
                 // to the device so the ids are kept.
-                var piEnergyData = device.ProfiEnergyData ?? (device.ProfiEnergyData = new ProfiEnergyData());
+                var piEnergyData = device.ProfiEnergyData ??= new ProfiEnergyData();
                 DorroroLogger.Debug("Data received: " + string.Join(" ", data));
 
                 if (packet.ServiceDataResponse.MeasurementIdObjects == null || packet.ServiceDataResponse.MeasurementIdObjects.Count == 0)
