@@ -11,12 +11,13 @@ namespace PcapDotNet.StandIn
     /// <summary>
     /// The PROFIenergy part of a simulated device, from its ProfiEnergy element:
     /// <code>
-    /// &lt;ProfiEnergy modes="1,254" timeMinPause="10000" timeToPause="1000" timeToOperate="2000" power="0.5"&gt;
+    /// &lt;ProfiEnergy modes="1,254" timeMinPause="10000" timeToPause="1000" timeToOperate="2000" power="0.5" valuesPerAnswer="0"&gt;
     ///   &lt;Measurement id="1" value="230.5"/&gt;
     /// &lt;/ProfiEnergy&gt;
     /// </code>
     /// modes are the energy-saving mode ids (1-31) and 254 for sleep mode WOL; the times (ms) and
-    /// the power (kW) hold for each mode.
+    /// the power (kW) hold for each mode. valuesPerAnswer above 0 answers Get_Measurement_Values with
+    /// at most that many values, flagged data incomplete while requested ones are left out.
     /// </summary>
     public sealed class StandInProfiEnergy
     {
@@ -31,6 +32,8 @@ namespace PcapDotNet.StandIn
         public float Power { get; internal set; }
 
         public IDictionary<ushort, float> Measurements { get; } = new Dictionary<ushort, float>();
+
+        public int ValuesPerAnswer { get; internal set; }
     }
 
     public sealed partial class StandInDevice
@@ -39,6 +42,7 @@ namespace PcapDotNet.StandIn
         private const uint StateConflict = 0xB5;
         private const byte InvalidServiceRequestId = 0x50, NoSuitableEnergySavingMode = 0x58;
         private byte[] peAnswer;
+        private bool peDataIncomplete;
 
         /// <summary>
         /// Null for a device without PROFIenergy.
@@ -81,8 +85,9 @@ namespace PcapDotNet.StandIn
             }
             var data = Bytes.Copy(request, 10, request.Length - 10);
             byte errorCode = 0;
+            peDataIncomplete = false;
             var answer = PeAnswer((EServiceRequestId)request[6], request[8], data, ref errorCode);
-            var header = new byte[] { request[6], request[7], (byte)(errorCode == 0 ? 1 : 2), request[9] };
+            var header = new byte[] { request[6], request[7], (byte)(errorCode != 0 ? 2 : peDataIncomplete ? 3 : 1), request[9] };
             peAnswer = RecordBlock.Write(0x0801, 0, header.Concat(errorCode == 0 ? answer : new[] { errorCode }).ToArray());
             return 0;
         }
@@ -132,6 +137,11 @@ namespace PcapDotNet.StandIn
                 case EServiceRequestId.QueryMeasurement when modifier == 2 && data.Length >= 2 && pe.Measurements.Count > 0:
                     var requested = Enumerable.Range(0, data[0]).Where(i => 2 + 2 * i + 1 < data.Length)
                         .Select(i => Bytes.ReadUShort(data, 2 + 2 * i, Endianity.Big)).Where(pe.Measurements.ContainsKey).ToList();
+                    if (pe.ValuesPerAnswer > 0 && requested.Count > pe.ValuesPerAnswer)
+                    {
+                        peDataIncomplete = true;
+                        requested = requested.Take(pe.ValuesPerAnswer).ToList();
+                    }
                     return new[] { (byte)requested.Count, (byte)0 }
                         .Concat(requested.SelectMany(id => new byte[] { 0, 11, 1 }.Concat(UShort(id)).Concat(new byte[] { 1, 0 }).Concat(Float(pe.Measurements[id])))).ToArray();
                 default:

@@ -251,7 +251,8 @@ namespace PcapDotNet.StandIn
                     TimeMinPause = (uint)Number(pe, "timeMinPause", 0),
                     TimeToPause = (uint)Number(pe, "timeToPause", 0),
                     TimeToOperate = (uint)Number(pe, "timeToOperate", 0),
-                    Power = float.Parse(Text(pe, "power", "0"), CultureInfo.InvariantCulture)
+                    Power = float.Parse(Text(pe, "power", "0"), CultureInfo.InvariantCulture),
+                    ValuesPerAnswer = (int)Number(pe, "valuesPerAnswer", 0)
                 };
                 foreach (var mode in Text(pe, "modes", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {

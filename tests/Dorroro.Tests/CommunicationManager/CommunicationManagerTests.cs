@@ -8,11 +8,15 @@ using Dorroro.Common.Events;
 using Dorroro.Core;
 using Dorroro.Core.CommunicationManager;
 using Dorroro.Core.Gsdml;
+using Dorroro.Core.ProfiEnergy.DataProcessors;
+using Dorroro.Core.ProfiEnergy.Phases;
 using Dorroro.Core.VendorManager;
 using Dorroro.Domain;
+using Dorroro.Domain.ProfiEnergy;
 using Dorroro.Tests.Scanner;
 using PcapDotNet.Packets.PnioCm;
 using PcapDotNet.Packets.PnioCm.ProfiEnergy.Enums;
+using Velteza.Common.Base;
 using Velteza.Scanner.Domain;
 using Velteza.Network.Communication.Utilities;
 using Velteza.Services.Localization;
@@ -147,6 +151,26 @@ namespace Dorroro.Tests.CommunicationManager
             var answer = Run(1, t => manager.GetGenericImplicitRecord(t, device, 0, 0, 1, 0x80A0, string.Empty)).Finished.Single();
             var record = answer.Response.ResponsePacket.PnioCmImplicitRead().RecordData;
             Assert.Equal(new byte[] { 0x08, 0x01, (byte)EServiceRequestId.PeIdentify }, new[] { record[0], record[1], record[6] });
+        }
+
+        [Fact]
+        public void ProfiEnergyMeasurementValuesAnsweredInPartsAreAllAskedForOnTheNextRun()
+        {
+            // io-cm answers one value at a time; the chain is run for one device and then another.
+            var write = new WriteGetMeasurementValuesPhase(manager);
+            write.RegisterNextPhase(new ReadMeasurementValuesPhase(manager, new GetMeasurementValuesDataProcessor(), write)).RegisterNextPhase(new EndPhase(manager));
+            foreach (var device in new[] { CreateDevice(CmDeviceMac, "192.168.0.5"), CreateDevice(CmDeviceMac, "192.168.0.5") })
+            {
+                device.ProfiEnergyData.ServiceRequestIds.Add(new PeServiceRequestId { Value = 0x10, IsQueryMeasurement = true });
+                device.ProfiEnergyData.Measurement.SupportedMeasurementIds.Add(new PeMeasurementIdObject { Id = 1 });
+                device.ProfiEnergyData.Measurement.SupportedMeasurementIds.Add(new PeMeasurementIdObject { Id = 7 });
+                device.ProfiEnergyData.IsReading = true;
+
+                write.Progress(Result.Ok(), device);
+
+                Assert.True(SpinWait.SpinUntil(() => !device.ProfiEnergyData.IsReading, 10000));
+                Assert.Equal(new ushort[] { 1, 7 }, device.ProfiEnergyData.Measurement.MeasurementValues.Select(v => v.Id).OrderBy(i => i));
+            }
         }
 
         private Device CreateDevice(string mac, string ip)

@@ -58,6 +58,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
                 {
                     DorroroLogger.Debug("ReadMeasurementValuesPhase - CommunicationFinished - Data null!");
                     counter = 0;
+                    getMeasurementPhase.RemainingIds = new List<ushort>(WriteGetMeasurementValuesPhase.MeasurementIds);
                     NextPhase.Progress(Result.Fail("Read DR Fail!"), Device);
                     return;
                 }
@@ -79,6 +80,8 @@ namespace Dorroro.Core.ProfiEnergy.Phases
                 else
                 {
                     counter = 0;
+                    // The run is over, so the next run asks for every id again.
+                    getMeasurementPhase.RemainingIds = new List<ushort>(WriteGetMeasurementValuesPhase.MeasurementIds);
                     NextPhase.Progress(Result.Ok(), Device);
                 }
             }
@@ -95,6 +98,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
                 {
                     // Reset so a later run of the phase gets its full retry budget.
                     counter = 0;
+                    getMeasurementPhase.RemainingIds = new List<ushort>(WriteGetMeasurementValuesPhase.MeasurementIds);
                     // Gives up with a failure result but still moves on, so the chain reaches its
                     // end.
                     NextPhase.Progress(Result.Fail("Read DR Fail!"), Device);
@@ -104,6 +108,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
 
         public override void CommunicationFailed(CommunicationFailureEventArgs e)
         {
+            getMeasurementPhase.RemainingIds = new List<ushort>(WriteGetMeasurementValuesPhase.MeasurementIds);
             NextPhase.Progress(Result.Fail("Read DR Fail!"), Device);
         }
     }

@@ -15,7 +15,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
         /// The same ids as PeContext's set. Only ids found both here and in the device's supported
         /// list are requested.
         /// </summary>
-        private static readonly HashSet<ushort> MeasurementIds = new HashSet<ushort>
+        internal static readonly HashSet<ushort> MeasurementIds = new HashSet<ushort>
         {
             1,
             2,
