@@ -5,15 +5,21 @@ using System.Linq;
 using System.Threading;
 using Dorroro.Common.CommunicationManager;
 using Dorroro.Common.Events;
+using Dorroro.Common.Interfaces;
 using Dorroro.Core;
 using Dorroro.Core.CommunicationManager;
 using Dorroro.Core.Gsdml;
 using Dorroro.Core.ProfiEnergy.DataProcessors;
+using Dorroro.Core.ProfiEnergy.Domain;
+using Dorroro.Core.ProfiEnergy.Interfaces;
 using Dorroro.Core.ProfiEnergy.Phases;
+using Dorroro.Core.ProfiEnergy.States.Abstract;
+using Dorroro.Core.ProfiEnergy.States.Concrete;
 using Dorroro.Core.VendorManager;
 using Dorroro.Domain;
 using Dorroro.Domain.ProfiEnergy;
 using Dorroro.Tests.Scanner;
+using Microsoft.Practices.Unity;
 using PcapDotNet.Packets.PnioCm;
 using PcapDotNet.Packets.PnioCm.ProfiEnergy.Enums;
 using Velteza.Common.Base;
@@ -173,6 +179,31 @@ namespace Dorroro.Tests.CommunicationManager
             }
         }
 
+        [Fact]
+        public void ProfiEnergyGetModeReadTheDeviceRefusesIsReadAgain()
+        {
+            // Nothing was written before the read, so io-cm refuses it (state conflict) each time:
+            // the read is retried and, refused six times, the run ends.
+            var device = CreateDevice(CmDeviceMac, "192.168.0.5");
+            device.ProfiEnergyData.IsReading = true;
+            var states = new StateLog(manager);
+            var reads = 0;
+            EventHandler<CommunicationFinishedEventArgs> onRead = (s, e) => { if (e.OperationType == Operation.ReadGenericRecord) Interlocked.Increment(ref reads); };
+            manager.CommunicationFinished += onRead;
+            try
+            {
+                new PeContext(states, states.Create<ReadGetModeState>(), false).Start(device);
+                Assert.True(SpinWait.SpinUntil(() => !device.ProfiEnergyData.IsReading, 10000));
+            }
+            finally
+            {
+                manager.CommunicationFinished -= onRead;
+            }
+
+            Assert.Equal(new[] { typeof(ReadGetModeState), typeof(EndState) }, states.Created);
+            Assert.Equal(6, reads);
+        }
+
         private Device CreateDevice(string mac, string ip)
         {
             var device = (Device)core.ProcessingManager.DomainFactory.CreateDevice();
@@ -211,6 +242,27 @@ namespace Dorroro.Tests.CommunicationManager
             }
 
             return (finished, failed);
+        }
+
+        /// <summary>
+        /// Creates the states the container way and notes their types.
+        /// </summary>
+        private sealed class StateLog : IPeStateFactory
+        {
+            private readonly UnityContainer container = new UnityContainer();
+
+            public StateLog(ICommunicationManager manager)
+            {
+                container.RegisterInstance(manager);
+            }
+
+            public List<Type> Created { get; } = new List<Type>();
+
+            public T Create<T>() where T : PePlainStateBase
+            {
+                Created.Add(typeof(T));
+                return container.Resolve<T>();
+            }
         }
     }
 }

@@ -35,6 +35,13 @@ namespace Dorroro.Core.ProfiEnergy.Phases
 
         public override void CommunicationFinished(CommunicationFinishedEventArgs e)
         {
+            // A non-zero read status goes to the base, which retries the read.
+            if (e.Response.ResponsePacket.Ethernet.IpV4.Udp.Rpc.PnioRead.Status.Status != 0U)
+            {
+                base.CommunicationFinished(e);
+                return;
+            }
+
             // Only the first value of the read response is processed. With no values, null is
             // passed on.
             byte[] responsePacket = e.Response.ResponsePacket.Ethernet.IpV4.Udp.Rpc.PnioRead.PnioReadRes.Values.FirstOrDefault();

@@ -15,6 +15,13 @@ namespace Dorroro.Core.ProfiEnergy.States.Concrete
 
         public override void CommunicationFinished(CommunicationFinishedEventArgs e)
         {
+            // A non-zero read status goes to the base, which retries the read.
+            if (e.Response.ResponsePacket.Ethernet.IpV4.Udp.Rpc.PnioRead.Status.Status != 0U)
+            {
+                base.CommunicationFinished(e);
+                return;
+            }
+
             var data = e.Response.ResponsePacket.Ethernet.IpV4.Udp.Rpc.PnioRead.PnioReadRes.Values.FirstOrDefault();
             DataProcessor.Process(data, Context.Device);
             // While any mode flagged as energy-saving or sleep is not yet a PeEnergySavingMode or
