@@ -974,9 +974,9 @@ namespace ModulesInterop
                 temperatureParameter.LimitedAllowedValues = limitedValues;
                 temperatureParameter.HasLimitedAllowedValues = true;
 
-                // The current value is replaced by the first limited entry only when it is already
-                // among the limited values. A value outside the limit is left unchanged.
-                if (temperatureParameter.LimitedAllowedValues.Where(p => p.Value == temperatureParameter.Value.ToString()).Any())
+                // The current value is replaced by the first limited entry only when it is not
+                // among the limited values. A value inside the limit is left unchanged.
+                if (!temperatureParameter.LimitedAllowedValues.Where(p => p.Value == temperatureParameter.Value.ToString()).Any())
                 {
                     temperatureParameter.Value = temperatureParameter.LimitedAllowedValues.FirstOrDefault().Value;
                 }
