@@ -99,7 +99,7 @@ namespace ModulesInterop.ModuleTemplates.HeatingModule.ViewModels
                 foreach (var bit in bits)
                 {
                     var bitViewModel = new InterfaceHeatingDigitalDataViewModel(item, bit, isOutput, Module);
-                    bitViewModel.DataIndex = bit.BitOffset % 8 + 1 + byteOffset * 8;
+                    bitViewModel.DataIndex = bit.BitOffset + 1 + byteOffset * 8;
                     Data.Add(bitViewModel);
                 }
 

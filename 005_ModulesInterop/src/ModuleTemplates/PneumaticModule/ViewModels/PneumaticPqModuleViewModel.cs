@@ -185,9 +185,9 @@ namespace ModulesInterop.ModuleTemplates.PneumaticModule.ViewModels
                 if (isOutput && Data.OutputCount >= outputCount) break;
                 BitDataItem bitItem = new BitDataItem{BitOffset = i};
                 var digitalDataViewModel = new DigitalDataViewModel(dataItem, bitItem, isOutput, Module);
-                // The remainder keeps the index inside one byte, for example i = 10 at offset 1
-                // gives 2 + 1 + 8 = 11, the same as i = 2 gives.
-                digitalDataViewModel.DataIndex = i % 8 + 1 + (byteOffset * 8);
+                // Bits past the first byte of the item count on, for example i = 10 at offset 1
+                // gives 10 + 1 + 8 = 19.
+                digitalDataViewModel.DataIndex = i + 1 + (byteOffset * 8);
                 Data.Add(digitalDataViewModel);
             }
         }
