@@ -90,7 +90,7 @@ namespace Dorroro.Gui.Common.DeviceImageResolver.Factories
                 .RegisterNextResolver(new ResourceImageResolver(this.GetImage(images, "dc_master"), (int) 0x050a, siemensVendorId))
                 .RegisterNextResolver(new ResourceImageResolver(this.GetImage(images, "sl150"), (int) 0x050b, siemensVendorId))
                 .RegisterNextResolver(new ResourceImageResolver(this.GetImage(images, "cu305"), (int) 0x050e, siemensVendorId))
-                .RegisterNextResolver(new ResourceImageResolver(this.GetImage(images, "cu230p"), (int) 0x050e, siemensVendorId))
+                .RegisterNextResolver(new ResourceImageResolver(this.GetImage(images, "cu230p"), (int) 0x050f, siemensVendorId))
                 .RegisterNextResolver(new ResourceImageResolver(this.GetImage(images, "g120c"), (int) 0x0510, siemensVendorId))
                 .RegisterNextResolver(new ResourceImageResolver(this.GetImage(images, "cu240e"), (int) 0x0511, siemensVendorId))
                 .RegisterNextResolver(new ResourceImageResolver(this.GetImage(images, "cu240d"), (int) 0x0512, siemensVendorId))

@@ -245,7 +245,7 @@ namespace Dorroro.Gui.Common.DeviceImageResolver.Factories
                 .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "dc_master"), 1290, nullImagePort))
                 .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "sl150"), 1291, nullImagePort))
                 .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu305"), 1294, nullImagePort))
-                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu230p"), 1294, nullImagePort))
+                .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu230p"), 1295, nullImagePort))
                 .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "g120c"), 1296, nullImagePort))
                 .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu240e"), 1297, nullImagePort))
                 .RegisterNextResolver(new ResourceImageResolver(GetImage(images, "cu240d"), 1298, nullImagePort))
