@@ -135,9 +135,7 @@ namespace Dorroro.IoCheckerApplication.Events
         /// </returns>
         public static IoCheckEventArgs GetFAddressesPreparationFailedArgs(this IDevice device)
         {
-            // This failure message is raised with success severity; the failure is carried only by
-            // its message type.
-            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_ParametrizationFailedMessage, EventSeverity.Success, IoTestMessageType.FAddressesPreparationFailed);
+            return new IoCheckEventArgs(device, Resources.Msg_IoCheckerApplication_FAddressAssignment_FAddressAssignmentTitle, Resources.Msg_IoCheckerApplication_FAddressAssignment_ParametrizationFailedMessage, EventSeverity.Error, IoTestMessageType.FAddressesPreparationFailed);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Dorroro.Common.Events;
 using Dorroro.Domain;
 using Dorroro.Gui.Common.Events;
+using Dorroro.IoCheckerApplication.Events;
 using Dorroro.IoCheckerApplication.FAddressAssignment;
 using Prism.Events;
 using Xunit;
@@ -44,6 +45,15 @@ namespace Dorroro.Tests.IoCheck
             eventAggregator.GetEvent<ResetFAddressesEvent>().Publish(device);
 
             Assert.Equal(IoTestMessageType.IsIpForwarded, Assert.Single(messages).MessageType);
+        }
+
+        [Fact]
+        public void FailedPreparationIsReportedAsAnError()
+        {
+            var message = new Device { NameOfStation = "et200sp" }.GetFAddressesPreparationFailedArgs();
+
+            Assert.Equal(IoTestMessageType.FAddressesPreparationFailed, message.MessageType);
+            Assert.Equal(EventSeverity.Error, message.Severity);
         }
     }
 }
