@@ -42,7 +42,7 @@ namespace Dorroro.IoCheckerApplication.ControllerConfiguration
         /// <value>
         /// The io inputs.
         /// </value>
-        public IList<IoTestConfigurationDataItem> IoInputs => this.Inputs.Cast<IoTestConfigurationDataItem>().ToList();
+        public List<IoTestConfigurationDataItem> IoInputs => this.Inputs.Cast<IoTestConfigurationDataItem>().ToList();
 
         /// <summary>
         /// Gets the Controller Outputs.

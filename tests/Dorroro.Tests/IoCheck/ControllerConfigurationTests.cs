@@ -1,8 +1,10 @@
+using System.IO;
 using Dorroro.Domain;
 using Dorroro.Domain.Gsdml;
 using Dorroro.IoCheckerApplication.ControllerConfiguration;
 using Velteza.Gsdml.Domain;
 using Velteza.Network.Controller.Builders.Domain;
+using Velteza.Services.Xml;
 using Xunit;
 
 namespace Dorroro.Tests.IoCheck
@@ -27,6 +29,23 @@ namespace Dorroro.Tests.IoCheck
             // The controller knows no time-of-day type.
             Assert.Equal(ConfigurationParameterDataType.Unknown, ioData.IoInputs[1].DataType);
             Assert.Equal(ConfigurationParameterDataType.Integer8, Assert.Single(ioData.IoOutputs).DataType);
+        }
+
+        [Fact]
+        public void IoDataIsWrittenToXmlWithItsInputs()
+        {
+            var submodule = new Submodule { ConfigurationRecords = new ModuleConfigurationRecords(), IoDataInfo = new IoData() };
+            submodule.IoDataInfo.Input.Add(new DataItem { DataType = ModuleParameterDataType.Unsigned16, Length = 2 });
+            var file = Path.GetTempFileName();
+            try
+            {
+                Assert.True(XmlService.Serialize(new IoTestConfigurationSubmodule(submodule).IoIoData, file).IsSuccess);
+                Assert.Contains("<IoInputs>", File.ReadAllText(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
