@@ -175,12 +175,18 @@ namespace Dorroro.Print
             // The viewbox is moved into a new page below. It must be removed from the old page
             // first, because an element can have only one parent.
             PrintableTopology printableTopology = viewBox.Child as PrintableTopology;
-            xpsGenerator.SaveToXps(directory, name, document);
+            if (printXps)
+            {
+                xpsGenerator.SaveToXps(directory, name, document);
+            }
 
             page.Children.Remove(viewBox);
             page = CreateFixedPage(viewBox);
             document = CreateFixedDocument(page);
-            xpsGenerator.SaveToXps(directory, name, document);
+            if (printXps)
+            {
+                xpsGenerator.SaveToXps(directory, name, document);
+            }
 
             // When a format is disabled, its path is reported as an empty string.
             pngPath = printPng ? pngGenerator.SaveToPng(directory, name, printableTopology) : string.Empty;
