@@ -119,15 +119,16 @@ namespace Dorroro.IoCheckerControls.ViewModels.Parameters
             string description = string.Empty;
             foreach (var item in Identifiers)
             {
+                // Removing before adding keeps one subscription per source, although this getter
+                // runs on every read. The identifier is watched even without a channel, so a
+                // channel assigned later is announced.
+                WeakEventManager<System.ComponentModel.INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.RemoveHandler(item, "PropertyChanged", ValuePropertyChanged);
+                WeakEventManager<System.ComponentModel.INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.AddHandler(item, "PropertyChanged", ValuePropertyChanged);
+
                 if (item.ChannelViewModel != null)
                 {
-                    // Removing before adding keeps one subscription per source, although this
-                    // getter runs on every read.
                     WeakEventManager<System.ComponentModel.INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.RemoveHandler(item.ChannelViewModel, "PropertyChanged", ValuePropertyChanged);
                     WeakEventManager<System.ComponentModel.INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.AddHandler(item.ChannelViewModel, "PropertyChanged", ValuePropertyChanged);
-
-                    WeakEventManager<System.ComponentModel.INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.RemoveHandler(item, "PropertyChanged", ValuePropertyChanged);
-                    WeakEventManager<System.ComponentModel.INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.AddHandler(item, "PropertyChanged", ValuePropertyChanged);
 
                     if (!string.IsNullOrEmpty(item.ChannelViewModel.ChannelSymbol))
             {
