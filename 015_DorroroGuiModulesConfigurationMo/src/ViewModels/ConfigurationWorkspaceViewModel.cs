@@ -295,9 +295,6 @@ namespace Dorroro.Gui.Modules.ConfigurationModule.ViewModels
 
         private void Refresh(object parameter)
         {
-            // refreshActive blocks LoadTopology until the scanner reports LoadedOnline, so stale
-            // online data is not shown mid-scan.
-            this.refreshActive = true;
             this.isTopologyLoaded = false;
             if (this.adaptersManager.IsAdapterSelected && this.adaptersManager.SelectedAdapter.IsNetworkAvailable)
             {
@@ -305,6 +302,9 @@ namespace Dorroro.Gui.Modules.ConfigurationModule.ViewModels
                 // The refresh event is published only when the scanner accepted the refresh.
                 if (this.scannerManager.Refresh())
                 {
+                    // refreshActive blocks LoadTopology until the scanner reports Idle, so stale
+                    // online data is not shown mid-scan.
+                    this.refreshActive = true;
                     this.eventAggregator.GetEvent<RefreshTopologyEvent>().Publish(true);
                 }
             }
