@@ -25,6 +25,8 @@ namespace Dorroro.Gui.Modules.SnapshotModule.Views
 
         private double xStart;
         private double yStart;
+        private double startWidth;
+        private double startHeight;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SnapshotTopologyControl" /> class.
@@ -65,7 +67,7 @@ namespace Dorroro.Gui.Modules.SnapshotModule.Views
             var point = PointToScreen(parentPoint);
 
             // calculate new column widths
-            var newCols = new GridLength(point.X - xStart, GridUnitType.Pixel);
+            var newCols = new GridLength(startWidth + (point.X - xStart), GridUnitType.Pixel);
             // Width stays within 20 to 550 pixels; a 600 pixel drag yields 550.
             if (newCols.Value < 20)
             {
@@ -79,7 +81,7 @@ namespace Dorroro.Gui.Modules.SnapshotModule.Views
             }
 
             // calculate new row heights
-            var newRows = new GridLength(point.Y - yStart, GridUnitType.Pixel);
+            var newRows = new GridLength(startHeight + (point.Y - yStart), GridUnitType.Pixel);
             // Height stays within 20 to 400 pixels.
             if (newRows.Value < 20)
             {
@@ -91,6 +93,10 @@ namespace Dorroro.Gui.Modules.SnapshotModule.Views
                 // don't allow setting the row over 400 pixel
                 newRows = new GridLength(400, GridUnitType.Pixel);
             }
+
+            // Column 0 and row 0 hold the overview map.
+            mapGrid.ColumnDefinitions[0].Width = newCols;
+            mapGrid.RowDefinitions[0].Height = newRows;
         }
 
         private void RectangleOnMouseLeftButtonDown(object sender, MouseButtonEventArgs mouseButtonEventArgs)
@@ -99,6 +105,8 @@ namespace Dorroro.Gui.Modules.SnapshotModule.Views
             var point = PointToScreen(parentPoint);
             xStart = point.X;
             yStart = point.Y;
+            startWidth = mapGrid.ColumnDefinitions[0].ActualWidth;
+            startHeight = mapGrid.RowDefinitions[0].ActualHeight;
 
             // Capture keeps move and release events arriving here when the pointer leaves the
             // small handle.
