@@ -21,12 +21,12 @@ namespace Dorroro.Scanner.DataStructures
                 // ToString, or nothing matches.
                 entries = Entries.ToList().
                     Where(p => p.ResponsePacket.Ethernet.Source.ToString() == mac && p.OidPrefix == oidPrefix).ToList();
-            }
-            // Returned responses are taken out of the table, so a later call with the same MAC and
-            // prefix does not hand them out again.
-            foreach(SnmpResponseTableEntry entry in entries)
-            {
-                Entries.Remove(entry);
+                // Returned responses are taken out of the table, so a later call with the same MAC
+                // and prefix does not hand them out again.
+                foreach(SnmpResponseTableEntry entry in entries)
+                {
+                    Entries.Remove(entry);
+                }
             }
             return entries != null;
         }

@@ -9,6 +9,7 @@ using Dorroro.Domain.Factories;
 using Dorroro.Scanner;
 using Dorroro.Scanner.Communication;
 using Dorroro.Scanner.Communication.PacketCapture;
+using Dorroro.Scanner.DataStructures;
 using Dorroro.Scanner.Infrastructure;
 using Dorroro.Scanner.Utilities.Extensions;
 using PcapDotNet.Core;
@@ -211,6 +212,39 @@ namespace Dorroro.Tests.Scanner
             var free = new List<IScannerDevice>().FindUnusedIpAddress("192.168.0.254", "255.255.255.0", new List<string>());
 
             Assert.Null(free);
+        }
+
+        /// <summary>
+        /// On-demand SNMP replies are added by the receive thread while the timer thread collects
+        /// them: each reply is handed out once and none is lost.
+        /// </summary>
+        [Fact]
+        public void SnmpRepliesCollectedWhileOthersArriveAreHandedOutOnce()
+        {
+            var table = new SnmpResponseTable();
+            var packet = new PcapDotNet.Packets.PacketBuilder(LayerBuilder.BuildEthernetLayer("02:1b:1b:30:00:01", "02:00:00:00:00:01"),
+                LayerBuilder.BuildPnLayer(PcapDotNet.Packets.Pn.PnioFrameId.Alarm), LayerBuilder.BuildDcpSignalLayer()).Build(DateTime.Now);
+            var mac = packet.Ethernet.Source.ToString();
+            const int count = 100000;
+            var adder = new Thread(() =>
+            {
+                for (var i = 0; i < count; i++)
+                {
+                    table.Add(new SnmpResponseTableEntry(packet, null, "1.3.6.1"));
+                }
+            });
+
+            var collected = 0;
+            adder.Start();
+            while (adder.IsAlive)
+            {
+                table.TryGetEntriesByOidAndMac(mac, "1.3.6.1", out var entries);
+                collected += entries.Count;
+            }
+            adder.Join();
+            table.TryGetEntriesByOidAndMac(mac, "1.3.6.1", out var rest);
+
+            Assert.Equal(count, collected + rest.Count);
         }
 
         internal static NetworkScanner Connect()
