@@ -100,8 +100,9 @@ namespace Dorroro.Gui.Modules.ComparisonModule.ComparisonManagement
                     {
                         var differences = PostProcessTopology(topology);
                         // The result is true only if every reported difference has state
-                        // Different; an empty list also gives true.
-                        areEqual = !differences.Any(d => d.DifferenceState != DifferenceStateEnum.DifferentDevice);
+                        // NotInRange (a device outside the compared IP range); an empty list also
+                        // gives true.
+                        areEqual = !differences.Any(d => d.DifferenceState != DifferenceStateEnum.NotInRange);
 
                         var result = differences.Select(d => $"{d.Device.NameOfStation} : {d.DifferenceType} : {d.DifferenceState}").ToList();
 
