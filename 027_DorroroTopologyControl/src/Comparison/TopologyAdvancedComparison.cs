@@ -1372,7 +1372,7 @@ namespace Dorroro.TopologyControl.Comparison
          // Keine Unterscheidung in Module falls gar keine aktuellen Module vorhanden sind.
          realVertex.ComparisonVertex.DeviceData.AreModulesDifferent = false;
 
-         if(realModules.Any() || realModules.Any())
+         if(realModules.Any() || assignedModules.Any())
          {
             if(realModules.Count != assignedModules.Count)
             {

@@ -65,6 +65,22 @@ namespace Dorroro.Tests.Comparison
         }
 
         /// <summary>
+        /// A device without modules in the first topology and with its module in the second is
+        /// marked as having different modules.
+        /// </summary>
+        [Fact]
+        public void DeviceWithoutModulesAgainstTheSameDeviceWithAModuleIsMarked()
+        {
+            var first = Topology.Deserialize(Snapshot);
+            first.DeviceCollection.Single(d => d.NameOfStation == "et200sp-1").Modules.Clear();
+
+            var result = Compare(first, Topology.Deserialize(Snapshot), new ComparisonConfiguration());
+
+            Assert.Equal(new[] { "et200sp-1 DifferentModules" }, result.Graph.Vertices.Select(v => v.DeviceData).Where(d => d.DifferenceType != DifferenceTypeEnum.None)
+                .Select(d => d.Device.NameOfStation + " " + d.DifferenceType));
+        }
+
+        /// <summary>
         /// A device whose I&amp;M data holds no order ID, compared at the default criteria (order
         /// number among them), counts as having an empty one.
         /// </summary>
