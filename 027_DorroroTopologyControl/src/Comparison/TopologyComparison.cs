@@ -328,15 +328,16 @@ namespace Dorroro.TopologyControl.Comparison
             selectedVertex.Weight = 1;
             matchVertex.Weight = 1;
 
+            // From here on, vertices queued by AddEdges are stamped with this new random value, so
+            // stamps left in ComparisonKey by earlier comparisons are not taken as visited.
+            this.checkedKey = this.rand.Next();
+
             // Both sides are keyed by selectedVertex, so the first round pairs the selected
             // vertex's edges with the candidate's edges. Later rounds key both sides by the
             // selected side's target vertex.
             AddEdges(candidateVertices, selectedVertex, selectedVertex, selectedVertex);
             AddEdges(startVertices, selectedVertex, matchVertex, matchVertex);
 
-            // From here on, vertices queued by AddEdges are stamped with this new random value, so
-            // stamps left in ComparisonKey by earlier comparisons are not taken as visited.
-            this.checkedKey = this.rand.Next();
             // Runs until either side has nothing left to compare. Each round takes one key from
             // candidateVertices and removes it at the end.
             while (candidateVertices.Count > 0 && startVertices.Count > 0)

@@ -195,12 +195,12 @@ namespace Dorroro.TopologyControl.Helpers
 
             selectedVertex.Weight = 1;
             matchVertex.Weight = 1;
-            AddEdges(edges1, selectedVertex, selectedVertex, selectedVertex);
-            AddEdges(edges2, selectedVertex, matchVertex, matchVertex);
 
             // A fresh stamp makes every vertex unvisited again for this walk, without a reset
             // pass.
             checkedKey = rand.Next();
+            AddEdges(edges1, selectedVertex, selectedVertex, selectedVertex);
+            AddEdges(edges2, selectedVertex, matchVertex, matchVertex);
 
             while (edges1.Count > 0 && edges2.Count > 0)
             {

@@ -119,6 +119,24 @@ namespace Dorroro.Tests.Comparison
         }
 
         /// <summary>
+        /// The comparison view's helper ranks the candidates for a linked device: the same device
+        /// of the same line comes before the same device of a line whose controller differs.
+        /// </summary>
+        [Fact]
+        public void CandidateLinkedAsTheSelectedDeviceIsRankedFirst()
+        {
+            System.Func<Topology, DorroroVertex> station = t => Graph(t).Item1.Values.SelectMany(v => v).Single(v => v.DeviceData.Device.NameOfStation == "et200sp-2");
+            var otherLine = Topology.Deserialize(Snapshot);
+            otherLine.DeviceCollection.Single(d => d.NameOfStation == "plc-1").DeviceID = 790;
+            var sameLineMatch = station(Topology.Deserialize(Snapshot));
+            var otherLineMatch = station(otherLine);
+
+            var ordered = new TopologyComparison().OrderPossibleMatches(station(Topology.Deserialize(Snapshot)), new[] { sameLineMatch, otherLineMatch });
+
+            Assert.Equal(new[] { sameLineMatch, otherLineMatch }, ordered);
+        }
+
+        /// <summary>
         /// What TopologyComparisonManager does with the graphs of two TopologyViewModels (whose
         /// vertex handlers need WPF's WeakEventManager&lt;,&gt;, which Mono lacks): the vertices
         /// grouped by label, the links filed under both ends keyed by port number.
