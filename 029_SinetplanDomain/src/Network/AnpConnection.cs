@@ -126,8 +126,8 @@ namespace Sinetplan.Domain.Network
             IAnpConnection connection;
             using (var xmlStream = new MemoryStream())
             {
-                // Clone goes through XML, so only Id comes back; devices, ports and their links
-                // are left null in the copy.
+                // Clone goes through XML, so only Id comes back; devices and ports are XmlIgnore
+                // and are set on the copy below.
                 serializer.Serialize(xmlStream, this);
                 xmlStream.Position = 0;
                 // Redundant with setting Position above; both rewind the stream to the start
@@ -135,6 +135,10 @@ namespace Sinetplan.Domain.Network
                 xmlStream.Seek(0, SeekOrigin.Begin);
                 connection = (IAnpConnection)serializer.Deserialize(xmlStream);
             }
+            connection.SourceDevice = SourceDevice;
+            connection.SourcePort = SourcePort;
+            connection.DestinationDevice = DestinationDevice;
+            connection.DestinationPort = DestinationPort;
             return connection;
         }
 

@@ -112,6 +112,22 @@ namespace Dorroro.Tests.Sinetplan
         }
 
         [Fact]
+        public void ClonedConnectionKeepsItsDevicesAndPorts()
+        {
+            var plc = CreateDevice(1, "plc1", "192.168.0.10", 11, PortType.RJ45);
+            var scalance = CreateDevice(2, "switch1", "192.168.0.20", 21, PortType.RJ45);
+            var connection = new AnpConnection(plc, plc.Ports.Single(), scalance, scalance.Ports.Single()) { Id = 2 };
+
+            var copy = connection.Clone();
+
+            Assert.Equal(2, copy.Id);
+            Assert.Same(plc, copy.SourceDevice);
+            Assert.Same(plc.Ports.Single(), copy.SourcePort);
+            Assert.Same(scalance, copy.DestinationDevice);
+            Assert.Same(scalance.Ports.Single(), copy.DestinationPort);
+        }
+
+        [Fact]
         public void LoadedConnectionsArePairedByTheirPortsConnectionId()
         {
             var topology = CreateTopology();
