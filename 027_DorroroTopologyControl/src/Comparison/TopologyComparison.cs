@@ -865,16 +865,17 @@ namespace Dorroro.TopologyControl.Comparison
             }
 
             // Without station names the chassis ID is used and then appended again, giving "XX".
-            // With no chassis ID either, the next counter value not yet used as a key is taken.
-            // This branch also changes the passed vertex's state to Name, including vertices of
-            // the input graphs.
+            // With no chassis ID either, a device already added keeps the counter value it was
+            // added under, so its connections find its vertex; any other device takes the next
+            // counter value not yet used as a key. This branch also changes the passed vertex's
+            // state to Name, including vertices of the input graphs.
             if (string.IsNullOrEmpty(name))
             {
                 name = vertex.DeviceData.Device.ChassisId;
                 if (name.Length == 0)
                 {
-                    name = this.index++.ToString();
-                    while (this.addedVertices.TryGetValue(name, out DorroroVertex dummy))
+                    name = this.addedVertices.FirstOrDefault(p => p.Value.DeviceData.Device == vertex.DeviceData.Device).Key ?? this.index++.ToString();
+                    while (this.addedVertices.TryGetValue(name, out DorroroVertex dummy) && dummy.DeviceData.Device != vertex.DeviceData.Device)
                     {
                         name = this.index++.ToString();
                     }

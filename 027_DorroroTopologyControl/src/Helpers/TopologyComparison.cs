@@ -598,8 +598,9 @@ namespace Dorroro.TopologyControl.Helpers
 
         /// <summary>
         /// The name is the station names of all interfaces, ordered by port count, followed by
-        /// ChassisId. Without station names it is the ChassisId twice, or, if that is empty too, a
-        /// running number not yet used as a key, such as "0" or "1".
+        /// ChassisId. Without station names it is the ChassisId twice, or, if that is empty too, the
+        /// running number the device was added under, or for a device not yet added a running
+        /// number not yet used as a key, such as "0" or "1".
         /// </summary>
         private string GetVertexName(DorroroVertex vertex)
         {
@@ -615,8 +616,8 @@ namespace Dorroro.TopologyControl.Helpers
                 name = vertex.DeviceData.Device.ChassisId;
                 if (name.Length == 0)
                 {
-                    name = (index++).ToString();
-                    while (addedVertices.TryGetValue(name, out existingVertex))
+                    name = addedVertices.FirstOrDefault(p => p.Value.DeviceData.Device == vertex.DeviceData.Device).Key ?? (index++).ToString();
+                    while (addedVertices.TryGetValue(name, out existingVertex) && existingVertex.DeviceData.Device != vertex.DeviceData.Device)
                     {
                         name = (index++).ToString();
                     }
