@@ -58,7 +58,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
                 {
                     DorroroLogger.Debug("ReadMeasurementValuesPhase - CommunicationFinished - Data null!");
                     counter = 0;
-                    getMeasurementPhase.RemainingIds = new List<ushort>(WriteGetMeasurementValuesPhase.MeasurementIds);
+                    getMeasurementPhase.ResetRemainingIds();
                     NextPhase.Progress(Result.Fail("Read DR Fail!"), Device);
                     return;
                 }
@@ -81,7 +81,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
                 {
                     counter = 0;
                     // The run is over, so the next run asks for every id again.
-                    getMeasurementPhase.RemainingIds = new List<ushort>(WriteGetMeasurementValuesPhase.MeasurementIds);
+                    getMeasurementPhase.ResetRemainingIds();
                     NextPhase.Progress(Result.Ok(), Device);
                 }
             }
@@ -98,7 +98,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
                 {
                     // Reset so a later run of the phase gets its full retry budget.
                     counter = 0;
-                    getMeasurementPhase.RemainingIds = new List<ushort>(WriteGetMeasurementValuesPhase.MeasurementIds);
+                    getMeasurementPhase.ResetRemainingIds();
                     // Gives up with a failure result but still moves on, so the chain reaches its
                     // end.
                     NextPhase.Progress(Result.Fail("Read DR Fail!"), Device);
@@ -108,7 +108,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
 
         public override void CommunicationFailed(CommunicationFailureEventArgs e)
         {
-            getMeasurementPhase.RemainingIds = new List<ushort>(WriteGetMeasurementValuesPhase.MeasurementIds);
+            getMeasurementPhase.ResetRemainingIds();
             NextPhase.Progress(Result.Fail("Read DR Fail!"), Device);
         }
     }

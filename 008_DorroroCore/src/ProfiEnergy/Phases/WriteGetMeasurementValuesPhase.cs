@@ -15,7 +15,7 @@ namespace Dorroro.Core.ProfiEnergy.Phases
         /// The same ids as PeContext's set. Only ids found both here and in the device's supported
         /// list are requested.
         /// </summary>
-        internal static readonly HashSet<ushort> MeasurementIds = new HashSet<ushort>
+        private static readonly HashSet<ushort> MeasurementIds = new HashSet<ushort>
         {
             1,
             2,
@@ -42,13 +42,22 @@ namespace Dorroro.Core.ProfiEnergy.Phases
         };
 
         /// <summary>
-        /// Each phase instance starts with its own copy of MeasurementIds. This class reads the
-        /// list but never removes entries from it.
+        /// Each phase instance starts with its own copy of MeasurementIds, and gets it again from
+        /// ResetRemainingIds when a run ends. This class reads the list but never removes entries
+        /// from it.
         /// </summary>
         internal List<ushort> RemainingIds;
 
         public WriteGetMeasurementValuesPhase(ICommunicationManager communicationManager) :
             base(communicationManager, new byte[0])
+        {
+            ResetRemainingIds();
+        }
+
+        /// <summary>
+        /// Makes every id of MeasurementIds remaining again, so the next run asks for all of them.
+        /// </summary>
+        internal void ResetRemainingIds()
         {
             RemainingIds = new List<ushort>(MeasurementIds);
         }
