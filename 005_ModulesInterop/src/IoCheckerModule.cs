@@ -843,8 +843,7 @@ namespace ModulesInterop
                     }
 
                     // IOTypes are recomputed after each item. This is also reached when
-                    // ParameterAssignments is null, but then TryGetValue in
-                    // ResolveIoDataParameters throws.
+                    // ParameterAssignments is null; then no directions are configured.
                     ResolveIoDataParameters();
                 }
             }
@@ -854,7 +853,7 @@ namespace ModulesInterop
         {
             ParameterAssignment assignment = null;
             var tempList = new List<IoTestModuleInOut>();
-            if (RangeParser.ParameterAssignments.TryGetValue("DIO Modules", out assignment))
+            if (RangeParser.ParameterAssignments != null && RangeParser.ParameterAssignments.TryGetValue("DIO Modules", out assignment))
             {
                 foreach (var record in Module.ConfigurationRecords.Records)
                 {
