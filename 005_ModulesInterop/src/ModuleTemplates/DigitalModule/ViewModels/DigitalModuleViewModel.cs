@@ -340,14 +340,15 @@ namespace ModulesInterop.ModuleTemplates.DigitalModule.ViewModels
         }
 
         /// <summary>
-        /// Moves the first data set into the status containers and clears all data sets. At this
-        /// point dataSets is still empty during CreateDataSets, because grouping only happens
-        /// afterwards in AddDataSets.
+        /// Groups the bits created so far, moves the first data set into the status containers
+        /// and clears all data sets and those bits, so AddDataSets groups only the bits created
+        /// afterwards.
         /// </summary>
         private void ResolveManualRelayStatus()
         {
             if (IsManualRelay)
             {
+                GroupDataViewModels();
                 var firstOrDefault = dataSets.FirstOrDefault();
 
                 if (firstOrDefault != null)
@@ -360,6 +361,7 @@ namespace ModulesInterop.ModuleTemplates.DigitalModule.ViewModels
                     }
 
                     dataSets.Clear();
+                    DataViewModels.Clear();
                 }
             }
         }
