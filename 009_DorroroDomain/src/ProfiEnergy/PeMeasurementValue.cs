@@ -147,7 +147,7 @@ namespace Dorroro.Domain.ProfiEnergy
             var measurementValue = string.Empty;
 
             // Prefers the subcategory description and falls back to the category only when the
-            // subcategory is Unknown. For example, this gives "Phase Voltage: L1" rather than
+            // subcategory is None. For example, this gives "Phase Voltage: L1" rather than
             // "Voltage: L1".
             if (this.subCategory != MeasurementSubCategoryEnum.None)
             {
