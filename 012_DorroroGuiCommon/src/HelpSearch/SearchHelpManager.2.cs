@@ -75,9 +75,10 @@ namespace Dorroro.Gui.Common.HelpSearch
                 {
                     var node = document.HtmlDocument.DocumentNode;
                     // Entities are decoded before matching, so text stored as "a&amp;b" can match
-                    // "a&b". Non-breaking spaces are removed, not turned into spaces. The decoded
-                    // form is what gets written back.
-                    var htmlString = node.InnerHtml.Replace("&nbsp;", "").Replace("&quot;", "\"").Replace("&amp;", "&");
+                    // "a&b". Non-breaking spaces are turned into spaces. The raw markup is cut
+                    // alongside and is what gets written back, so its entities stay as they were.
+                    var rawString = node.InnerHtml;
+                    var htmlString = rawString.Replace("&nbsp;", " ").Replace("&quot;", "\"").Replace("&amp;", "&");
                     string newHtml = string.Empty;
                     // Each match is cut off the remaining text, so the loop always moves forward
                     // and matches never overlap.
@@ -85,26 +86,29 @@ namespace Dorroro.Gui.Common.HelpSearch
                     while (index != -1)
                     {
                         var first = htmlString.Substring(0, index);
-                        newHtml += first;
+                        var rawIndex = this.GetRawLength(rawString, index);
+                        newHtml += rawString.Substring(0, rawIndex);
                         var second = htmlString.Substring(index, expression.Value.Length);
+                        var rawSecond = rawString.Substring(rawIndex, this.GetRawLength(rawString, index + expression.Value.Length) - rawIndex);
                         // An id is taken even for rejected matches, so the ids in the results can
                         // have gaps.
                         var anchor = anchorFactory.GetNextAnchor();
                         htmlString = htmlString.Substring(index + expression.Value.Length);
+                        rawString = rawString.Substring(rawIndex + rawSecond.Length);
 
                         if (this.IsResultValid(htmlString)) 
                         {
-                            newHtml = newHtml + "<span id=" + anchor + ">" + second + "</span>";
+                            newHtml = newHtml + "<span id=" + anchor + ">" + rawSecond + "</span>";
                             var builder = new HtmlSearchResultBuilder();
                             result.Add(builder.Build(expression, document, anchor, first, htmlString, second)); //adding result
                         }
                         else 
                         {
-                            newHtml += second;
+                            newHtml += rawSecond;
                         }
                         index = htmlString.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
                     }
-                    newHtml += htmlString;
+                    newHtml += rawString;
 
                     // The next expression searches this rewritten markup.
                     node.InnerHtml = newHtml;
@@ -196,6 +200,15 @@ namespace Dorroro.Gui.Common.HelpSearch
             Regex regex = new Regex("(searchResultAnchor\\d*)");
             var m = regex.Match(line);
             return m.Value;
+        }
+
+        /// <summary>
+        /// Length of the start of the raw markup that decodes to the first decodedLength characters
+        /// of the searched text; "&amp;nbsp;", "&amp;quot;" and "&amp;amp;" each decode to one.
+        /// </summary>
+        private int GetRawLength(string rawHtml, int decodedLength)
+        {
+            return Regex.Match(rawHtml, "^(?:&nbsp;|&quot;|&amp;|[\\s\\S]){" + decodedLength + "}").Length;
         }
 
         /// <summary>

@@ -64,33 +64,37 @@ namespace Dorroro.Gui.Common.HelpSearch
 				{
 					HtmlNode documentNode = item.HtmlDocument.DocumentNode;
 					// Matching runs on the inner HTML, so tags and attributes are searched too.
-					// The decoded text is written back, so these entities stay decoded in the
-					// copy.
-					string remainingHtml = documentNode.InnerHtml.Replace("&nbsp;", "").Replace("&quot;", "\"").Replace("&amp;", "&");
+					// It runs on a decoded copy, but the raw markup is cut alongside it and
+					// written back, so these entities stay as they were in the copy.
+					string remainingRawHtml = documentNode.InnerHtml;
+					string remainingHtml = remainingRawHtml.Replace("&nbsp;", " ").Replace("&quot;", "\"").Replace("&amp;", "&");
 					string markedHtml = string.Empty;
 					int hitIndex = remainingHtml.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
 					while (hitIndex != -1)
 					{
 						string startText = remainingHtml.Substring(0, hitIndex);
-						markedHtml += startText;
+						int rawHitIndex = GetRawLength(remainingRawHtml, hitIndex);
+						markedHtml += remainingRawHtml.Substring(0, rawHitIndex);
 						string hitText = remainingHtml.Substring(hitIndex, expression.Value.Length);
+						string rawHitText = remainingRawHtml.Substring(rawHitIndex, GetRawLength(remainingRawHtml, hitIndex + expression.Value.Length) - rawHitIndex);
 						// An id is consumed even for rejected hits, so ids can have gaps.
 						string nextAnchor = anchorFactory.GetNextAnchor();
 						remainingHtml = remainingHtml.Substring(hitIndex + expression.Value.Length);
+						remainingRawHtml = remainingRawHtml.Substring(rawHitIndex + rawHitText.Length);
 						// Judged on the text after the hit, to reject hits inside a tag.
 						if (IsResultValid(remainingHtml))
 						{
-							markedHtml = markedHtml + "<span id=" + nextAnchor + ">" + hitText + "</span>";
+							markedHtml = markedHtml + "<span id=" + nextAnchor + ">" + rawHitText + "</span>";
 							HtmlSearchResultBuilder htmlSearchResultBuilder = new HtmlSearchResultBuilder();
 							list.Add(htmlSearchResultBuilder.Build(expression, item, nextAnchor, startText, remainingHtml, hitText));
 						}
 						else
 						{
-							markedHtml += hitText;
+							markedHtml += rawHitText;
 						}
 						hitIndex = remainingHtml.IndexOf(expression.Value, StringComparison.InvariantCultureIgnoreCase);
 					}
-					markedHtml += remainingHtml;
+					markedHtml += remainingRawHtml;
 					documentNode.InnerHtml = markedHtml;
 				}
 				item.Save();
@@ -164,6 +168,15 @@ namespace Dorroro.Gui.Common.HelpSearch
 		{
 			// First anchor id on the line, or empty when the line has none, e.g. the html rule.
 			return Regex.Match(line, "(searchResultAnchor\\d*)").Value;
+		}
+
+		/// <summary>
+		/// Length of the start of the raw markup that decodes to the first decodedLength characters
+		/// of the searched text; "&amp;nbsp;", "&amp;quot;" and "&amp;amp;" each decode to one.
+		/// </summary>
+		private int GetRawLength(string rawHtml, int decodedLength)
+		{
+			return Regex.Match(rawHtml, "^(?:&nbsp;|&quot;|&amp;|[\\s\\S]){" + decodedLength + "}").Length;
 		}
 
 		/// <summary>

@@ -29,6 +29,9 @@ namespace Dorroro.Tests.GuiCommon
 
                 var marked = File.ReadAllText(Path.Combine(temp.FullName, "adapter.html"));
                 Assert.Contains("<span id=" + results[0].Anchor + ">", marked);
+                // Entities in attributes and text are kept as they are in the original page.
+                Assert.Contains("<p title=\"Scan &quot;ports&quot;\">", marked);
+                Assert.Contains("adapter</span>&nbsp;to scan with, e.g. &amp;lt;eth0&amp;gt;.</p>", marked);
                 Assert.True(File.Exists(Path.Combine(temp.FullName, "AnchorCssStyle.css")));
                 Assert.Empty(new SearchExpressionBuilder().Build("ad"));
             }
