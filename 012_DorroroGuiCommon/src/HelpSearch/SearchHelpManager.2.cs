@@ -89,7 +89,7 @@ namespace Dorroro.Gui.Common.HelpSearch
                         var rawIndex = this.GetRawLength(rawString, index);
                         newHtml += rawString.Substring(0, rawIndex);
                         var second = htmlString.Substring(index, expression.Value.Length);
-                        var rawSecond = rawString.Substring(rawIndex, this.GetRawLength(rawString, index + expression.Value.Length) - rawIndex);
+                        var rawSecond = rawString.Substring(rawIndex, this.GetRawLength(rawString.Substring(rawIndex), expression.Value.Length));
                         // An id is taken even for rejected matches, so the ids in the results can
                         // have gaps.
                         var anchor = anchorFactory.GetNextAnchor();

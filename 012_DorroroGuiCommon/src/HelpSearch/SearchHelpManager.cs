@@ -76,7 +76,7 @@ namespace Dorroro.Gui.Common.HelpSearch
 						int rawHitIndex = GetRawLength(remainingRawHtml, hitIndex);
 						markedHtml += remainingRawHtml.Substring(0, rawHitIndex);
 						string hitText = remainingHtml.Substring(hitIndex, expression.Value.Length);
-						string rawHitText = remainingRawHtml.Substring(rawHitIndex, GetRawLength(remainingRawHtml, hitIndex + expression.Value.Length) - rawHitIndex);
+						string rawHitText = remainingRawHtml.Substring(rawHitIndex, GetRawLength(remainingRawHtml.Substring(rawHitIndex), expression.Value.Length));
 						// An id is consumed even for rejected hits, so ids can have gaps.
 						string nextAnchor = anchorFactory.GetNextAnchor();
 						remainingHtml = remainingHtml.Substring(hitIndex + expression.Value.Length);
